@@ -267,9 +267,9 @@ namespace Vision.DA
             if (null == obj)
                 throw new ArgumentNullException();
 
-            // The connection string hash here is case-sensitive, while Equals ignores case. Keys
-            // that differ only in case compare as equal but can land in different hash buckets.
-            return (obj.ThreadHashCode.GetHashCode() * 29) + obj.DBConfiguration.ConnectionString.GetHashCode();
+            // The connection string hash here ignores case, as Equals does, so keys that compare
+            // as equal always get the same hash code.
+            return (obj.ThreadHashCode.GetHashCode() * 29) + StringComparer.OrdinalIgnoreCase.GetHashCode(obj.DBConfiguration.ConnectionString);
         }
 
         public int Compare(CCachedConnectionKey obj1, CCachedConnectionKey obj2)
