@@ -142,7 +142,7 @@ namespace Vision.DA
                     oOracleDataType = OracleDbType.Int32;
                     break;
                 case EDataType.Float:
-                    oOracleDataType = OracleDbType.Int16;
+                    oOracleDataType = OracleDbType.Double;
                     break;
                 case EDataType.SmallInt:
                     oOracleDataType = OracleDbType.Int16;
@@ -154,7 +154,7 @@ namespace Vision.DA
                     oOracleDataType = OracleDbType.Decimal;
                     break;
                 case EDataType.Decimal:
-                    oOracleDataType = OracleDbType.Int32;
+                    oOracleDataType = OracleDbType.Decimal;
                     break;
                 case EDataType.Numeric:
                     oOracleDataType = OracleDbType.Double;
