@@ -59,7 +59,7 @@ namespace Vision.DA.Guidelines
                                 throw;
                             }
                         }
-                        if (fieldType != null && (fieldType.FullName == iDataProviderFullName || fieldType.IsSubclassOf(iDataProviderClass)))
+                        if (fieldType != null && (fieldType.FullName == iDataProviderFullName || iDataProviderClass.IsAssignableFrom(fieldType)))
                         {
                             iDataProviderAttributes.Add(string.Format("{0}.{1} attribute", type.FullName, field.Name));
                         }
@@ -67,10 +67,10 @@ namespace Vision.DA.Guidelines
 
                     foreach (PropertyInfo property in type.GetProperties(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly))
                     {
-                        // Properties are matched by short type name only, so any type named
-                        // IDataProvider matches. A property whose type cannot be loaded is not
+                        // Properties are matched by full type name or by assignability to
+                        // IDataProvider. A property whose type cannot be loaded is not
                         // caught.
-                        if (property.PropertyType.Name == iDataProviderClass.Name || property.PropertyType.IsSubclassOf(iDataProviderClass))
+                        if (property.PropertyType.FullName == iDataProviderFullName || iDataProviderClass.IsAssignableFrom(property.PropertyType))
                         {
                             iDataProviderAttributes.Add(string.Format("{0}.{1} property", type.FullName, property.Name));
                         }
