@@ -204,7 +204,7 @@ namespace Vision.DA
 				m_iCount = m_iLastCount++;
 
 				//Return the unique key
-				key = Math.Abs((int) m_iTime + m_iCount);
+				key = ((int) m_iTime + m_iCount) & Int32.MaxValue;
 				
 				return key;
 			}
