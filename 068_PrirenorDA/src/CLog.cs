@@ -103,6 +103,10 @@ namespace Prirenor.DA
             {
                throw;
             }
+            catch( DriveNotFoundException )
+            {
+               throw;
+            }
             catch( IOException )
             {
             }
@@ -110,6 +114,8 @@ namespace Prirenor.DA
          }
          while( null == oWriter ); // to avoid multi-thread collisions
 
+         try
+         {
          if( bAddThreadInfo )
          {
             // Writes the thread name, the managed thread id and the provider id, or "-" when there
@@ -126,8 +132,11 @@ namespace Prirenor.DA
             oWriter.Write( sLog );
             IncrementLineCounter();
          }
-
-         oWriter.Close();
+         }
+         finally
+         {
+            oWriter.Close();
+         }
       }
 
       public static void IncrementLineCounter()

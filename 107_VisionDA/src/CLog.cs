@@ -127,6 +127,10 @@ namespace Vision.DA
 				{
 					throw;
 				}
+				catch (DriveNotFoundException)
+				{
+					throw;
+				}
 				catch (IOException)
 				{
 				}
@@ -134,6 +138,8 @@ namespace Vision.DA
 			} 
 			while (oWriter == null);
 
+			try
+			{
 			// Is it necessary to add the thread information?
 			if (bAddThreadInfo) 
 			{
@@ -152,7 +158,11 @@ namespace Vision.DA
 				oWriter.Write(asLin);
 				IncrementLineCounter();
 			}
-			oWriter.Close();
+			}
+			finally
+			{
+				oWriter.Close();
+			}
 		}
 
 		public static void IncrementLineCounter() 
