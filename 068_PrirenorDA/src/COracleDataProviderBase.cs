@@ -1478,9 +1478,6 @@ namespace Prirenor.DA
                 if (m_alParams != null)
                     m_alParams.Clear();
 
-                Disconnect(oConnection);
-                oConnection = null;
-
                 CChrono.Stop(CChrono.prefixDB);
             }
         }
@@ -1564,9 +1561,6 @@ namespace Prirenor.DA
 
                 if (m_alParams != null)
                     m_alParams.Clear();
-
-                Disconnect(oConnection);
-                oConnection = null;
 
                 CChrono.Stop(CChrono.prefixDB);
             }
@@ -3907,7 +3901,7 @@ namespace Prirenor.DA
             }
             catch (Exception ex)
             {
-                if (m_bLogActive && oQueryLog != null)
+                if (m_bLogActive && oQueryLog != null && oCachedConnection != null)
                     CDALogUtil.LogBeginTransactionError(oCachedConnection.DbConnection.TransactionQueriesLog, oQueryLog, ex);
                 throw new ProviderException(ex.Message, ex);
             }
@@ -3951,7 +3945,7 @@ namespace Prirenor.DA
             }
             catch (Exception ex)
             {
-                if (m_bLogActive && oQueryLog != null)
+                if (m_bLogActive && oQueryLog != null && oCachedConnection != null)
                     CDALogUtil.LogStartReusedConnectionError(oCachedConnection.DbConnection.TransactionQueriesLog, oQueryLog, ex);
                 throw new ProviderException(ex.Message, ex);
             }
@@ -5000,8 +4994,7 @@ namespace Prirenor.DA
         /// <param name="oradbEx">Database exception</param>
         private static void ThrowException(OracleException oradbEx)
         {
-            // ErrorCode is tested before Number, so it takes precedence.
-            if (oradbEx.ErrorCode == 1) //PK violated !!!
+            if (oradbEx.Number == 1) //PK violated !!!
             {
                 throw new IntegrityConstraintException(oradbEx.Message, oradbEx);
             }

@@ -1026,9 +1026,6 @@ namespace Vision.DA
 					this.m_alParams.Clear();
 				}
 
-				this.Disconnect(oCn);
-				oCn = null;
-
 				//Decrement chrono counter
 				CChrono.Stop(CChrono.prefixDB);
 			}
@@ -3422,7 +3419,7 @@ namespace Vision.DA
 			}
 
 			//Unsubscribe from information messages
-			if (this.m_bEnabledMessageInfo)
+			if (this.m_bEnabledMessageInfo && oCn != null)
 				oCn.Connection.InfoMessage -= new OracleInfoMessageEventHandler(oCn_InfoMessage);
 
 			//If connection is not cached in any thread
@@ -3511,9 +3508,9 @@ namespace Vision.DA
 			}
 			catch (Exception e)
 			{
-				if (m_bLogActive && oQueryLog != null)
+				if (m_bLogActive && oQueryLog != null && oCachedConnection != null)
 				{
-					CDALogUtil.LogBeginTransactionError(oCachedConnection == null ? null : oCachedConnection.DbConnection.TransactionQueriesLog,
+					CDALogUtil.LogBeginTransactionError(oCachedConnection.DbConnection.TransactionQueriesLog,
 						oQueryLog, e);
 				}
 
@@ -3566,9 +3563,9 @@ namespace Vision.DA
 			}
 			catch (Exception e)
 			{
-				if (m_bLogActive && oQueryLog != null)
+				if (m_bLogActive && oQueryLog != null && oCachedConnection != null)
 				{
-					CDALogUtil.LogStartReusedConnectionError(oCachedConnection == null ? null : oCachedConnection.DbConnection.TransactionQueriesLog, oQueryLog, e);
+					CDALogUtil.LogStartReusedConnectionError(oCachedConnection.DbConnection.TransactionQueriesLog, oQueryLog, e);
 				}
 
 				throw new ProviderException(e.Message, e);
@@ -4677,8 +4674,8 @@ namespace Vision.DA
 
 		private static void ThrowException(OracleException oradbEx)
 		{
-			//"ORA-02291: integrity constraint ..."
-			if (oradbEx.ErrorCode == 1)
+			//"ORA-00001: unique constraint ..." or "ORA-02291: integrity constraint ..."
+			if (oradbEx.Number == 1 || oradbEx.Number == 2291)
 				throw new IntegrityConstraintException(oradbEx.Message, oradbEx);
 
 			switch (oradbEx.Number)
