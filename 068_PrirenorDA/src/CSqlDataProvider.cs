@@ -2873,7 +2873,7 @@ namespace Prirenor.DA
         /// <param name="oCn">Object with the sql connection data</param>
         private void Disconnect(CConnection<SqlConnection> oCn)
         {
-            if (m_bEnabledMessageInfo == true)
+            if (m_bEnabledMessageInfo == true && oCn != null)
             {
                 oCn.Connection.InfoMessage -= new SqlInfoMessageEventHandler(oCn_InfoMessage);
             }
@@ -2975,7 +2975,7 @@ namespace Prirenor.DA
             }
             catch (Exception ex)
             {
-                if (m_bLogActive && oQueryLog != null)
+                if (m_bLogActive && oQueryLog != null && _oCachedConnection != null)
                 {
                     CDALogUtil.LogBeginTransactionError(_oCachedConnection.DbConnection.TransactionQueriesLog, oQueryLog, ex);
                 }
@@ -3033,7 +3033,7 @@ namespace Prirenor.DA
             }
             catch (Exception ex)
             {
-                if (m_bLogActive && oQueryLog != null)
+                if (m_bLogActive && oQueryLog != null && _oCachedConnection != null)
                 {
                     CDALogUtil.LogStartReusedConnectionError(_oCachedConnection.DbConnection.TransactionQueriesLog, oQueryLog, ex);
                 }

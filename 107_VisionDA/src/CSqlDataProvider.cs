@@ -2277,7 +2277,7 @@ namespace Vision.DA
         /// </summary>
         private void Disconnect(CConnection<SqlConnection> oCn)
         {
-            if (this.m_bEnabledMessageInfo)
+            if (this.m_bEnabledMessageInfo && oCn != null)
                 oCn.Connection.InfoMessage -= new SqlInfoMessageEventHandler(oCn_InfoMessage);
 
             if (m_oCachedConnection == null)
@@ -2345,7 +2345,7 @@ namespace Vision.DA
             }
             catch (Exception ex)
             {
-                if (m_bLogActive && oQueryLog != null)
+                if (m_bLogActive && oQueryLog != null && oCachedConnection != null)
                     CDALogUtil.LogBeginTransactionError(oCachedConnection.DbConnection.TransactionQueriesLog, oQueryLog, ex);
 
                 throw new ProviderException(ex.Message, ex);
@@ -2396,7 +2396,7 @@ namespace Vision.DA
             }
             catch (Exception ex)
             {
-                if (m_bLogActive && oQueryLog != null)
+                if (m_bLogActive && oQueryLog != null && oCachedConnection != null)
                     CDALogUtil.LogStartReusedConnectionError(oCachedConnection.DbConnection.TransactionQueriesLog, oQueryLog, ex);
 
                 throw new ProviderException(ex.Message, ex);
