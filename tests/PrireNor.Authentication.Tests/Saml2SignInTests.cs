@@ -182,8 +182,7 @@ namespace PrireNor.Authentication.Tests
 
         // A single logout the IdP starts (HTTP-Redirect) ends the sessions it names and is answered,
         // signed, at the IdP's logout endpoint: Success when the request's signature verifies
-        // against the IdP's metadata key, RequestDenied when another key signed it. (The provider
-        // removes the named sessions before it looks at the signature; that is not asserted.)
+        // against the IdP's metadata key, RequestDenied when another key signed it.
         [Theory]
         [InlineData(false, "urn:oasis:names:tc:SAML:2.0:status:Success")]
         [InlineData(true, "urn:oasis:names:tc:SAML:2.0:status:RequestDenied")]

@@ -70,7 +70,7 @@ namespace PrireNor.WFES.Query.Tests
 
             var result = Builder().BuildQuery(Sql, new QueryMetadata { TreeNode = root }, parameters, null, new EntityQueryParameters());
 
-            Assert.Equal("SELECT T1.custName AS [t1_custname], T2.cityName AS [t2_cityname] FROM CUSTOMER T1 "
+            Assert.Equal("SELECT T2.cityName AS [t2_cityname], T1.custName AS [t1_custname] FROM CUSTOMER T1 "
                 + "LEFT OUTER JOIN CITY T2 ON T1.idCity = T2.idCity  WHERE T1.custName LIKE @param0 ESCAPE '\\' ORDER BY [t1_custname] DESC",
                 result.Query);
             Assert.Equal("@param0", result.Parameters[0].ParamName);

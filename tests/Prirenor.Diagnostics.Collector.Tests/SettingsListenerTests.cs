@@ -46,7 +46,7 @@ namespace Prirenor.Diagnostics.Collector.Tests
                 ServerListener listener = ListenerOf(new SettingsListener());
                 var handler = (RequestArriveHandler)typeof(ServerListener).GetField("RequestArrive", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(listener);
 
-                // The listener hands over its whole receive buffer, zeros after the request included.
+                // Zeros after the request, as in a whole receive buffer, are tolerated.
                 byte[] buffer = new byte[8192];
                 Encoding.UTF8.GetBytes(request).CopyTo(buffer, 0);
                 JObject response = JObject.Parse(Encoding.UTF8.GetString(handler(buffer)));
