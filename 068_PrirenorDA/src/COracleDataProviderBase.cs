@@ -4989,7 +4989,7 @@ namespace Prirenor.DA
 
         #region ErrorChecking
         /// <summary>
-        /// Throws the proper exception based on the ErrorCode or the Information category values.
+        /// Throws the proper exception based on the Number or the Information category values.
         /// </summary>
         /// <param name="oradbEx">Database exception</param>
         private static void ThrowException(OracleException oradbEx)

@@ -1963,27 +1963,8 @@ namespace PrireNor.Organization
 
         private CUser ExtractDomainAndUsernameAndFind(string username, CUser user)
         {
-            try
-            {
-                user = getUser(AuthenticationTools.ExtractDomain(username),
-                               AuthenticationTools.ExtractUsername(username));
-            }
-            catch (EmailDuplicateException ede)
-            {
-                // An ambiguous match must stop authentication instead of falling through. Other
-                // failures only mean "not found".
-                throw ede;
-            }
-            catch (UserNameDuplicateException unde)
-            {
-                throw unde;
-            }
-            catch (Exception)
-            {
-                //Continue;
-            }
-
-            return user;
+            return FindByDomainAndUserName(AuthenticationTools.ExtractDomain(username),
+                                           AuthenticationTools.ExtractUsername(username), user);
         }
 
         /// <summary>

@@ -30,8 +30,7 @@ namespace PrireNor.WFES.Query.Engine
         }
 
         /// <summary>
-        /// Static field that every constructor call replaces; the static GetProviderDAClass reads
-        /// it.
+        /// Static field that every constructor call replaces; RunQuery reads it.
         /// </summary>
         private static EntityManager.Implementation.Adapters.ICustomQueryDAFacade _customQueryDAFacade;
 
@@ -98,13 +97,6 @@ namespace PrireNor.WFES.Query.Engine
                     providerDAClass.AddParameter(searchQueryParam.ParamName, searchQueryParam.Type, searchQueryParam.MaxLength, true, searchQueryParam.Value);
                 }
             }
-        }
-        
-        private static IProviderVirtualDA2 GetProviderDAClass(EntityQueryParameters queryParameters)
-        {
-            var entity = CEntityManager.GetEntity(queryParameters.RootEntity);
-            var customQueryDAClass = _customQueryDAFacade.GetProviderClass(entity);
-            return new CustomQueryDAAdapter(customQueryDAClass);
         }
     }
 

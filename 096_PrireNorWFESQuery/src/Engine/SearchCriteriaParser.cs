@@ -94,7 +94,7 @@ namespace PrireNor.WFES.Query.Engine
             // Generate the expression
             IExpression current = null;
             // Walking backwards and wrapping keeps the values in input order: a, b, c give a OR (b
-            // OR c).
+            // OR c), or AND when excluding.
             for (var index = values.Count - 1; index >= 0; index--)
             {
                 var value = values[index];

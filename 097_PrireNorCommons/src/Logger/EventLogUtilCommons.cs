@@ -85,16 +85,9 @@ namespace PrireNor.Commons.Logger
         /// </summary>
         private static void WriteEventLogEntry(string source, string message, EventLogEntryType entryType)
         {
-            try
-            {
-                // The same fixed event id is used for every entry, so entries can only be told
-                // apart by source, type and text.
-                System.Diagnostics.EventLog.WriteEntry(source, message, entryType, DEFAULT_EVENTID);
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            // The same fixed event id is used for every entry, so entries can only be told
+            // apart by source, type and text.
+            System.Diagnostics.EventLog.WriteEntry(source, message, entryType, DEFAULT_EVENTID);
         }
 
         /// <summary>

@@ -85,7 +85,7 @@ namespace Prirenor.AutoTesting.UI.RecorderService
             var binding = ConfigureBinding(useSecureConnection);
             var webEndpoint = ConfigureEndpoint(binding);
 
-            ConfigureBehaviors(webEndpoint);
+            ConfigureBehaviors(webEndpoint, useSecureConnection);
             ConfigureMetadataEndpoint(useSecureConnection);
 
             SendMessage("Recorder Service Configurated !");
@@ -108,13 +108,12 @@ namespace Prirenor.AutoTesting.UI.RecorderService
             SendMessage(e.Message);
         }
 
-        private void ConfigureBehaviors(ServiceEndpoint webEndpoint)
+        private void ConfigureBehaviors(ServiceEndpoint webEndpoint, bool useSecureConnection)
         {
             webEndpoint.Behaviors.Add(new WebHttpBehavior { HelpEnabled = true });
             var serviceMetadataBehavior = _recorderHost.Description.Behaviors.Find<ServiceMetadataBehavior>();
             if (serviceMetadataBehavior == null)
             {
-                var useSecureConnection = Options.HostUrl.StartsWith("https://");
                 serviceMetadataBehavior = new ServiceMetadataBehavior {HttpGetEnabled = !useSecureConnection, HttpsGetEnabled = useSecureConnection};
                 _recorderHost.Description.Behaviors.Add(serviceMetadataBehavior);
             }

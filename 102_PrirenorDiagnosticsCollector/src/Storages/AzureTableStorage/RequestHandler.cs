@@ -6,7 +6,7 @@ namespace Prirenor.Diagnostics.Collector.Storages.AzureTableStorage
 	public class RequestHandler
 	{
 		private readonly string _url;
-		private static readonly HttpClient SharedClient = new HttpClient();
+		private static readonly HttpClient _sharedClient = new HttpClient();
 		private readonly HttpClient _client;
 		private readonly HttpRequestMessage _request;
 		private readonly Dictionary<string, string> _headers;
@@ -17,7 +17,7 @@ namespace Prirenor.Diagnostics.Collector.Storages.AzureTableStorage
         public RequestHandler(string url, HttpMethod method, Dictionary<string, string> headers = null)
         {
             _url = url;
-            _client = SharedClient;
+            _client = _sharedClient;
             _request = new HttpRequestMessage(method, _url);
             _headers = headers ?? new Dictionary<string, string>();
 

@@ -20,7 +20,7 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Util
     public class BatchHandler
     {
         private string batchUrl;
-        private static readonly HttpClient SharedClient = new HttpClient();
+        private static readonly HttpClient sharedClient = new HttpClient();
         private HttpClient client;
         private HttpRequestMessage batchRequest;
         private MultipartContent batchContent;
@@ -29,7 +29,7 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Util
 
         public BatchHandler(string batchUrl, Dictionary<string, string> headers = null)
         {
-            client = SharedClient;
+            client = sharedClient;
             this.batchUrl = batchUrl;
             this.headers = headers;
             this.contents = new Dictionary<string, MultipartContent>();

@@ -26,7 +26,7 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Util
     class RequestHandler
     {
         private string url;
-        private static readonly HttpClient SharedClient = new HttpClient();
+        private static readonly HttpClient sharedClient = new HttpClient();
         private HttpClient client;
         private HttpRequestMessage request;
         private Dictionary<string, string> headers;
@@ -34,7 +34,7 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Util
         public RequestHandler(string url, HttpMethod method, Dictionary<string, string> headers = null)
         {
             this.url = url;
-            client = SharedClient;
+            client = sharedClient;
             this.headers = headers;
             this.PrepareBuildRequest(method);
         }

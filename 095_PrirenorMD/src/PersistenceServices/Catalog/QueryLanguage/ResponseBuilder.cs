@@ -78,8 +78,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                 CatalogObject parentCatalogObject = catalogObjects.Find(o => o.Id == parentGuid);
 
                 // Only objects not yet in the parent's children are part of the result
-                if (((parentCatalogObject == null) ||
-                    IsNotInChildren(parentCatalogObject, catalogObject)) &&
+                if (IsNotInChildren(parentCatalogObject, catalogObject) &&
                     _queryHelper.EvalWhere(catalogObject, item, parentGuid, repository))
                 {
                     response.Add(catalogObject);

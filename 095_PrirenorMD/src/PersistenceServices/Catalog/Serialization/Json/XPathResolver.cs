@@ -119,6 +119,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Serialization.Json
 
                 contextToReplace.Replace(value);
             }
+
             if (scopedToReplace != null)
             {
                 Guid pointerId = new Guid(scopedToReplace.ToString());
