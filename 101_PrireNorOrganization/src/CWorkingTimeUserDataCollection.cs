@@ -71,9 +71,9 @@ namespace PrireNor.Organization
                     }
                 }
 
-                // If nothing is found or the weekday row does not cover the date, a working day
-                // with no intervals is returned. The result is never null.
-                if (workCalendar == null || (workCalendar != null && !diaEspecial && !UtilCommons.IsBetweenDates(workCalendar.FromDate, workCalendar.ToDate, dt)))
+                // If no row covers the date, a working day with no intervals is returned. The
+                // result is never null.
+                if (workCalendar == null)
                 {
                     workCalendar = new CWorkingTimeData(0, 0, true, dt, dt, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
                 }

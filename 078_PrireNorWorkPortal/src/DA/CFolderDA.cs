@@ -130,8 +130,7 @@ namespace PrireNor.WorkPortal.DA
                 dataProvider.AddParameter("@guidWorkflow", idParent.ToString());
 
                 //Queries the workflow.
-                var workflowResult = dataProvider.RunQueryScalar("SELECT idWorkflow FROM WORKFLOW WHERE guidWorkflow = @guidWorkflow");
-                int idWorkflow = (workflowResult == null || workflowResult == DBNull.Value) ? -1 : Convert.ToInt32(workflowResult);
+                int idWorkflow = UtilCommons.NullToInt(dataProvider.RunQueryScalar("SELECT idWorkflow FROM WORKFLOW WHERE guidWorkflow = @guidWorkflow"), -1);
                 // The workflow path only runs when the scalar converts to something other than -1.
                 // A null (no row) is read as -1, so a missing workflow skips
                 // this branch.

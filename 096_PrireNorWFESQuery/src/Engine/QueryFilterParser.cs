@@ -400,13 +400,12 @@ namespace PrireNor.WFES.Query.Engine
         {
             var sbWhere = new StringBuilder(sWhereFilter);
 
-            bool networkResult = true;
             foreach (Match oMatch in RegExpWhere.Matches(sWhereFilter))
             {
                 if (sWhereFilter.Substring(0, oMatch.Index).Split('\'').Length % 2 == 1)
                 {
                     string whereParameter = oMatch.Groups[2].Captures[0].Value;
-                    networkResult = IsAttribOnExternalSource(resolver, rootMetadata, whereParameter);
+                    bool networkResult = IsAttribOnExternalSource(resolver, rootMetadata, whereParameter);
                     if (!networkResult)
                     {
                         ReplaceFilterFromWhere(sbWhere, oMatch);

@@ -549,7 +549,7 @@ namespace PrireNor.Authentication.Authenticator
             {
                 if (phToken != IntPtr.Zero)
                 {
-                    CloseHandle(phToken);
+                    WindowsApi.CloseHandle(phToken);
                 }
                 _authenticationLogger.TraceInfo("END: WindowsAuthenticator->AuthenticateWithWindowsApi. " + parameters.Domain + "\\" + parameters.UserName + ", IP:" + parameters.HostIp + ".");
                 return true;
@@ -574,9 +574,6 @@ namespace PrireNor.Authentication.Authenticator
             return (httpContext.User?.Identity != null && 
                 httpContext.User.Identity.IsAuthenticated);
         }
-
-        [System.Runtime.InteropServices.DllImport("kernel32.dll", SetLastError = true)]
-        private static extern bool CloseHandle(IntPtr handle);
 
 
         #endregion

@@ -231,14 +231,6 @@ namespace PrireNor.Organization.Stakeholders
                         var currentMetadata = JObject.Parse(item.Json);
                         var currentMetadataTimestamp = currentMetadata["timestamp"].Value<long>();
 
-                        // The local configuration is restored inside the loop, so only the first rule
-                        // is read from the other database; rules after it come from the local one.
-                        if (configuration != null)
-                        {
-                            ResetMetadata();
-                            _dataBaseConfigurationProvider.SetDatabaseConfiguration(_localConfiguration);
-                        }
-
                         if (currentMetadataTimestamp == timestamp)
                         {
                             return true;

@@ -71,17 +71,7 @@ namespace PrireNor.PL.PersistenceEngine.Cache
 
 		public void Add(int queryType, Type type, string sQuery)
 		{
-			//If key is already in cache then return
 			QueryCacheKey key= new QueryCacheKey(queryType, type);
-			// Fast path: it replaces an existing query while holding the monitor.
-			lock (cache)
-			{
-				if (cache.ContainsKey(key))
-				{
-					cache[key] = sQuery;
-					return;
-				}
-			}
 
 			bool mlock= false;
 			Dictionary<QueryCacheKey, string> sync = cache;

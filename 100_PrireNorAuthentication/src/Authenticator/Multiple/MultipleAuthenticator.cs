@@ -837,28 +837,39 @@ namespace PrireNor.Authentication.Authenticator.Multiple
             {
                 return;
             }
-            var authOptions = new Dictionary<string, IAuthenticationOptions>();
-            var oauth2Options = new Dictionary<string, IOAuth2Options>();
-            var settings = MultipleSettings;
-            if(settings != null && settings.Authenticators != null)
+            CreateOptionsByDomain(MultipleSettings);
+        }
+
+        /// <summary>
+        /// Fills AuthenticationOptionsByDomain and OAuth2OptionsByDomain from the configured
+        /// authenticators.
+        /// </summary>
+        private void CreateOptionsByDomain(MultipleOptions options)
+        {
+            AuthenticationOptionsByDomain = new Dictionary<string, IAuthenticationOptions>();
+            OAuth2OptionsByDomain = new Dictionary<string, IOAuth2Options>();
+
+            if(options != null && options.Authenticators != null)
             {
-                foreach(var item in settings.Authenticators)
+                foreach(var item in options.Authenticators)
                 {
                     foreach(var domain in item.Domains)
                     {
-                        if(item.Options != null && !authOptions.ContainsKey(domain.Name.ToLower()))
+                        // The option maps follow the same first-wins rule as the authenticators.
+                        // They are filled even when no authenticator could be built for the
+                        // domain, so they can hold domains that Authenticators lacks.
+                        if(item.Options != null && !AuthenticationOptionsByDomain.ContainsKey(domain.Name.ToLower()))
                         {
-                            authOptions.Add(domain.Name.ToLower(), item.Options);
+                            AuthenticationOptionsByDomain.Add(domain.Name.ToLower(), item.Options);
                         }
-                        if(item.OAuth2Options != null && !oauth2Options.ContainsKey(domain.Name.ToLower()))
+
+                        if(item.OAuth2Options != null && !OAuth2OptionsByDomain.ContainsKey(domain.Name.ToLower()))
                         {
-                            oauth2Options.Add(domain.Name.ToLower(), item.OAuth2Options);
+                            OAuth2OptionsByDomain.Add(domain.Name.ToLower(), item.OAuth2Options);
                         }
                     }
                 }
             }
-            AuthenticationOptionsByDomain = authOptions;
-            OAuth2OptionsByDomain = oauth2Options;
         }
 
         public string GetNameIDFromSamlAssertionRequest(HttpContext httpContext)
@@ -890,8 +901,7 @@ namespace PrireNor.Authentication.Authenticator.Multiple
             // using ToLower.
             var authenticators = new Dictionary<string, IAuthenticator>();
 
-            AuthenticationOptionsByDomain = new Dictionary<string, IAuthenticationOptions>();
-            OAuth2OptionsByDomain = new Dictionary<string, IOAuth2Options>();
+            CreateOptionsByDomain(options);
 
             //Creates each authenticator selected
             if(options.Authenticators != null)
@@ -912,19 +922,6 @@ namespace PrireNor.Authentication.Authenticator.Multiple
                         if(authenticator != null && !authenticators.ContainsKey(domain.Name.ToLower()))
                         {
                             authenticators.Add(domain.Name.ToLower(), authenticator);
-                        }
-
-                        // The option maps follow the same first-wins rule. They are filled even
-                        // when no authenticator could be built for the domain, so they can hold
-                        // domains that Authenticators lacks.
-                        if(item.Options != null && !AuthenticationOptionsByDomain.ContainsKey(domain.Name.ToLower()))
-                        {
-                            AuthenticationOptionsByDomain.Add(domain.Name.ToLower(), item.Options);
-                        }
-
-                        if(item.OAuth2Options != null && !OAuth2OptionsByDomain.ContainsKey(domain.Name.ToLower()))
-                        {
-                            OAuth2OptionsByDomain.Add(domain.Name.ToLower(), item.OAuth2Options);
                         }
                     }
                 }

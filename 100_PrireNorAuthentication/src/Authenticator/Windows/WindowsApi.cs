@@ -41,6 +41,9 @@ namespace PrireNor.Authentication.Authenticator.Windows
         [DllImport("Kernel32.dll")]
         internal static extern int GetLastError();
 
+        [DllImport("kernel32.dll", SetLastError = true)]
+        internal static extern bool CloseHandle(IntPtr handle);
+
         /// <summary>
         /// Returns the status code directly rather than through GetLastError; zero means success.
         /// </summary>

@@ -7,7 +7,6 @@ namespace Prirenor.Diagnostics.Collector.Storages.AzureTableStorage
 	{
 		private readonly string _url;
 		private static readonly HttpClient _sharedClient = new HttpClient();
-		private readonly HttpClient _client;
 		private readonly HttpRequestMessage _request;
 		private readonly Dictionary<string, string> _headers;
 
@@ -17,7 +16,6 @@ namespace Prirenor.Diagnostics.Collector.Storages.AzureTableStorage
         public RequestHandler(string url, HttpMethod method, Dictionary<string, string> headers = null)
         {
             _url = url;
-            _client = _sharedClient;
             _request = new HttpRequestMessage(method, _url);
             _headers = headers ?? new Dictionary<string, string>();
 
@@ -51,7 +49,7 @@ namespace Prirenor.Diagnostics.Collector.Storages.AzureTableStorage
 		public RequestHandlerResponse Execute()
 		{
             // The request message is single-use, so Execute can run only once per instance.
-            var response = _client.SendAsync(_request).Result;
+            var response = _sharedClient.SendAsync(_request).Result;
 
             return new RequestHandlerResponse
             {

@@ -21,7 +21,6 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Util
     {
         private string batchUrl;
         private static readonly HttpClient sharedClient = new HttpClient();
-        private HttpClient client;
         private HttpRequestMessage batchRequest;
         private MultipartContent batchContent;
         private Dictionary<string, MultipartContent> contents;
@@ -29,7 +28,6 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Util
 
         public BatchHandler(string batchUrl, Dictionary<string, string> headers = null)
         {
-            client = sharedClient;
             this.batchUrl = batchUrl;
             this.headers = headers;
             this.contents = new Dictionary<string, MultipartContent>();
@@ -116,7 +114,7 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Util
         {
             FinishBuildRequest();
 
-            HttpResponseMessage responseMessage = await this.client.SendAsync(this.batchRequest);
+            HttpResponseMessage responseMessage = await sharedClient.SendAsync(this.batchRequest);
             // Assumes the response body is multipart. A non-multipart error body makes
             // ReadAsMultipartAsync throw, and the exception goes to the caller.
             var multiparContent = await responseMessage.Content.ReadAsMultipartAsync();

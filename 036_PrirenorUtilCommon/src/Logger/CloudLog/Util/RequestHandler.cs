@@ -27,14 +27,12 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Util
     {
         private string url;
         private static readonly HttpClient sharedClient = new HttpClient();
-        private HttpClient client;
         private HttpRequestMessage request;
         private Dictionary<string, string> headers;
 
         public RequestHandler(string url, HttpMethod method, Dictionary<string, string> headers = null)
         {
             this.url = url;
-            client = sharedClient;
             this.headers = headers;
             this.PrepareBuildRequest(method);
         }
@@ -77,7 +75,7 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Util
         /// </summary>
         public async Task<RequestHandlerResponse> Execute()
         {
-            HttpResponseMessage message = await this.client.SendAsync(this.request);
+            HttpResponseMessage message = await sharedClient.SendAsync(this.request);
 
             return new RequestHandlerResponse()
             {

@@ -348,10 +348,6 @@ namespace PrireNor.DataServices.Forms
         private void DeleteStoredQueryFormsFromDuplicatedFromGuid(Guid migratedFromGuid)
         {
 
-            // The user sharing rows must be removed first. Their subquery finds the stored query
-            // forms by the same LIKE pattern, and that would match nothing once the
-            // STOREDQUERYFORM rows are deleted.
-            DeleteStoredQueryFormsUser(migratedFromGuid);
             using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider())
             {
                 // Cubes and group and user sharing rows of every clone go before the clone rows.
@@ -372,19 +368,6 @@ namespace PrireNor.DataServices.Forms
                 dataProvider.ExecuteQuery(queryDelete);
             }
 
-        }
-
-        /// <summary>
-        /// Deletes the stored query forms user.
-        /// </summary>
-        /// <param name="migratedFromGuid">The migrated from GUID.</param>
-        private void DeleteStoredQueryFormsUser(Guid migratedFromGuid)
-        {
-            using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider())
-            {
-                 var queryDelete = string.Format("DELETE STOREDQUERYFORMUSER WHERE idstoredqueryform in( SELECT idstoredqueryform  from STOREDQUERYFORM  WHERE definitionQueryForm LIKE '%\"duplicatedFrom\":\"{0}\"%')", migratedFromGuid);
-                 dataProvider.ExecuteQuery(queryDelete);
-            }
         }
 
 

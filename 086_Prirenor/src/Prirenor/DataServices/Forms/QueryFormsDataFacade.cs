@@ -350,11 +350,7 @@ namespace Prirenor.DataServices.Forms
 		/// <param name="migratedFromGuid">The migrated from unique identifier.</param>
 		private void DeleteStoredQueryFormsFromDuplicatedFromGuid(Guid migratedFromGuid)
 		{
-			// User shares are deleted first because their subquery finds the stored query forms by
-			// the duplicatedFrom marker in the definition. Once those forms are deleted, that
-			// subquery would match nothing.
-			this.DeleteStoredQueryFormsUser(migratedFromGuid);
-
+			// Each clone's cubes and group and user shares go before the clone rows.
 			using (IDataProvider databaseProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider())
 			{
 				// The definition is matched as JSON text, so this depends on the exact form
@@ -368,19 +364,6 @@ namespace Prirenor.DataServices.Forms
 					this.DeleteStoredQueryFormDependences(Convert.ToInt32(row["idstoredqueryform"]));
 				}
 				string sqlSentece = string.Format("DELETE STOREDQUERYFORM WHERE definitionQueryForm LIKE '%\"duplicatedFrom\":\"{0}\"%'", migratedFromGuid);
-				databaseProvider.ExecuteQuery(sqlSentece);
-			}
-		}
-
-		/// <summary>
-		/// Deletes the stored query forms user.
-		/// </summary>
-		/// <param name="migratedFromGuid">The migrated from unique identifier.</param>
-		private void DeleteStoredQueryFormsUser(Guid migratedFromGuid)
-		{
-			using (IDataProvider databaseProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider())
-			{
-				string sqlSentece = string.Format("DELETE STOREDQUERYFORMUSER WHERE idstoredqueryform in( SELECT idstoredqueryform  from STOREDQUERYFORM  WHERE definitionQueryForm LIKE '%\"duplicatedFrom\":\"{0}\"%')", migratedFromGuid);
 				databaseProvider.ExecuteQuery(sqlSentece);
 			}
 		}

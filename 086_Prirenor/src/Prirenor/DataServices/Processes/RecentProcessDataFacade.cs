@@ -261,24 +261,15 @@ namespace Prirenor.DataServices.Processes
         }
 
         /// <summary>
-        /// create
+        /// Creates the user's header row if it is missing. A created-case row is added only when
+        /// idWFClass is in the authorized list and its access type is WebService. Calls that pass
+        /// idWFClass 0 with a list that lacks 0 therefore create only the header.
         /// </summary>
         /// <param name="idUser">user Identifier</param>
         /// <param name="idWFClass">idWFClass Indetifier</param>
         /// <param name="AuthorizedWFClass">AuthorizedWFClass list</param>
         /// <param name="defaultWeight">defaultWeight weight</param>
         private void InitializeCreatedCase(int idUser, int idWFClass, ArrayList AuthorizedWFClass, int defaultWeight)
-        {
-            this.InitializeCreatedCase(idUser, idWFClass, AuthorizedWFClass, defaultWeight, false);
-        }
-
-        /// <summary>
-        /// Creates the user's header row if it is missing. A created-case row is added only when
-        /// idWFClass is in the authorized list and its access type is WebService. Calls that pass
-        /// idWFClass 0 with a list that lacks 0 therefore create only the header. The forceCreate
-        /// argument is not read in this body.
-        /// </summary>
-        private void InitializeCreatedCase(int idUser, int idWFClass, ArrayList AuthorizedWFClass, int defaultWeight, bool forceCreate)
         {
             List<UserStatisticsCase> result = this._persistenceManager.Query<UserStatisticsCase>(String.Format("idUser = {0}", idUser));
             int idUSCase = 0;

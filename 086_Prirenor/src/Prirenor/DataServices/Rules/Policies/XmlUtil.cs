@@ -26,23 +26,15 @@ namespace PrireNor.DataServices.Rules.Policies
         }
 
         /// <summary>
-        /// Any failure to load a condition is rethrown, so no condition is dropped silently.
+        /// Any failure to load a condition reaches the caller, so no condition is dropped silently.
         /// </summary>
         public static ArrayList loadConditions(XmlNode conditionsNode)
         {
             ArrayList conditions = new ArrayList();
             foreach (XmlNode conditionNode in conditionsNode.ChildNodes)
             {
-                try
-                {
-                    IConditionVO conditionVO = loadCondition(conditionNode);
-                    conditions.Add(conditionVO);
-                }
-                catch (BusinessPolicyCantLoadException bpce)
-                {
-                    // Rethrowing with throw bpce resets the exception's stack trace.
-                    throw bpce;
-                }
+                IConditionVO conditionVO = loadCondition(conditionNode);
+                conditions.Add(conditionVO);
             }
 
             return conditions;
