@@ -65,10 +65,10 @@ namespace Prirenor.Expression.Util
             this.AddMassiveOperatorToken(new OperatorToken(new Token("between"), 30, 23));
 
             this.AddOperatorToken(new OperatorToken(new Token("&&"), 40, 5));
-            // "and" and "or" share the precedence and creation code of "&&" and "||".
+            // "and" and "or" take the precedence and creation code of "&&" and "||".
             this.AddMassiveOperatorToken(new OperatorToken(new Token("and"), 40, 5));
-            this.AddOperatorToken(new OperatorToken(new Token("||"), 40, 6));
-            this.AddMassiveOperatorToken(new OperatorToken(new Token("or"), 40, 6));
+            this.AddOperatorToken(new OperatorToken(new Token("||"), 50, 6));
+            this.AddMassiveOperatorToken(new OperatorToken(new Token("or"), 50, 6));
         }
 
         public static OperatorTokenHashTable Instance

@@ -41,8 +41,8 @@ namespace Vision.Expression.Util
             this.AddMassiveOperatorToken(new OperatorToken(new Token("in"), 30, 16));
             this.AddOperatorToken(new OperatorToken(new Token("&&"), 40, 5));
             this.AddMassiveOperatorToken(new OperatorToken(new Token("and"), 40, 5));
-            this.AddOperatorToken(new OperatorToken(new Token("||"), 40, 6));
-            this.AddMassiveOperatorToken(new OperatorToken(new Token("or"), 40, 6));
+            this.AddOperatorToken(new OperatorToken(new Token("||"), 50, 6));
+            this.AddMassiveOperatorToken(new OperatorToken(new Token("or"), 50, 6));
         }
 
         public static OperatorTokenHashTable Instance

@@ -57,8 +57,8 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Util
 			AddOperatorToken(new OperatorToken(new Token("&&"), 40, (int)OperatorCreationCode.AND));
 			AddMassiveOperatorToken(new OperatorToken(new Token("and"), 40, (int)OperatorCreationCode.AND));
 
-			AddOperatorToken(new OperatorToken(new Token("||"), 40, (int)OperatorCreationCode.OR));
-			AddMassiveOperatorToken(new OperatorToken(new Token("or"), 40, (int)OperatorCreationCode.OR));
+			AddOperatorToken(new OperatorToken(new Token("||"), 50, (int)OperatorCreationCode.OR));
+			AddMassiveOperatorToken(new OperatorToken(new Token("or"), 50, (int)OperatorCreationCode.OR));
 		}
 		public static OperatorTokenHashTable Instance => instance;
 		/// <summary>
