@@ -272,12 +272,12 @@ namespace Vision.Forms.Wizard
         /// </summary>
         private void ShowHidePanel()
         {
-            if (this.ctrlWizard.PanelMoreInfo.Text == "Add to this panel 'More Info' for the page")
-            {
-                this.ctrlWizard.PanelMoreInfo.Text = string.Empty;
-            }
             if (this.ctrlWizard != null && this.ctrlWizard.PanelMoreInfo != null)
             {
+                if (this.ctrlWizard.PanelMoreInfo.Text == "Add to this panel 'More Info' for the page")
+                {
+                    this.ctrlWizard.PanelMoreInfo.Text = string.Empty;
+                }
                 this.MoreInfo.Visible = this.ctrlWizard.PanelMoreInfo.Controls.Count > 0 || this.ctrlWizard.PanelMoreInfo.Text != string.Empty;
             }
         }
