@@ -528,6 +528,8 @@ namespace Vision.Forms.Wizard.View
                         DialogResult dr = MessageBoxVision.Show(this, FinalMessage, "Final", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                         if (dr == DialogResult.Yes)
                             this.ExecuteFinish();
+                        else
+                            isFinished = false;
                     }
                     else
                     {
@@ -627,7 +629,7 @@ namespace Vision.Forms.Wizard.View
                         _currentStepPage.OnCancel();
                     //Ejecuta el cancel del controlador de la pagina
                     _controller.OnCancel();
-                    this.FindForm().DialogResult = DialogResult.OK;
+                    this.FindForm().DialogResult = DialogResult.Cancel;
                     this.FindForm().Close();
                 }
             }
