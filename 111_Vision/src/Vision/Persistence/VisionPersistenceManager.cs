@@ -277,7 +277,8 @@ namespace Vision.Persistence
 			{
 				// Runs even when creating the provider failed, in which case the provider is still
 				// null.
-				databaseProvider.Dispose();
+				if (databaseProvider != null)
+					databaseProvider.Dispose();
 			}
 		}
 
@@ -358,7 +359,8 @@ namespace Vision.Persistence
 			}
 			finally
 			{
-				databaseProvider.Dispose();
+				if (databaseProvider != null)
+					databaseProvider.Dispose();
 			}
 		}
 		#endregion
@@ -580,7 +582,8 @@ namespace Vision.Persistence
 			}
 			finally
 			{
-				databaseProvider.Dispose();
+				if (databaseProvider != null)
+					databaseProvider.Dispose();
 			}
 		}
 		#endregion
@@ -666,7 +669,8 @@ namespace Vision.Persistence
 			}
 			finally
 			{
-				databaseProvider.Dispose();
+				if (databaseProvider != null)
+					databaseProvider.Dispose();
 			}
 		}
 		#endregion
@@ -720,7 +724,8 @@ namespace Vision.Persistence
 			}
 			finally
 			{
-				databaseProvider.Dispose();
+				if (databaseProvider != null)
+					databaseProvider.Dispose();
 			}
 		}
 
@@ -735,7 +740,8 @@ namespace Vision.Persistence
 			}
 			finally
 			{
-				databaseProvider.Dispose();
+				if (databaseProvider != null)
+					databaseProvider.Dispose();
 			}
 		}
 
@@ -750,7 +756,8 @@ namespace Vision.Persistence
 			}
 			finally
 			{
-				databaseProvider.Dispose();
+				if (databaseProvider != null)
+					databaseProvider.Dispose();
 			}
 		}
 		#endregion
@@ -892,7 +899,8 @@ namespace Vision.Persistence
 			}
 			finally
 			{
-				databasePovider.Dispose();
+				if (databasePovider != null)
+					databasePovider.Dispose();
 			}
 		}
 
@@ -931,7 +939,8 @@ namespace Vision.Persistence
 			}
 			finally
 			{
-				databaseProvider.Dispose();
+				if (databaseProvider != null)
+					databaseProvider.Dispose();
 			}
 		}
 
@@ -1003,7 +1012,8 @@ namespace Vision.Persistence
 			}
 			finally
 			{
-				databaseProvider.Dispose();
+				if (databaseProvider != null)
+					databaseProvider.Dispose();
 			}
 		}
 
@@ -1046,7 +1056,8 @@ namespace Vision.Persistence
 			}
 			finally
 			{
-				databaseProvider.Dispose();
+				if (databaseProvider != null)
+					databaseProvider.Dispose();
 			}
 
 		}
