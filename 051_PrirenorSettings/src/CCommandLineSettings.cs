@@ -95,10 +95,10 @@ namespace Prirenor.Settings
                 // Starts at 1 because element 0 is the program path.
                 for (int i = 1; i < sArgs.Length; i++)  
                 {
-                    string[] sSettings = sArgs[i].Split(':');
+                    string[] sSettings = sArgs[i].Split(new char[] { ':' }, 2);
 
-                    // Only name:value pairs are kept. An argument with no colon or with more than
-                    // one is dropped, so a value cannot itself contain a colon.
+                    // Only name:value pairs are kept. An argument with no colon is dropped; the
+                    // split stops at the first colon, so a value can itself contain one.
                     if (sSettings.Length == 2)
                     {
                         if (sSettings[0].IndexOf("/") >= 0)

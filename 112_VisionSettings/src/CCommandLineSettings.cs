@@ -85,8 +85,8 @@ namespace Vision.Settings
                 {
                     // Expected form is /name:value, e.g. "/Project:Demo" gives key "Project" and
                     // value "Demo". An argument with a second colon, such as
-                    // "/WorkingPath:C:\Work", splits into three parts and is skipped.
-                    string[] sArg = sArgs[i].Split(new char[] { ':' });
+                    // "/WorkingPath:C:\Work", splits only at the first colon.
+                    string[] sArg = sArgs[i].Split(new char[] { ':' }, 2);
                     if (sArg.Length == 2 && sArg[0].IndexOf("/") >= 0)
                     {
                         // The first character is dropped whatever it is, while the check above
