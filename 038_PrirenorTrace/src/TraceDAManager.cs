@@ -208,7 +208,7 @@ namespace Prirenor.Trace
         {
 
             bool bValidate = true;
-            if (DbConfig.TraceSettings.Count != DefaultConfig.TraceSettings.Count)
+            if (DbConfig.TraceSettings.Count < DefaultConfig.TraceSettings.Count)
                 bValidate = false;
             else
             {

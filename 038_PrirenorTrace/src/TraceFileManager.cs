@@ -96,8 +96,8 @@ namespace Prirenor.Trace
             if ((sPath.Length != 0) && File.Exists(sPath))
             {
                 oTrace = BuildInstance(sPath);
-                // When validating, a mismatch of names or order against the registered traces
-                // overwrites the file with defaults, dropping stored levels.
+                // When validating, a missing registered trace or another order overwrites the file
+                // with defaults, dropping stored levels.
                 if (validate && !ValidateTraceConfiguration(oTrace.Settings, TraceConfiguration.GetDefaultConfiguration()))
                     oTrace = ModifyTrace(oTrace.Id, new TraceVO(oTrace.Id, TraceConfiguration.GetDefaultConfiguration()));
             }
@@ -158,17 +158,17 @@ namespace Prirenor.Trace
 
         /// <summary>
         /// Unlike the database store, names are compared by position, so the same names in another
-        /// order count as invalid.
+        /// order count as invalid. Names added after the registered ones are kept.
         /// </summary>
         private bool ValidateTraceConfiguration(TraceConfiguration DbConfig, TraceConfiguration DefaultConfig)
         {
             bool bValidate = true;
 
-            if (DbConfig.TraceSettings.Count != DefaultConfig.TraceSettings.Count)
+            if (DbConfig.TraceSettings.Count < DefaultConfig.TraceSettings.Count)
                 bValidate = false;
             else
             {
-                for (int i = 0; i < DbConfig.TraceSettings.Count; i++)
+                for (int i = 0; i < DefaultConfig.TraceSettings.Count; i++)
                 {
                     if (DbConfig.TraceSettings[i].TraceName != DefaultConfig.TraceSettings[i].TraceName)
                     {

@@ -66,8 +66,8 @@ namespace Vision.Trace
             DataTable traceRow = this.m_oTraceDA.GetTrace();
             if (traceRow.Rows.Count > 0) {
                 upInstance = BuildInstance(traceRow.Rows[0]);
-                // A stored set whose module names differ from the registered ones is overwritten
-                // with the defaults, so every level is reset to Off.
+                // A stored set that lacks a registered module name is overwritten with the
+                // defaults, so every level is reset to Off.
                 if (!ValidateTraceConfiguration(upInstance.Settings, TraceConfiguration.GetDefaultConfiguration())) {
                     upInstance = ModifyTrace(upInstance.Id, new TraceVO(upInstance.Id, TraceConfiguration.GetDefaultConfiguration()));
                 }
@@ -117,8 +117,8 @@ namespace Vision.Trace
             TraceSettingsObject upTraceRow = upoTrace.Settings.Find(sName);
 
             if (upTraceRow == null) {
-                // An unknown module is added at level Info and saved; the next GetTrace then
-                // resets everything to the defaults, because the count no longer matches.
+                // An unknown module is added at level Info and saved; the next GetTrace keeps it,
+                // because only the default names have to be present.
                 upTraceRow = new TraceSettingsObject(sName, System.Diagnostics.TraceLevel.Info);
                 bMustSavePositions = true;
 
@@ -143,7 +143,7 @@ namespace Vision.Trace
             bool bExists = true;
 
             // Validate the total of tracings
-            if (DbConfig.TraceSettings.Count != DefaultConfig.TraceSettings.Count) {
+            if (DbConfig.TraceSettings.Count < DefaultConfig.TraceSettings.Count) {
                 bExists = false;
             } else {
                 // Validate the default tracings in Configuration TraceVO

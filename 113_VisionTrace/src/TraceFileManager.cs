@@ -65,8 +65,8 @@ namespace Vision.Trace
             TraceVO upInstance = null;
             string sPath = GetXMLTraceFilePath();
 
-            // A file whose module names differ from the registered modules, in count or in order,
-            // is rewritten with the defaults, so every level is reset to Off.
+            // A file that lacks a registered module, or holds them in another order, is rewritten
+            // with the defaults, so every level is reset to Off.
             if (sPath != string.Empty && File.Exists(sPath)) {
                 upInstance = BuildInstance(sPath);
                 if (!ValidateTraceConfiguration(upInstance.Settings, TraceConfiguration.GetDefaultConfiguration())) {
@@ -101,8 +101,8 @@ namespace Vision.Trace
             TraceSettingsObject upTraceRow = upoTrace.Settings.Find(sName);
 
             if (upTraceRow == null) {
-                // A module that is not registered is added at level Info and saved at once; the
-                // next GetTrace will find the count changed and reset the file to the defaults.
+                // A module that is not registered is added at level Info and saved at once, after
+                // the registered ones, where the next GetTrace keeps it.
                 upTraceRow = new TraceSettingsObject(sName, System.Diagnostics.TraceLevel.Info);
                 bMustSavePositions = true;
                 upoTrace.Settings.TraceSettings.Add(upTraceRow);
@@ -117,14 +117,15 @@ namespace Vision.Trace
 
         /// <summary>
         /// The comparison is by position: the same names in a different order count as a mismatch.
+        /// Names added after the registered ones are kept.
         /// </summary>
         private bool ValidateTraceConfiguration(TraceConfiguration DbConfig, TraceConfiguration DefaultConfig)
         {
             bool bExists = true;
-            if (DbConfig.TraceSettings.Count != DefaultConfig.TraceSettings.Count) {
+            if (DbConfig.TraceSettings.Count < DefaultConfig.TraceSettings.Count) {
                 bExists = false;
             } else {
-                for (int i = 0; i < DbConfig.TraceSettings.Count; i++) {
+                for (int i = 0; i < DefaultConfig.TraceSettings.Count; i++) {
                     if (DbConfig.TraceSettings[i].TraceName != DefaultConfig.TraceSettings[i].TraceName) {
                         bExists = false;
                         break;
