@@ -33,6 +33,7 @@ namespace Vision.Trace
         /// This lock guards only the lazy creation of listeners.
         /// </summary>
         internal static readonly object critSec = new object();
+        private static readonly object tracesLock = new object();
         private static ePrireNorApplication m_eApplicationContext = ePrireNorApplication.Unknown;
         /// <summary>
         /// Static field initialisers run in textual order, so this list is built before any
@@ -205,25 +206,29 @@ namespace Vision.Trace
 
             // Tracers are cached per key, so repeated calls return the same instance until the
             // cache is cleared.
-            for (int i = 0; i < Traces.Count; i++)
+            Tracer oTrace;
+            lock (tracesLock)
             {
-                if (Traces[i].m_eTraceType == eTraceType)
+                for (int i = 0; i < Traces.Count; i++)
                 {
-                    return Traces[i];
+                    if (Traces[i].m_eTraceType == eTraceType)
+                    {
+                        return Traces[i];
+                    }
                 }
+
+                // The level comes from the trace source for this key at creation time. Later
+                // configuration changes apply only after the cache is cleared.
+                TraceSwitch oSwitch = null;
+                TraceSettingsObject oSettings = m_oTraceSourceManager.GetTraceRowType(eTraceType);
+                oSwitch = new TraceSwitch(eTraceType.ToString(), eTraceType.ToString());
+                oSwitch.Level = oSettings.Level;
+
+                // The parent is looked up only among tracers already cached, so it is null if the
+                // parent has not been requested yet.
+                oTrace = new Tracer(eTraceType, GetParentTrace(eTraceType), oSwitch);
+                Traces.Add(oTrace);
             }
-
-            // The level comes from the trace source for this key at creation time. Later
-            // configuration changes apply only after the cache is cleared.
-            TraceSwitch oSwitch = null;
-            TraceSettingsObject oSettings = m_oTraceSourceManager.GetTraceRowType(eTraceType);
-            oSwitch = new TraceSwitch(eTraceType.ToString(), eTraceType.ToString());
-            oSwitch.Level = oSettings.Level;
-
-            // The parent is looked up only among tracers already cached, so it is null if the
-            // parent has not been requested yet.
-            Tracer oTrace = new Tracer(eTraceType, GetParentTrace(eTraceType), oSwitch);
-            Traces.Add(oTrace);
             // Setting the manager updates shared InternalTrace state. The tracer is already in the
             // cache at this point.
             oTrace.Manager = this;
@@ -232,21 +237,24 @@ namespace Vision.Trace
 
         private void RemoveTraceInternal(Tracer oTrace)
         {
-            if (Traces.Contains(oTrace))
+            lock (tracesLock)
             {
                 Traces.Remove(oTrace);
             }
         }
 
         /// <summary>
-        /// Timer callbacks run on a pool thread, so clearing can overlap with GetTraceInternal
-        /// iterating the same list.
+        /// Timer callbacks run on a pool thread, so clearing takes the same lock as GetTraceInternal
+        /// iterating the list.
         /// </summary>
         private static void TraceTimer_OnTimedEvent(object source, ElapsedEventArgs e)
         {
             // Unlike CleanTraces, this clears the cache without disposing the tracers, so the
             // session is left running.
-            Instance.Traces.Clear();
+            lock (tracesLock)
+            {
+                Instance.Traces.Clear();
+            }
         }
 
         private static ITraceSourceManager GetTraceSourceManager()
@@ -407,16 +415,19 @@ namespace Vision.Trace
 
         public static void CleanTraces()
         {
-            if (Instance.m_aoTraces != null)
+            lock (tracesLock)
             {
-                foreach (Tracer oTrace in Instance.m_aoTraces)
+                if (Instance.m_aoTraces != null)
                 {
-                    oTrace.Dispose();
+                    foreach (Tracer oTrace in Instance.m_aoTraces)
+                    {
+                        oTrace.Dispose();
+                    }
                 }
+                // The list is set to null instead of cleared, so the Traces getter builds a new one on
+                // next use.
+                Instance.m_aoTraces = null;
             }
-            // The list is set to null instead of cleared, so the Traces getter builds a new one on
-            // next use.
-            Instance.m_aoTraces = null;
         }
 
         /// <summary>
