@@ -31,8 +31,8 @@ namespace Prirenor.Expression.Tokens
         }
 
         /// <summary>
-        /// A null expression throws here. The position state belongs to the instance, so a second
-        /// call to GetEnumerator continues from where the first stopped.
+        /// A null expression throws here. The position state belongs to the instance, and each
+        /// call to GetEnumerator starts it again from the first character.
         /// </summary>
         public SimpleCommaTokenizer(String sExpression) 
         {
@@ -58,6 +58,7 @@ namespace Prirenor.Expression.Tokens
             bool bEnquoted = false;
 
             List<char> buffer = new List<char>();
+            iIndex = 0;
             while (iIndex < this.iLength)
             {
                 char currentChar = expChars[iIndex];

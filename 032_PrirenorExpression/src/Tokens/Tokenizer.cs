@@ -84,8 +84,8 @@ namespace Prirenor.Expression.Tokens
 		/// <returns> a IEnumerator object </returns>
 		public IEnumerator<Token> GetEnumerator()
 		{
-			// Tokens are yielded lazily and progress is kept in iIndex, so a second enumeration
-			// resumes where the first stopped instead of restarting.
+			// Tokens are yielded lazily and progress is kept in iIndex, which each enumeration
+			// starts again from the first character.
 			bool bChanged = false;
 			bool bEnquoted = false;
 			bool bSingleQuoted = false;
@@ -93,7 +93,8 @@ namespace Prirenor.Expression.Tokens
 			
 			List<char> buffer = new List<char>();
 			
-			for (; iIndex < iLength; iIndex++)
+			isOperator = false;
+			for (iIndex = 0; iIndex < iLength; iIndex++)
 			{
 				char currentChar = this.expChars[this.iIndex];
 				char previousChar = (this.iIndex > 0) ? this.expChars[this.iIndex - 1] : '\x0000';

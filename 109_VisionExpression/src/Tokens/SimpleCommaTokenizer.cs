@@ -37,14 +37,15 @@ namespace Vision.Expression.Tokens
         }
 
         /// <summary>
-        /// Iteration reads and advances the shared index, so a tokenizer yields its tokens only
-        /// once; a second call to GetEnumerator starts where the first stopped.
+        /// Iteration reads and advances the shared index, which each call to GetEnumerator starts
+        /// again from the first character.
         /// </summary>
         public IEnumerator<Token> GetEnumerator()
         {
             bool isComma = false;
             bool isInQuote = false;
             List<char> charBufferList = new List<char>();
+            iIndex = 0;
             while (iIndex < iLength)
             {
                 char cCurrentToken = expChars[iIndex];

@@ -52,6 +52,8 @@ namespace Vision.Expression.Tokens
             bool isInDoubleQuote = false;
 
             List<char> charBufferList = new List<char>();
+            iIndex = 0;
+            isOperator = false;
             while (iIndex < iLength)
             {
                 char cCurrentToken = expChars[iIndex];

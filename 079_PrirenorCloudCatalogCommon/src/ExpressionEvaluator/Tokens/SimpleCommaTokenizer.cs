@@ -31,14 +31,15 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Tokens
 		}
         #region IEnumerator implementation
 		/// <summary>
-		/// Iterator over the whole input. It advances the shared iIndex, so a second enumeration on
-		/// the same instance yields nothing.
+		/// Iterator over the whole input. It advances the shared iIndex, which each enumeration
+		/// starts again from the first character.
 		/// </summary>
 		public IEnumerator<Token> GetEnumerator () 
 		{
 			bool bChanged = false;
 			bool bEnquoted = false;
 			List<char> buffer = new List<char>();
+			iIndex = 0;
 			while (iIndex < iLength) 
 			{
 				char currentChar = expChars[iIndex];

@@ -33,8 +33,8 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Tokens
         /// </summary>
         private bool isOperator = false;
         /// <summary>
-        /// Scan position is stored on the instance, so a second GetEnumerator call continues from
-        /// where the first stopped and does not rescan.
+        /// Scan position is stored on the instance; each GetEnumerator call starts it again from
+        /// the first character.
         /// </summary>
         private int iIndex = 0;
         private int iLength = 0;
@@ -118,6 +118,8 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Tokens
             // Accumulates the token being built, including the character that triggered the
             // boundary.
             List<char> buffer = new List<char>();
+            this.iIndex = 0;
+            this.isOperator = false;
             while(this.iIndex < iLength)
             {
 
