@@ -152,7 +152,9 @@ namespace Prirenor.Settings
             XmlNode appSettings = doc.CreateNode(XmlNodeType.Element, "appSettings", "");
             doc.AppendChild(appSettings);
 
-            //Create Settings Document
+            //Create Settings Document; with no settings source, appSettings stays empty
+            if (Settings == null)
+                return doc;
             foreach (string key in Settings.AllKeys)
             {
                 //Create Node   

@@ -155,7 +155,9 @@ namespace Vision.Settings
             configurationNode.AppendChild(appSetting);
 
             // Values are written as the settings indexer returns them, so values decrypted at load
-            // are written in plain form.
+            // are written in plain form. With no settings source, appSettings stays empty.
+            if (CSettingsFactory.Settings == null)
+                return xmlConfigFile;
             foreach (string sCurrentProp in CSettingsFactory.Settings.AllKeys)
             {
                 XmlNode appAdd = xmlConfigFile.CreateNode(XmlNodeType.Element, "add", "");
