@@ -153,9 +153,10 @@ namespace Prirenor.Settings
             doc.AppendChild(appSettings);
 
             //Create Settings Document; with no settings source, appSettings stays empty
-            if (Settings == null)
+            var settings = Settings;
+            if (settings == null)
                 return doc;
-            foreach (string key in Settings.AllKeys)
+            foreach (string key in settings.AllKeys)
             {
                 //Create Node   
                 XmlNode node = doc.CreateNode(XmlNodeType.Element, "add", "");
@@ -163,7 +164,7 @@ namespace Prirenor.Settings
                 XmlAttribute attName = doc.CreateAttribute(@"key");
                 attName.Value = key;
                 XmlAttribute attValue = doc.CreateAttribute(@"value");
-                attValue.Value = Settings[key];
+                attValue.Value = settings[key];
                 //Append Attribute to element.
                 if (node.Attributes != null)
                 {

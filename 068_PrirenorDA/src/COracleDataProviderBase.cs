@@ -4994,12 +4994,10 @@ namespace Prirenor.DA
         /// <param name="oradbEx">Database exception</param>
         private static void ThrowException(OracleException oradbEx)
         {
-            if (oradbEx.Number == 1) //PK violated !!!
-            {
-                throw new IntegrityConstraintException(oradbEx.Message, oradbEx);
-            }
             switch (oradbEx.Number)
             {
+                case 1: //PK violated !!!
+                    throw new IntegrityConstraintException(oradbEx.Message, oradbEx);
                 case -1011: // No OLE DB Provider found
                     throw new ClientNotInstalledException(oradbEx.Message, oradbEx);
                 case 1017: // Invalid username/password; logon denied

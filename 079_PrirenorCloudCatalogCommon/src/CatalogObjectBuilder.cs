@@ -128,12 +128,12 @@ namespace Prirenor.Cloud.Catalog.Common
             // "objContentResolved".
             var contentColumn = this.options.Environment == Environment.LOCAL ? LOCAL_CONTENT_COLUMN : SERVER_RESOLVED_CONTENT_COLUMN;
 
-            bool existsContentColumn = this.ExistsColumn(r, contentColumn);
-            string content = existsContentColumn ? this.GetContentFromDataRow(r, contentColumn) : null;
-            // Expanded content is only read on the server.
-            string expandedContent = this.options.Environment == Environment.SERVER && this.ExistsColumn(r, SERVER_EXPANDED_CONTENT_COLUMN) ? this.GetContentFromDataRow(r, SERVER_EXPANDED_CONTENT_COLUMN) : null;
             // Server rows must contain the contentFormat column. Local rows never read it.
             var format = this.options.Environment != Environment.SERVER ? (ContentPersistenceFormat?)null : (ContentPersistenceFormat)Convert.ToInt32(r[CONTENT_FORMAT_COLUMN]);
+            bool existsContentColumn = this.ExistsColumn(r, contentColumn);
+            string content = existsContentColumn ? this.GetContentFromDataRow(r, contentColumn, format) : null;
+            // Expanded content is only read on the server.
+            string expandedContent = this.options.Environment == Environment.SERVER && this.ExistsColumn(r, SERVER_EXPANDED_CONTENT_COLUMN) ? this.GetContentFromDataRow(r, SERVER_EXPANDED_CONTENT_COLUMN, format) : null;
 
             var tags = new List<CatalogObject.Tag>();
 
@@ -1066,11 +1066,11 @@ namespace Prirenor.Cloud.Catalog.Common
         }
 
         /// <summary>
-        /// On the server, decoding uses the row's contentFormat value, so rows stored under other
-        /// settings, or left uncompressed because they were under Threshold, are read in the
-        /// format they were stored in.
+        /// On the server, decoding uses the row's contentFormat value, read once by the caller and
+        /// passed in as rowFormat, so rows stored under other settings, or left uncompressed
+        /// because they were under Threshold, are read in the format they were stored in.
         /// </summary>
-        private string GetContentFromDataRow(DataRow r, string column)
+        private string GetContentFromDataRow(DataRow r, string column, ContentPersistenceFormat? rowFormat)
         {
             if (!this.ExistsColumn(r, column))
             {
@@ -1082,7 +1082,7 @@ namespace Prirenor.Cloud.Catalog.Common
                 return r.Field<string>(column);
             }
 
-            var format = (ContentPersistenceFormat)Convert.ToInt32(r[CONTENT_FORMAT_COLUMN]);
+            var format = rowFormat.Value;
             
             if (r[column] == DBNull.Value)
             {

@@ -254,13 +254,18 @@ namespace Prirenor.Catalog.XPath
         /// </summary>
         public static PrireNorObject GetExistingInstance(Guid identifier)
         {
-            PrireNorObject instance = new PrireNorObject(CatalogManager.GetObject(identifier));
-            instance.created = true;
-            return instance;
+            return FromStoredEntry(CatalogManager.GetObject(identifier));
         }
         public static PrireNorObject CreateNewInstance(PrireNorObject newObject)
         {
-            PrireNorObject instance = new PrireNorObject(CatalogManager.CreateObject(newObject.catalogentry));
+            return FromStoredEntry(CatalogManager.CreateObject(newObject.catalogentry));
+        }
+        /// <summary>
+        /// Wraps an entry that is already in the catalog, marked as created so that Save updates it.
+        /// </summary>
+        private static PrireNorObject FromStoredEntry(CatalogEntry storedEntry)
+        {
+            PrireNorObject instance = new PrireNorObject(storedEntry);
             instance.created = true;
             return instance;
         }
@@ -340,9 +345,7 @@ namespace Prirenor.Catalog.XPath
             List<PrireNorObject> result = new List<PrireNorObject>();
             foreach (CatalogEntry entry in CatalogManager.GetChildObjects(this.Identifier))
             {
-                PrireNorObject child = new PrireNorObject(entry);
-                child.created = true;
-                result.Add(child);
+                result.Add(FromStoredEntry(entry));
             }
             return result;
         }
@@ -369,9 +372,7 @@ namespace Prirenor.Catalog.XPath
             List<PrireNorObject> result = new List<PrireNorObject>();
             foreach (CatalogEntry entry in referers)
             {
-                PrireNorObject referer = new PrireNorObject(entry);
-                referer.created = true;
-                result.Add(referer);
+                result.Add(FromStoredEntry(entry));
             }
             return result;
         }

@@ -1918,8 +1918,9 @@ namespace PrireNor.Organization
                 user = FindByEmail(userName, user);
             }
 
-            //Search by extracting the domain from userName
-            if (user == null && !string.IsNullOrEmpty(userName))
+            //Search by extracting the domain from userName. With no domain, this same lookup
+            //already ran above.
+            if (user == null && !string.IsNullOrEmpty(domain))
             {
                 user = ExtractDomainAndUsernameAndFind(userName, user);
             }

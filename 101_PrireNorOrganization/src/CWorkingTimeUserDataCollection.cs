@@ -13,21 +13,11 @@ namespace PrireNor.Organization
         {
             get
             {
-                CWorkingTimeData workCalendar = null;
-                bool diaEspecial = false;
                 int diaSemana = 0;
 
-                for (int i = 0; i < this.Count; i++)
-                {
-                    workCalendar = this[i];
-                    if ((workCalendar.WeekDay == 0) && (UtilCommons.IsBetweenDates(workCalendar.FromDate, workCalendar.ToDate, dt)))
-                    {
-                        diaEspecial = true;
-                        break;
-                    }
-                }
+                CWorkingTimeData workCalendar = FindRowCoveringDate(0, dt);
 
-                if (!diaEspecial)
+                if (workCalendar == null)
                 {
                     // Weekday rows are stored as DayOfWeek + 1, so Sunday is 1 and Saturday is 7;
                     // for example Monday looks for WeekDay 2.
@@ -60,15 +50,7 @@ namespace PrireNor.Organization
                     }
 
                     // If no row matches, workCalendar is left null.
-                    workCalendar = null;
-                    for (int i = 0; i < this.Count; i++)
-                    {
-                        if (this[i].WeekDay == (diaSemana + 1) && UtilCommons.IsBetweenDates(this[i].FromDate, this[i].ToDate, dt))
-                        {
-                            workCalendar = this[i];
-                            break;
-                        }
-                    }
+                    workCalendar = FindRowCoveringDate(diaSemana + 1, dt);
                 }
 
                 // If no row covers the date, a working day with no intervals is returned. The
@@ -79,6 +61,21 @@ namespace PrireNor.Organization
                 }
                 return workCalendar;
             }
+        }
+
+        /// <summary>
+        /// Returns the first row with the given WeekDay whose range covers the date, or null.
+        /// </summary>
+        private CWorkingTimeData FindRowCoveringDate(int weekDay, System.DateTime dt)
+        {
+            for (int i = 0; i < this.Count; i++)
+            {
+                if (this[i].WeekDay == weekDay && UtilCommons.IsBetweenDates(this[i].FromDate, this[i].ToDate, dt))
+                {
+                    return this[i];
+                }
+            }
+            return null;
         }
     }
 }

@@ -181,10 +181,7 @@ namespace Prirenor.Organization
             List<int> excludedUsers = GetExcludedUsers(groupId);
             foreach (int userId in excludedUsers)
             {
-                if (includedUsers.Contains(userId))
-                {
-                    includedUsers.RemoveAll(id => id == userId);
-                }
+                includedUsers.RemoveAll(id => id == userId);
             }
             return includedUsers;
         }

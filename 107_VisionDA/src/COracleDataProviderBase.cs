@@ -4674,12 +4674,12 @@ namespace Vision.DA
 
 		private static void ThrowException(OracleException oradbEx)
 		{
-			//"ORA-00001: unique constraint ..." or "ORA-02291: integrity constraint ..."
-			if (oradbEx.Number == 1 || oradbEx.Number == 2291)
-				throw new IntegrityConstraintException(oradbEx.Message, oradbEx);
-
 			switch (oradbEx.Number)
 			{
+				case 1: //ORA-00001: unique constraint ...
+				case 2291: //ORA-02291: integrity constraint ...
+					throw new IntegrityConstraintException(oradbEx.Message, oradbEx);
+
 				case -1011: //ORA-01011
 					throw new ClientNotInstalledException(oradbEx.Message, oradbEx);
 

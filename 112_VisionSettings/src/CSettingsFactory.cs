@@ -156,9 +156,10 @@ namespace Vision.Settings
 
             // Values are written as the settings indexer returns them, so values decrypted at load
             // are written in plain form. With no settings source, appSettings stays empty.
-            if (CSettingsFactory.Settings == null)
+            CAppSettings oSettings = CSettingsFactory.Settings;
+            if (oSettings == null)
                 return xmlConfigFile;
-            foreach (string sCurrentProp in CSettingsFactory.Settings.AllKeys)
+            foreach (string sCurrentProp in oSettings.AllKeys)
             {
                 XmlNode appAdd = xmlConfigFile.CreateNode(XmlNodeType.Element, "add", "");
 
@@ -166,7 +167,7 @@ namespace Vision.Settings
                 appKeyAtrib.Value = sCurrentProp;
 
                 XmlAttribute appValueAtrib = xmlConfigFile.CreateAttribute("value");
-                appValueAtrib.Value = CSettingsFactory.Settings[sCurrentProp];
+                appValueAtrib.Value = oSettings[sCurrentProp];
 
                 if (appAdd.Attributes != null)
                 {

@@ -1,33 +1,17 @@
 using System;
-using System.Collections;
 using System.Data.SqlClient;
 using System.Reflection;
 using Oracle.DataAccess.Client;
 using Prirenor.DA.Defs;
 using Prirenor.DA.Exceptions;
-using Prirenor.Settings;
 using Xunit;
 
 namespace Prirenor.DA.Tests
 {
     /// <summary>Issue 76: connection string properties, provider errors and message capture.</summary>
-    public class Mends76Tests : IDisposable
+    public class Mends76Tests
     {
         private const string SqlDsn = "Data Source=127.0.0.1,1;Initial Catalog=BPM;User ID=app;Connect Timeout=1;Pooling=false;Password=pw";
-
-        public Mends76Tests()
-        {
-            CSettingsFactory.DefaultSettingsType = EAppSettingsSource.AppConfigFile;
-            CSettingsFactory.Initialize(new Hashtable { { "PROVIDERTYPE", "MSSqlClient" }, { "DSNDB", SqlDsn } });
-            CConfiguration.Reset();
-        }
-
-        public void Dispose()
-        {
-            CSettingsFactory.Clean();
-            CConfiguration.Reset();
-            CSettingsFactory.DefaultSettingsType = EAppSettingsSource.None;
-        }
 
         /// <summary>A value holding '=' (a padded encoded password) keeps the properties after it paired.</summary>
         [Fact]

@@ -75,25 +75,27 @@ namespace Prirenor.Diagnostics.Collector.Tests
             Assert.Equal("N/A", item.CaseNumber);
         }
 
-        [Fact]
-        public void WebServiceCheck_HostRefusingTheConnection_IsUnavailable()
+        /// <summary>A local port nothing listens on: one the system gave out, let go again.</summary>
+        private static int FreePort()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
+            return port;
+        }
 
-            Assert.False(new WebServiceAvilabilityTest("http://127.0.0.1:" + port + "/Service.asmx", "Ping").IsAvailable());
+        [Fact]
+        public void WebServiceCheck_HostRefusingTheConnection_IsUnavailable()
+        {
+            Assert.False(new WebServiceAvilabilityTest("http://127.0.0.1:" + FreePort() + "/Service.asmx", "Ping").IsAvailable());
         }
 
         // A SOAP fault sent chunked has no content length; it still proves the service answered.
         [Fact]
         public void WebServiceCheck_ChunkedSoapFault_IsAvailable()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            string address = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-            probe.Stop();
+            string address = "http://127.0.0.1:" + FreePort() + "/";
             var listener = new HttpListener();
             listener.Prefixes.Add(address);
             listener.Start();

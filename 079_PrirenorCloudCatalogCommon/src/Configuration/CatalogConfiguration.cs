@@ -364,26 +364,7 @@ namespace Prirenor.Cloud.Catalog.Common.Configuration
                 return _userDefinedConnectionString;
             }
 
-            // A missing DB_ServerName or DB_Catalog, or a missing DB_UserName or DB_Password
-            // without IntegratedSecurity, leaves a null here, which SqlConnectionStringBuilder
-            // rejects with ArgumentNullException. When
-            // IntegratedSecurity is true, SqlClient logs in with the Windows identity and does not
-            // use the user and password.
-            var builder = new SqlConnectionStringBuilder
-            {
-                UserID = User ?? (IntegratedSecurity ? string.Empty : null),
-                Password = Password ?? (IntegratedSecurity ? string.Empty : null),
-                IntegratedSecurity = IntegratedSecurity,
-                ConnectTimeout = ConnectTimeout,
-                DataSource = Server,
-                InitialCatalog = Database,
-                Encrypt = Encrypt, 
-                MaxPoolSize = MaxPoolSize
-            };
-
-            var connectionString = builder.ToString();
-
-            return connectionString;
+            return GetConnectionString(Server, Database);
         }
 
         public virtual Guid GetCurrentShardletKey()
@@ -398,11 +379,16 @@ namespace Prirenor.Cloud.Catalog.Common.Configuration
         /// </summary>
         public string GetConnectionString(string serverName, string database)
         {
+            // A missing server name or database, or a missing DB_UserName or DB_Password without
+            // IntegratedSecurity, leaves a null here, which SqlConnectionStringBuilder rejects with
+            // ArgumentNullException. When IntegratedSecurity is true, SqlClient logs in with the
+            // Windows identity and does not use the user and password.
+            var integratedSecurity = IntegratedSecurity;
             SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder
             {
-                UserID = User ?? (IntegratedSecurity ? string.Empty : null),
-                Password = Password ?? (IntegratedSecurity ? string.Empty : null),
-                IntegratedSecurity = IntegratedSecurity,
+                UserID = User ?? (integratedSecurity ? string.Empty : null),
+                Password = Password ?? (integratedSecurity ? string.Empty : null),
+                IntegratedSecurity = integratedSecurity,
                 ConnectTimeout = ConnectTimeout,
                 DataSource = serverName,
                 InitialCatalog = database,

@@ -96,6 +96,16 @@ namespace PrireNor.Rules.BusinessPolicies
         }
 
         /// <summary>
+        /// Drops every cached policy: a policy is held in "POL" under its Guid and its name, and
+        /// inside the per-scope lists of "PLS", so a change to one policy clears both regions.
+        /// </summary>
+        private static void RemoveCachedPolicies()
+        {
+            CCacheManager.GlobalCache.Remove("POL", "*");
+            CCacheManager.GlobalCache.Remove("PLS", "*");
+        }
+
+        /// <summary>
         /// Retrieves a policy by it's policy version
         /// </summary>
         /// <param name="guidPolicyVersion">The policy version identifier</param>
@@ -683,8 +693,7 @@ namespace PrireNor.Rules.BusinessPolicies
             _policyManager.AddPolicyChangeLog(EPolicyChangeType.PreconditionCreation, idUser, "", precondition.XmlCode, precondition.Guid, null, idPolicy, idPolicyVersion, null);
 
             //Remove from the cache
-            CCacheManager.GlobalCache.Remove("POL", "*");
-            CCacheManager.GlobalCache.Remove("PLS", "*");
+            RemoveCachedPolicies();
             // Clearing the whole item region drops both single preconditions and per-parent lists,
             // because a new item changes the lists under its parent.
             CCacheManager.GlobalCache.Remove("PRECDTNS", "*");
@@ -713,8 +722,7 @@ namespace PrireNor.Rules.BusinessPolicies
             _policyManager.AddPolicyChangeLog(EPolicyChangeType.PolicyRuleCreation, idUser, "", policyRule.XmlCode, policyRule.Guid, null, idPolicy, idPolicyVersion, null);
 
             //Remove from the cache
-            CCacheManager.GlobalCache.Remove("POL", "*");
-            CCacheManager.GlobalCache.Remove("PLS", "*");
+            RemoveCachedPolicies();
             // The rule regions use the prefix "_INT_" with a leading underscore, unlike the other
             // item types. Every place that clears rules uses this spelling.
             CCacheManager.GlobalCache.Remove("POL_RULE", "*");
@@ -741,8 +749,7 @@ namespace PrireNor.Rules.BusinessPolicies
             _policyManager.AddPolicyChangeLog(EPolicyChangeType.DecisionTableCreation, idUser, "", decisionTable.XmlCode, null, decisionTable.Guid, idPolicy, idPolicyVersion, null);
 
             //Remove from the cache
-            CCacheManager.GlobalCache.Remove("POL", "*");
-            CCacheManager.GlobalCache.Remove("PLS", "*");
+            RemoveCachedPolicies();
             CCacheManager.GlobalCache.Remove("DCSNTBL", "*");
             CCacheManager.GlobalCache.Remove("INT_DCSNTBL", "*");
 
@@ -767,8 +774,7 @@ namespace PrireNor.Rules.BusinessPolicies
             _policyManager.AddPolicyChangeLog(EPolicyChangeType.PolicyRuleTableCreation, idUser, "", policyRuleTable.XmlCode, policyRuleTable.Guid, null, idPolicy, idPolicyVersion, null);
 
             //Remove from the cache
-            CCacheManager.GlobalCache.Remove("POL", "*");
-            CCacheManager.GlobalCache.Remove("PLS", "*");
+            RemoveCachedPolicies();
             // The region name with its space must match GetPolicyRuleTable and GetPolicyRuleTables
             // exactly, or stale entries survive the change.
             CCacheManager.GlobalCache.Remove("POL_ RULETBL", "*");
@@ -799,8 +805,7 @@ namespace PrireNor.Rules.BusinessPolicies
             _policyManager.AddPolicyChangeLog(EPolicyChangeType.PolicyRuleUpdate, idUser, oldCode, policyRule.XmlCode, policyRule.Guid, null, guidPolicy, guidNewPolicyVersion, null);
 
             //Remove from the cache
-            CCacheManager.GlobalCache.Remove("POL", "*");
-            CCacheManager.GlobalCache.Remove("PLS", "*");
+            RemoveCachedPolicies();
             CCacheManager.GlobalCache.Remove("POL_RULE", "*");
             CCacheManager.GlobalCache.Remove("_INT_POL_RULE", "*");
         }
@@ -824,8 +829,7 @@ namespace PrireNor.Rules.BusinessPolicies
             _policyManager.AddPolicyChangeLog(EPolicyChangeType.DecisionTableUpdate, idUser, oldCode, decisionTable.XmlCode, null, decisionTable.Guid, guidPolicy, guidNewPolicyVersion, null);
 
             //Remove from the cache
-            CCacheManager.GlobalCache.Remove("POL", "*");
-            CCacheManager.GlobalCache.Remove("PLS", "*");
+            RemoveCachedPolicies();
             CCacheManager.GlobalCache.Remove("DCSNTBL", "*");
             CCacheManager.GlobalCache.Remove("INT_DCSNTBL", "*");
         }
@@ -848,8 +852,7 @@ namespace PrireNor.Rules.BusinessPolicies
             _policyManager.AddPolicyChangeLog(EPolicyChangeType.PreconditionUpdate, idUser, oldCode, precondition.XmlCode, precondition.Guid, null, guidPolicy, guidNewPolicyVersion, null);
 
             //Remove from the cache
-            CCacheManager.GlobalCache.Remove("POL", "*");
-            CCacheManager.GlobalCache.Remove("PLS", "*");
+            RemoveCachedPolicies();
             CCacheManager.GlobalCache.Remove("PRECDTNS", "*");
             CCacheManager.GlobalCache.Remove("INT_PRECDTNS", "*");
         }
@@ -887,8 +890,7 @@ namespace PrireNor.Rules.BusinessPolicies
             _policyManager.AddPolicyChangeLog(EPolicyChangeType.PolicyRuleTableUpdate, idUser, oldCode, policyRuleTable.XmlCode, policyRuleTable.Guid, null, guidPolicy, guidNewPolicyVersion, null);
 
             //Remove from the cache
-            CCacheManager.GlobalCache.Remove("POL", "*");
-            CCacheManager.GlobalCache.Remove("PLS", "*");
+            RemoveCachedPolicies();
             CCacheManager.GlobalCache.Remove("POL_ RULETBL", "*");
             CCacheManager.GlobalCache.Remove("INT_POL_ RULETBL", "*");
         }

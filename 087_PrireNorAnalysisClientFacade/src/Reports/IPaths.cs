@@ -190,9 +190,9 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             var visited = new List<Node>();
             var queue = new Stack<Node>();
 
-            var earlierPaths = new List<List<Node>>(_pathList);
-            _pathList.Clear();
-            _pathList.Add(new List<Node> { end });
+            // Paths of earlier searches are not extended by this one; its own paths are added
+            // after them once it ends.
+            var paths = new List<List<Node>> { new List<Node> { end } };
             queue.Push(end);
 
             while (queue.Count > 0)
@@ -215,11 +215,11 @@ namespace PrireNor.Analysis.ClientFacade.Reports
 
                     // Runs even for already visited edges, so routes that meet an explored edge
                     // again still get their own extended copy.
-                    AddPath(previous);
+                    AddPath(paths, previous);
                 }
             }
 
-            _pathList.InsertRange(0, earlierPaths);
+            _pathList.AddRange(paths);
         }
 
         /// <summary>
@@ -250,18 +250,18 @@ namespace PrireNor.Analysis.ClientFacade.Reports
 
         /// <summary>
         /// Copies every path whose last task is the target of this edge and appends the edge. The
-        /// originals stay in place, so _pathList also holds every shorter prefix.
+        /// originals stay in place, so paths also holds every shorter prefix.
         /// </summary>
-        private void AddPath(Node previous)
+        private static void AddPath(List<List<Node>> paths, Node previous)
         {
             // Compares Task objects by reference. This matches because all nodes take their tasks
             // from the same _tasks list.
-            foreach (var path in _pathList.FindAll(list => list.Last().ActualTask == previous.NextTask))
+            foreach (var path in paths.FindAll(list => list.Last().ActualTask == previous.NextTask))
             {
                 var newlist = new List<Node>();
                 newlist.AddRange(path);
                 newlist.Add(previous);
-                _pathList.Add(newlist);
+                paths.Add(newlist);
             }
         }
 

@@ -376,12 +376,12 @@ namespace PrireNor.Analysis.ClientFacade.Reports
 
 		public List<string> GetGuidsFromAuthorizedWorkflows(List<int> wfclassIds)
 		{
+			if (wfclassIds.Count == 0)
+				return new List<string>();
+
 			using (IDataProvider provider = CDataServiceFactory.getDatabaseFactory().createDataProvider(_dbConfig))
 			{
 				List<string> processGuids = new List<string>();
-
-				if (wfclassIds.Count == 0)
-					return processGuids;
 
 				string sql = "SELECT guidWFClass FROM WFCLASS WHERE idWFClass IN ({LIST_WFCLASS})";
 				// The ids are integers joined with commas straight into the query text.

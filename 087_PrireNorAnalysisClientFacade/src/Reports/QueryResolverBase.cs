@@ -247,13 +247,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         /// </summary>
         protected string GetWorkflowsClause(ICredential credential)
         {
-            var allowedProcess = AuthManager.GetAllowedProcess(credential);
-            if (allowedProcess.Count == 0)
-            {
-                return " AND 1 = 0 ";
-            }
-
-            return string.Format(" AND wfc.idWfClass in ({0}) ", string.Join(", ", allowedProcess));
+            return GetWorkflowsClause(credential, "wfc");
         }
 
         protected List<int> GetAuthorizedWorkflows(ICredential credential)

@@ -26,20 +26,15 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         /// <returns></returns>
         public string GetWorkflowsClause(List<int> allowedProcess)
         {
-            // An empty list gives a condition that matches no row rather than an empty IN list.
-            // A null list throws here.
-            if (allowedProcess.Count == 0)
-            {
-                return " AND 1 = 0 ";
-            }
-
             // For ids 3 and 7 this gives " AND wfc.idWfClass in (3, 7) ", so the caller's query
             // must alias the workflow class table as wfc.
-            return string.Format(" AND wfc.idWfClass in ({0}) ", string.Join(", ", allowedProcess));
+            return GetWorkflowsClause(allowedProcess, "wfc");
         }
 
         public string GetWorkflowsClause(List<int> allowedProcess, string tableAlias)
         {
+            // An empty list gives a condition that matches no row rather than an empty IN list.
+            // A null list throws here.
             if (allowedProcess.Count == 0)
             {
                 return " AND 1 = 0 ";
@@ -51,14 +46,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
 
         public string GetAuthorizedWorkflowGuidClause(List<int> allowedProcess)
         {
-            var guids = _metadataHelper.GetGuidsFromAuthorizedWorkflows(allowedProcess);
-            if (allowedProcess.Count == 0)
-            {
-                return " AND 1 = 0 ";
-            }
-
-            // GUIDs are joined exactly as the helper returns them; no quoting is added here.
-            return string.Format(" AND wfc.guidWfClass in ({0}) ", string.Join(", ", guids));
+            return GetAuthorizedWorkflowGuidClause(allowedProcess, "wfc");
         }
 
         public string GetAuthorizedWorkflowGuidClause(List<int> allowedProcess, string tableAlias)
@@ -69,6 +57,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
                 return " AND 1 = 0 ";
             }
 
+            // GUIDs are joined exactly as the helper returns them; no quoting is added here.
             return string.Format(" AND {0}.guidWfClass in ({1}) ", tableAlias, string.Join(", ", guids));
         }
     }

@@ -52,7 +52,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
                 xpathParserValue.IsValidXpath = false;
             }
 
-            if (xpathParserValue.IsValidXpath && initialEntity != null)
+            if (xpathParserValue.IsValidXpath)
             {
                 var linkAttribute = this.GetLinkAttribute(processEntity.Id, initialEntity.Id);
                 if (linkAttribute == null)

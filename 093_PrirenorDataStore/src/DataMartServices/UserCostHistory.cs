@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Linq;
@@ -82,20 +81,21 @@ namespace Prirenor.DataStore.DataMartServices
             // Total count of salary changes.
             var count = data.Rows.Count;
 
-            // Normal cost average for the period
-            var normalAverage = data.Rows.Cast<DataRow>().Average(row => (UtilCommons.IsNull(row["normalCost"])) ? 0 : Convert.ToDouble(row["normalCost"]));
-
-            // Overtime cost average for the period
-            var overtimeAverage = data.Rows.Cast<DataRow>().Average(row => (UtilCommons.IsNull(row["overtimeCost"])) ? 0 : Convert.ToDouble(row["overtimeCost"]));
-
-            // Collect all salary changes
+            // Collect all salary changes. ToList realises the Select once, so the DateTime.Now
+            // fallbacks are taken at this point.
             var listSalaries = data.Rows.Cast<DataRow>().Select(row => new SalariesModel
             {
                 Normal = (UtilCommons.IsNull(row["normalCost"])) ? 0 : Convert.ToDouble(row["normalCost"]),
                 Overtime = (UtilCommons.IsNull(row["overtimeCost"])) ? 0 : Convert.ToDouble(row["overtimeCost"]),
                 From = (UtilCommons.IsNull(row["fromDate"])) ? DateTime.Now.ToShortDateString() : Convert.ToDateTime(row["fromDate"]).ToShortDateString(),
                 To = (UtilCommons.IsNull(row["toDate"])) ? DateTime.Now.ToShortDateString() : Convert.ToDateTime(row["toDate"]).ToShortDateString()
-            });
+            }).ToList();
+
+            // Normal cost average for the period
+            var normalAverage = listSalaries.Average(salary => salary.Normal);
+
+            // Overtime cost average for the period
+            var overtimeAverage = listSalaries.Average(salary => salary.Overtime);
 
             // Fills our model.
             result.CostChanges = count;
@@ -109,9 +109,7 @@ namespace Prirenor.DataStore.DataMartServices
                 DateFrom = parameters.TimeLapse.From,
                 DateTo = parameters.TimeLapse.To
             };
-            // This list realises the lazy Select, so the DateTime.Now fallbacks are taken at this
-            // point.
-            result.Salaries = new List<SalariesModel>(listSalaries);
+            result.Salaries = listSalaries;
             return result;
         }
 

@@ -380,8 +380,7 @@ namespace PrireNor.WFES.Query.DA
 								{
 									// Drops an "AS alias" part so only the column expression is
 									// tested for NULL.
-									string displayAttribAux = oParam.DisplayAttrib.Contains(" AS ") ?
-										oParam.DisplayAttrib.Split(new[] { " AS " }, StringSplitOptions.None)[0].TrimEnd() : oParam.DisplayAttrib;
+									string displayAttribAux = GetDisplayAttribExpression(oParam.DisplayAttrib);
 									sTableColAux = sTableCol.Split('.')[0] + "." + displayAttribAux;
 								}
 

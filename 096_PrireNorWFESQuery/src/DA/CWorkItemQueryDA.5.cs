@@ -403,21 +403,23 @@ internal partial class CWorkItemQueryDA : IDisposable
                             sMWConditions.AppendFormat("{0} IS NULL OR ", alias);
                         }
 
+                        // Excluded values must match none of them, so their terms are joined by AND.
+                        string sValuesJoin = param.Include ? " OR " : " AND ";
                         for (int i = 0; i < param.Values.Count; i++)
                         {
                             // WildcardPosition 0 means "ends with" (a leading %), 1 means "starts
                             // with" (a trailing %), and any other value means "contains".
                             if (param.WildcardPosition == 0)
                             {
-                                sMWConditions.AppendFormat("{0} {1}LIKE {2}{3}", alias, param.Include ? "" : "NOT ", GetSQLParameter(m_arrSQLParam, "%" + param.Values[i], eDataType), (i < param.Values.Count - 1) ? (param.Include ? " OR " : " AND ") : "");
+                                sMWConditions.AppendFormat("{0} {1}LIKE {2}{3}", alias, param.Include ? "" : "NOT ", GetSQLParameter(m_arrSQLParam, "%" + param.Values[i], eDataType), (i < param.Values.Count - 1) ? sValuesJoin : "");
                             }
                             else if (param.WildcardPosition == 1)
                             {
-                                sMWConditions.AppendFormat("{0} {1}LIKE {2}{3}", alias, param.Include ? "" : "NOT ", GetSQLParameter(m_arrSQLParam, param.Values[i] + "%", eDataType), (i < param.Values.Count - 1) ? (param.Include ? " OR " : " AND ") : "");
+                                sMWConditions.AppendFormat("{0} {1}LIKE {2}{3}", alias, param.Include ? "" : "NOT ", GetSQLParameter(m_arrSQLParam, param.Values[i] + "%", eDataType), (i < param.Values.Count - 1) ? sValuesJoin : "");
                             }
                             else
                             {
-                                sMWConditions.AppendFormat("{0} {1}LIKE {2}{3}", alias, param.Include ? "" : "NOT ", GetSQLParameter(m_arrSQLParam, "%" + param.Values[i] + "%", eDataType), (i < param.Values.Count - 1) ? (param.Include ? " OR " : " AND ") : "");
+                                sMWConditions.AppendFormat("{0} {1}LIKE {2}{3}", alias, param.Include ? "" : "NOT ", GetSQLParameter(m_arrSQLParam, "%" + param.Values[i] + "%", eDataType), (i < param.Values.Count - 1) ? sValuesJoin : "");
                             }
                         }
                         if (param.Values.Count > 1)
@@ -573,6 +575,17 @@ internal partial class CWorkItemQueryDA : IDisposable
     }
 
     /// <summary>
+    /// Returns the display attribute cut at its first " AS ", so only the column expression is
+    /// kept and the alias is dropped. The match is case-sensitive.
+    /// </summary>
+    /// <param name="displayAttrib">Display attribute, such as "X AS Y"</param>
+    /// <returns>The expression before " AS ", or the whole attribute when it has no alias</returns>
+    private static string GetDisplayAttribExpression(string displayAttrib)
+    {
+        return displayAttrib.Contains(" AS ") ? displayAttrib.Split(new[] { " AS " }, StringSplitOptions.None)[0].TrimEnd() : displayAttrib;
+    }
+
+    /// <summary>
     /// No text to ntext column conversion is performed
     /// </summary>
     /// <param name="column">Column string</param>
@@ -710,7 +723,7 @@ internal partial class CWorkItemQueryDA : IDisposable
 
                 // The expression before the first " AS " is taken as the display column. The match
                 // is case-sensitive.
-                string displayAttribName = oParam.DisplayAttrib.Contains(" AS ") ? oParam.DisplayAttrib.Split(new[] { " AS " }, StringSplitOptions.None)[0].TrimEnd() : oParam.DisplayAttrib;
+                string displayAttribName = GetDisplayAttribExpression(oParam.DisplayAttrib);
                 string[] aux = sColName.Split('.');
                 // The table alias is kept and only the column part is swapped for the display
                 // column.

@@ -294,7 +294,7 @@ namespace PrireNor.WFES.Query.DA
             {
                 // A display attribute such as "X AS Y" is cut at the first " AS " so that the source
                 // expression is kept and the alias dropped.
-                var AttributeAlias = oParam.DisplayAttrib.Contains(" AS ") ? oParam.DisplayAttrib.Split(new string[] { " AS " }, StringSplitOptions.None)[0].TrimEnd() : oParam.DisplayAttrib;
+                var AttributeAlias = GetDisplayAttribExpression(oParam.DisplayAttrib);
                 sColName = sColName.Split('.')[0] + "." + AttributeAlias;
 
                 // Display filters swap in their own values and always compare as strings with no

@@ -228,7 +228,10 @@ namespace PrireNor.Authentication.SessionValidationMethod
 
                     // The token counts as expired only when every deadline has passed. See
                     // AccessTokenHasNotExpired.
-                    if (AccessTokenHasNotExpired(oauth2Token, _oauth2Tools.GetOAuth2Cookie(httpContext), cookieType, oauth2ServerApp.TokenLifetimeType))
+                    // The cached absolute deadline is read once; the expiry check and the renewal
+                    // below both use it.
+                    DateTime? cachedExpiration = oauth2ServerApp.TokenLifetimeType == TokenLifetimeType.Absolute ? _cacheControl.GetAccessTokenExpirationTime(oauth2Token.AccessToken) : null;
+                    if (AccessTokenHasNotExpired(oauth2Token, _oauth2Tools.GetOAuth2Cookie(httpContext), cookieType, cachedExpiration))
                     {
                         // A negative value means no explicit lifetime was given. It falls back to
                         // the application's access token lifetime, or 20 minutes when none is set.
@@ -241,7 +244,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
                         // is set only when none is cached yet.
                         UpdateCookieExpires(_oauth2Tools.GetOAuth2Cookie(httpContext), expirationTimeInMinutes, cookieType, httpContext);
                         _authUtil.SetSecurityToCookie(_oauth2Tools.GetOAuth2Cookie(httpContext), httpContext.Request, httpContext.Request.ApplicationPath);
-                        if (oauth2ServerApp.TokenLifetimeType == TokenLifetimeType.Absolute && !_cacheControl.GetAccessTokenExpirationTime(oauth2Token.AccessToken).HasValue)
+                        if (oauth2ServerApp.TokenLifetimeType == TokenLifetimeType.Absolute && !cachedExpiration.HasValue)
                         {
                             _cacheControl.StoreAccessTokenExpirationTime(oauth2Token.AccessToken, DateTime.UtcNow.AddMinutes(expirationTimeInMinutes));
                         }
@@ -472,20 +475,16 @@ namespace PrireNor.Authentication.SessionValidationMethod
         /// deadline, the stored token expiry and the cookie expiry. Any one still in the future
         /// keeps the token valid.
         /// </summary>
-        private bool AccessTokenHasNotExpired(OAuth2ServerToken oauth2Token, HttpCookie oauth2Cookie, CookieType cookieType, TokenLifetimeType tokenLifetimeType)
+        /// <param name="cachedExpiration">The cached absolute deadline; null for a non-absolute lifetime.</param>
+        private bool AccessTokenHasNotExpired(OAuth2ServerToken oauth2Token, HttpCookie oauth2Cookie, CookieType cookieType, DateTime? cachedExpiration)
         {
             DateTime cookieExpiration = _authUtil.GetCookieExpires(oauth2Cookie);
 
             // Defaults to a day in the past, so a non-absolute lifetime is decided by the token
             // and cookie expiry alone. A missing cache entry for an absolute lifetime is treated
             // the same way.
-            var accessTokenExpiration = new DateTime?(DateTime.UtcNow.AddDays(-1));
-            if (tokenLifetimeType == TokenLifetimeType.Absolute)
-            {
-                accessTokenExpiration = _cacheControl.GetAccessTokenExpirationTime(oauth2Token.AccessToken);
-                accessTokenExpiration = (accessTokenExpiration != null && accessTokenExpiration.HasValue) ? accessTokenExpiration : DateTime.UtcNow.AddDays(-1);
-            }
-            if (accessTokenExpiration.Value.Ticks <= DateTime.UtcNow.Ticks && oauth2Token.AccessTokenExpirationTimeUTC.Ticks <= DateTime.UtcNow.Ticks && cookieExpiration.Ticks <= DateTime.UtcNow.Ticks)
+            var accessTokenExpiration = cachedExpiration ?? DateTime.UtcNow.AddDays(-1);
+            if (accessTokenExpiration.Ticks <= DateTime.UtcNow.Ticks && oauth2Token.AccessTokenExpirationTimeUTC.Ticks <= DateTime.UtcNow.Ticks && cookieExpiration.Ticks <= DateTime.UtcNow.Ticks)
             {
                 return false;
             }
@@ -599,7 +598,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
 
             // A failed refresh ends the whole session and reports the request as not
             // authenticated.
-            if (accessTokenResponse != null && accessTokenResponse.HasError)
+            if (accessTokenResponse.HasError)
             {
                 InvalidateSession(SourceLogout.InternalLogic, httpContext, cookieName);
                 return false;

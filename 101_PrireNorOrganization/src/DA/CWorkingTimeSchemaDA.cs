@@ -247,9 +247,9 @@ namespace PrireNor.Organization.DA
                 dataProvider.AddParameter("@date1", EDataType.DateTime, 8, new DateTime(1900, 1, 1, 23, 0, 0));
                 dataProvider.AddParameter("@date2", EDataType.DateTime, 8, new DateTime(1900, 1, 2, 0, 0, 0));
                 dataProvider.RunQuery(sql);
-                // The next statement runs on a new provider, so its parameters are not appended
+                // The parameters are cleared, so the next statement's parameters are not appended
                 // to those of the previous statement.
-                dataProvider = UtilServer.CreateDataProvider();
+                dataProvider.ClearParameters();
                 sql = string.Format(@"UPDATE WORKINGTIMEDATA 
 					SET 
 					isWorking = 1,

@@ -28,7 +28,6 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
         /// Captured in GetQuery and GetDetailsQuery for the detail-list helpers, which use the
         /// credential from the current detail request.
         /// </summary>
-        private IQueryParams _parameters;
         private ICredential _credential;
 
         #region Queries
@@ -400,7 +399,6 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
         protected override QuerySentence GetQuery(IQueryParams parameters, IDatabaseHelper helper, ICredential credential)
         {
             // Mark credential as attribute for sub-services
-            _parameters = parameters;
             _credential = credential;
 
             var filters = (FilterParameter)parameters;
@@ -475,7 +473,6 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
         /// <returns></returns>
         protected override DataSet GetDetailsQuery(IQueryParams parameters, IDatabaseHelper helper, ICredential credential)
         {
-            _parameters = parameters;
             _credential = credential;
 
             var filters = (FilterParameter)parameters;

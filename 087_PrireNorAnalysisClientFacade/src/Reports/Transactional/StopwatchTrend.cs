@@ -251,14 +251,13 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
 
             var paramQuery = query;
             paramQuery = ApplyFilters(filters, paramQuery, "process", true);
+            // The id is put straight into the SQL text. Without a sensor or its id, the
+            // placeholder is cleared.
+            paramQuery = filters.ReportFilters.Sensor != null && filters.ReportFilters.Sensor.Id != null
+                ? paramQuery.Replace("{STOPWATCH_CONDITION}", " AND cph.idCustomPhase = " + filters.ReportFilters.Sensor.Id)
+                : paramQuery.Replace("{STOPWATCH_CONDITION}", string.Empty);
             if (filters.ReportFilters.Sensor != null)
             {
-                // The id is put straight into the SQL text. When Sensor is null, the placeholder
-                // is cleared below.
-                paramQuery = filters.ReportFilters.Sensor.Id == null
-                    ? paramQuery.Replace("{STOPWATCH_CONDITION}", string.Empty)
-                    : paramQuery.Replace("{STOPWATCH_CONDITION}", " AND cph.idCustomPhase = " + filters.ReportFilters.Sensor.Id);
-
                 if (filters.ReportFilters.Sensor.Id != null)
                 {
                     _stopwatches.Add(Prirenor.DataServices.DataContext.Analysis.GetStopwatch(filters.ReportFilters.Sensor.Id.Value));                    
@@ -270,7 +269,6 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
                     _stopwatches.AddRange(Prirenor.DataServices.DataContext.Analysis.GetWorkflowStopwatchesByUser((int) filters.ReportFilters.Process.Id, credential.UserId));                    
                 }
             }
-            paramQuery = paramQuery.Replace("{STOPWATCH_CONDITION}", string.Empty);
             paramQuery = filters.ReportFilters.Process == null
                                  ? paramQuery.Replace("{WORKFLOW_CONDITION}", string.Empty)
                                  : paramQuery.Replace("{WORKFLOW_CONDITION}", " AND t.idWorkflow = " + filters.ReportFilters.Process.Id);

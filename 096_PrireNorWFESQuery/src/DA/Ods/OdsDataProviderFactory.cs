@@ -10,13 +10,6 @@ namespace PrireNor.WFES.Query.DA.Ods
     internal class OdsDataProviderFactory : IOdsDataProviderFactory
     {
         /// <summary>
-        /// Per-thread static field; each call sets it and the mapped lambda reads it
-        /// on the same thread.
-        /// </summary>
-        [ThreadStatic]
-        private static Prirenor.DA.CConfiguration _configuration;
-
-        /// <summary>
         /// Gets the data provider.
         /// </summary>
         /// <param name="odsType">Type of the ods.</param>
@@ -24,24 +17,23 @@ namespace PrireNor.WFES.Query.DA.Ods
         /// <returns></returns>
         public IOdsDataProviderBase GetDataProvider(EOdsType odsType, Prirenor.DA.CConfiguration configuration)
         {
-            _configuration = configuration;
             // An EOdsType with no entry in the map throws KeyNotFoundException.
-            return this._dataProviderMapper[odsType]();
+            return this._dataProviderMapper[odsType](configuration);
         }
 
         /// <summary>
-        /// Each lambda reads the static configuration when it is called, not when the map is built.
+        /// Each lambda builds its provider from the configuration passed to the call.
         /// </summary>
-        private readonly Dictionary<EOdsType, Func<OdsDataProviderBase>> _dataProviderMapper =
-            new Dictionary<EOdsType, Func<OdsDataProviderBase>>
+        private readonly Dictionary<EOdsType, Func<Prirenor.DA.CConfiguration, OdsDataProviderBase>> _dataProviderMapper =
+            new Dictionary<EOdsType, Func<Prirenor.DA.CConfiguration, OdsDataProviderBase>>
             {
-                {EOdsType.Analysis, () => new OdsDataProviderAnalysis(_configuration)},
-                {EOdsType.Query, () => new OdsDataProviderQuery(_configuration)},
-                {EOdsType.Default, () => new OdsDataProviderDefault(_configuration)},
-                {EOdsType.Development, () => new OdsDataProviderDefault(_configuration)},
-                {EOdsType.System, () => new OdsDataProviderDefault(_configuration)},
-                {EOdsType.Data, () => new OdsDataProviderDefault(_configuration)},
-                {EOdsType.ProcessAnalytics, () => new OdsDataProviderDefault(_configuration)}
+                {EOdsType.Analysis, configuration => new OdsDataProviderAnalysis(configuration)},
+                {EOdsType.Query, configuration => new OdsDataProviderQuery(configuration)},
+                {EOdsType.Default, configuration => new OdsDataProviderDefault(configuration)},
+                {EOdsType.Development, configuration => new OdsDataProviderDefault(configuration)},
+                {EOdsType.System, configuration => new OdsDataProviderDefault(configuration)},
+                {EOdsType.Data, configuration => new OdsDataProviderDefault(configuration)},
+                {EOdsType.ProcessAnalytics, configuration => new OdsDataProviderDefault(configuration)}
             };
     }
 }

@@ -26,13 +26,6 @@ namespace Prirenor.AutoTesting.Scenario.Operations
         private const string taskType = "taskType";
         private readonly IMetadataProcessor _metadataProcessor;
         private readonly IDataExtractionFactoryWrapper _dataExtractionFactory;
-        /// <summary>
-        /// Instance state on a singleton: Execute holds _executeLock while it uses the
-        /// extraction and action metadata, so concurrent calls run one at a time.
-        /// </summary>
-        private IDataExtraction _dataExtraction;
-        private ActionModel _actionMetadata;
-        private readonly object _executeLock = new object();
 
         /// <summary>
         /// Initializes a new instance of the <see cref="Mapping"/> class.
@@ -53,17 +46,18 @@ namespace Prirenor.AutoTesting.Scenario.Operations
         /// <param name="varContainer">The variable container</param>
         /// <param name="mapParam">The map param</param>
         /// <param name="controlDefinitionData">Control definition data</param>
-        private void MapSimple(RequestModel request, ResponseModel response, IVarContainer varContainer, MappingParamModel mapParam, Dictionary<string, RenderDataModel> controlDefinitionData)
+        /// <param name="actionMetadata">The metadata of the request's action</param>
+        private void MapSimple(RequestModel request, ResponseModel response, IVarContainer varContainer, MappingParamModel mapParam, Dictionary<string, RenderDataModel> controlDefinitionData, ActionModel actionMetadata)
         {
             var newValues = new Dictionary<string, string>();
             string newKey;
             string container;
             // First throws when no out param has the mapping's RelatedTo name, so every mapping
             // must have a matching out param.
-            OutParamModel outParam = _actionMetadata.OutParams.First(x => x.Name.Equals(mapParam.RelatedTo));
+            OutParamModel outParam = actionMetadata.OutParams.First(x => x.Name.Equals(mapParam.RelatedTo));
             // Read before the input check, so the response is queried even when an optional param
             // then makes the method return early.
-            string newValue = GetDataValue(controlDefinitionData, response, mapParam, string.Empty);
+            string newValue = GetDataValue(controlDefinitionData, response, mapParam, string.Empty, actionMetadata);
 
             // An optional mapping whose source param is absent is skipped silently; a required one
             // aborts the step.
@@ -108,7 +102,8 @@ namespace Prirenor.AutoTesting.Scenario.Operations
         /// <param name="varContainer">The variable container</param>
         /// <param name="mapParam">The map param</param>
         /// <param name="controlDefinitionData">Control definition data</param>
-        private void MapObjectArray(RequestModel request, ResponseModel response, IVarContainer varContainer, MappingParamModel mapParam, Dictionary<string, RenderDataModel> controlDefinitionData)
+        /// <param name="actionMetadata">The metadata of the request's action</param>
+        private void MapObjectArray(RequestModel request, ResponseModel response, IVarContainer varContainer, MappingParamModel mapParam, Dictionary<string, RenderDataModel> controlDefinitionData, ActionModel actionMetadata)
         {
             var newValues = new Dictionary<string, string>();
             if (!request.ScenarioRequest.InputParams.ContainsKey(mapParam.RelatedFrom))
@@ -117,8 +112,8 @@ namespace Prirenor.AutoTesting.Scenario.Operations
             }
 
             string scenarioCollection = request.ScenarioRequest.InputParams[mapParam.RelatedFrom];
-            string containerName = _actionMetadata.OutParams.First(x => x.Name.Equals(mapParam.RelatedTo)).ContainerName;
-            string responseCollection = GetDataValue(controlDefinitionData, response, mapParam, string.Empty);
+            string containerName = actionMetadata.OutParams.First(x => x.Name.Equals(mapParam.RelatedTo)).ContainerName;
+            string responseCollection = GetDataValue(controlDefinitionData, response, mapParam, string.Empty, actionMetadata);
 
             var scenarioArr = JArray.Parse(scenarioCollection);
             var controlRenderArr = JArray.Parse(responseCollection);
@@ -180,7 +175,8 @@ namespace Prirenor.AutoTesting.Scenario.Operations
         /// <param name="varContainer">The variable container</param>
         /// <param name="mapParam">The map param</param>
         /// <param name="controlDefinitionData">Control definition data</param>
-        private void MapValueArray(RequestModel request, ResponseModel response, IVarContainer varContainer, MappingParamModel mapParam, Dictionary<string, RenderDataModel> controlDefinitionData)
+        /// <param name="actionMetadata">The metadata of the request's action</param>
+        private void MapValueArray(RequestModel request, ResponseModel response, IVarContainer varContainer, MappingParamModel mapParam, Dictionary<string, RenderDataModel> controlDefinitionData, ActionModel actionMetadata)
         {
             var newValues = new Dictionary<string, string>();
             string scenarioCollection = string.Empty;
@@ -196,7 +192,7 @@ namespace Prirenor.AutoTesting.Scenario.Operations
             if (mapParam.IsXpathKey && request.ScenarioRequest.InputParams.ContainsKey(scenarioCollection))
             {
                 scenarioCollectionKey = request.ScenarioRequest.InputParams[scenarioCollection];
-                string relatedKey = _actionMetadata.OutParams.First(x => x.Name.Equals(mapParam.RelatedTo)).Target;
+                string relatedKey = actionMetadata.OutParams.First(x => x.Name.Equals(mapParam.RelatedTo)).Target;
                 if (request.ScenarioRequest.InputParams.ContainsKey(relatedKey))
                 {
                     scenarioContainer = request.ScenarioRequest.InputParams[relatedKey];
@@ -205,7 +201,7 @@ namespace Prirenor.AutoTesting.Scenario.Operations
 
             // The related param value is used both as the render-data key and as the container
             // name.
-            string controlRenderCollection = GetDataValue(controlDefinitionData, response, mapParam, scenarioContainer);
+            string controlRenderCollection = GetDataValue(controlDefinitionData, response, mapParam, scenarioContainer, actionMetadata);
 
             if (scenarioCollectionKey != null && controlRenderCollection != null)
             {
@@ -245,7 +241,8 @@ namespace Prirenor.AutoTesting.Scenario.Operations
         /// <param name="varContainer">The variable container</param>
         /// <param name="mapParam">The map param</param>
         /// <param name="controlDefinitionData">Control definition data</param>
-        private void MapPropertyArray(RequestModel request, ResponseModel response, IVarContainer varContainer, MappingParamModel mapParam, Dictionary<string, RenderDataModel> controlDefinitionData)
+        /// <param name="actionMetadata">The metadata of the request's action</param>
+        private void MapPropertyArray(RequestModel request, ResponseModel response, IVarContainer varContainer, MappingParamModel mapParam, Dictionary<string, RenderDataModel> controlDefinitionData, ActionModel actionMetadata)
         {
             var newValues = new Dictionary<string, string>();
 
@@ -255,8 +252,8 @@ namespace Prirenor.AutoTesting.Scenario.Operations
             }
 
             string scenarioCollection = request.ScenarioRequest.InputParams[mapParam.RelatedFrom];
-            string containerName = _actionMetadata.OutParams.First(x => x.Name.Equals(mapParam.RelatedTo)).ContainerName;
-            string responseCollection = GetDataValue(controlDefinitionData, response, mapParam, string.Empty);
+            string containerName = actionMetadata.OutParams.First(x => x.Name.Equals(mapParam.RelatedTo)).ContainerName;
+            string responseCollection = GetDataValue(controlDefinitionData, response, mapParam, string.Empty, actionMetadata);
 
             var scenarioArr = JArray.Parse(scenarioCollection);
             var controlRenderArr = JArray.Parse(responseCollection);
@@ -324,8 +321,8 @@ namespace Prirenor.AutoTesting.Scenario.Operations
             // leaves the enum's default value.
             Enum.TryParse(request.ScenarioRequest.Action, out dataType);
 
-            _dataExtraction = _dataExtractionFactory.GetInstance(dataType, varContainer);
-            return _dataExtraction.ExtractData(request, response);
+            IDataExtraction dataExtraction = _dataExtractionFactory.GetInstance(dataType, varContainer);
+            return dataExtraction.ExtractData(request, response);
         }
 
         /// <summary>
@@ -335,8 +332,9 @@ namespace Prirenor.AutoTesting.Scenario.Operations
         /// <param name="response">The response</param>
         /// <param name="mapParam">The map param</param>
         /// <param name="xpath">the xpath string</param>
+        /// <param name="actionMetadata">The metadata of the request's action</param>
         /// <returns>The correct value</returns>
-        private string GetDataValue(Dictionary<string, RenderDataModel> controlDefinition, ResponseModel response, MappingParamModel mapParam, string xpath)
+        private string GetDataValue(Dictionary<string, RenderDataModel> controlDefinition, ResponseModel response, MappingParamModel mapParam, string xpath, ActionModel actionMetadata)
         {
             // Render data is keyed by xpath; an empty xpath falls through to the response query
             // unless render data has an empty key.
@@ -346,7 +344,7 @@ namespace Prirenor.AutoTesting.Scenario.Operations
             }
 
             // Otherwise the value is read from the response at the out param's target path.
-            var source = _actionMetadata.OutParams.First(x => x.Name.Equals(mapParam.RelatedTo)).Target;
+            var source = actionMetadata.OutParams.First(x => x.Name.Equals(mapParam.RelatedTo)).Target;
             return response.Query(source);
         }
 
@@ -399,39 +397,37 @@ namespace Prirenor.AutoTesting.Scenario.Operations
         /// <param name="varContainer">The variable container</param>
         public void Execute(RequestModel request, ResponseModel response, IVarContainer varContainer)
         {
-            lock (_executeLock)
+            // Kept in a local and passed to the helpers, so concurrent calls on this singleton
+            // neither share nor wait for each other's action metadata.
+            ActionModel actionMetadata = _metadataProcessor.GetAction(request.ScenarioRequest.Action);
+            // Actions with no mapping params make no extraction call.
+            if (actionMetadata.MappingParams == null)
             {
-                // Stored in a field because the helper methods read it; each call replaces it.
-                _actionMetadata = _metadataProcessor.GetAction(request.ScenarioRequest.Action);
-                // Actions with no mapping params make no extraction call.
-                if (_actionMetadata.MappingParams == null)
+                return;
+            }
+
+            // Extracted once and shared by every mapping of this action.
+            Dictionary<string, RenderDataModel> controlDefinitionData = GetControlDefinitionData(request, response, varContainer);
+
+            // Mappings run in declared order and share one container, so later ones can merge into
+            // entries written by earlier ones. Unknown mapping types are skipped.
+            foreach (MappingParamModel mapParam in actionMetadata.MappingParams)
+            {
+                if (mapParam.MappingType == MappingType.Simple)
                 {
-                    return;
+                    MapSimple(request, response, varContainer, mapParam, controlDefinitionData, actionMetadata);
                 }
-
-                // Extracted once and shared by every mapping of this action.
-                Dictionary<string, RenderDataModel> controlDefinitionData = GetControlDefinitionData(request, response, varContainer);
-
-                // Mappings run in declared order and share one container, so later ones can merge into
-                // entries written by earlier ones. Unknown mapping types are skipped.
-                foreach (MappingParamModel mapParam in _actionMetadata.MappingParams)
+                else if (mapParam.MappingType == MappingType.ObjectArray)
                 {
-                    if (mapParam.MappingType == MappingType.Simple)
-                    {
-                        MapSimple(request, response, varContainer, mapParam, controlDefinitionData);
-                    }
-                    else if (mapParam.MappingType == MappingType.ObjectArray)
-                    {
-                        MapObjectArray(request, response, varContainer, mapParam, controlDefinitionData);
-                    }
-                    else if (mapParam.MappingType == MappingType.ValueArray)
-                    {
-                        MapValueArray(request, response, varContainer, mapParam, controlDefinitionData);
-                    }
-                    else if (mapParam.MappingType == MappingType.PropertyArray)
-                    {
-                        MapPropertyArray(request, response, varContainer, mapParam, controlDefinitionData);
-                    }
+                    MapObjectArray(request, response, varContainer, mapParam, controlDefinitionData, actionMetadata);
+                }
+                else if (mapParam.MappingType == MappingType.ValueArray)
+                {
+                    MapValueArray(request, response, varContainer, mapParam, controlDefinitionData, actionMetadata);
+                }
+                else if (mapParam.MappingType == MappingType.PropertyArray)
+                {
+                    MapPropertyArray(request, response, varContainer, mapParam, controlDefinitionData, actionMetadata);
                 }
             }
         }

@@ -11,13 +11,7 @@ namespace Prirenor.AutoTesting.Scenario.Runner
     internal class RequestWrapper : IRequestWrapper
     {
         /// <summary>
-        /// Initialize the request wrapper; requests it creates avoid certificate errors
-        /// </summary>
-        public RequestWrapper()
-        {
-        }
-        /// <summary>
-        /// Execute a request to the given request uri
+        /// Execute a request to the given request uri; the request avoids certificate errors
         /// </summary>
         /// <param name="requestUri">The target request uri</param>
         /// <param name="method">The request verb ex: GET, POST, PUT, DELETE</param>

@@ -139,7 +139,7 @@ namespace Prirenor.AutoTesting.UI.Tool.Presenter
             // recorded; tasks are consumed in view order, and each one is matched by its Id against
             // the original requestCount.
             if (remainingTasks.Count == 0)
-                return (JArray)scenario.SelectToken(RequestsToken);
+                return (JArray)scenarioRequests;
             ITaskModel taskInfo = remainingTasks.Dequeue();
             foreach (JToken request in scenarioRequests)
             {

@@ -20,7 +20,6 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Util
     public class BatchHandler
     {
         private string batchUrl;
-        private static readonly HttpClient sharedClient = new HttpClient();
         private HttpRequestMessage batchRequest;
         private MultipartContent batchContent;
         private Dictionary<string, MultipartContent> contents;
@@ -114,7 +113,7 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Util
         {
             FinishBuildRequest();
 
-            HttpResponseMessage responseMessage = await sharedClient.SendAsync(this.batchRequest);
+            HttpResponseMessage responseMessage = await RequestHandler.SharedClient.SendAsync(this.batchRequest);
             // Assumes the response body is multipart. A non-multipart error body makes
             // ReadAsMultipartAsync throw, and the exception goes to the caller.
             var multiparContent = await responseMessage.Content.ReadAsMultipartAsync();

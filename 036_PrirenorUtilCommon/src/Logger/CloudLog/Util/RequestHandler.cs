@@ -20,13 +20,13 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Util
     }
 
     /// <summary>
-    /// One instance per request. All instances share one HttpClient, and headers passed in go on
-    /// this instance's request only.
+    /// One instance per request. All instances, and BatchHandler, share one HttpClient, and
+    /// headers passed in go on this instance's request only.
     /// </summary>
     class RequestHandler
     {
         private string url;
-        private static readonly HttpClient sharedClient = new HttpClient();
+        internal static readonly HttpClient SharedClient = new HttpClient();
         private HttpRequestMessage request;
         private Dictionary<string, string> headers;
 
@@ -75,7 +75,7 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Util
         /// </summary>
         public async Task<RequestHandlerResponse> Execute()
         {
-            HttpResponseMessage message = await sharedClient.SendAsync(this.request);
+            HttpResponseMessage message = await SharedClient.SendAsync(this.request);
 
             return new RequestHandlerResponse()
             {

@@ -110,8 +110,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
         protected override DataSet GetDetailsQuery(IQueryParams parameters, IDatabaseHelper helper, PrireNor.Defs.ICredential credential)
         {
             // The branch depends on whether Task or its Id is null.
-            var task = ((FilterParameter)parameters).ReportFilters.DetailList.Embedded.Task;
-            return   task == null || task.Id == null
+            return   ((FilterParameter)parameters).ReportFilters.DetailList.Embedded.Task?.Id == null
                 ? _reportFactory.GetInstance("Analytics.Process.CycleTimeSummary").GetDetails(parameters, credential)
                 : _embeddedProcessSolverFacade.GetInstance("Analytics.Process.CycleTimeSummary").GetEmbeddedDetailList(parameters, helper, credential);
         }

@@ -30,15 +30,14 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Localization
             this.SaveOrUpdate(localization, dataProviderAux, true);
         }
 
-        private void SaveOrUpdate(LocalizableProperty localization, IDataProvider dataProviderAux, bool disposeProvider)
+        private void SaveOrUpdate(LocalizableProperty localization, IDataProvider dataProvider, bool disposeProvider)
         {
             if (localization == null)
             {
                 throw new ArgumentNullException("localizableObject");
             }
 
-            IDataProvider dataProvider = dataProviderAux;
-            using (disposeProvider ? dataProviderAux : null)
+            using (disposeProvider ? dataProvider : null)
             {
                 try
                 {

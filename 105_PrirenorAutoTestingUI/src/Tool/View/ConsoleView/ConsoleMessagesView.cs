@@ -22,12 +22,12 @@ namespace Prirenor.AutoTesting.UI.Tool.View.ConsoleView
         }
 
         /// <summary>
-        /// A Reset carries no NewItems, so it is skipped; this prevents a null enumeration when the
-        /// collection is cleared.
+        /// A Reset or Remove carries no NewItems, so it is skipped; this prevents a null enumeration
+        /// when the collection is cleared.
         /// </summary>
         private void MessagesOnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (e.Action != NotifyCollectionChangedAction.Reset && e.NewItems != null)
+            if (e.NewItems != null)
             {
                 // Every item of a multi-item add is printed, in order.
                 foreach (string message in e.NewItems)

@@ -1,7 +1,6 @@
 using System.Xml;
 using System.Collections;
 using PrireNor.BusinessEntities.Rules.Policies;
-using PrireNor.BusinessEntities.Rules.Policies.Exceptions;
 using PrireNor.BusinessEntities.Rules.Policies.Interfaces;
 using Vision.Defs;
 
