@@ -400,7 +400,7 @@ namespace PrireNor.ComponentLibrary
                 string source = ruleContent;
 
                 // Scan for prirenor expressions
-                RegExpressions.Matches matches = RegExpressions.matchElreVexxpressions(ref source);
+                RegExpressions.Matches matches = RegExpressions.matchExpressions(ref source);
                 bool matchFound = false;
 
                 while (matches.hasNext())

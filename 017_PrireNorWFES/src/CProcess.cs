@@ -23,7 +23,7 @@ namespace PrireNor.WFES
 {
     /// <summary>
     /// Process instance (the case) into WFE: its state as the case tables hold it (WFCASE, read by
-    /// CTorleLinagerDA) and the engine operations that move its work items.
+    /// CProcessManagerDA) and the engine operations that move its work items.
     /// </summary>
     public class CProcess : CObservable, IProcess, IDisposable
     {
@@ -39,7 +39,7 @@ namespace PrireNor.WFES
         private ESeverity severity;
         private int iProcDefId;
         private int iCreatorUserId;
-        private int iTorleLinagerId;
+        private int iProcessManagerId;
         private EProcessState processState;
         private int iParentProcessId;
         private int iParentTaskId;
@@ -85,7 +85,7 @@ namespace PrireNor.WFES
         /// Process instance from the case row.
         /// </summary>
         public CProcess(int iId, DateTime dtCreationDate, DateTime dtSolutionDate, EPriority priority, ESeverity severity,
-                        int iProcDefId, int iCreatorUserId, int iTorleLinagerId, EProcessState processState,
+                        int iProcDefId, int iCreatorUserId, int iProcessManagerId, EProcessState processState,
                         int iParentProcessId, int iParentTaskId, long idParentWorkItem, string sRadicationNumber,
                         ESubProcessType subProcessType, CCredential credential, DateTime dtExtendedSolutionDate,
                         bool bClosed, int iCasePath, string sAncestorPath, decimal dAmount, bool bIsUserOfProcess,
@@ -99,7 +99,7 @@ namespace PrireNor.WFES
             this.severity = severity;
             this.iProcDefId = iProcDefId;
             this.iCreatorUserId = iCreatorUserId;
-            this.iTorleLinagerId = iTorleLinagerId;
+            this.iProcessManagerId = iProcessManagerId;
             this.processState = processState;
             this.iParentProcessId = iParentProcessId;
             this.iParentTaskId = iParentTaskId;
@@ -358,17 +358,17 @@ namespace PrireNor.WFES
 
         public CProcess getParentProcess()
         {
-            return iParentProcessId > 0 ? CTorleLinager.getProcessInstance(workingCredential, iParentProcessId) : null;
+            return iParentProcessId > 0 ? CProcessManager.getProcessInstance(workingCredential, iParentProcessId) : null;
         }
 
         public ArrayList getChildProcesses()
         {
-            return CTorleLinager.getChildProcesses(workingCredential, iId);
+            return CProcessManager.getChildProcesses(workingCredential, iId);
         }
 
         public ArrayList getAllChildProcesses()
         {
-            return CTorleLinager.getAllChildProcesses(workingCredential, iId);
+            return CProcessManager.getAllChildProcesses(workingCredential, iId);
         }
 
         public void AddReachedTokenCollector(CWorkItem workItem)
@@ -836,7 +836,7 @@ namespace PrireNor.WFES
             try
             {
                 processDA.persistProcess(iId, dtCreationDate, dtSolutionDate, priority, severity, iProcDefId,
-                    iCreatorUserId, iTorleLinagerId, processState, subProcessType, dtExtendedSolutionDate,
+                    iCreatorUserId, iProcessManagerId, processState, subProcessType, dtExtendedSolutionDate,
                     iCasePath, dAmount, ProcessDefinition.EstimatedDuration, idPlan, IdAdhocProcess);
             }
             finally
@@ -850,9 +850,9 @@ namespace PrireNor.WFES
         /// </summary>
         public void reloadProcess()
         {
-            CTorleLinagerDA torleLinagerDA = new CTorleLinagerDA();
-            DataTable process = torleLinagerDA.getProcess(iId);
-            torleLinagerDA.Dispose();
+            CProcessManagerDA processManagerDA = new CProcessManagerDA();
+            DataTable process = processManagerDA.getProcess(iId);
+            processManagerDA.Dispose();
 
             if (process.Rows.Count > 0)
             {
@@ -947,16 +947,16 @@ namespace PrireNor.WFES
             {
                 processDA.Dispose();
             }
-            CTorleLinagerDA torleLinagerDA = new CTorleLinagerDA();
+            CProcessManagerDA processManagerDA = new CProcessManagerDA();
             try
             {
                 if (bIsAbort && !string.IsNullOrEmpty(sAbortReason))
-                    torleLinagerDA.InsertIntoWFCaseAbortReason(iId, sAbortReason);
-                torleLinagerDA.markProcessAsClosed(iProcDefId, iId, sAbortReason);
+                    processManagerDA.InsertIntoWFCaseAbortReason(iId, sAbortReason);
+                processManagerDA.markProcessAsClosed(iProcDefId, iId, sAbortReason);
             }
             finally
             {
-                torleLinagerDA.Dispose();
+                processManagerDA.Dispose();
             }
             CWorkItemManager.RemoveAllWorkItemsForProcessFromCache(iId);
             bClosed = true;

@@ -134,7 +134,7 @@ namespace PrireNor.WFES
 
 				if (iCaseIdToSend > 0)
 				{
-					oTargetProcess = CTorleLinager.getProcessInstance(workItem.Process.WorkingCredential, iCaseIdToSend);
+					oTargetProcess = CProcessManager.getProcessInstance(workItem.Process.WorkingCredential, iCaseIdToSend);
 			
 					// When the target case runs a different definition version, the task id does
 					// not match, so the work item is found by task name and type.
@@ -186,7 +186,7 @@ namespace PrireNor.WFES
 				iCaseIdToSend = Convert.ToInt32(workItem.Scope.getXPath(sCaseIdXPath));
 				if (iCaseIdToSend > 0)
 				{
-					oTargetProcess = CTorleLinager.getProcessInstance(workItem.Process.WorkingCredential, iCaseIdToSend);
+					oTargetProcess = CProcessManager.getProcessInstance(workItem.Process.WorkingCredential, iCaseIdToSend);
 					oTargetWorkItem = oTargetProcess.getWorkItem(oTargetTask.Id);					
 				
 					if (oTargetWorkItem != null)
@@ -207,7 +207,7 @@ namespace PrireNor.WFES
 		private static void CreateProcessInstance(CWorkItem workItem, CTask oTargetTask, CProcessDefinition oTargetProcDef)
 		{
 			CProcess oParentProcess = workItem.Process;
-			CProcess oSubProcess = CTorleLinager.createProcess(
+			CProcess oSubProcess = CProcessManager.createProcess(
 				oTargetProcDef, 
 				oParentProcess.Priority, 
 				oParentProcess.Severity, 

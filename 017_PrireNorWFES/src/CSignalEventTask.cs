@@ -58,13 +58,13 @@ namespace PrireNor.WFES
 		protected void SendSignal(CWorkItem workItem)
 		{
 			//send signal to processes with signal event task
-			List<Int32> processWithIntEvt = CTorleLinager.GetProcessIdsHavingSignalAsIntEvent(workItem.Task.Name, workItem.Task.DisplayName);
+			List<Int32> processWithIntEvt = CProcessManager.GetProcessIdsHavingSignalAsIntEvent(workItem.Task.Name, workItem.Task.DisplayName);
 			// Every running case that waits on this signal as an intermediate event gets each
 			// matching event task triggered, with no source transitions given.
 			foreach (Int32 idProcessChild in processWithIntEvt)
 			{
-				List<Int32> listTasks = CTorleLinager.GetSignalIntEventTaskIdsForProcess(workItem.Task.Name, workItem.Task.DisplayName, idProcessChild);
-				CProcess processChild = CTorleLinager.getProcessInstance(workItem.Process.WorkingCredential, idProcessChild);
+				List<Int32> listTasks = CProcessManager.GetSignalIntEventTaskIdsForProcess(workItem.Task.Name, workItem.Task.DisplayName, idProcessChild);
+				CProcess processChild = CProcessManager.getProcessInstance(workItem.Process.WorkingCredential, idProcessChild);
 
 				foreach (Int32 taskChild in listTasks)
 				{
@@ -74,7 +74,7 @@ namespace PrireNor.WFES
 
 			//send signal to processes with signal attached event
 			List<Int32> processWithAttachedIntEvt =
-				CTorleLinager.GetProcessIdsHavingSignalAsAttachedIntEvent(
+				CProcessManager.GetProcessIdsHavingSignalAsAttachedIntEvent(
 					workItem.Task.Name, workItem.Task.DisplayName);
 			// Attached (boundary) signal events are reached through their transition, so each
 			// transition id is passed as the single source transition of the work item it
@@ -82,26 +82,26 @@ namespace PrireNor.WFES
 			foreach (Int32 idProcessChild in processWithAttachedIntEvt)
 			{
 				List<Int32> listTransitions =
-					CTorleLinager.GetSignalAttachedIntEventTransitionIdsForProcess(
+					CProcessManager.GetSignalAttachedIntEventTransitionIdsForProcess(
 						workItem.Task.Name, workItem.Task.DisplayName, idProcessChild);
-				CProcess processChild = CTorleLinager.getProcessInstance(workItem.Process.WorkingCredential, idProcessChild);
+				CProcess processChild = CProcessManager.getProcessInstance(workItem.Process.WorkingCredential, idProcessChild);
 				foreach (Int32 transitionChild in listTransitions)
 				{
 					List<Int32> sourceTransitions = new List<Int32>();
 					sourceTransitions.Add(transitionChild);
-					Int32 taskChild = CTorleLinager.GetSignalAttachedIntEventTaskIdsForTransition(transitionChild);
+					Int32 taskChild = CProcessManager.GetSignalAttachedIntEventTaskIdsForTransition(transitionChild);
 
 					processChild.doWorkItem(taskChild, null, sourceTransitions);
 				}
 			}
 			//send signal to processDefinitions that have Signal as a Start Event
-			List<Int32> procDefiniitons = CTorleLinager.GetProcDefIdsHavingSignalAsStartEvent(workItem.Task.Name, workItem.Task.DisplayName);
+			List<Int32> procDefiniitons = CProcessManager.GetProcDefIdsHavingSignalAsStartEvent(workItem.Task.Name, workItem.Task.DisplayName);
 			// Process definitions that start on this signal get one new case per matching start
 			// task, so a definition with two such start tasks yields two cases.
 			foreach (Int32 idProcDef in procDefiniitons)
 			{
 				CProcessDefinition procDef = CProcessDefinitionManager.GetExactProcessDefinition(workItem.Process.WorkingCredential, idProcDef);
-				List<Int32> taskIds = CTorleLinager.GetSignalStartEventTaskIdsForProcDef(workItem.Task.Name, workItem.Task.DisplayName, idProcDef);
+				List<Int32> taskIds = CProcessManager.GetSignalStartEventTaskIdsForProcDef(workItem.Task.Name, workItem.Task.DisplayName, idProcDef);
 				foreach (Int32 taskId in taskIds)
 				{
 					CTask targetTask = procDef.getTask(taskId);
@@ -123,7 +123,7 @@ namespace PrireNor.WFES
 			// sub-case.
 			CProcess parentProcess = workItem.Process;
 
-			CProcess process = CTorleLinager.createProcess(procDef, parentProcess.Priority, parentProcess.Severity, 0, 0, 0L, ESubProcessType.SIGNAL_EVENT, null, parentProcess.WorkingCredential, null, null, parentProcess.Organization.Id);
+			CProcess process = CProcessManager.createProcess(procDef, parentProcess.Priority, parentProcess.Severity, 0, 0, 0L, ESubProcessType.SIGNAL_EVENT, null, parentProcess.WorkingCredential, null, null, parentProcess.Organization.Id);
 
 			// A marker in the global cache under "TST" for the signalling case is carried over to
 			// the new case.

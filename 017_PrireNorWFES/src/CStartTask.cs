@@ -19,8 +19,8 @@ namespace PrireNor.WFES
 			// Alarms and the case-user link are registered before the token leaves, and the
 			// transitions run recursively.
 			workItem.Process.registerAlarms();
-			CTorleLinagerDA torleLinagerDA = new CTorleLinagerDA();
-			torleLinagerDA.addProcessUser(workItem.Process.Id, workItem.Process.WorkingCredential.UserId);
+			CProcessManagerDA processManagerDA = new CProcessManagerDA();
+			processManagerDA.addProcessUser(workItem.Process.Id, workItem.Process.WorkingCredential.UserId);
 			workItem.Process.doTransitions(workItem, workItem.Task.Transitions, false, false, false, true/*recursive*/);
 		}
 

@@ -167,7 +167,7 @@ namespace PrireNor.WFES
 					sourceScope = workItem.Scope;
 				}
 
-				var subProcess = CTorleLinager.createProcess(procDef, InitialProcess.Priority, InitialProcess.Severity, InitialProcess.Id, workItem.Task.Id, workItem.Id, SubProcessTypeToCreate, null, InitialProcess.WorkingCredential, InitialProcess.AncestorPath, sourceScope, InitialProcess.Organization.Id);
+				var subProcess = CProcessManager.createProcess(procDef, InitialProcess.Priority, InitialProcess.Severity, InitialProcess.Id, workItem.Task.Id, workItem.Id, SubProcessTypeToCreate, null, InitialProcess.WorkingCredential, InitialProcess.AncestorPath, sourceScope, InitialProcess.Organization.Id);
 				if (Cache.CCacheManager.GlobalCache.GetData("TST", InitialProcess.Id.ToString()) != null)
 				{
 					Cache.CCacheManager.GlobalCache.Add("TST", subProcess.Id.ToString(), subProcess.Id.ToString());

@@ -159,7 +159,7 @@ namespace PrireNor.WFES
             CProcess parentProcess = null;
             CWorkItem parentWorkItem = null;
             if (p.ParentProcessId > 0)
-                parentProcess = CTorleLinager.getProcessInstance(p.WorkingCredential, p.ParentProcessId);
+                parentProcess = CProcessManager.getProcessInstance(p.WorkingCredential, p.ParentProcessId);
             // TASK sub-processes never resolve a parent work item, so they skip the result copy
             // and parent advance below.
             if (p.ParentWorkItemId > 0 && p.SubProcessType != ESubProcessType.TASK)

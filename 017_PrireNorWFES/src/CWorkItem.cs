@@ -1464,7 +1464,6 @@ namespace PrireNor.WFES
                     }
                 }
 
-                //issue 51101 - Error 2B6ED
                 //After close the workitem, the assignees must be elimiated from local cache,
                 //because if this workitem was the one preasigned from a group by rule, its assignees
                 //are kept in the cache and the next workitem will be asigned to the users that were
@@ -1500,7 +1499,7 @@ namespace PrireNor.WFES
                 {
                     // Parent work items of subprocesses live in the parent process instance, which
                     // is therefore loaded first.
-                    return CWorkItemManager.getWorkItemById(CTorleLinager.getProcessInstance(null, Process.ParentProcessId), ParentWorkItemId);
+                    return CWorkItemManager.getWorkItemById(CProcessManager.getProcessInstance(null, Process.ParentProcessId), ParentWorkItemId);
                 }
             }
             return null;
@@ -1981,7 +1980,7 @@ namespace PrireNor.WFES
         {
             var uMan = new CUserManager();
 
-            // Issue 48848. Don't set a disabled user or user withdisable assigned property as assigned,
+            // Don't set a disabled user or user withdisable assigned property as assigned,
             // instead, unassign it, and set any user with the same puser as assigned.
             var user = uMan.getUser(iUserId);
 
@@ -2011,7 +2010,7 @@ namespace PrireNor.WFES
 
                 if (WorkItemState == EWorkItemState.Active)
                 {
-                    CTorleLinagerDA pDA = new CTorleLinagerDA();
+                    CProcessManagerDA pDA = new CProcessManagerDA();
                     pDA.addProcessUser(Process.Id, iUserId);
                 }
             }
@@ -2350,7 +2349,7 @@ namespace PrireNor.WFES
                 {
                     // Pending user interaction is searched recursively through subprocess
                     // instances.
-                    var lCProcess = CTorleLinager.getSubProcessByParentWorkItem(workItem.Id);
+                    var lCProcess = CProcessManager.getSubProcessByParentWorkItem(workItem.Id);
 
                     foreach (CProcess subProcess in lCProcess)
                     {
@@ -2542,7 +2541,7 @@ namespace PrireNor.WFES
             WorkItemState = EWorkItemState.CancelledByEventBasedException;
 
             //Let's clear the assignees ocurrencies in the BD otherwise if a workitem will be created from this one (same workitemId), bug when we query the workitem assignees
-            //will show the old assignees Bug #39996
+            //will show the old assignees
             clearCurrentAssignees();
 
             persistWorkItemAndClose();

@@ -781,7 +781,7 @@ namespace PrireNor.WFES {
 							IAssignationManager assignationManager = ServiceLocator.GlobalLazyComponentForLegacyCode<IAssignationManager>.Service;
 							// The workitem is reloaded with its case so the assignation manager
 							// resolves assignees against the current definition.
-							workItem = getWorkItemById(CTorleLinager.getProcessInstance((CCredential)credential, item.IdCase),  item.IdWorkitem);
+							workItem = getWorkItemById(CProcessManager.getProcessInstance((CCredential)credential, item.IdCase),  item.IdWorkitem);
 							ArrayList assignedArr = assignationManager.GetAssignees(workItem, false, 0);
 							workItem.UpdateAssignedWorkItem(item.IdWorkitem, assignedArr);
 						}
@@ -960,7 +960,7 @@ namespace PrireNor.WFES {
 					if (bSkipSubprocessGlobalForm) {
 						// Rows may come from different cases that share the radication number. The
 						// process is reloaded per row so each workitem is bound to its own case.
-						process = CTorleLinager.getProcessInstance(process.WorkingCredential, Convert.ToInt32(drWorkItem["idCase"]));
+						process = CProcessManager.getProcessInstance(process.WorkingCredential, Convert.ToInt32(drWorkItem["idCase"]));
 						CTask t = null;
 						if (process.IdPlan != Guid.Empty) {
 							// Activity workitems are used in plan cases
@@ -1234,10 +1234,10 @@ namespace PrireNor.WFES {
 				}
 
 				if (p == null) {
-					p = CTorleLinager.getProcessInstance(credential, Convert.ToInt32(drWorkItem["idCase"]));
+					p = CProcessManager.getProcessInstance(credential, Convert.ToInt32(drWorkItem["idCase"]));
 				}
 				else if (p.Id != Convert.ToInt32(drWorkItem["idCase"])) {
-					p = CTorleLinager.getProcessInstance(credential, Convert.ToInt32(drWorkItem["idCase"]));
+					p = CProcessManager.getProcessInstance(credential, Convert.ToInt32(drWorkItem["idCase"]));
 				}
 				t = pd.getTask(Convert.ToInt32(drWorkItem["idTask"]));
 
@@ -1275,10 +1275,10 @@ namespace PrireNor.WFES {
 				}
 
 				if (p == null) {
-					p = CTorleLinager.getProcessInstance(credential, Convert.ToInt32(drWorkItem["idCase"]));
+					p = CProcessManager.getProcessInstance(credential, Convert.ToInt32(drWorkItem["idCase"]));
 				}
 				else if (p.Id != Convert.ToInt32(drWorkItem["idCase"])) {
-					p = CTorleLinager.getProcessInstance(credential, Convert.ToInt32(drWorkItem["idCase"]));
+					p = CProcessManager.getProcessInstance(credential, Convert.ToInt32(drWorkItem["idCase"]));
 				}
 				t = pd.getTask(Convert.ToInt32(drWorkItem["idTask"]));
 
@@ -1311,10 +1311,10 @@ namespace PrireNor.WFES {
 				}
 
 				if (p == null) {
-					p = CTorleLinager.getProcessInstance(credential, Convert.ToInt32(drWorkItem["idCase"]));
+					p = CProcessManager.getProcessInstance(credential, Convert.ToInt32(drWorkItem["idCase"]));
 				}
 				else if (p.Id != Convert.ToInt32(drWorkItem["idCase"])) {
-					p = CTorleLinager.getProcessInstance(credential, Convert.ToInt32(drWorkItem["idCase"]));
+					p = CProcessManager.getProcessInstance(credential, Convert.ToInt32(drWorkItem["idCase"]));
 				}
 				t = pd.getTask(Convert.ToInt32(drWorkItem["idTask"]));
 
@@ -1372,7 +1372,7 @@ namespace PrireNor.WFES {
 			foreach (DataRow drWorkItem in dtWorkItems) {
 				if (p == null) {
 					p =
-						CTorleLinager.getProcessInstance(credential, Convert.ToInt32(drWorkItem["idCase"]));
+						CProcessManager.getProcessInstance(credential, Convert.ToInt32(drWorkItem["idCase"]));
 				}
 				// The definition is taken from the first row's case. All rows are assumed to
 				// belong to that process.
@@ -1529,7 +1529,7 @@ namespace PrireNor.WFES {
 				// level 2 loads the subprocesses with level 1, and their own subprocesses with
 				// level 0, where the recursion stops.
 				if (iSubprocessLevel > 0) {
-					ArrayList arrSubprocesses = CTorleLinager.getSubProcessByParentWorkItem(Convert.ToInt64(drWorkitem["idWorkItem"]));
+					ArrayList arrSubprocesses = CProcessManager.getSubProcessByParentWorkItem(Convert.ToInt64(drWorkitem["idWorkItem"]));
 					bool hasSubprocesses = (arrSubprocesses.Count > 0);
 					iSubprocessLevel--;
 					foreach (CProcess subprocess in arrSubprocesses) {
@@ -1677,7 +1677,7 @@ namespace PrireNor.WFES {
 				iSubprocessLevel = Convert.ToInt32(filters.SubprocessLevel);
 				// Closed subprocess collections are added even when empty, unlike in getWorkItems.
 				if (iSubprocessLevel > 0) {
-					ArrayList arrSubprocesses = CTorleLinager.getSubProcessByParentWorkItem(Convert.ToInt64(drWorkitem["idWorkItem"]));
+					ArrayList arrSubprocesses = CProcessManager.getSubProcessByParentWorkItem(Convert.ToInt64(drWorkitem["idWorkItem"]));
 					iSubprocessLevel--;
 					foreach (CProcess subprocess in arrSubprocesses) {
 						CWorkItemFilters subProcFilters = new CWorkItemFilters();

@@ -568,7 +568,7 @@ namespace PrireNor.WFES
                 if (process != null)
                 {
 
-                    var uDA = new CTorleLinagerDA();
+                    var uDA = new CProcessManagerDA();
                     uDA.addProcessUser(process.Id, credential.UserId);
 
                     foreach (var activity in GetActivitiesPlan(idPlan))
@@ -761,7 +761,7 @@ namespace PrireNor.WFES
                 preOperationLoad();
                 wasTransactionCreated = beginTransaction();
 
-                var process = CTorleLinager.GetCasePlanInstance(credential, idCase, true);
+                var process = CProcessManager.GetCasePlanInstance(credential, idCase, true);
 
                 // Move and process to set the activity phases
                 var activity = CWorkItemManager.GetActivityLikeCtask(newActivity, 0);
@@ -1016,29 +1016,29 @@ namespace PrireNor.WFES
 
         public int getProcessId(CCredential credential, string sRadNumber)
         {
-            return CTorleLinager.getProcessId(credential, sRadNumber);
+            return CProcessManager.getProcessId(credential, sRadNumber);
         }
         #region getProcesses
 
         public ArrayList getProcesses(CCredential credential, string sRadNumber)
         {
-            return CTorleLinager.getProcesses(credential, sRadNumber);
+            return CProcessManager.getProcesses(credential, sRadNumber);
 
         }
 
         public CProcess getProcessInstance(CCredential credential, string sRadNumber)
         {
-            int processId = CTorleLinager.getProcessId(credential, sRadNumber);
-            return CTorleLinager.getProcessInstance(credential, processId);
+            int processId = CProcessManager.getProcessId(credential, sRadNumber);
+            return CProcessManager.getProcessInstance(credential, processId);
         }
         public CProcess getProcessInstance(CCredential credential, int iProcId)
         {
-            return CTorleLinager.getProcessInstance(credential, iProcId);
+            return CProcessManager.getProcessInstance(credential, iProcId);
         }
 
         public CProcess getProcessInstanceFromGuid(CCredential credential, Guid guid)
         {
-            return CTorleLinager.getProcessInstance(credential, guid);
+            return CProcessManager.getProcessInstance(credential, guid);
         }
         /// <summary>
         /// Get process instance without authorization
@@ -1047,14 +1047,14 @@ namespace PrireNor.WFES
         /// <returns>CProcess object</returns>
         public CProcess getProcessInstanceWithoutAuthorization(int iProcId)
         {
-            return CTorleLinager.getProcessInstanceWithoutAutorization(iProcId,true);
+            return CProcessManager.getProcessInstanceWithoutAutorization(iProcId,true);
         }
 
         public void ClosePlanCase(CCredential credential, int idCase)
         {
                 // This runs with no transaction or cache handling of its own, so it relies on the
                 // caller's context. evalPlanStatus calls it while the plan is being closed.
-                CProcess process = CTorleLinager.getProcessInstance(credential, idCase);
+                CProcess process = CProcessManager.getProcessInstance(credential, idCase);
                 process.closeProcess(false, string.Empty);
         }
 
@@ -1119,7 +1119,7 @@ namespace PrireNor.WFES
                 preOperationLoad();
                 wasTransactionCreated = beginTransaction();
 
-                CProcess process = CTorleLinager.getProcessInstance(credential, iProcId);
+                CProcess process = CProcessManager.getProcessInstance(credential, iProcId);
                 process.suspendProcess(eSuspendResumeOptions, iTemplateId, sRootEntityName, oSurrogateKey);
 
                 postOperationSave();
@@ -1155,7 +1155,7 @@ namespace PrireNor.WFES
         /// </summary>
         public void suspendProcessInstanceFromRule(CCredential credential, int iProcId, EProcessSuspendResumeOptions eSuspendResumeOptions, int iTemplateId, string sRootEntityName, object oSurrogateKey)
         {
-            CProcess process = CTorleLinager.getProcessInstance(credential, iProcId);
+            CProcess process = CProcessManager.getProcessInstance(credential, iProcId);
             process.suspendProcess(eSuspendResumeOptions, iTemplateId, sRootEntityName, oSurrogateKey);
         }
 
@@ -1209,7 +1209,7 @@ namespace PrireNor.WFES
                 preOperationLoad();
                 wasTransactionCreated = beginTransaction();
 
-                CProcess process = CTorleLinager.getProcessInstance(credential, iProcId);
+                CProcess process = CProcessManager.getProcessInstance(credential, iProcId);
                 process.resumeProcess(eSuspendResumeOptions, iTemplateId, sRootEntityName, oSurrogateKey);
 
                 postOperationSave();
@@ -1242,7 +1242,7 @@ namespace PrireNor.WFES
         }
         public void resumeProcessInstanceFromRule(CCredential credential, int iProcId, EProcessSuspendResumeOptions eSuspendResumeOptions, int iTemplateId, string sRootEntityName, object oSurrogateKey)
         {
-            CProcess process = CTorleLinager.getProcessInstance(credential, iProcId);
+            CProcess process = CProcessManager.getProcessInstance(credential, iProcId);
             process.resumeProcess(eSuspendResumeOptions, iTemplateId, sRootEntityName, oSurrogateKey);
         }
 
@@ -1299,7 +1299,7 @@ namespace PrireNor.WFES
         /// <returns></returns>
         public CProcessVO abortProcessInstance(CCredential credential, string sRadNumber, EProcessAbortOptions eAbortOptions, string sReasonText)
         {
-            int idCase = CTorleLinager.getProcessId(credential, sRadNumber);
+            int idCase = CProcessManager.getProcessId(credential, sRadNumber);
             // Aborting by case number aborts the topmost ancestor that shares the same case
             // number. For example, if sub-case 42 and its parent 41 both carry number "R-7", case
             // 41 is aborted.
@@ -1315,11 +1315,11 @@ namespace PrireNor.WFES
         /// <returns> The parent process of the case given </returns>
         internal int GetParentParentCase(CCredential credential, int idCase, string radNumber)
         {
-            int idParentCase = CTorleLinager.FindIdParentCase(idCase);
+            int idParentCase = CProcessManager.FindIdParentCase(idCase);
             CProcess parentProcess = null;
             if (idParentCase != 0)
             {
-                parentProcess = CTorleLinager.getProcessInstance(credential, idParentCase);
+                parentProcess = CProcessManager.getProcessInstance(credential, idParentCase);
             }
             int idCaseToGo = idCase;
             //check if there is a parentCase
@@ -1327,10 +1327,10 @@ namespace PrireNor.WFES
             {
                 idCaseToGo = idParentCase;
                 //if there is a parentCase then get the idCase of the parent
-                idParentCase = CTorleLinager.FindIdParentCase(idParentCase);
+                idParentCase = CProcessManager.FindIdParentCase(idParentCase);
                 if (idParentCase != 0)
                 {
-                    parentProcess = CTorleLinager.getProcessInstance(credential, idParentCase);
+                    parentProcess = CProcessManager.getProcessInstance(credential, idParentCase);
                 }
             }
             return idCaseToGo;
@@ -1346,7 +1346,7 @@ namespace PrireNor.WFES
                 preOperationLoad();
                 wasTransactionCreated = beginTransaction();
 
-                CProcess process = CTorleLinager.getProcessInstance(credential, iProcId);
+                CProcess process = CProcessManager.getProcessInstance(credential, iProcId);
                 // For plan cases the plan row is also marked Aborted, but only when the plan
                 // exists.
                 if (process.IdPlan != Guid.Empty)
@@ -1391,7 +1391,7 @@ namespace PrireNor.WFES
 
         public void abortProcessInstanceFromRule(CCredential credential, int iProcId, EProcessAbortOptions eAbortOptions, string sReasonText)
         {
-            CProcess process = CTorleLinager.getProcessInstance(credential, iProcId);
+            CProcess process = CProcessManager.getProcessInstance(credential, iProcId);
             process.abortProcess(eAbortOptions, sReasonText);
         }
 
@@ -1404,7 +1404,7 @@ namespace PrireNor.WFES
 				preOperationLoad();
 				wasTransactonCreated = beginTransaction();
 
-				CProcess process = CTorleLinager.getProcessInstance(credential, iProcId);
+				CProcess process = CProcessManager.getProcessInstance(credential, iProcId);
 				bool isRolledBack = process.rollbackProcess();
 
 				postOperationSave();
@@ -1439,7 +1439,7 @@ namespace PrireNor.WFES
         /// <returns>ArrayList containing a list of processes</returns>
         public ArrayList getProcessInstanceList(CCredential credential, int iAppId, string sFilters)
         {            
-            return CTorleLinager.getProcessInstanceList(credential, iAppId, sFilters);
+            return CProcessManager.getProcessInstanceList(credential, iAppId, sFilters);
         }
 
         /// <summary>
@@ -1451,7 +1451,7 @@ namespace PrireNor.WFES
         /// <returns>ArrayList containing a list of processes</returns>
         public ArrayList getProcessInstanceList(CCredential credential, int iAppId, object[,] filters)
         {
-            return CTorleLinager.getProcessInstanceList(credential, iAppId, filters);
+            return CProcessManager.getProcessInstanceList(credential, iAppId, filters);
         }
 
         /// <summary>
@@ -1463,7 +1463,7 @@ namespace PrireNor.WFES
         /// <returns>ArrayList containing a list of processes</returns>
         public ArrayList getProcessInstanceList(CCredential credential, int iAppId, System.Collections.Hashtable filters)
         {
-            return CTorleLinager.getProcessInstanceList(credential, iAppId, filters);
+            return CProcessManager.getProcessInstanceList(credential, iAppId, filters);
         }
 
 		#endregion
@@ -1533,7 +1533,7 @@ namespace PrireNor.WFES
 
                 preOperationLoad();
                 wasTransactionCreated = beginTransaction();
-                process = CTorleLinager.getProcessInstance(credential, iProcId);
+                process = CProcessManager.getProcessInstance(credential, iProcId);
                 checkForProcessActivation(process);
                 workItem = process.activateWorkItem(iTaskId);
                 process.persistProcess();
@@ -1564,7 +1564,7 @@ namespace PrireNor.WFES
 
                 preOperationLoad();
                 wasTransactionCreated = beginTransaction();
-                process = CTorleLinager.getProcessInstance(credential, iProcId);
+                process = CProcessManager.getProcessInstance(credential, iProcId);
                 checkForProcessActivation(process);
                 workItem = process.activateWorkItemById(idWorkitem);
                 process.persistProcess();
@@ -1659,7 +1659,7 @@ namespace PrireNor.WFES
 
 				initCache();
 
-                process = CTorleLinager.getProcessInstance(credential, iProcId);
+                process = CProcessManager.getProcessInstance(credential, iProcId);
 
 				//Validate the task name, that can be an event name or an Action Tasl name
 				if (sTaskName != null)
@@ -1713,7 +1713,7 @@ namespace PrireNor.WFES
 					wasTransactionCreated = beginTransaction();
 
 					WFESTracer.getCurrentTracer().Add("Begin:CWorkflowManager.getProcessInstance");
-					Tracer.TraceInformation("CWorkflowManager.doWorkItem - CTorleLinager.getProcessInstance");
+					Tracer.TraceInformation("CWorkflowManager.doWorkItem - CProcessManager.getProcessInstance");
 
 					// Second Step: Doing execution of work item.
 					Tracer.TraceInformation("CWorkflowManager.doWorkItem - TaskId=" + iTaskId.ToString());
@@ -1801,7 +1801,7 @@ namespace PrireNor.WFES
             try
             {
                 initCache();
-                CProcess process = CTorleLinager.getProcessInstance(credential, idCase);
+                CProcess process = CProcessManager.getProcessInstance(credential, idCase);
                 CWorkItem wItem = process.getWorkItemById(idWorkitem);
                 // The release is logged before the transaction starts, so the log entry is not
                 // undone by a rollback.
@@ -1907,7 +1907,7 @@ namespace PrireNor.WFES
                 preOperationLoad();
                 wasTransactionCreated = beginTransaction();
 
-                CProcess process = CTorleLinager.GetCasePlanInstance(credential, idCase, true);
+                CProcess process = CProcessManager.GetCasePlanInstance(credential, idCase, true);
 
                 CCacheManager.OperationCache.Add("CCID", "0", process.Id);
                 checkForProcessActivation(process);
@@ -2005,7 +2005,7 @@ namespace PrireNor.WFES
                 evalPlanStatus(credential, pldao, activePlan);
             }
            
-            var processEntity = CTorleLinager.getProcessInstance(credential, iProcId);
+            var processEntity = CProcessManager.getProcessInstance(credential, iProcId);
             if (processEntity.IsAdhocProcess)
             {
                 return doAdhocWorkitemById(processEntity, idWorkitem);
@@ -2058,9 +2058,9 @@ namespace PrireNor.WFES
                 Tracer.TraceInformation("internal_doWorkItemById :: beginTransaction");
                 wasTransactionCreated = beginTransaction();
 
-                WFESTracer.getCurrentTracer().Add("internal_doWorkItemById - CTorleLinager.getProcessInstance");
-                Tracer.TraceInformation("internal_doWorkItemById :: CTorleLinager.getProcessInstance");
-                CProcess process = CTorleLinager.getProcessInstance(credential, iProcId);
+                WFESTracer.getCurrentTracer().Add("internal_doWorkItemById - CProcessManager.getProcessInstance");
+                Tracer.TraceInformation("internal_doWorkItemById :: CProcessManager.getProcessInstance");
+                CProcess process = CProcessManager.getProcessInstance(credential, iProcId);
                 CCacheManager.OperationCache.Add("CCID", "0", process.Id);
 
                 WFESTracer.getCurrentTracer().Add("internal_doWorkItemById - checkForProcessActivation");
@@ -2237,7 +2237,7 @@ namespace PrireNor.WFES
                 preOperationLoad();
                 wasTransactionCreated = beginTransaction();
 
-                CProcess process = CTorleLinager.getProcessInstance(credential, iProcId);
+                CProcess process = CProcessManager.getProcessInstance(credential, iProcId);
 
                 checkForProcessActivation(process);
                 process.persistProcess();
@@ -2260,7 +2260,7 @@ namespace PrireNor.WFES
         }
         public CProcess forceDoWorkItemFromRule(CCredential credential, int iProcId, int iTaskId, int iTaskIdTo, CEntity appEntity)
         {
-            CProcess process = CTorleLinager.getProcessInstance(credential, iProcId);
+            CProcess process = CProcessManager.getProcessInstance(credential, iProcId);
 
             checkForProcessActivation(process);
             process.persistProcess();
@@ -2277,7 +2277,7 @@ namespace PrireNor.WFES
                 preOperationLoad();
                 wasTransactionCreated = beginTransaction();
 
-                CProcess process = CTorleLinager.getProcessInstance(credential, iProcId);
+                CProcess process = CProcessManager.getProcessInstance(credential, iProcId);
                 process.backWorkItem(iTaskId);
                 postOperationSave();
                 commitTransaction(wasTransactionCreated.Value, process, true);
@@ -2305,7 +2305,7 @@ namespace PrireNor.WFES
                 preOperationLoad();
                 wasTransactionCreated = beginTransaction();
 
-                CProcess process = CTorleLinager.getProcessInstance(credential, iProcId);
+                CProcess process = CProcessManager.getProcessInstance(credential, iProcId);
                 workItem = process.assignWorkItem(iTaskId, iNewUserId, bReplace);
                 postOperationSave();
                 commitTransaction(wasTransactionCreated.Value, process, false);
@@ -2332,7 +2332,7 @@ namespace PrireNor.WFES
                 preOperationLoad();
                 wasTransactionCreated = beginTransaction();
 
-                CProcess process = CTorleLinager.getProcessInstance(credential, iProcId);
+                CProcess process = CProcessManager.getProcessInstance(credential, iProcId);
                 workItemVO = process.assignWorkItemById(idWorkitem, iNewUserId, bReplace, validateRequesterUser, credential, logAssignation);
                 postOperationSave();
                 commitTransaction(wasTransactionCreated.Value, process, false);
@@ -2390,7 +2390,7 @@ namespace PrireNor.WFES
                 ExtendedLog.Start("saveWorkItem processId=\"" + iProcId + "\" workitemId=\"" + idWorkitem + "\"");
                 preOperationLoad();
                 wasTransactionCreated = beginTransaction();
-                process = CTorleLinager.getProcessInstance(credential, iProcId);
+                process = CProcessManager.getProcessInstance(credential, iProcId);
 
                 // Get the workitem by the task name
                 if (sTaskName != null && sTaskName != string.Empty)
@@ -2463,7 +2463,7 @@ namespace PrireNor.WFES
 
                 wasTransactionCreated = beginTransaction();
 
-                CProcess process = CTorleLinager.getProcessInstance(credential, iProcId);
+                CProcess process = CProcessManager.getProcessInstance(credential, iProcId);
 
                 checkForProcessActivation(process);
                 process.persistProcess();
@@ -2619,7 +2619,7 @@ namespace PrireNor.WFES
                     bTransaction = beginTransaction();
                 }
 
-                CProcess process = CTorleLinager.getProcessInstance(credential, iProcId);
+                CProcess process = CProcessManager.getProcessInstance(credential, iProcId);
                 CCacheManager.OperationCache.Add("CCID", "0", process.Id);
 
                 //Get the tast identifier
@@ -2925,7 +2925,7 @@ namespace PrireNor.WFES
 
         public CProcessStateCollection getProcesses(CProcessFilters filters)
         {
-            ArrayList processList = CTorleLinager.getProcesses(filters);
+            ArrayList processList = CProcessManager.getProcesses(filters);
             CProcessStateCollection processVOList = new CProcessStateCollection();
 
             foreach (CProcess process in processList)
@@ -3074,13 +3074,13 @@ namespace PrireNor.WFES
                 // 20 and 10.
                 if (bCommitScope && process.ParentProcessId > 0)
                 {
-                    CProcess rootProcessInstance = CTorleLinager.getProcessInstance(process.WorkingCredential, process.ParentProcessId);
+                    CProcess rootProcessInstance = CProcessManager.getProcessInstance(process.WorkingCredential, process.ParentProcessId);
                     while (rootProcessInstance != null)
                     {
                         commitScope(rootProcessInstance, bCommitScope);
                         if (rootProcessInstance.ParentProcessId > 0)
                         {
-                            rootProcessInstance = CTorleLinager.getProcessInstance(rootProcessInstance.WorkingCredential, rootProcessInstance.ParentProcessId);
+                            rootProcessInstance = CProcessManager.getProcessInstance(rootProcessInstance.WorkingCredential, rootProcessInstance.ParentProcessId);
                         }
                         else
                         {
@@ -3412,7 +3412,7 @@ namespace PrireNor.WFES
             }
 
 			// Create process instance, process data and create initial work items
-            process = CTorleLinager.createProcess(procDef, priority, severity, iParentProcessId, iParentTaskId, idParentWorkItem,
+            process = CProcessManager.createProcess(procDef, priority, severity, iParentProcessId, iParentTaskId, idParentWorkItem,
 				subProcessType, credential, String.Empty, htProperties, appEntity, xmlEntities, null, credential.idOrganizationForNewCase, idPlan, idAdhocProcess);
 
             CCacheManager.OperationCache.Add("CCID", "0", process.Id);
@@ -3456,7 +3456,7 @@ namespace PrireNor.WFES
             }
 
             // Create process instance, process data and create initial work items
-            process = CTorleLinager.CreateProcess(procDef, priority, severity, iParentProcessId, iParentTaskId, idParentWorkItem,
+            process = CProcessManager.CreateProcess(procDef, priority, severity, iParentProcessId, iParentTaskId, idParentWorkItem,
 				subProcessType, credential, String.Empty, htProperties, appEntity, xmlEntities, null, credential.idOrganizationForNewCase, startScope);
 
             CCacheManager.OperationCache.Add("CCID", "0", process.Id);
@@ -3657,12 +3657,12 @@ namespace PrireNor.WFES
         #region AsynchWorkitem
         public CAsynchExecutionDTO getAsynchExecution(int idCase, Int64 idWorkitem)
         {
-            return AsynchBuilder.BuildDTO(CTorleLinager.getProcessInstance(null, idCase).getAsynchExecutionByWorkitem(idWorkitem));
+            return AsynchBuilder.BuildDTO(CProcessManager.getProcessInstance(null, idCase).getAsynchExecutionByWorkitem(idWorkitem));
         }
         
         public DataTable getAsynchExecutionLog(int idCase, Int64 idWorkitem)
         {
-            return CTorleLinager.getProcessInstance(null, idCase).getAsynchExecutionByWorkitem(idWorkitem).getRetriesLog();
+            return CProcessManager.getProcessInstance(null, idCase).getAsynchExecutionByWorkitem(idWorkitem).getRetriesLog();
         }
 
         public DataTable getAsynchExecutionLog(Int64 idAsynchWorkitem)
@@ -3725,7 +3725,7 @@ namespace PrireNor.WFES
 
         public void processAsynchExecution(int idCase, Int64 idWorkitem, string sSAMAccount)
         {
-            CProcess process = CTorleLinager.getProcessInstance(ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.LoadCredential(sSAMAccount) as CCredential, idCase);
+            CProcess process = CProcessManager.getProcessInstance(ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.LoadCredential(sSAMAccount) as CCredential, idCase);
             CAsynchExecution asynchWorkitem = process.getAsynchExecutionByWorkitem(idWorkitem);
             asynchWorkitem.setAsynchExecutionState(EAsynchWorkitemState.ImmediateProcessing);
             doAsynchExecutionsThread(process, new CAsynchExecution[] { asynchWorkitem });
@@ -3739,7 +3739,7 @@ namespace PrireNor.WFES
                 // when "Logging" is "1". The pending marker is always cleared in finally.
                 if (idCase > 0)
                 {
-                    CProcess process = CTorleLinager.getProcessInstance(ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.LoadCredential(sSAMAccount) as CCredential, idCase);
+                    CProcess process = CProcessManager.getProcessInstance(ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.LoadCredential(sSAMAccount) as CCredential, idCase);
                     CAsynchExecution asynchWorkitem = process.getAsynchExecution(idAsynchWorkitem, process);
                     asynchWorkitem.setAsynchExecutionState(EAsynchWorkitemState.ImmediateProcessing);
                     doAsynchExecutionsThread(process, new CAsynchExecution[] { asynchWorkitem });
@@ -3765,7 +3765,7 @@ namespace PrireNor.WFES
         
         public void deleteAsynchExecutions(int idCase)
         {
-            CTorleLinager.getProcessInstance(null, idCase).deleteAsynchExecutions();
+            CProcessManager.getProcessInstance(null, idCase).deleteAsynchExecutions();
         }
 
         /// <summary>
@@ -3939,7 +3939,7 @@ namespace PrireNor.WFES
                 CProcess process = null;
                 if (asynchWorkitemInfo.IdCase != null)
                 {
-                    process = CTorleLinager.getProcessInstance(credential, (int)asynchWorkitemInfo.IdCase);
+                    process = CProcessManager.getProcessInstance(credential, (int)asynchWorkitemInfo.IdCase);
                     asynchVO = process.getAsynchExecution(asynchWorkitemInfo.IdAsynchWorkItem);
                 }
                 else
@@ -3989,7 +3989,7 @@ namespace PrireNor.WFES
                 CProcess process = null;
                 if (asynchWorkitemInfo.IdCase != null)
                 {
-                    process = CTorleLinager.getProcessInstance(credential, (int)asynchWorkitemInfo.IdCase);
+                    process = CProcessManager.getProcessInstance(credential, (int)asynchWorkitemInfo.IdCase);
                     if (process != null)
                     {
                         if (process.getWorkItemById((long)asynchWorkitemInfo.IdWorkItem) == null)
@@ -4165,7 +4165,7 @@ namespace PrireNor.WFES
             CProcess process = null;
             if (drPending["idCase"] != DBNull.Value)
             {
-                process = CTorleLinager.getProcessInstance(credential, Convert.ToInt32(drPending["idCase"]));
+                process = CProcessManager.getProcessInstance(credential, Convert.ToInt32(drPending["idCase"]));
                 asynchVO = process.getAsynchExecution(idAsynchWorkitem);
                 if (asynchVO == null)
                 {

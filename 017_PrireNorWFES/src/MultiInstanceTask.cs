@@ -471,7 +471,7 @@ namespace PrireNor.WFES
 					break;
 			}
 			
-			//#65238 - Para el caso donde el tipo de subproceso es wait no se debe completar toda la actividad sólo se debe continuar en caso de recibir la finalización de los subprocesos
+			//Para el caso donde el tipo de subproceso es wait no se debe completar toda la actividad sólo se debe continuar en caso de recibir la finalización de los subprocesos
             if (SubProcessTypeToCreate == ESubProcessType.Wait) 
             {
                 // Process the node transitions;
@@ -548,7 +548,7 @@ namespace PrireNor.WFES
         /// <returns></returns>
         protected bool registerSubProcessEntry(CWorkItem workItem, long oKey, int order)
 		{
-			/* #64930
+			/*
 			* se agrega el item orden por el cual se debe de ejecutar el multi instance
 			*/
             return this._taskDA.RegisterSubProcessEntry(workItem.Process.Id, workItem.Task.Id, oKey, false, order);
@@ -604,7 +604,7 @@ namespace PrireNor.WFES
 				}
 
 
-				CProcess oSubProcess = CTorleLinager.createProcess(
+				CProcess oSubProcess = CProcessManager.createProcess(
 					oSubProcessDefinition, 
 					oParentProcess.Priority, 
 					oParentProcess.Severity,

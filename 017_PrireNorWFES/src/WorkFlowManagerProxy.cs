@@ -269,7 +269,7 @@ namespace PrireNor.WFES
 		/// <param name="caseCreated">The case created.</param>
 		public void GoToTask(object timerTask, Defs.ICredential credential, Case caseCreated)
 		{
-			var processInstance = CTorleLinager.getProcessInstance((CCredential)credential, caseCreated.Id);
+			var processInstance = CProcessManager.getProcessInstance((CCredential)credential, caseCreated.Id);
 			// The initial task depends on the channel: SOA (whose query reads the cached start timer)
 			// when a timer task is given, WebSite otherwise.
 			processInstance.goToTask(0, processInstance.ProcessDefinition.getInitialTaskId(timerTask != null ? Defs.EChannel.SOA : Defs.EChannel.WebSite),
@@ -300,7 +300,7 @@ namespace PrireNor.WFES
 			// An id of zero or less commits without loading a case instance.
 			if (idCase > 0)
 			{
-				var caseCreated = CTorleLinager.getProcessInstance((CCredential)credential, idCase);
+				var caseCreated = CProcessManager.getProcessInstance((CCredential)credential, idCase);
 				CWorkflowManager.WfManager.commitTransaction(transactionCreated, caseCreated, StartScope);
 			}
 			else
@@ -319,7 +319,7 @@ namespace PrireNor.WFES
 			// A null scope or a scope with no positive case id commits without a case instance.
 			if (scope != null && scope.IdCase > 0)
 			{
-				var caseCreated = CTorleLinager.getProcessInstance((CCredential)credential, scope.IdCase);
+				var caseCreated = CProcessManager.getProcessInstance((CCredential)credential, scope.IdCase);
 				CWorkflowManager.WfManager.commitTransaction(transactionCreated, caseCreated, StartScope);
 			}
 			else
@@ -344,7 +344,7 @@ namespace PrireNor.WFES
 		/// <param name="state">The state.</param>
 		public void UpdateConditionalTask(Defs.ICredential credential, int idCase, int idTask, Defs.EWorkItemState state)
 		{
-			var processInstance = CTorleLinager.getProcessInstance((CCredential)credential, idCase);
+			var processInstance = CProcessManager.getProcessInstance((CCredential)credential, idCase);
 			var workItem = processInstance.getWorkItem(idTask);
 
 			// Only a work item leaving the Waiting state gets a new entry date and solution date.

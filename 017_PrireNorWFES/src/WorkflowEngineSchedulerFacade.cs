@@ -56,7 +56,7 @@ namespace PrireNor.WFES
 		{
 			// The cast assumes a CCredential, unlike DoAsynchExecutionsJob, which loads one when
 			// the credential is of another type.
-			return CTorleLinager.getProcessInstance((CCredential)credential, idCase).getAsynchExecution(idAsynchExecution);
+			return CProcessManager.getProcessInstance((CCredential)credential, idCase).getAsynchExecution(idAsynchExecution);
 		}
 
 		/// <summary>
@@ -78,7 +78,7 @@ namespace PrireNor.WFES
 		/// <param name="TransitionGuid">The transition GUID.</param>
 		public void DoTransitionError(Defs.ICredential credential, int idCase, string IdWorkItem, string TransitionGuid)
 		{
-			var processInstance = CTorleLinager.getProcessInstance((CCredential)credential, idCase);
+			var processInstance = CProcessManager.getProcessInstance((CCredential)credential, idCase);
 			// The work item id and the transition GUID come in as strings. Convert.ToInt64 and the
 			// Guid constructor throw when the text cannot be parsed.
 			var workItem = processInstance.getWorkItemById(Convert.ToInt64(IdWorkItem));
@@ -98,7 +98,7 @@ namespace PrireNor.WFES
 		/// <param name="TransitionGuid">The transition GUID.</param>
 		public void DoWorkItemByIdWithErrorTransition(Defs.ICredential credential, int idCase, string IdWorkItem, string TransitionGuid)
 		{
-			var processInstance = CTorleLinager.getProcessInstance((CCredential)credential, idCase);
+			var processInstance = CProcessManager.getProcessInstance((CCredential)credential, idCase);
 			var workItem = processInstance.getWorkItemById(Convert.ToInt64(IdWorkItem));
 			var transitionGuids = new List<Guid> { new Guid(TransitionGuid) };
 			var transitions = workItem.Task.GetTransitionsBasedOnGuids(transitionGuids);
@@ -122,7 +122,7 @@ namespace PrireNor.WFES
 		/// <param name="xmlEntities">The XML entities.</param>
 		public void DoWorkItemById(Defs.ICredential credential, int idCase, long idWorkItem, XmlNode xmlEntities)
 		{
-			var processInstance = CTorleLinager.getProcessInstance((CCredential)credential, idCase);
+			var processInstance = CProcessManager.getProcessInstance((CCredential)credential, idCase);
 			var workItem = processInstance.getWorkItemById(idWorkItem);
 			// Only the work item's task id is passed on; the engine runs that task's work item for
 			// the case.
@@ -137,7 +137,7 @@ namespace PrireNor.WFES
 		/// <returns></returns>
 		public string GetProcessInstance(Defs.ICredential credential, int idCase)
 		{
-			var processInstance = CTorleLinager.getProcessInstance((CCredential)credential, idCase);
+			var processInstance = CProcessManager.getProcessInstance((CCredential)credential, idCase);
 			// Returns the process class GUID as text, not the process instance itself.
 			return processInstance.ProcessDefinition.GuidWfClass.ToString();
 		}
@@ -153,7 +153,7 @@ namespace PrireNor.WFES
 		{
 			// The `as` cast gives null for a credential that is not a CCredential, and
 			// getProcessInstance then receives that null.
-			return CTorleLinager.getProcessInstance(credential as CCredential, idCase).getWorkItemById(idWorkitem).APIWorkItem;
+			return CProcessManager.getProcessInstance(credential as CCredential, idCase).getWorkItemById(idWorkitem).APIWorkItem;
 		}
 	}
 }

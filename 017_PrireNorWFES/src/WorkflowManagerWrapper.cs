@@ -90,7 +90,7 @@ namespace PrireNor.WFES
                 throw new ClosedWorkItemException(BaseApplicationException.ENumberError.EXPIREDWORKITEM,
                     "Closed Work Item, guid: " + workItemGuid.ToString());
             }
-            CProcess workItemCase = CTorleLinager.getProcessInstance(credentials, wfCase.Id);
+            CProcess workItemCase = CProcessManager.getProcessInstance(credentials, wfCase.Id);
             CWorkItem wkItem = workItemCase.getWorkItemById(wierWorkItem.Id);
             string ruleref;
             // Buttons come from the first form stored under the task's Guid. Null means the task
@@ -177,7 +177,7 @@ namespace PrireNor.WFES
                 throw new ClosedWorkItemException(BaseApplicationException.ENumberError.EXPIREDWORKITEM,
                     "Closed Work Item, guid: " + workItemGuid.ToString());
             }
-            CProcess workItemCase = CTorleLinager.getProcessInstance(credentials, wfCase.Id);
+            CProcess workItemCase = CProcessManager.getProcessInstance(credentials, wfCase.Id);
             CWorkItem wkItem = workItemCase.getWorkItemById(wierWorkItem.Id);
             // Only a work item that is not closed is completed. A closed one raises
             // ClosedWorkItemException with its numeric id.

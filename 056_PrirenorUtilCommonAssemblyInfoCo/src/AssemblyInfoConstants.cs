@@ -51,8 +51,8 @@ namespace Prirenor.UtilCommon.AssemblyInfoConstants
         /// <summary>
         /// The leading space lets the label be appended directly after a product name.
         /// </summary>
-        public const string ElreVexxpress = " (x64)";
-        public const string ElreVexnterprise = " (x64)";
+        public const string Express = " (x64)";
+        public const string Enterprise = " (x64)";
         public const string Debug = " DEBUG";
 
         #endregion Fields

@@ -19,8 +19,8 @@ namespace PrireNor.Defs
         public const string AssemblyCulture = "";
 
         // Building flags
-        public const string ElreVexxpress = " (x64)";
-        public const string ElreVexnterprise = " (x64)";
+        public const string Express = " (x64)";
+        public const string Enterprise = " (x64)";
         public const string Debug = " DEBUG";
         public const string ServicedComponents = " SC";
 

@@ -4,7 +4,7 @@ using System.Security.Permissions;
 
 namespace PrireNor.Defs {
     /// <summary>
-    /// Defines a new type of ElreVexxception. It's used to indicate
+    /// Defines a new type of Exception. It's used to indicate
     /// when there is a problem in the Authentication process
     /// </summary>
     [Serializable()]

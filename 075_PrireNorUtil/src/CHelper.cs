@@ -242,7 +242,7 @@ namespace PrireNor.Util
 
         private static ArrayList getSubProcessesId(ICAPIWorkItem Me, string sWfClassName, int iWfClassId)
         {
-            return CTorleLinager.getChildProcessesId(Me.Case.WorkingCredential, Me.Case.Id, sWfClassName, iWfClassId);
+            return CProcessManager.getChildProcessesId(Me.Case.WorkingCredential, Me.Case.Id, sWfClassName, iWfClassId);
         }
 
         public static ArrayList getAssignedWorkItems(ICAPIWorkItem Me, int iCaseId, int iCurrAssigneeId, bool bIncludeSubProcs)
@@ -301,7 +301,7 @@ namespace PrireNor.Util
 
         public static ArrayList getSiblingProcessesId(ICAPIWorkItem Me, int iWfClassId)
         {
-            return CTorleLinager.getSiblingProcessesId(Me.Case.Id, Me.Case.ParentProcessId, iWfClassId);
+            return CProcessManager.getSiblingProcessesId(Me.Case.Id, Me.Case.ParentProcessId, iWfClassId);
         }
 
         public static ArrayList getSiblingProcessesId(ICAPIWorkItem me, string wfclassName, bool includeInactives)
@@ -312,7 +312,7 @@ namespace PrireNor.Util
 
         public static ArrayList getSiblingProcessesId(ICAPIWorkItem Me, int iWfClassId, bool bIncludeInactives)
         {
-            return CTorleLinager.getSiblingProcessesId(Me.Case.Id, Me.Case.ParentProcessId, iWfClassId, bIncludeInactives);
+            return CProcessManager.getSiblingProcessesId(Me.Case.Id, Me.Case.ParentProcessId, iWfClassId, bIncludeInactives);
         }
 
         public static void mapPropertiesInto(ICAPIWorkItem Me, int iFromCaseId)
@@ -341,7 +341,7 @@ namespace PrireNor.Util
         public static bool thereAreOpenProcesses(string sCaseNumber, int iWfClassId)
         {
             bool openProcesses = false;
-            if (CTorleLinager.getOpenProcessesId(sCaseNumber, iWfClassId).Count > 0)
+            if (CProcessManager.getOpenProcessesId(sCaseNumber, iWfClassId).Count > 0)
             {
                 openProcesses = true;
             }
@@ -361,7 +361,7 @@ namespace PrireNor.Util
 
         public static ArrayList getOpenProcessesId(string sRadNumber, int iWfClassId)
         {
-            return CTorleLinager.getOpenProcessesId(sRadNumber, iWfClassId);
+            return CProcessManager.getOpenProcessesId(sRadNumber, iWfClassId);
         }
 
         public static void changeParentProcess(ICAPIWorkItem Me, int iNewParentCaseId)
@@ -377,7 +377,7 @@ namespace PrireNor.Util
 
         public static int getParentProcessId(int iProcId, int iWfClassId)
         {
-            CProcess process = CTorleLinager.getProcessInstance(AdmonCredential, iProcId);
+            CProcess process = CProcessManager.getProcessInstance(AdmonCredential, iProcId);
             // Walks up the parent chain and returns the first ancestor whose workflow class
             // matches iWfClassId. The starting process itself is never tested against the class.
             while (process.ParentProcessId > 0)
@@ -411,7 +411,7 @@ namespace PrireNor.Util
             {
                 credential = new CCredential(user);
             }
-            return new CAPICase(CTorleLinager.getProcessInstance(credential, idCase));
+            return new CAPICase(CProcessManager.getProcessInstance(credential, idCase));
         }
 
         public static bool ShareActivity(long workItemId)

@@ -181,7 +181,6 @@ namespace PrireNor.Rules
             Hashtable htValues = null;
 
 
-            // [ISSUE 23243]
             // Add trace process rule
             ExtendedLog.Start("rule idRule=\"" + this.Id + "\" mode=\"processRule\"", string.Empty);
             Tracer traceHandle_1 = TraceManager.GetTrace(PrireNorTraces.Rules);
@@ -211,7 +210,6 @@ namespace PrireNor.Rules
                 result = this.processRuleParameters(parameters, ref sRuleContent, ref htValues);
             }
 
-            // [ISSUE 23243]
             // End process rule
             traceHandle_1.TraceInformation(string.Format("END EXECUTING RULE {0}, ID {1}", Name, Id.ToString()));
             ExtendedLog.End("rule");
@@ -333,7 +331,6 @@ namespace PrireNor.Rules
                 Hashtable htValues = null;
                 object result = null;
 
-                // [ISSUE 23243]
                 ExtendedLog.Start("rule idRule=\"" + this.Id + "\" mode=\"evalRule\"", string.Empty);
 
                 Tracer traceHandle_1 = TraceManager.GetTrace(PrireNorTraces.Rules);
@@ -394,7 +391,6 @@ namespace PrireNor.Rules
                     }
                 }
 
-                // [ISSUE 23243]
                 traceHandle_1.TraceInformation(string.Format("END EXECUTING RULE {0}, ID {1}", Name, Id.ToString()));
                 ExtendedLog.End("rule");
 
@@ -474,7 +470,7 @@ namespace PrireNor.Rules
             string anyXpath = sExpression;
 
             // Build the replace expression
-            RegExpressions.Matches valmatches = RegExpressions.matchElreVexxpressions(ref anyXpath);
+            RegExpressions.Matches valmatches = RegExpressions.matchExpressions(ref anyXpath);
 
             while (valmatches.hasNext())
             {
@@ -588,7 +584,7 @@ namespace PrireNor.Rules
         {
             string anyXpath = sExpression;
 
-            RegExpressions.Matches valmatches = RegExpressions.matchElreVexxpressions(ref anyXpath);
+            RegExpressions.Matches valmatches = RegExpressions.matchExpressions(ref anyXpath);
 
             while (valmatches.hasNext())
             {
@@ -635,7 +631,7 @@ namespace PrireNor.Rules
             string anyXpath = sFormula;
 
             // Build the replace expression
-            RegExpressions.Matches valmatches = RegExpressions.matchElreVexxpressions(ref anyXpath);
+            RegExpressions.Matches valmatches = RegExpressions.matchExpressions(ref anyXpath);
             // idxPrefix numbers the generated En_pfx variables. It advances only when a match was
             // turned into a snippet, so the numbering stays contiguous for the save loop at the
             // end.
@@ -760,7 +756,7 @@ namespace PrireNor.Rules
             string anyXpath = xPathProfiler() + sFormula;
 
             // Build the replace expression
-            RegExpressions.Matches valmatches = RegExpressions.matchElreVexxpressions(ref anyXpath);
+            RegExpressions.Matches valmatches = RegExpressions.matchExpressions(ref anyXpath);
             while (valmatches.hasNext())
             {
                 // Get the next match
@@ -841,7 +837,7 @@ namespace PrireNor.Rules
             string anyXpath = sFormula;
 
             // Build the replace expression
-            RegExpressions.Matches valmatches = RegExpressions.matchElreVexxpressions(ref anyXpath);
+            RegExpressions.Matches valmatches = RegExpressions.matchExpressions(ref anyXpath);
 
             while (valmatches.hasNext())
             {
@@ -902,7 +898,7 @@ namespace PrireNor.Rules
 
             // Get matches of construct [...] em extract value
             // eg. Me.Hello_World so we can replace them with CEntityManager extractions
-            RegExpressions.Matches valmatches = RegExpressions.matchElreVexxpressions(ref anyXpath);
+            RegExpressions.Matches valmatches = RegExpressions.matchExpressions(ref anyXpath);
 
             while (valmatches.hasNext())
             {

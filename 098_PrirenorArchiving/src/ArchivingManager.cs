@@ -104,7 +104,7 @@ namespace Prirenor.Archiving
             var persister = new PersisterFactory().GetPersister(targetConfiguration.PersisterType,
                 targetConfiguration);
             var markArchivedCases = new MarkArchivedCases(sourceConfiguration);
-            var torleLinager = new ProcessUnitManager<PackageProcess>(archivingManagerConfiguration.MaxThreads);
+            var processManager = new ProcessUnitManager<PackageProcess>(archivingManagerConfiguration.MaxThreads);
 
 
             foreach (var package in packageList)
@@ -125,12 +125,12 @@ namespace Prirenor.Archiving
                 // commit or rollback state.
                 caseArchivedServices.SetTransaction(new TransactionObject(sourceConfiguration));
 
-                torleLinager.Add(new PackageProcess(caseArchivedServices, sourceFactory, cancelNotification, package));
+                processManager.Add(new PackageProcess(caseArchivedServices, sourceFactory, cancelNotification, package));
             }
 
             // StartProcess blocks until every queued package has run, so the log is stopped only
             // after all workers finish.
-            torleLinager.StartProcess();
+            processManager.StartProcess();
             log.Stop();
 
             // Returns true even when packages fail; per-package outcomes are only in the log.

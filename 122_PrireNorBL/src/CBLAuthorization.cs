@@ -142,23 +142,23 @@ namespace PrireNor.BL
 
         public DataTable getDefaultAssignationUserToAllProcess()
         {
-            return CTorleLinager.getDefaultAssignationUserToAllProcess();
+            return CProcessManager.getDefaultAssignationUserToAllProcess();
         }
 
         public int getDefaultAssignationUserToAllProcess(int idWFClass, int idOrganization)
         {
-            return CTorleLinager.getDefaultAssignationUserToProcess(idWFClass, idOrganization);
+            return CProcessManager.getDefaultAssignationUserToProcess(idWFClass, idOrganization);
         }
 
         public void setDefaultAssignationUserToProcess(int idWfClass, int idUser, int idOrganization)
         {
-            CTorleLinager.setDefaultAssignationUserToProcess(idWfClass, idUser, idOrganization);
+            CProcessManager.setDefaultAssignationUserToProcess(idWfClass, idUser, idOrganization);
         }
 
         public void setDefaultAssignationUserToProcess(int idWfClass, Guid? guidUser, int idOrganization)
         {
             int idUser = guidUser.HasValue ? BLData.Int("SELECT idUser FROM WFUSER WHERE guidUser = @guidUser", "@guidUser", guidUser.Value) : 0;
-            CTorleLinager.setDefaultAssignationUserToProcess(idWfClass, idUser, idOrganization);
+            CProcessManager.setDefaultAssignationUserToProcess(idWfClass, idUser, idOrganization);
         }
 
         public AuthorizationJsonPermissionStatus IsPermissionGranted(AuthorizationObjectType objectType, long objectId, AuthorizationPermissionType permission, ICredential credential)

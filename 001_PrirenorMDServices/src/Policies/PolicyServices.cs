@@ -10,7 +10,7 @@ namespace Prirenor.MD.Services.Policies
     public class PolicyServices : ServiceBase<Policy>, IPolicyServices
     {
         IPolicyVersionServices _versionServices;
-        IProcessById _torleLinager;
+        IProcessById _processManager;
 
         #region IPolicyServices Members
 
@@ -18,7 +18,7 @@ namespace Prirenor.MD.Services.Policies
             : base(catalogService)
         {
             _versionServices = versionServices;
-            _torleLinager = processServices;
+            _processManager = processServices;
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace Prirenor.MD.Services.Policies
             // DeployOnParent is set only when a parent id is present and records whether that
             // parent is a process.
             if (obj.ParentId != null)
-                obj.DeployOnParent = _torleLinager.ExistsById(obj.ParentId.Value);
+                obj.DeployOnParent = _processManager.ExistsById(obj.ParentId.Value);
                
             base.Add(obj);
         }

@@ -12,12 +12,12 @@ namespace Prirenor.MD.Services.Policies
     [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class VocabularyServices : ServiceBase<BusinessEntities.Policies.Vocabulary>, IVocabularyServices
     {
-        private readonly IProcessById _torleLinager;
+        private readonly IProcessById _processManager;
 
-        public VocabularyServices(ICatalogServices catalogService, IProcessById torleLinager)
+        public VocabularyServices(ICatalogServices catalogService, IProcessById processManager)
             : base(catalogService)
         {
-            _torleLinager = torleLinager;
+            _processManager = processManager;
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace Prirenor.MD.Services.Policies
             // DeployOnParent is true only when the parent id belongs to an existing process; a
             // vocabulary with no parent keeps its value.
             if (obj.ParentId != null)
-                obj.DeployOnParent = _torleLinager.ExistsById(obj.ParentId.Value);
+                obj.DeployOnParent = _processManager.ExistsById(obj.ParentId.Value);
 
             base.Add(obj);
         }

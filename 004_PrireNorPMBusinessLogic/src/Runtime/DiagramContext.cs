@@ -23,18 +23,6 @@ namespace PrireNor.PM.BusinessLogic.Runtime
         }
         #endregion
 
-        /// <summary>
-        /// The descriptor options the placement rules test, under the names the rules use, as flags of
-        /// the BPMN 2.0 ElementTypeOptions (no declaration of ModelOptions is in the tree).
-        /// </summary>
-        private static class ModelOptions
-        {
-            internal const ElementTypeOptions CanvasExclusive = ElementTypeOptions.IntermediateEventBoundary;
-            internal const ElementTypeOptions BindingInterrupt = ElementTypeOptions.IsNonInterruptingEvent;
-            internal const ElementTypeOptions BindingContext = ElementTypeOptions.EventSubProcess;
-            internal const ElementTypeOptions LornerenProject = ElementTypeOptions.TransactionSubProcess;
-        }
-
         #region Properties
 
         /// <summary>
@@ -180,50 +168,50 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                 case ElementType.MessageIntermediate:
                 {
                     // A message boundary event is never allowed in an event subprocess. Elsewhere
-                    // it needs CanvasExclusive clear.
+                    // it needs IntermediateEventBoundary clear.
                     if (contextType == ContextType.EventSubprocess)
                     {
                         return false;
                     }
-                    return (elementType.Options & ModelOptions.CanvasExclusive) == 0;
+                    return (elementType.Options & ElementTypeOptions.IntermediateEventBoundary) == 0;
                 }
                 case ElementType.ErrorIntermediate:
                 {
                     // This is the reverse of the message boundary case: inside an event subprocess
-                    // these are always allowed whatever the options. Elsewhere CanvasExclusive
+                    // these are always allowed whatever the options. Elsewhere IntermediateEventBoundary
                     // must be clear.
                     if (contextType == ContextType.EventSubprocess)
                     {
                         return true;
                     }
-                    return (elementType.Options & ModelOptions.CanvasExclusive) == 0;
+                    return (elementType.Options & ElementTypeOptions.IntermediateEventBoundary) == 0;
                 }
                 case ElementType.ParallelMultipleIntermediate:
                 {
                     // These are only allowed inside an event subprocess, and even there they need
-                    // CanvasExclusive clear.
+                    // IntermediateEventBoundary clear.
                     if (contextType != ContextType.EventSubprocess)
                     {
                         return false;
                     }
-                    return (elementType.Options & ModelOptions.CanvasExclusive) == 0;
+                    return (elementType.Options & ElementTypeOptions.IntermediateEventBoundary) == 0;
                 }
                 case ElementType.CompensationIntermediate:
                 {
-                    // Both rules must hold: BindingContext set and CanvasExclusive clear.
-                    return (elementType.Options & (ModelOptions.BindingContext)) == ModelOptions.BindingContext &&
-                        (elementType.Options & ModelOptions.CanvasExclusive) == 0;
+                    // Both rules must hold: EventSubProcess set and IntermediateEventBoundary clear.
+                    return (elementType.Options & (ElementTypeOptions.EventSubProcess)) == ElementTypeOptions.EventSubProcess &&
+                        (elementType.Options & ElementTypeOptions.IntermediateEventBoundary) == 0;
                 }
                 case ElementType.NoneStart:
                 case ElementType.MultipleStart:
                 {
-                    // The element is rejected only when CanvasExclusive is set without
-                    // BindingInterrupt. For example, CanvasExclusive alone gives false,
-                    // CanvasExclusive|BindingInterrupt gives true, and no flags give true.
-                    return (elementType.Options & ModelOptions.CanvasExclusive) !=
-                        ModelOptions.CanvasExclusive ||
-                        (elementType.Options & ModelOptions.BindingInterrupt) ==
-                        ModelOptions.BindingInterrupt;
+                    // The element is rejected only when IntermediateEventBoundary is set without
+                    // IsNonInterruptingEvent. For example, IntermediateEventBoundary alone gives false,
+                    // IntermediateEventBoundary|IsNonInterruptingEvent gives true, and no flags give true.
+                    return (elementType.Options & ElementTypeOptions.IntermediateEventBoundary) !=
+                        ElementTypeOptions.IntermediateEventBoundary ||
+                        (elementType.Options & ElementTypeOptions.IsNonInterruptingEvent) ==
+                        ElementTypeOptions.IsNonInterruptingEvent;
                 }
                 case ElementType.ParallelGateway:
                 case ElementType.EventBasedGateway:
@@ -231,36 +219,36 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                 case ElementType.EventBasedGatewayParallel:
                 case ElementType.InclusiveGateway:
                 {
-                    if ((elementType.Options & ModelOptions.BindingContext) ==
-                        ModelOptions.BindingContext)
+                    if ((elementType.Options & ElementTypeOptions.EventSubProcess) ==
+                        ElementTypeOptions.EventSubProcess)
                     {
                         return false;
                     }
-                    return (elementType.Options & ModelOptions.CanvasExclusive) !=
-                        ModelOptions.CanvasExclusive ||
-                        (elementType.Options & ModelOptions.BindingInterrupt) ==
-                        ModelOptions.BindingInterrupt;
+                    return (elementType.Options & ElementTypeOptions.IntermediateEventBoundary) !=
+                        ElementTypeOptions.IntermediateEventBoundary ||
+                        (elementType.Options & ElementTypeOptions.IsNonInterruptingEvent) ==
+                        ElementTypeOptions.IsNonInterruptingEvent;
                 }
                 case ElementType.ExclusiveGateway:
                 {
-                    if ((elementType.Options & ModelOptions.LornerenProject) ==
-                        ModelOptions.LornerenProject)
+                    if ((elementType.Options & ElementTypeOptions.TransactionSubProcess) ==
+                        ElementTypeOptions.TransactionSubProcess)
                     {
                         return false;
                     }
-                    return (elementType.Options & ModelOptions.CanvasExclusive) !=
-                        ModelOptions.CanvasExclusive ||
-                        (elementType.Options & ModelOptions.BindingInterrupt) ==
-                        ModelOptions.BindingInterrupt;
+                    return (elementType.Options & ElementTypeOptions.IntermediateEventBoundary) !=
+                        ElementTypeOptions.IntermediateEventBoundary ||
+                        (elementType.Options & ElementTypeOptions.IsNonInterruptingEvent) ==
+                        ElementTypeOptions.IsNonInterruptingEvent;
                 }
                 case ElementType.ComplexGateway:
                 {
-                    // The complex gateway is rejected if either CanvasExclusive or
-                    // BindingInterrupt is set. It is accepted only when both are clear.
-                    if ((elementType.Options & ModelOptions.CanvasExclusive) ==
-                        ModelOptions.CanvasExclusive ||
-                        (elementType.Options & ModelOptions.BindingInterrupt) ==
-                        ModelOptions.BindingInterrupt)
+                    // The complex gateway is rejected if either IntermediateEventBoundary or
+                    // IsNonInterruptingEvent is set. It is accepted only when both are clear.
+                    if ((elementType.Options & ElementTypeOptions.IntermediateEventBoundary) ==
+                        ElementTypeOptions.IntermediateEventBoundary ||
+                        (elementType.Options & ElementTypeOptions.IsNonInterruptingEvent) ==
+                        ElementTypeOptions.IsNonInterruptingEvent)
                     {
                         return false;
                     }
@@ -269,24 +257,24 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                 case ElementType.DataInput:
                 case ElementType.DataOutput:
                 {
-                    if ((elementType.Options & ModelOptions.LornerenProject) ==
-                        ModelOptions.LornerenProject)
+                    if ((elementType.Options & ElementTypeOptions.TransactionSubProcess) ==
+                        ElementTypeOptions.TransactionSubProcess)
                     {
                         return false;
                     }
 
-                    if ((elementType.Options & ModelOptions.BindingContext) ==
-                        ModelOptions.BindingContext)
+                    if ((elementType.Options & ElementTypeOptions.EventSubProcess) ==
+                        ElementTypeOptions.EventSubProcess)
                     {
                         return false;
                     }
 
-                    // After LornerenProject and BindingContext have been excluded, file elements
-                    // need BindingInterrupt set and CanvasExclusive clear. For example,
-                    // BindingInterrupt alone gives true, and no flags gives false.
-                    if ((elementType.Options & ModelOptions.CanvasExclusive) == 0 &&
-                        (elementType.Options & ModelOptions.BindingInterrupt) ==
-                        ModelOptions.BindingInterrupt)
+                    // After TransactionSubProcess and EventSubProcess have been excluded, file elements
+                    // need IsNonInterruptingEvent set and IntermediateEventBoundary clear. For example,
+                    // IsNonInterruptingEvent alone gives true, and no flags gives false.
+                    if ((elementType.Options & ElementTypeOptions.IntermediateEventBoundary) == 0 &&
+                        (elementType.Options & ElementTypeOptions.IsNonInterruptingEvent) ==
+                        ElementTypeOptions.IsNonInterruptingEvent)
                     {
                         return true;
                     }
@@ -294,24 +282,24 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                 }
                 case ElementType.ServiceTask:
                 {
-                    if ((elementType.Options & ModelOptions.LornerenProject) ==
-                        ModelOptions.LornerenProject)
+                    if ((elementType.Options & ElementTypeOptions.TransactionSubProcess) ==
+                        ElementTypeOptions.TransactionSubProcess)
                     {
                         return false;
                     }
 
-                    if ((elementType.Options & ModelOptions.CanvasExclusive) ==
-                        ModelOptions.CanvasExclusive)
+                    if ((elementType.Options & ElementTypeOptions.IntermediateEventBoundary) ==
+                        ElementTypeOptions.IntermediateEventBoundary)
                     {
                         return false;
                     }
 
-                    // A service task needs BindingContext or BindingInterrupt, and it must not
-                    // have LornerenProject or CanvasExclusive.
-                    if ((elementType.Options & ModelOptions.BindingContext) ==
-                        ModelOptions.BindingContext ||
-                        (elementType.Options & ModelOptions.BindingInterrupt) ==
-                        ModelOptions.BindingInterrupt)
+                    // A service task needs EventSubProcess or IsNonInterruptingEvent, and it must not
+                    // have TransactionSubProcess or IntermediateEventBoundary.
+                    if ((elementType.Options & ElementTypeOptions.EventSubProcess) ==
+                        ElementTypeOptions.EventSubProcess ||
+                        (elementType.Options & ElementTypeOptions.IsNonInterruptingEvent) ==
+                        ElementTypeOptions.IsNonInterruptingEvent)
                     {
                         return true;
                     }

@@ -749,7 +749,7 @@ namespace PrireNor.WFES.DA
 		/// <param name="severity">The process severity level</param>
 		/// <param name="iProcDefId">The process definition identifier</param>
 		/// <param name="iCreatorUserId">The user identifier that creates the process</param>
-		/// <param name="iTorleLinagerId">The process manager identifier</param>
+		/// <param name="iProcessManagerId">The process manager identifier</param>
 		/// <param name="procState">The process state</param>
 		/// <param name="subProcType">Subprocess type</param>
 		/// <param name="iCasePath">Case path in the workflow</param>
@@ -757,7 +757,7 @@ namespace PrireNor.WFES.DA
 		/// <param name="iDuration">The case duration</param>
         internal void persistProcess(int iProcId, DateTime dtCreationDate, DateTime dtSolutionDate,
 							 EPriority priority, ESeverity severity, int? iProcDefId,
-                             int iCreatorUserId, int iTorleLinagerId, EProcessState procState, ESubProcessType subProcType,
+                             int iCreatorUserId, int iProcessManagerId, EProcessState procState, ESubProcessType subProcType,
 							 DateTime dtExtendedSolutionDate, int iCasePath, decimal dAmount, int iDuration, Guid idPlan,
                              Guid? idAdhocProcess = null)
 		{
@@ -807,7 +807,7 @@ namespace PrireNor.WFES.DA
 				}
 
 				oDataProvider.AddParameter("@idCreatorUser", EDataType.Int, 0, iCreatorUserId);
-				oDataProvider.AddParameter("@idCaseManager", EDataType.Int, 0, iTorleLinagerId);
+				oDataProvider.AddParameter("@idCaseManager", EDataType.Int, 0, iProcessManagerId);
                 oDataProvider.AddParameter("@idCaseState", EDataType.Int, 0, ((int)procState));
                 oDataProvider.AddParameter("@idSubProcType", EDataType.Int, 0, (int)subProcType);
 				// The extra boolean argument appears to mark the value as null when the path is 0.

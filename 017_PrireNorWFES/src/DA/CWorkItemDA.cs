@@ -787,7 +787,7 @@ namespace PrireNor.WFES.DA
                     if (dt.Rows.Count > 0)
                     {
                         var row = dt.Rows[dt.Rows.Count - 1];
-                         return CWorkItemManager.getWorkItemById(CTorleLinager.getProcessInstance(checkWorkitem.Process.WorkingCredential, Convert.ToInt32(row[1])),
+                         return CWorkItemManager.getWorkItemById(CProcessManager.getProcessInstance(checkWorkitem.Process.WorkingCredential, Convert.ToInt32(row[1])),
                             Convert.ToInt64(row[0]));
                     }
 

@@ -158,7 +158,7 @@ namespace PrireNor.WFES.Interfaces
 		//**************************************************************************
 		public void fromXmlToEntityWithScopes (int idCase, XmlDocument entityInfo, bool bIgnoreKeyOrBizKeyXmlAttribs)
 		{
-			CAPIWorkItem Me = CTorleLinager.getProcessInstance (null, idCase).GetAPIWorkitem();
+			CAPIWorkItem Me = CProcessManager.getProcessInstance (null, idCase).GetAPIWorkitem();
 			fromXmlToEntityWithScopes (Me, entityInfo, bIgnoreKeyOrBizKeyXmlAttribs);
 		}
 		//*** End of Methodo: fromXmlToEntityWithScopes

@@ -899,7 +899,7 @@ namespace PrireNor.WFES.ProcessEngine
             // The process instance is looked up with a null first argument; the check only tests
             // whether the work item's state is one of the values in itemStates, and the dictionary
             // keys are ignored.
-            var workItem = PrireNor.WFES.CTorleLinager.getProcessInstance(null, idCase).getWorkItemById(idWorkitem);
+            var workItem = PrireNor.WFES.CProcessManager.getProcessInstance(null, idCase).getWorkItemById(idWorkitem);
 
             if (workItem != null && itemStates.Values.Contains(workItem.WorkItemState))
             {
@@ -919,7 +919,7 @@ namespace PrireNor.WFES.ProcessEngine
         {
             // No null check is made here, so an unknown work-item id fails with
             // NullReferenceException instead of returning a state.
-            return PrireNor.WFES.CTorleLinager.getProcessInstance(null, idCase).getWorkItemById(idWorkitem).WorkItemState;
+            return PrireNor.WFES.CProcessManager.getProcessInstance(null, idCase).getWorkItemById(idWorkitem).WorkItemState;
         }
 
         /// <summary>

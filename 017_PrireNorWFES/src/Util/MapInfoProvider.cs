@@ -86,7 +86,7 @@ namespace PrireNor.WFES.Util
             Credential = credential;
             Culture = culture;
 
-            Process = !scopeIsAdminScope && scope.IdCase != 0 ? CTorleLinager.getProcessInstance(null, scope.IdCase) : null;
+            Process = !scopeIsAdminScope && scope.IdCase != 0 ? CProcessManager.getProcessInstance(null, scope.IdCase) : null;
         }
 
         private void Initialize(XmlDocument xml)

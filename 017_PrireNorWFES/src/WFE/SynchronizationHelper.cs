@@ -66,11 +66,11 @@ namespace PrireNor.WFES.WFE
             var admonUser = worksService.LoadAdmonCredential() as CCredential;
             // Up to 3 retries, 4 seconds apart, are made while loading the case, except when the
             // error says the case does not exist, which is rethrown at once.
-            var process = ExecuteRetryPolicy(() => CTorleLinager.getProcessInstance(admonUser, (int)task.IdCase, true),
+            var process = ExecuteRetryPolicy(() => CProcessManager.getProcessInstance(admonUser, (int)task.IdCase, true),
                                              retryCount: 3,
                                              warningMsg: "It is not possible to load the requested activity at the moment. Try again later, please.",
                                              retryInterval: 4000,
-                                             throwWhen: CTorleLinager.NotExistProcessError786());
+                                             throwWhen: CProcessManager.NotExistProcessError786());
             return CWorkItemManager.getWorkItemById(process, (int)task.IdWorkitem, false);
         }
 

@@ -75,7 +75,7 @@ namespace PrireNor.Render.JQuery.Facade
 		{
 			log.LogParameters("GetProcess", idCase);
 			CProcess cProcess;
-			cProcess = CTorleLinager.getProcessInstance(credential, idCase);
+			cProcess = CProcessManager.getProcessInstance(credential, idCase);
 			log.LogReturnValue("GetProcess", cProcess);
 			return cProcess;
 		}
@@ -85,7 +85,7 @@ namespace PrireNor.Render.JQuery.Facade
 			log.LogParameters("GetProcess", guid);
 			CProcess cProcess;
 
-			cProcess = CTorleLinager.getProcessInstance(credential, guid);
+			cProcess = CProcessManager.getProcessInstance(credential, guid);
 			log.LogReturnValue("GetProcess", cProcess);
 			return cProcess;
 		}
@@ -237,7 +237,7 @@ namespace PrireNor.Render.JQuery.Facade
 			CProcess process;
 			try
 			{
-				process = CTorleLinager.getProcessInstance(credential, idCase);
+				process = CProcessManager.getProcessInstance(credential, idCase);
 			}
 			catch (Exception ex)
 			{

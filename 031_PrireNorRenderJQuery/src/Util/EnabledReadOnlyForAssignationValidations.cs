@@ -30,7 +30,7 @@ namespace PrireNor.Render.JQuery.Util
 				long idWorkItem = contextValues.ContainsKey("h_idworkitem") ? Convert.ToInt64(contextValues["h_idworkitem"]) : 0;
 				int idCase = contextValues.ContainsKey("h_idcase") ? Convert.ToInt32(contextValues["h_idcase"]) : 0;
 				// A missing case id falls back to 0 and is still passed to the process lookup.
-				var process = PrireNor.WFES.CTorleLinager.getProcessInstance(credential, idCase);
+				var process = PrireNor.WFES.CProcessManager.getProcessInstance(credential, idCase);
 
 				// Both the assignation rule and the business parameter must hold; the parameter
 				// alone never enables read-only mode.

@@ -414,7 +414,7 @@ namespace PrireNor.SOA.EntityManager
         {
             // Same credential rule as the work item lookups: the case is read under the shared
             // administrator credential.
-            CProcess process = CTorleLinager.getProcessInstance(AdmonCredential, idCase);
+            CProcess process = CProcessManager.getProcessInstance(AdmonCredential, idCase);
             Object response = new CScopesXmlHelper().toXml(XPath, process.caseScope, process.ApplicationEntity, xsd, xsl, true);
 
             if (response is XmlDocument)
@@ -453,7 +453,7 @@ namespace PrireNor.SOA.EntityManager
                 xslDoc.LoadXml(xsl);
             }
 
-            CProcess process = CTorleLinager.getProcessInstance(AdmonCredential, idCase);
+            CProcess process = CProcessManager.getProcessInstance(AdmonCredential, idCase);
             Object response = new CScopesXmlHelper().toXml(XPath, process.caseScope, process.ApplicationEntity, xsdDoc, xslDoc, true);
 
             if (response is XmlDocument)
@@ -768,7 +768,7 @@ namespace PrireNor.SOA.EntityManager
         {
             // Case data is written under the shared administrator credential. The key flag is
             // passed both as a property and as an argument, so both see the same value.
-            CProcess process = CTorleLinager.getProcessInstance(AdmonCredential, idCase);
+            CProcess process = CProcessManager.getProcessInstance(AdmonCredential, idCase);
             CScopesXmlHelper cp = new CScopesXmlHelper();
             cp.IgnoreInputXmlAttributes = bIgnoreKeyorBusinessKey;
             cp.fromXmlToEntityWithScopes("", process.caseScope, process.ApplicationEntity, xEntityInfo, bIgnoreKeyorBusinessKey);
@@ -1153,7 +1153,7 @@ namespace PrireNor.SOA.EntityManager
         #region Data Members
 
         // This dictionary stores the compiled transforms which are used in the transformXmlAsString method.
-        // This will be used to act as cache for the compiled transform Prirenor #42123
+        // This will be used to act as cache for the compiled transform
         // ReSharper disable once InconsistentNaming
         private static Dictionary <string, XslCompiledTransform> compiledTransforms = new Dictionary<string, XslCompiledTransform>();
 

@@ -66,7 +66,7 @@ namespace PrireNor.SOA.EntityManager
     /// </returns>
     public static XmlDocument GetScopeEntities(int idCase, bool includeFileData, XmlDocument xsd)
     {
-      CProcess process = CTorleLinager.getProcessInstance(null, idCase);
+      CProcess process = CProcessManager.getProcessInstance(null, idCase);
 
       object response = new WFES.Interfaces.CScopesXmlHelper().toXml("", process.caseScope, process.ApplicationEntity, xsd, null, includeFileData);
 
@@ -539,7 +539,7 @@ namespace PrireNor.SOA.EntityManager
 
           if (idCase.Length > 0)
           {
-              CProcess process = CTorleLinager.getProcessInstance(AdmonCredential, Convert.ToInt32(idCase));
+              CProcess process = CProcessManager.getProcessInstance(AdmonCredential, Convert.ToInt32(idCase));
               
             if (caseInformation.SelectSingleNode("IdTask") != null)
             {
@@ -680,7 +680,7 @@ namespace PrireNor.SOA.EntityManager
 
                 if(idtaskAux == String.Empty)
                 {
-                    process = CTorleLinager.getProcessInstance(null,iCase);
+                    process = CProcessManager.getProcessInstance(null,iCase);
                     contextEntity = process.ApplicationEntity;
                 }
                 else

@@ -863,7 +863,7 @@ namespace PrireNor.SOA.WorkFlowManager
                     {
                         CTask currentTask = null;
                         idActivity = Convert.ToInt32(cases[i]);
-                        var processInstance = CTorleLinager.getProcessInstance(credential, idActivity);
+                        var processInstance = CProcessManager.getProcessInstance(credential, idActivity);
                         int idTask = -1;
                         foreach (CWorkItem currentItem in processInstance.CurrentWorkItems)
                         {
@@ -1091,18 +1091,18 @@ namespace PrireNor.SOA.WorkFlowManager
         private CProcessStateVO errorManager(Exception ex, CSOALogger logger)
         {
             var sCodeError = "1";
-            var elreVexxc = ex as BaseApplicationException;
+            var exc = ex as BaseApplicationException;
             var bIsValidationException = false;
-            if (elreVexxc != null)
+            if (exc != null)
             {
-                if (elreVexxc is CValidationException)
+                if (exc is CValidationException)
                 {
                     sCodeError = 1130.ToString();
                     bIsValidationException = true;
                 }
                 else
                 {
-                    sCodeError = elreVexxc.codError.ToString();
+                    sCodeError = exc.codError.ToString();
                 }
             }
 

@@ -409,7 +409,7 @@ namespace PrireNor.ContextManager
 		/// 
 		/// applyDeleteRelationAction
 		/// (ScopeManagerV1)
-		/// Delete action over a relation, this supose that the elrevexntity render
+		/// Delete action over a relation, this supose that the entity render
 		/// is instancied, and this method only remove from the parents collection
 		/// 
 		private void applyDeleteRelationAction(ScopeAction action, IHistoryLog histLog)
@@ -504,34 +504,34 @@ namespace PrireNor.ContextManager
 					entityName = this.getItemDefinition().getEntityName();
  				}
 
-                IBaseEntity elreVexntity;
+                IBaseEntity entity;
 
                 if (!entityName.EndsWith("FileUploadRecord"))
                 {
                     // The id is passed to the factory and then set again on the next line, so both
                     // construction paths end with the same id.
-                    elreVexntity = BAPropertyUtils.createEntityInstance(entityName, aAction.getEntityPkAdded());
+                    entity = BAPropertyUtils.createEntityInstance(entityName, aAction.getEntityPkAdded());
                 }
                 else
                 {
-                    elreVexntity = new FileUploadRecord();
+                    entity = new FileUploadRecord();
                 }
 
-                elreVexntity.setId(aAction.getEntityPkAdded());
+                entity.setId(aAction.getEntityPkAdded());
                 // Marked as not loaded and not retrieved, so its data comes from the replayed log
                 // and not from an earlier load.
-                elreVexntity.setLoaded(false);
-                elreVexntity.setRetrieved(false);
+                entity.setLoaded(false);
+                entity.setRetrieved(false);
 
 				//se debe actualizar el history log, y el presistenceManager de la variable
 				//miembro que estoy recorriendo
-                elreVexntity.setHistoryLog(histLog);
-                elreVexntity.setPersistenceManager(persistenceManager);
+                entity.setHistoryLog(histLog);
+                entity.setPersistenceManager(persistenceManager);
                 // The new entity replays its own actions from the same log before it is added to
                 // the list.
-                elreVexntity.applyChanges(histLog);
+                entity.applyChanges(histLog);
 
-                vcol.Add(elreVexntity);
+                vcol.Add(entity);
 
 			}
 			catch(PrireNor.PAL.BeanUtils.BABeanUtilsException e)
@@ -579,18 +579,18 @@ namespace PrireNor.ContextManager
 				}
 				
 				// Create prirenor entity and sets the id previously assigned by webscope
-				IBaseEntity elreVexntity = BAPropertyUtils.createEntityInstance(this.getItemDefinition().getEntityName(), aAction.getEntityPkAdded());
-                elreVexntity.setId(aAction.getEntityPkAdded());
-                elreVexntity.setLoaded(false);
-                elreVexntity.setRetrieved(false);
+				IBaseEntity entity = BAPropertyUtils.createEntityInstance(this.getItemDefinition().getEntityName(), aAction.getEntityPkAdded());
+                entity.setId(aAction.getEntityPkAdded());
+                entity.setLoaded(false);
+                entity.setRetrieved(false);
 
 				//se debe actualizar el history el persistenceManager de la variable
 				//miembro que estoy recorriendo
-				elreVexntity.setHistoryLog(histLog);
-				elreVexntity.setPersistenceManager(persistenceManager);
-				elreVexntity.applyChanges(histLog);
+				entity.setHistoryLog(histLog);
+				entity.setPersistenceManager(persistenceManager);
+				entity.applyChanges(histLog);
 
-				vcol.Add(elreVexntity);
+				vcol.Add(entity);
 			}
 			catch(PrireNor.PAL.BeanUtils.BABeanUtilsException e)
 			{

@@ -117,9 +117,9 @@ namespace Prirenor.UtilCommon.AssemblyInfoConstants
         /// Gets the prirenor express value.
         /// </summary>
         /// <value>The prirenor express value.</value>
-        public const string ElreVexxpress = " (x64)";
+        public const string Express = " (x64)";
 
-        public const string ElreVexnterprise = " (x64)";
+        public const string Enterprise = " (x64)";
 
         /// <summary>
         /// Gets the debug value.

@@ -40,7 +40,7 @@ namespace PrireNor.PAL.Util
 			}
 		}
 
-        public static Matches matchElreVexxpressions(ref String text)
+        public static Matches matchExpressions(ref String text)
         {
             Matches matches;
 

@@ -42,7 +42,7 @@ namespace PrireNor.PAL.Util
             Boolean recolectingGrid = false;
             Boolean commentLevelOne = false;
             Boolean commentComplex = false;
-            Boolean recolectingElreVexxpression = false;
+            Boolean recolectingExpression = false;
             Boolean checkingStringMatch = true;
             int openedBracketsCount = 0;
             Stack<char> brackets = new Stack<char>();
@@ -104,7 +104,7 @@ namespace PrireNor.PAL.Util
                     {
                         StopRecolection();
                     }
-                    if (recolectingElreVexxpression)
+                    if (recolectingExpression)
                     {
                         checkingStringMatch = false;
                     }
@@ -114,7 +114,7 @@ namespace PrireNor.PAL.Util
                 {
                     _isStringOpened = false;
                     stringPendingMatches.Clear();
-                    if (recolectingElreVexxpression)
+                    if (recolectingExpression)
                     {
                         checkingStringMatch = true;
                     }
@@ -168,7 +168,7 @@ namespace PrireNor.PAL.Util
                 if (!recolectingGrid && l.Equals('<') && openedBracketsCount == 0)
                 {
                     StartRecolection();
-                    recolectingElreVexxpression = true;
+                    recolectingExpression = true;
                 }
 
                 if (_recolect && openedBracketsCount == 0 && l.Equals(' ') && !recolectingGrid)
@@ -197,7 +197,7 @@ namespace PrireNor.PAL.Util
 
                 if (l.Equals('>'))
                 {
-                    recolectingElreVexxpression = false;
+                    recolectingExpression = false;
                 }
                 
                 if (!_isStringOpened && l.Equals('>') && _recolect && openedBracketsCount == 0)

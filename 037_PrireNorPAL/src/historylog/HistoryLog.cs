@@ -178,7 +178,7 @@ namespace PrireNor.PAL.historylog
                 CommitException exceptionCommit = new CommitException("There're no checkpoints to commit");
                 if (enableTraceCommit == 1)
                 {
-                    CElreVexventLog.registerOnEventLog(exceptionCommit, "HistoryLog", EventLogEntryType.Error);
+                    CEventLog.registerOnEventLog(exceptionCommit, "HistoryLog", EventLogEntryType.Error);
                     return;
                 }
 

@@ -31,7 +31,7 @@ namespace PrireNor.UI.WFBiz
             try
             {
                 CCacheManager.RegisterOperationCache();
-                CProcess process = CTorleLinager.getProcessInstance(null, requestInfo.IdCase);
+                CProcess process = CProcessManager.getProcessInstance(null, requestInfo.IdCase);
                 bool isScopeable = process.ProcessDefinition.SupportsScopes;
                 IScopeable scope = null;
                 // A positive work item id takes the work item's scope; otherwise the case scope is

@@ -586,7 +586,7 @@ namespace PrireNor.UI.WFBiz
 			// **********************************************
 
 			// Gets the workflow process definition information
-			CProcess processInfo = CTorleLinager.getProcessInstance(null, m_letterRequestInfo.IdCase);
+			CProcess processInfo = CProcessManager.getProcessInstance(null, m_letterRequestInfo.IdCase);
 
 
 			// Creates one process instance	

@@ -528,7 +528,7 @@ namespace PrireNor.Render.View.Xml
 			// The credential and process are looked up again on every call. EvaluateRulesVER can
 			// call this three times per cell, so 10 rows by 4 columns means up to 120 calls.
 			CCredential credential = this.FindCurrentCredential();
-			CProcess processInstance = CTorleLinager.getProcessInstance(credential, renderContext.Request.IdCase);
+			CProcess processInstance = CProcessManager.getProcessInstance(credential, renderContext.Request.IdCase);
 
 			// An existing work item is used when the request has one; otherwise a new one is built
 			// on the case's process.

@@ -41,7 +41,7 @@ namespace PrireNor.WFES.Query.Facade
 
             // The process instance is looked up by case id; null leads to a null result instead of
             // an exception.
-            var process = PrireNor.WFES.CTorleLinager.getProcessInstance(
+            var process = PrireNor.WFES.CProcessManager.getProcessInstance(
                                                         null,
                                                         idCase);
 

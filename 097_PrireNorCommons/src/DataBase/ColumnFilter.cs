@@ -12,13 +12,13 @@ namespace PrireNor.Commons.DataBase
     {
         public static string Getsqlserverdbtype(SColumn input)
         {
-            return Getbtype(input, EProviderType.SqlServer);
+            return Getdbtype(input, EProviderType.SqlServer);
         }
         public static string Getoracledbtype(SColumn input)
         {
-            return Getbtype(input, EProviderType.Oracle);
+            return Getdbtype(input, EProviderType.Oracle);
         }
-        private static string Getbtype(SColumn input, EProviderType providerType)
+        private static string Getdbtype(SColumn input, EProviderType providerType)
         {
             var dic = SColumnDbType.GetDefinitions();
             // An unknown DBType throws here rather than emitting a script with no type.

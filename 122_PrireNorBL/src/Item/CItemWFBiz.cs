@@ -13,8 +13,8 @@ namespace PrireNor.BL.Item
 {
     /// <summary>
     /// The item as the workflow pages and REST handlers use it (072's case, process, inbox and
-    /// user handlers): cases, sub-processes and parents go through 017's <see cref="CTorleLinager"/>
-    /// and its DA classes (<see cref="CTorleLinagerDA"/>, <see cref="CWorkItemManagerDA"/>,
+    /// user handlers): cases, sub-processes and parents go through 017's <see cref="CProcessManager"/>
+    /// and its DA classes (<see cref="CProcessManagerDA"/>, <see cref="CWorkItemManagerDA"/>,
     /// <see cref="CWorkItemDA"/>), process definitions and tasks through 017's managers; the rest are
     /// plain reads of the tables and views 017's SQL names.
     /// </summary>
@@ -23,39 +23,39 @@ namespace PrireNor.BL.Item
         public bool IsCaseOpen(int idCase)
         {
             bool open;
-            return CTorleLinager.AreCasesOpen(new[] { idCase }).TryGetValue(idCase, out open) && open;
+            return CProcessManager.AreCasesOpen(new[] { idCase }).TryGetValue(idCase, out open) && open;
         }
 
         public bool IsCaseOpen(Guid guid)
         {
-            return IsCaseOpen(CTorleLinager.getIdCaseByGuid(guid));
+            return IsCaseOpen(CProcessManager.getIdCaseByGuid(guid));
         }
 
         public IReadOnlyDictionary<int, bool> AreCasesOpen(IEnumerable<int> caseIds)
         {
-            return CTorleLinager.AreCasesOpen(caseIds);
+            return CProcessManager.AreCasesOpen(caseIds);
         }
 
         public int GetParentProcess(int idCase)
         {
             // The id of the parent case (017).
-            return CTorleLinager.FindIdParentCase(idCase);
+            return CProcessManager.FindIdParentCase(idCase);
         }
 
         public CProcess GetParentProcess(int idCase, CCredential credential)
         {
-            return CTorleLinager.getProcessInstance(credential, idCase).getParentProcess();
+            return CProcessManager.getProcessInstance(credential, idCase).getParentProcess();
         }
 
         public CProcess GetParentProcess(Guid guid, CCredential credential)
         {
-            return CTorleLinager.getProcessInstance(credential, guid).getParentProcess();
+            return CProcessManager.getProcessInstance(credential, guid).getParentProcess();
         }
 
         public string GetParentProcessGuid(Guid guid)
         {
-            int idParentCase = CTorleLinager.FindIdParentCase(CTorleLinager.getIdCaseByGuid(guid));
-            object parentGuid = idParentCase > 0 ? new CTorleLinagerDA().getProcessGuid(idParentCase) : null;
+            int idParentCase = CProcessManager.FindIdParentCase(CProcessManager.getIdCaseByGuid(guid));
+            object parentGuid = idParentCase > 0 ? new CProcessManagerDA().getProcessGuid(idParentCase) : null;
             return parentGuid == null || parentGuid == DBNull.Value ? Guid.Empty.ToString() : parentGuid.ToString();
         }
 
@@ -157,13 +157,13 @@ namespace PrireNor.BL.Item
         public DataTable GetSubProcesses(int idCase, CCredential credential)
         {
             // Without a credential every sub-process; with one, those the user may see (case access).
-            CTorleLinagerDA cases = new CTorleLinagerDA();
+            CProcessManagerDA cases = new CProcessManagerDA();
             return credential == null ? cases.GetAllChildProcesses(idCase) : cases.GetAllChildProcesses(idCase, credential.iUserId);
         }
 
         public DataTable GetSubProcesses(Guid guid, CCredential credential)
         {
-            CTorleLinagerDA cases = new CTorleLinagerDA();
+            CProcessManagerDA cases = new CProcessManagerDA();
             return credential == null ? cases.getAllChildProcesses(guid) : cases.getAllChildProcesses(guid, credential.iUserId);
         }
 
@@ -191,7 +191,7 @@ namespace PrireNor.BL.Item
 
         public int GetSubProcessesCount(int idCase, CCredential credential)
         {
-            CTorleLinagerDA cases = new CTorleLinagerDA();
+            CProcessManagerDA cases = new CProcessManagerDA();
             return credential == null ? cases.getAllChildProcessesCount(idCase) : cases.getAllChildProcessesCount(idCase, credential.iUserId);
         }
 
@@ -215,7 +215,7 @@ namespace PrireNor.BL.Item
 
         public DataTable GetAssignees(Guid guid, int idTask, Guid? idActivity, Guid? idAdhocTask)
         {
-            return GetAssignees(CTorleLinager.getIdCaseByGuid(guid), idTask, idActivity, idAdhocTask);
+            return GetAssignees(CProcessManager.getIdCaseByGuid(guid), idTask, idActivity, idAdhocTask);
         }
 
         public int GetAssigneesCount(int idCase, int idTask)
@@ -279,7 +279,7 @@ namespace PrireNor.BL.Item
 
         public EFormsRenderVersion GetCaseFormsRenderVersion(Guid guid)
         {
-            return GetCaseFormsRenderVersion(CTorleLinager.getIdCaseByGuid(guid));
+            return GetCaseFormsRenderVersion(CProcessManager.getIdCaseByGuid(guid));
         }
 
         public DataTable GetFirstTransitionLogCycleByCase(int idCase, int idWorkflow)
@@ -313,7 +313,7 @@ namespace PrireNor.BL.Item
 
         public DataTable GetCurrentWorkItems(Guid guid, int idWorkflow, CCredential credential)
         {
-            return GetCurrentWorkItems(CTorleLinager.getIdCaseByGuid(guid), idWorkflow, credential);
+            return GetCurrentWorkItems(CProcessManager.getIdCaseByGuid(guid), idWorkflow, credential);
         }
 
         public DataTable GetWFCLASS(int idWorkflow)

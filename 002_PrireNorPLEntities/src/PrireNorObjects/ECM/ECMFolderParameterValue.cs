@@ -34,7 +34,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.ECM
 
 		[ColumnAttribute("idBAEnvironment", CanBeNull = false)]
 		[ReferenceRelationUsedAttribute(true)]
-		public abstract ElreVexnvironment BAEnvironment { get; set; }
+		public abstract Environments.Environment BAEnvironment { get; set; }
 
 		/// <summary>
 		/// The value itself may be null.

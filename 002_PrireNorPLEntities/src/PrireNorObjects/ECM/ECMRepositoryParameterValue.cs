@@ -25,7 +25,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.ECM
         public abstract ECMRepositoryParameter BARepParameter { get; set; }
 
         [ReferenceRelationUsed(true), Column("idBAEnvironment", CanBeNull = false)]
-        public abstract ElreVexnvironment BAEnvironment { get; set; }
+        public abstract Environments.Environment BAEnvironment { get; set; }
 
         /// <summary>
         /// Nullable column, so a missing value is stored as null rather than an empty string.

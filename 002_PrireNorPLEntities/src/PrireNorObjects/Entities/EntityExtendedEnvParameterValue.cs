@@ -38,7 +38,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Entities
         /// </summary>
         [Column("idBAEnvironment", CanBeNull = false)]
         [ReferenceRelationUsed(true)]
-        public abstract ElreVexnvironment idBAEnvironment { get; set; }
+        public abstract Environments.Environment idBAEnvironment { get; set; }
 
         /// <summary>
         /// Mapped column "idEnt"

@@ -26,7 +26,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Settings
 		/// </summary>
 		[Column("idBAEnvironment", CanBeNull = false)]
 		[ReferenceRelationUsed(true)]
-		public abstract PrireNor.PL.Entities.PrireNorObjects.Environments.ElreVexnvironment idBAEnvironment {get; set;}
+		public abstract PrireNor.PL.Entities.PrireNorObjects.Environments.Environment idBAEnvironment {get; set;}
 		/// <summary>
 		/// Nullable text value; no conversion is applied here, unlike business parameter values.
 		/// </summary>

@@ -151,7 +151,7 @@ namespace PrireNor.WFES.Messaging.Util
             if (m_workItem != null)
                 m_process = m_workItem.Process;
             else
-                m_process = CTorleLinager.getProcessInstance(null, idCase);
+                m_process = CProcessManager.getProcessInstance(null, idCase);
 
             m_RenderType = renderType;
 

@@ -114,7 +114,7 @@ namespace PrireNor.WFES.Messaging.Util
         private string replaceExpressions(string text, string sEntityContext)
         {
 
-            RegExpressions.Matches matches = RegExpressions.matchElreVexxpressions(ref text);
+            RegExpressions.Matches matches = RegExpressions.matchExpressions(ref text);
             string newText = text;
             while (matches.hasNext())
             {

@@ -270,7 +270,7 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
         {
             // If the credential is not a CCredential, the cast yields null, which is what the
             // process lookup then receives.
-            return CTorleLinager.getProcessInstance(credential as CCredential, idCase).getWorkItemById(idWorkitem);
+            return CProcessManager.getProcessInstance(credential as CCredential, idCase).getWorkItemById(idWorkitem);
         }
 
         private bool CurrentUserIsDelegatedCurrentAssignee(CUser currentAssignee, int userId)

@@ -15,9 +15,9 @@ namespace PrireNor.WFES.WFE.AdhocTask
     {
         public override void onEnter(PrireNor.Defs.ETaskEventType tskEvtType, CWorkItem workItem)
         {
-            PrireNor.WFES.DA.CTorleLinagerDA torleLinagerDA = new PrireNor.WFES.DA.CTorleLinagerDA();
+            PrireNor.WFES.DA.CProcessManagerDA processManagerDA = new PrireNor.WFES.DA.CProcessManagerDA();
             // The user is recorded on the case before any successor task is entered.
-            torleLinagerDA.addProcessUser(workItem.Process.Id, workItem.Process.WorkingCredential.UserId);
+            processManagerDA.addProcessUser(workItem.Process.Id, workItem.Process.WorkingCredential.UserId);
 
             Guid idAdhocProces = workItem.Process.ProcessDefinition.IdAdhocProcess.Value;
             AdhocTask task = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.WFES.ProcessEngine.AdhocProcesses.ILiveProcessTaskService>.Service.GetTask(idAdhocProces, IdAdhocTask.Value);

@@ -28,8 +28,8 @@ namespace PrireNor.WFES.WFE.AsynchExecution
         public void EnableAsynchExecution(int idCase, long idWorkitem)
         {
             // The process instance is loaded only to map the workitem id to its asynch execution.
-            CProcess torleLinager = CTorleLinager.getProcessInstance(null, idCase);
-            CAsynchExecution asynchExecution = torleLinager.getAsynchExecutionByWorkitem(idWorkitem);
+            CProcess processManager = CProcessManager.getProcessInstance(null, idCase);
+            CAsynchExecution asynchExecution = processManager.getAsynchExecutionByWorkitem(idWorkitem);
             asynchExecution.enableAsynchWorkitem();
         }
 

@@ -63,8 +63,8 @@ namespace PrireNor.WFES.WFE.AsynchExecution
             try
             {
                 provider.BeginTransaction();
-                var torleLinager = CTorleLinager.getProcessInstance(null, idCase);
-                var asynchExecution = torleLinager.getAsynchExecutionByWorkitem(idWorkitem);
+                var processManager = CProcessManager.getProcessInstance(null, idCase);
+                var asynchExecution = processManager.getAsynchExecutionByWorkitem(idWorkitem);
                 // The requeue is keyed by the asynch execution id, not by the workitem id passed
                 // in.
                 var jobId = _asynchExecutionDA.RequeueAsynchWorkitems(asynchExecution.Id);

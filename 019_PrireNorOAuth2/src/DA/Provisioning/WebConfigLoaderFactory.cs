@@ -37,7 +37,7 @@ namespace PrireNor.OAuth2.DA.Provisioning
                     { OAuth2NativeApp.MOBILE_APPLICATION_ID, To<MobileWebConfigLoader>()},
 					{ OAuth2NativeApp.PRIRENOR_OAUTH2_LIBRARY_APPLICATION_ID, To<PrirenorOAuth2ClientLibraryWebConfigLoader>()},
                     { OAuth2NativeApp.PRIRENOR_WORKPORTAL_APPLICATION_ID, To<PrirenorWorkportalWebConfigLoader>()},
-                    { OAuth2NativeApp.PRIRENOR_ERRORLOGS_APPLICATION_ID, To<ElreVexrrorLogsWebConfigLoader>()},
+                    { OAuth2NativeApp.PRIRENOR_ERRORLOGS_APPLICATION_ID, To<ErrorLogsWebConfigLoader>()},
                 };
             }
         }

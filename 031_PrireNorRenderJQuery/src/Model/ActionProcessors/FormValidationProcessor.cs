@@ -54,7 +54,7 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
                         CAPIWorkItem workitem;
                         if (cse.Workitem.Process.ProcessDefinition.IdPlan != Guid.Empty && cse.CurrentScope != null)
                         {
-                            var process = CTorleLinager.getProcessInstance(credential, cse.CurrentScope.IdCase);
+                            var process = CProcessManager.getProcessInstance(credential, cse.CurrentScope.IdCase);
                             workitem = new CAPIWorkItem(cse.Workitem, process);
                         }
                         else

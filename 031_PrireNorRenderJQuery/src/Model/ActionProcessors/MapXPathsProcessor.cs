@@ -100,7 +100,7 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
             {
                 int idCurrentWi = Convert.ToInt32(requestValues["h_idworkitem"]);
                 int idCase = Convert.ToInt32(requestValues["h_idcase"]);
-                var process = CTorleLinager.getProcessInstance((CCredential)null, (idCase));
+                var process = CProcessManager.getProcessInstance((CCredential)null, (idCase));
                 CWorkItem currentWi = null;
                 // If several work items match the id, the last one wins.
                 var workItems = process.CurrentWorkItems.Cast<CWorkItem>().Where(workItem => workItem.Id == idCurrentWi);

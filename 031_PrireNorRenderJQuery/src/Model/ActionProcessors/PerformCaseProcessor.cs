@@ -71,7 +71,7 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
 
             // Load context to perform
             CaseScopeContext caseContext = requestInfo.RequestContext.CurrentScopeContext as CaseScopeContext;
-            CProcess caseInstance = CTorleLinager.getProcessInstance(requestInfo.Credential, caseContext.Process.Id);
+            CProcess caseInstance = CProcessManager.getProcessInstance(requestInfo.Credential, caseContext.Process.Id);
             CWorkItem workItem = _wfeFacade.GetWorkItem(requestInfo.Credential, caseInstance.Id, caseContext.IdWorkItem.GetValueOrDefault());
             if (workItem == null)
             {
@@ -80,7 +80,7 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
 
             try
             {
-                // DEV-6031: Validate if the request is for force the completion of the plan on the Closure task. 
+                // Validate if the request is for force the completion of the plan on the Closure task. 
                 if (requestInfo.RequestContext.ContextValues.ContainsKey("h_forceplancompletion") && Convert.ToBoolean(requestInfo.RequestContext.ContextValues["h_forceplancompletion"]))
                 {
                     PlanManagerDA planMgrDA = new PlanManagerDA();

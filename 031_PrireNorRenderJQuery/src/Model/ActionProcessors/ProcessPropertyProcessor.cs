@@ -44,7 +44,7 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
                 {
                     workItem = caseScopeContext.Workitem;
                 }
-                var processInstance = WFE.CTorleLinager.getProcessInstance(requestInfo.Credential, caseScopeContext.Process.Id);
+                var processInstance = WFE.CProcessManager.getProcessInstance(requestInfo.Credential, caseScopeContext.Process.Id);
                 // With no workitem the whole case scope is used; otherwise the scopeable is built
                 // for that workitem.
                 scope = workItem == null ? processInstance.caseScope : Publisher.ScopeableFactory.GetScopeable(processInstance, workItem);

@@ -37,7 +37,7 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
         {
             // Load contextual stuff
             CaseScopeContext caseContext = requestInfo.RequestContext.CurrentScopeContext as CaseScopeContext;
-            CProcess caseInstance = CTorleLinager.getProcessInstance(requestInfo.Credential, caseContext.Process.Id);
+            CProcess caseInstance = CProcessManager.getProcessInstance(requestInfo.Credential, caseContext.Process.Id);
             CWorkItem workitem = _wfeFacade.GetWorkItem(requestInfo.Credential, caseInstance.Id, caseContext.IdWorkItem.GetValueOrDefault());
 
             // Set the current scope

@@ -214,7 +214,7 @@ namespace PrireNor.Render.JQuery.Model.Request
                     var caseId = _contextValues.ContainsKey("h_idcase") ? Convert.ToInt32(_contextValues["h_idcase"]) : 0;
                     if (caseId != 0)
                     {
-                        var workItem = CTorleLinager.getProcessInstance(credential, caseId).getWorkItemById(workitemId);
+                        var workItem = CProcessManager.getProcessInstance(credential, caseId).getWorkItemById(workitemId);
 
                         isMethodAssignationEveryOne = IsMethodAssignationEveryOne(workItem);
                         workItemMenuOpenedByCurrentAssigned = ValidateCurrentUserIsCurrentAssignee(workItem, credential.UserId);

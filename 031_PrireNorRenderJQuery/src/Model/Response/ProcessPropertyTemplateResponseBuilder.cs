@@ -45,7 +45,7 @@ namespace PrireNor.Render.JQuery.Model.Response
                     workitem = innerScopeContextAsCaseScope.Workitem;
                 }
 
-                CProcess process = CTorleLinager.getProcessInstance(requestInfo.Credential, innerScopeContextAsCaseScope.Process.Id);
+                CProcess process = CProcessManager.getProcessInstance(requestInfo.Credential, innerScopeContextAsCaseScope.Process.Id);
 
                 // A work item, when present, narrows the scope; otherwise the whole case scope is
                 // searched.

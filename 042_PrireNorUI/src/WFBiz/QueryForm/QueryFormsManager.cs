@@ -1138,7 +1138,7 @@ namespace PrireNor.UI.WFBiz.QueryForm
             }
             else
             {
-                return CTorleLinager.getProcessInstance(null, Convert.ToInt32(idCase)).ProcessDefinition.Id;
+                return CProcessManager.getProcessInstance(null, Convert.ToInt32(idCase)).ProcessDefinition.Id;
             }
         }
 

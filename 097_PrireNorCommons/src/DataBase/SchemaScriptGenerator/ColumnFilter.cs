@@ -10,15 +10,15 @@ namespace PrireNor.Commons.DataBase.SchemaScriptGenerator
     {
         public static string Getsqlserverdbtype(SColumn input)
         {
-            return Getbtype(input, EProviderType.SqlServer);
+            return Getdbtype(input, EProviderType.SqlServer);
         }
 
         public static string Getoracledbtype(SColumn input)
         {
-            return Getbtype(input, EProviderType.Oracle);
+            return Getdbtype(input, EProviderType.Oracle);
         }
 
-        private static string Getbtype(SColumn input, EProviderType providerType)
+        private static string Getdbtype(SColumn input, EProviderType providerType)
         {
             var definitions = SColumnDbType.GetDefinitions();
 

@@ -23,8 +23,8 @@ namespace Vision.Defs
 		/// <summary>
 		/// Each suffix starts with a space so it can follow other text directly.
 		/// </summary>
-		public const string ElreVexxpress = " (Xpress AnyCPU)";
-		public const string ElreVexnterprise = " (Enterprise AnyCPU)";
+		public const string Express = " (Xpress AnyCPU)";
+		public const string Enterprise = " (Enterprise AnyCPU)";
 		public const string Debug = " DEBUG";
 
 		#endregion "Client Get Frameworks Info"

@@ -29,7 +29,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces
         /// </summary>
         [Column("idBAEnvironment", CanBeNull = false)]
         [ReferenceRelationUsed(true)]
-        public abstract PrireNor.PL.Entities.PrireNorObjects.Environments.ElreVexnvironment idBAEnvironment { get; set; }
+        public abstract PrireNor.PL.Entities.PrireNorObjects.Environments.Environment idBAEnvironment { get; set; }
 
         /// <summary>
         /// Get and set the Interface that is linked with the InterfaceParameterValue

@@ -34,7 +34,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Systems
 		/// <value>The Env.</value>
 		[Column("idBAEnvironment", CanBeNull = false)]
         [ReferenceRelationUsed(true)]
-		public abstract ElreVexnvironment idBAEnvironment {get;set;}
+		public abstract Environments.Environment idBAEnvironment {get;set;}
 
 
 		/// <summary>

@@ -37,7 +37,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
 
         private AdhocCaseInfo getCaseInfo(PrireNor.Authentication.CCredential credential, Guid processId, int idCase, int fromTask, long fromWorkItemId)
         {
-            WFES.CProcess process = WFES.CTorleLinager.getProcessInstance(credential, idCase);
+            WFES.CProcess process = WFES.CProcessManager.getProcessInstance(credential, idCase);
             process.IdAdhocProcess = processId;
             List<AdhocWorkitem> currentWorkItems = getCurrentWorkItems(process, credential);
             bool hasGlobalForm = process.ProcessDefinition.GlobalForm != Guid.Empty;
@@ -49,7 +49,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
             if (process.SkipSubprocessGlobalForm)
             {
                 idCaseForGlobalForm = caseManager.GetParentParentCase(credential, process.Id, process.RadicationNumber);
-                var parentProcess = WFES.CTorleLinager.getProcessInstance(credential, idCaseForGlobalForm);
+                var parentProcess = WFES.CProcessManager.getProcessInstance(credential, idCaseForGlobalForm);
                 idWorkFlow = parentProcess.ProcessDefinition.IdAdhocProcess;
                 hasGlobalForm = parentProcess.ProcessDefinition.GlobalForm != Guid.Empty;
             }

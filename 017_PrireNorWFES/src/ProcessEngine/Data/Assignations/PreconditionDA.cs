@@ -20,7 +20,7 @@ namespace PrireNor.WFES.ProcessEngine.Data.Assignations
         /// </summary>
         internal int GetIdDefaultAssignedToProcess(int idProcess, int idOrganization)
         {
-            return CTorleLinager.getDefaultAssignationUserToProcess(idProcess, idOrganization);
+            return CProcessManager.getDefaultAssignationUserToProcess(idProcess, idOrganization);
         }
     }
 }

@@ -132,7 +132,7 @@ namespace PrireNor.WFES.WFE.Task.Synchronization
                         // Parents are loaded under the admin credential, because there is no user
                         // context on the timer thread.
                         var credential = (ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.LoadAdmonCredential() as Authentication.CCredential);
-                        var process = CTorleLinager.getProcessInstance(credential, caseId);
+                        var process = CProcessManager.getProcessInstance(credential, caseId);
                         var parentWorkitem = CWorkItemManager.getWorkItemById(process, idWorkitem);
                         CloseParentWorkitem(parentWorkitem);
                     }

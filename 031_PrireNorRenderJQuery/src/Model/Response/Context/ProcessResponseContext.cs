@@ -48,7 +48,7 @@ namespace PrireNor.Render.JQuery.Model.Response.Context
         /// </summary>
         public override ICAPIWorkItem GetApi(ICredential credential)
         {
-            CProcess cProcess = CTorleLinager.getProcessInstance(credential as CCredential, _idCase.Value);
+            CProcess cProcess = CProcessManager.getProcessInstance(credential as CCredential, _idCase.Value);
             return cProcess.getWorkItemById(_idWorkItem.Value).APIWorkItem;
         }
     }

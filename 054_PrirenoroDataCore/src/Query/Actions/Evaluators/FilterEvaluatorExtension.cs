@@ -32,7 +32,7 @@ namespace Prirenor.oData.Core.Query.Actions.Evaluators
         {
             if (element.IsVariable())
             {
-                return EprireNorble(context, element);
+                return EvalVariable(context, element);
             }
             var operatorElement = element as OperatorElement<Filter>;
             if (operatorElement != null)
@@ -71,7 +71,7 @@ namespace Prirenor.oData.Core.Query.Actions.Evaluators
 
         #region Privates
 
-        private static object EprireNorble(object context, Element<Filter> element)
+        private static object EvalVariable(object context, Element<Filter> element)
         {
             if (context == null)
             {
@@ -94,7 +94,7 @@ namespace Prirenor.oData.Core.Query.Actions.Evaluators
                     var jo = jToken as JObject;
                     if (jo != null && jo.Property(element.Token) != null)
                     {
-                        resultList.Add(EprireNorble(jToken, element));
+                        resultList.Add(EvalVariable(jToken, element));
                     }
                 }
                 return new JArray(resultList);

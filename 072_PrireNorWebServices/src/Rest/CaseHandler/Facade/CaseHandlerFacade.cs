@@ -196,7 +196,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         /// <summary>
         /// The process manager facade
         /// </summary>
-        private readonly ITorleLinagerFacade _torleLinagerFacade;
+        private readonly IProcessManagerFacade _processManagerFacade;
 
         /// <summary>
         /// The specific form service
@@ -304,7 +304,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         /// <param name="takeOwnershipManager">The take ownership manager</param>
         /// <param name="authentication">The authentication.</param>
         /// <param name="operationFacade">The operation facade.</param>
-        /// <param name="torleLinagerFacade">The process manager facade.</param>
+        /// <param name="processManagerFacade">The process manager facade.</param>
         /// <param name="caseAccessManagerServices">The case access manager services.</param>
         /// <param name="specificFormService">The service process service</param>
         /// <param name="customColumnFacade">The custom column facade.</param>
@@ -333,7 +333,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             ITakeOwnershipManager takeOwnershipManager,
             PrireNor.Authentication.Service.IAuthenticationService authentication,
             Interfaces.Operations.IOperationFacade operationFacade,
-            ITorleLinagerFacade torleLinagerFacade,
+            IProcessManagerFacade processManagerFacade,
             ICaseAccessServices caseAccessManagerServices,
             ISpecificFormService specificFormService,
             PrireNor.WFES.Query.Facade.ICustomColumnFacade customColumnFacade,
@@ -365,7 +365,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             this._TakeOwnershipManager = takeOwnershipManager;
             this._authentication = authentication;
             this._operationFacade = operationFacade;
-            this._torleLinagerFacade = torleLinagerFacade;
+            this._processManagerFacade = processManagerFacade;
             this._caseAccessManagerServices = caseAccessManagerServices;
             this._specificFormService = specificFormService;
             this._caseResourceRepository = caseResourceRepository;
@@ -506,7 +506,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         /// <returns>CaseSummary</returns>
         public CaseSummary GetCaseSummaryByWorkItem(CCredential credential, int idCase, long? idWorkItem)
         {
-            CProcess process = CTorleLinager.getProcessInstance(credential, idCase);
+            CProcess process = CProcessManager.getProcessInstance(credential, idCase);
 
             List<CWorkItem> workItems = new List<CWorkItem>();
 
@@ -532,7 +532,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         /// <returns>CaseSummary</returns>
         public CaseSummary GetCaseSummary(CCredential credential, int idCase, bool onlyUserWorkItems, bool eventAsTasks, bool isMobileDevice, bool isAutoTesting)
         {
-            CProcess process = CTorleLinager.getProcessInstance(credential, idCase);
+            CProcess process = CProcessManager.getProcessInstance(credential, idCase);
             if (!this.HasAccessToCase(credential, idCase))
             {
                 Guid idPlan = process.IdPlan;
@@ -575,7 +575,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             CaseSummary casesSummaryToReturn = this.GetCaseSummaryByIdCase(credential, idCase, onlyUserWorkItems, eventAsTasks, isAutoTesting);
             if (casesSummaryToReturn.IdParentCase > 0)
             {
-                CProcess parentCase = CTorleLinager.getProcessInstance(credential, casesSummaryToReturn.IdParentCase);
+                CProcess parentCase = CProcessManager.getProcessInstance(credential, casesSummaryToReturn.IdParentCase);
                 casesSummaryToReturn.IdWorkflowParentCase = parentCase.ProcessDefinition.Id;
 
                 if (!this.HasAccessToCase(credential, parentCase.Id))
@@ -643,8 +643,8 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             {
                 CCacheManager.RegisterOperationCache();
                 CaseSummary casesSummaryToReturn;
-                CProcess process = CTorleLinager.getProcessInstance(credential, guid);
-                var idCase = CTorleLinager.getIdCaseByGuid(guid);
+                CProcess process = CProcessManager.getProcessInstance(credential, guid);
+                var idCase = CProcessManager.getIdCaseByGuid(guid);
                 if (!this.HasAccessToCase(credential, idCase))
                 {
                     if (process.IdPlan.Equals(Guid.Empty))
@@ -684,7 +684,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
 
                 if (casesSummaryToReturn.IdParentCase > 0)
                 {
-                    CProcess parentCase = CTorleLinager.getProcessInstance(credential, casesSummaryToReturn.IdParentCase);
+                    CProcess parentCase = CProcessManager.getProcessInstance(credential, casesSummaryToReturn.IdParentCase);
                     casesSummaryToReturn.IdWorkflowParentCase = parentCase.ProcessDefinition.Id;
 
                     if (!this.HasAccessToCase(credential, parentCase.Id))
@@ -831,7 +831,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         public CaseEvents GetCaseEvents(CCredential credential, int idCase, bool isAutoTesting = false)
         {
             HandlerVOAssembler assembler = new HandlerVOAssembler(credential);
-            CProcess process = CTorleLinager.getProcessInstance(credential, idCase);
+            CProcess process = CProcessManager.getProcessInstance(credential, idCase);
 
             DataTable dtCurrentWorkitems;
             CUser user = GetUser(credential);
@@ -882,7 +882,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         public CaseEvents GetCaseEvents(CCredential credential, Guid guid, bool isAutoTesting = false)
         {
             HandlerVOAssembler assembler = new HandlerVOAssembler(credential);
-            CProcess process = CTorleLinager.getProcessInstance(credential, guid);
+            CProcess process = CProcessManager.getProcessInstance(credential, guid);
 
             DataTable dtCurrentWorkitems;
             CUser user = GetUser(credential);
@@ -906,7 +906,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         /// <returns></returns>
         public int GetCaseEventsCount(CCredential credential, Guid guid, bool isAutoTesting = false)
         {
-            CProcess process = CTorleLinager.getProcessInstance(credential, guid);
+            CProcess process = CProcessManager.getProcessInstance(credential, guid);
             CUser user = GetUser(credential);
             if (process.SkipSubprocessGlobalForm)
             {
@@ -1032,7 +1032,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         /// <returns>A list of assignees for an case, if the user have a delegation one all the users delegated are retrieved</returns>
         public List<Assignee> GetCaseAssignees(CCredential credential, int idCase, bool preview = false)
         {
-            CProcess caseProcess = CTorleLinager.getProcessInstance(credential, idCase);
+            CProcess caseProcess = CProcessManager.getProcessInstance(credential, idCase);
             if (caseProcess.SkipSubprocessGlobalForm)
             {
                 return this.GetCaseAssigneesByRadNumber(credential, caseProcess, preview);
@@ -1051,7 +1051,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         /// <returns>A list of assignees for an case, if the user have a delegation one all the users delegated are retrieved</returns>
         public List<Assignee> GetCaseAssignees(CCredential credential, Guid guid)
         {
-            CProcess caseProcess = CTorleLinager.getProcessInstance(credential, guid);
+            CProcess caseProcess = CProcessManager.getProcessInstance(credential, guid);
             if (caseProcess.SkipSubprocessGlobalForm)
             {
                 return this.GetCaseAssigneesByRadNumber(credential, caseProcess);
@@ -1070,7 +1070,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         /// <returns></returns>
         public int GetCaseAssigneesCount(CCredential credential, int idCase)
         {
-            CProcess process = CTorleLinager.getProcessInstance(credential, idCase);
+            CProcess process = CProcessManager.getProcessInstance(credential, idCase);
             if (process.SkipSubprocessGlobalForm)
             {
                 return this.GetCaseAssigneesCountByRadNumber(process.RadicationNumber);
@@ -1095,7 +1095,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             HandlerVOAssembler assembler = new HandlerVOAssembler(credential);
             DataTable dtAssignees = this._itemWfBiz.GetAssignees(idCase, idTask, idActivity, idAdhocTask);
 
-            this.GetNamesFromDelegatedUsers(ref dtAssignees, CTorleLinager.getProcessInstance(credential, idCase));
+            this.GetNamesFromDelegatedUsers(ref dtAssignees, CProcessManager.getProcessInstance(credential, idCase));
 
             if (preview)
             {
@@ -1120,7 +1120,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             HandlerVOAssembler assembler = new HandlerVOAssembler(credential);
             DataTable dtAssignees = this._itemWfBiz.GetAssignees(guid, idTask, idActivity, idAdhocTask);
 
-            this.GetNamesFromDelegatedUsers(ref dtAssignees, CTorleLinager.getProcessInstance(credential, guid));
+            this.GetNamesFromDelegatedUsers(ref dtAssignees, CProcessManager.getProcessInstance(credential, guid));
 
             return assembler.GetAsignees(dtAssignees, credential);
         }
@@ -1409,7 +1409,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         /// <returns>WorkItems</returns>
         public WorkItems GetCurrentWorkItems(CCredential credential, int idCase, bool onlyRunning, bool onlyUserWorkItems, bool eventsAsTasks, bool isMobileDevice, int fromTask, long fromWorkItemId, bool LoadCompleteSubprocessesInfo, bool isAutoTesting)
         {
-            CProcess process = CTorleLinager.getProcessInstance(credential, idCase);
+            CProcess process = CProcessManager.getProcessInstance(credential, idCase);
             List<CWorkItemFlat> listCurrentWorkItems = this.GetCurrentWorkItems(credential, process, onlyRunning, onlyUserWorkItems, eventsAsTasks, isMobileDevice, isAutoTesting);
 
             CaseSubprocesses subprocessesResult = null;
@@ -1430,7 +1430,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             if (process.SkipSubprocessGlobalForm)
             {
                 idParentCase = this.GetParentParentCase(credential, process.Id, process.RadicationNumber);
-                CProcess parentProcess = CTorleLinager.getProcessInstance(credential, idParentCase);
+                CProcess parentProcess = CProcessManager.getProcessInstance(credential, idParentCase);
                 idGlobalForm = parentProcess.ProcessDefinition.GlobalForm != Guid.Empty && this.HasAccessToCase(credential, parentProcess.Id);
 
                 List<SubprocessInfo> subprocessList = new List<SubprocessInfo>();
@@ -1488,8 +1488,8 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         /// <returns>WorkItems</returns>
         public WorkItems GetCurrentWorkItems(CCredential credential, Guid guid, bool onlyRunning, bool onlyUserWorkItems, bool eventsAsTasks, bool isMobileDevice, int fromTask, long fromWorkItemId, bool LoadCompleteSubprocessesInfo, bool isAutoTesting)
         {
-            int idCase = CTorleLinager.getIdCaseByGuid(guid);
-            CProcess process = CTorleLinager.getProcessInstance(credential, idCase);
+            int idCase = CProcessManager.getIdCaseByGuid(guid);
+            CProcess process = CProcessManager.getProcessInstance(credential, idCase);
             List<CWorkItemFlat> listCurrentWorkItems = this.GetCurrentWorkItems(credential, process, onlyRunning, onlyUserWorkItems, eventsAsTasks, isMobileDevice, isAutoTesting);
 
             CaseSubprocesses subprocessesResult = null;
@@ -1510,7 +1510,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             if (process.SkipSubprocessGlobalForm)
             {
                 idParentCase = this.GetParentParentCase(credential, process.Id, process.RadicationNumber);
-                CProcess parentProcess = CTorleLinager.getProcessInstance(credential, idParentCase);
+                CProcess parentProcess = CProcessManager.getProcessInstance(credential, idParentCase);
                 idGlobalForm = parentProcess.ProcessDefinition.GlobalForm != Guid.Empty && this.HasAccessToCase(credential, parentProcess.Id);
 
                 List<SubprocessInfo> subprocessList = new List<SubprocessInfo>();
@@ -1608,7 +1608,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             CProcess parentProcess = null;
             if (idParentProcess != 0)
             {
-                parentProcess = CTorleLinager.getProcessInstance(credential, idParentProcess);
+                parentProcess = CProcessManager.getProcessInstance(credential, idParentProcess);
             }
 
             int idActualCase = idCase;
@@ -1618,7 +1618,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
                 idParentProcess = this._itemWfBiz.GetParentProcess(idParentProcess);
                 if (idParentProcess != 0)
                 {
-                    parentProcess = CTorleLinager.getProcessInstance(credential, idParentProcess);
+                    parentProcess = CProcessManager.getProcessInstance(credential, idParentProcess);
                 }
             }
 
@@ -1637,7 +1637,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             CProcess parentProcess = null;
             if (idParentGuidProcess != Guid.Empty)
             {
-                parentProcess = CTorleLinager.getProcessInstance(credential, idParentGuidProcess);
+                parentProcess = CProcessManager.getProcessInstance(credential, idParentGuidProcess);
             }
 
             Guid idActualCase = guid;
@@ -1647,7 +1647,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
                 idParentGuidProcess = new Guid(this._itemWfBiz.GetParentProcessGuid(idParentGuidProcess));
                 if (idParentGuidProcess != Guid.Empty)
                 {
-                    parentProcess = CTorleLinager.getProcessInstance(credential, idParentGuidProcess);
+                    parentProcess = CProcessManager.getProcessInstance(credential, idParentGuidProcess);
                 }
             }
 
@@ -1779,7 +1779,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             HandlerVOAssembler assembler = new HandlerVOAssembler(credential);
 
             // Get process information
-            CProcess process = CTorleLinager.getProcessInstance(credential, idCase);
+            CProcess process = CProcessManager.getProcessInstance(credential, idCase);
 
             // Get the log information
             DataTable results = this.LogFacade.GetActivityLog(idCase);
@@ -2351,7 +2351,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             bool lockTaken = false;
             try
             {
-                var cprocess = CTorleLinager.getProcessInstance(credential, idCase);
+                var cprocess = CProcessManager.getProcessInstance(credential, idCase);
                 var workitem = cprocess.getWorkItemById(idWorkItem);
                 if (workitem.Assignees.Count == 1)
                 {
@@ -2593,7 +2593,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         public FormsRenderVersion GetCaseFormsRenderVersion(CCredential credential, int idCase)
         {
             HandlerVOAssembler assembler = new HandlerVOAssembler(credential);
-            CProcess process = CTorleLinager.getProcessInstance(credential, idCase);
+            CProcess process = CProcessManager.getProcessInstance(credential, idCase);
             EFormsRenderVersion defaultFormsRenderVersion = (process.IdPlan != Guid.Empty || process.IsAdhocProcess) ? EFormsRenderVersion.Dynamic : this._itemWfBiz.GetCaseFormsRenderVersion(idCase);
             return assembler.GetFormsRenderVersion(defaultFormsRenderVersion);
         }
@@ -2607,7 +2607,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         public FormsRenderVersion GetCaseFormsRenderVersion(CCredential credential, Guid guid)
         {
             HandlerVOAssembler assembler = new HandlerVOAssembler(credential);
-            CProcess process = CTorleLinager.getProcessInstance(credential, guid);
+            CProcess process = CProcessManager.getProcessInstance(credential, guid);
             EFormsRenderVersion defaultFormsRenderVersion = (process.IdPlan != Guid.Empty || process.IsAdhocProcess) ? EFormsRenderVersion.Dynamic : this._itemWfBiz.GetCaseFormsRenderVersion(guid);
             return assembler.GetFormsRenderVersion(defaultFormsRenderVersion);
         }
@@ -3020,7 +3020,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         private DataSet GetAllCases(CCredential credential, int idCase, bool onlyUserWorkItems, bool eventsAsTasks, bool loadCompleteSubprocessesInfo, bool isAutoTesting)
         {
             PrireNor.WFES.Query.Facade.QueryDefinition filters = new PrireNor.WFES.Query.Facade.CaseQueryDefinition();
-            CProcess process = CTorleLinager.getProcessInstance(credential, idCase);
+            CProcess process = CProcessManager.getProcessInstance(credential, idCase);
             int countCurrentWorkItems = 0;
             CWorkItemManagerDA dao = new CWorkItemManagerDA();
             if (process.SkipSubprocessGlobalForm && process.RadicationNumber != string.Empty)
@@ -3082,7 +3082,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
 
             WorkItems workitemsCase = this.GetCurrentWorkItems(credential, guid, true, onlyUserWorkItems, eventsAsTasks, false, -1, -1, loadCompleteSubprocessesInfo, false);
 
-            CProcess process = CTorleLinager.getProcessInstance(credential, guid);
+            CProcess process = CProcessManager.getProcessInstance(credential, guid);
 
             int currentWorkItems = 0;
             foreach (CWorkItemFlat workitem in workitemsCase.CurrentWorkItems)
@@ -3839,7 +3839,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         {
             this._util.Credential = credential;
             CProcess caseProcess = CWorkflowManager.WfManager.getProcessInstanceFromGuid(credential, guid);
-            int idCase = CTorleLinager.getIdCaseByGuid(guid);
+            int idCase = CProcessManager.getIdCaseByGuid(guid);
             DataTable trasitionLog = this.LogFacade.GetTrailInfoWithoutUsers(guid);
             string radNumber = caseProcess.RadicationNumber;
 
@@ -4180,7 +4180,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             if (!hasAccessToCase)
             {
                 // If the message have delegation to this case, then the delegated user can access.
-                var process = _torleLinagerFacade.getProcessInstance(credential, idCase);
+                var process = _processManagerFacade.getProcessInstance(credential, idCase);
                 var usersWhoDelegateToModel = this._userDelegationManager.GetUsersWhoDelegateToUser(credential.UserId, process.ProcessDefinition.WorkflowClassId);
 
                 if (usersWhoDelegateToModel != null && usersWhoDelegateToModel.Count > 0 && usersWhoDelegateToModel.Any(delegatedUserId => this._caseAccessManagerServices.IsAccessGranted(idCase, this.getCredentialFromDelegator(process as CProcess, delegatedUserId))))
@@ -4214,7 +4214,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             if (!hasAccessToCase)
             {
                 // If the message have delegation to this case, then the delegated user can access.
-                var process = _torleLinagerFacade.getProcessInstance(credential, idCase);
+                var process = _processManagerFacade.getProcessInstance(credential, idCase);
 
                 var usersWhoDelegateToModel = this._userDelegationManager.GetUsersWhoDelegateToUser(credential.UserId, process.ProcessDefinition.WorkflowClassId);
 

@@ -159,7 +159,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Util
 			// parent's access flag.
 			if (vo.IdParentCase > 0)
 			{
-				var parentProcessVO = CTorleLinager.getProcessInstance(_credential, vo.IdParentCase);
+				var parentProcessVO = CProcessManager.getProcessInstance(_credential, vo.IdParentCase);
 				vo.ParentDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.
 					GetStringMetadata(parentProcessVO.ProcessDefinition.GuidWfClass, "DisplayName",
 										  parentProcessVO.ProcessDefinition.WorkflowClassVO.DisplayName);
@@ -258,7 +258,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Util
 		/// <returns></returns>
 		public CaseSummary GetCaseSummary(Guid guid, DataRow drCase, WorkItems wi)
 		{
-			int idCase = CTorleLinager.getIdCaseByGuid(guid);
+			int idCase = CProcessManager.getIdCaseByGuid(guid);
 			return GetCaseSummary(idCase, drCase, wi);
 		}
 
@@ -271,7 +271,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Util
 		/// <returns></returns>
 		public CaseSummary GetCaseSummary(int idCase, DataRow drCase, WorkItems wi)
 		{
-			CProcess pi = CTorleLinager.getProcessInstance(_credential, idCase);
+			CProcess pi = CProcessManager.getProcessInstance(_credential, idCase);
 
 			CaseSummary vo = new CaseSummary(_credential);
 			vo.IdCase = idCase;
@@ -311,7 +311,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Util
 			vo.ParentDisplayName = string.Empty;
 			if (parentProcess > 0)
 			{
-				var parentProcessVO = CTorleLinager.getProcessInstance(_credential, parentProcess);
+				var parentProcessVO = CProcessManager.getProcessInstance(_credential, parentProcess);
 				vo.ParentDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.
 					GetStringMetadata(parentProcessVO.ProcessDefinition.GuidWfClass, "DisplayName",
 										  parentProcessVO.ProcessDefinition.WorkflowClassVO.DisplayName);
@@ -528,7 +528,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Util
 		public CaseEvents GetCaseEvents(Guid guid, DataTable dtEvents)
 		{
 			CaseEvents ce = new CaseEvents();
-			var idCase = CTorleLinager.getIdCaseByGuid(guid);
+			var idCase = CProcessManager.getIdCaseByGuid(guid);
 			ce.IdCase = idCase;
 			Int32 idWorkflow = -1;
 			List<EventInfo> events = new List<EventInfo>();
@@ -736,7 +736,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Util
 		{
 			CaseSubprocesses csp = new CaseSubprocesses();
 			List<SubprocessInfo> sp = new List<SubprocessInfo>();
-			var idCase = CTorleLinager.getIdCaseByGuid(guid);
+			var idCase = CProcessManager.getIdCaseByGuid(guid);
 			csp.IdCase = idCase;
 			Boolean isOpen = wfBiz.IsCaseOpen(idCase);
 
@@ -1593,7 +1593,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Util
 			vo.ParentDisplayName = string.Empty;
 			if (idParentCase > 0)
 			{
-				var parentProcessVO = CTorleLinager.getProcessInstance(_credential, idParentCase);
+				var parentProcessVO = CProcessManager.getProcessInstance(_credential, idParentCase);
 				vo.ParentDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.
 					GetStringMetadata(parentProcessVO.ProcessDefinition.GuidWfClass, "DisplayName",
 										  parentProcessVO.ProcessDefinition.WorkflowClassVO.DisplayName);
@@ -1612,7 +1612,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Util
 				vo.IsAborted = true;
 			}
 
-			CProcess pi = CTorleLinager.getProcessInstance(_credential, idCase);
+			CProcess pi = CProcessManager.getProcessInstance(_credential, idCase);
 			vo.HelpUrl = pi.ProcessDefinition.HelpURL;
 			vo.HasGlobalForm = pi.ProcessDefinition.HasSummaryForm;
 			vo.IsDelegatedCase = this.IsDelegatedCase(pi);
@@ -1902,7 +1902,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Util
 			vo.ParentDisplayName = string.Empty;
 			if (idParentCase > 0)
 			{
-				var parentProcessVO = CTorleLinager.getProcessInstance(_credential, idParentCase);
+				var parentProcessVO = CProcessManager.getProcessInstance(_credential, idParentCase);
 				vo.ParentDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.
 					GetStringMetadata(parentProcessVO.ProcessDefinition.GuidWfClass, "DisplayName",
 										  parentProcessVO.ProcessDefinition.WorkflowClassVO.DisplayName);
@@ -1921,7 +1921,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Util
 				vo.IsAborted = true;
 			}
 
-			CProcess pi = CTorleLinager.getProcessInstance(_credential, idCase);
+			CProcess pi = CProcessManager.getProcessInstance(_credential, idCase);
 			vo.HelpUrl = pi.ProcessDefinition.HelpURL;
 			vo.HasGlobalForm = pi.ProcessDefinition.HasSummaryForm;
 			vo.IsDelegatedCase = this.IsDelegatedCase(pi);

@@ -22,16 +22,16 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Facade
     [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     class ProcessesMapHandlerFacade : IProcessesMapHandlerFacade
     {
-        readonly IProcessEngineManager _torleLinager;
+        readonly IProcessEngineManager _processManager;
         readonly IResourceCatalog _resourceCatalog;
         private readonly IScopeManager _scopeManager;
 	    private readonly IProcessUtil _processUtil;
     	private readonly IAuthenticationService _authentication;
         private readonly IUserPictureService _userPictureService;
 
-        public ProcessesMapHandlerFacade(IProcessEngineManager torleLinager, IResourceCatalog resourceCatalog, IScopeManager scopeManager, IProcessUtil processUtil, IAuthenticationService authentication, IUserPictureService userPictureService)
+        public ProcessesMapHandlerFacade(IProcessEngineManager processManager, IResourceCatalog resourceCatalog, IScopeManager scopeManager, IProcessUtil processUtil, IAuthenticationService authentication, IUserPictureService userPictureService)
         {
-            _torleLinager = torleLinager;
+            _processManager = processManager;
             _resourceCatalog = resourceCatalog;
             _scopeManager = scopeManager;
             _processUtil = processUtil;
@@ -42,7 +42,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Facade
 		public ActivityMapVO GetProcessMap(HttpContext context, string radNumber)
         {
             ICredential credential = _authentication.LoadCredential(context);
-            List<ActivityMap> activityMaps = _torleLinager.GetDataActivityMap(radNumber);
+            List<ActivityMap> activityMaps = _processManager.GetDataActivityMap(radNumber);
             ActivityMapVO activityMap = new ActivityMapVO();
             // Access is checked against the case of the first entry, and a denial returns an
             // empty map; entries of other cases the user may not see are then dropped. With a
@@ -77,7 +77,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Facade
         {
 				var credential = _authentication.LoadCredential(context);
             
-				var activityMap = _torleLinager.GetDataActivitySummary(guidWorkItem);
+				var activityMap = _processManager.GetDataActivitySummary(guidWorkItem);
             
 				ActivitySummaryVO activitySummaryvo = new ActivitySummaryVO();
 
@@ -111,7 +111,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Facade
 		public List<SubProcessVO> GetSubProcessMap(HttpContext context, string radNumber)
             {
                 ICredential credential = _authentication.LoadCredential(context);
-            List<ProcessMap> processMaps = _torleLinager.GetDataProcesMap(radNumber);
+            List<ProcessMap> processMaps = _processManager.GetDataProcesMap(radNumber);
                 List<SubProcessVO> listSubProcess = new List<SubProcessVO>();
 			foreach (ProcessMap processMap in processMaps)
                 {

@@ -407,7 +407,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Util
                             var dateNow = DateTime.Now;
                             // The process definition of each case decides where "today" ends.
                             // Different workflows can therefore end the day at different times.
-                            var idWf = CTorleLinager.getProcessInstance(credential, idCase).ProcessDefinition.Id;
+                            var idWf = CProcessManager.getProcessInstance(credential, idCase).ProcessDefinition.Id;
                             var endDay = GetEndDay(idWf);
                             // Any taskState other than the listed values adds nothing for a case
                             // that has a due date.
@@ -640,7 +640,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Util
             caseReturn.CaseNumber = idCase;
 
             // Intenta obtener la información del workflow del caso si está abierto
-            var process = CTorleLinager.getProcessInstance(credential, idCase);
+            var process = CProcessManager.getProcessInstance(credential, idCase);
             // Ad hoc processes are always treated as having a global form. Other processes have
             // one only when a non-empty form Guid is set.
             if (process.ProcessDefinition.IsAdhocProcess)
@@ -883,7 +883,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Util
                 }
                 int idCase = Convert.ToInt32(rowCase["IDCASE"]);
                 // Se obtiene el idworkflow del caso para poder obtener la duración correcta de cada uno de los estados de las tareas abiertas del caso.
-                CProcess process = CTorleLinager.getProcessInstance(credential, idCase);
+                CProcess process = CProcessManager.getProcessInstance(credential, idCase);
                 int idWF = process.ProcessDefinition.Id;
                 int idWFClass = UtilCommons.NullToInt(rowCase["IDWFCLASS"], 0);
                 // Se obtiene el caso paddre en caso que tenga.

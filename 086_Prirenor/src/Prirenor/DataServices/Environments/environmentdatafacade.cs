@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Prirenor.BusinessEntities.Environments;
+using Environment = Prirenor.BusinessEntities.Environments.Environment;
 using Vision.Persistence;
 
 namespace PrireNor.DataServices.Environments
@@ -16,15 +17,15 @@ namespace PrireNor.DataServices.Environments
 		{
 		}
 
-		public List<ElreVexnvironment> GetAllEnvironments()
+		public List<Environment> GetAllEnvironments()
 		{
-			List<ElreVexnvironment> listEnvironment = _persistenceManager.Query<ElreVexnvironment>(string.Empty);
+			List<Environment> listEnvironment = _persistenceManager.Query<Environment>(string.Empty);
 
 			return listEnvironment;
 		}
-		public ElreVexnvironment GetEnvironment(int idEnvironment)
+		public Environment GetEnvironment(int idEnvironment)
 		{
-			ElreVexnvironment environment = _persistenceManager.Load<ElreVexnvironment>(idEnvironment);
+			Environment environment = _persistenceManager.Load<Environment>(idEnvironment);
 
 			if (environment == null)
 			{

@@ -90,7 +90,7 @@ namespace PrireNor.Render.JQuery.Model.Request.Context.ScopeContext
             {
                 if (_process == null && _idCase.HasValue) // If workflow not instanciated but a Case is defined
                 {
-                    _process = CTorleLinager.getProcessInstance(null, _idCase.Value);
+                    _process = CProcessManager.getProcessInstance(null, _idCase.Value);
                 }
 
                 return _process;

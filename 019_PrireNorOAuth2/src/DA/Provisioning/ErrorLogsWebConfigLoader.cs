@@ -3,15 +3,15 @@ using PrireNor.OAuth2.Model;
 
 namespace PrireNor.OAuth2.DA.Provisioning
 {
-    public class ElreVexrrorLogsWebConfigLoader : IWebConfigLoader
+    public class ErrorLogsWebConfigLoader : IWebConfigLoader
     {
         private readonly IOAuth2Tools _tools;
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="ElreVexrrorLogsWebConfigLoader"/> class.
+        /// Initializes a new instance of the <see cref="ErrorLogsWebConfigLoader"/> class.
         /// </summary>
         /// <param name="tools">The tools.</param>
-        public ElreVexrrorLogsWebConfigLoader(IOAuth2Tools tools)
+        public ErrorLogsWebConfigLoader(IOAuth2Tools tools)
         {
             _tools = tools;
         }

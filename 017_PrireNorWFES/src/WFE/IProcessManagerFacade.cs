@@ -9,9 +9,9 @@ using System.Data;
 namespace PrireNor.WFES.WFE
 {
     /// <summary>
-    /// Proxy for CTorleLinager without any references with WFE Module and PALII
+    /// Proxy for CProcessManager without any references with WFE Module and PALII
     /// </summary>
-    public interface ITorleLinagerFacade
+    public interface IProcessManagerFacade
     {
         #region getProcessInstance Methods
 

@@ -5,6 +5,7 @@ namespace PrireNor.DataServices.ECM
     using System.Linq;
     using PrireNor.BusinessEntities.ECM;
     using Prirenor.BusinessEntities.Environments;
+    using Environment = Prirenor.BusinessEntities.Environments.Environment;
     using Vision.Persistence;
     using PrireNor.Commons;
 
@@ -206,9 +207,9 @@ namespace PrireNor.DataServices.ECM
             List<ECMRepositoryParameterValue> defaultRepepositoryParametersValues = new List<ECMRepositoryParameterValue>();
             List<ECMRepositoryParameter> parameters = this.GetECMRepositoriesParameters();
             List<int> environments = new List<int>();
-            List<ElreVexnvironment> env = DataContext.Environments.GetAllEnvironments();
+            List<Environment> env = DataContext.Environments.GetAllEnvironments();
 
-            foreach (ElreVexnvironment item in env)
+            foreach (Environment item in env)
             {
                 environments.Add(item.Id);
             }
@@ -288,8 +289,8 @@ namespace PrireNor.DataServices.ECM
             List<ECMFolderParameterValue> defaultFolderParameterValues = new List<ECMFolderParameterValue>();
                 //por parame4tros y por Envioroment
             List<ECMFolderParameter> parameters = _persistenceManager.Query<ECMFolderParameter>(string.Empty);
-            List<ElreVexnvironment> env = DataContext.Environments.GetAllEnvironments();
-            foreach (ElreVexnvironment item in env)
+            List<Environment> env = DataContext.Environments.GetAllEnvironments();
+            foreach (Environment item in env)
             {
                 foreach (ECMFolderParameter parItem in parameters)
                 {
@@ -330,7 +331,7 @@ namespace PrireNor.DataServices.ECM
         /// <param name="folder">Ecm Folder</param>
         /// <param name="environment">Environment</param>
         /// <returns></returns>
-        public Dictionary<string, object> GetFolderParametersValues(ECMFolder folder, ElreVexnvironment environment)
+        public Dictionary<string, object> GetFolderParametersValues(ECMFolder folder, Environment environment)
         {
             // Maps each folder parameter name to its stored value for one environment. Only rows
             // that are stored are returned, so a folder that was never saved gives an empty
@@ -390,10 +391,10 @@ namespace PrireNor.DataServices.ECM
             List<ECMFolderParameterValue> defaultFolderParameterValues = new List<ECMFolderParameterValue>();
 
             List<ECMFolderParameter> parameters = _persistenceManager.Query<ECMFolderParameter>(string.Empty);
-            List<ElreVexnvironment> env = DataContext.Environments.GetAllEnvironments();
+            List<Environment> env = DataContext.Environments.GetAllEnvironments();
             List<int> environments = new List<int>();
 
-            foreach (ElreVexnvironment item in env)
+            foreach (Environment item in env)
             {
                 environments.Add(item.Id);
             }
@@ -811,8 +812,8 @@ namespace PrireNor.DataServices.ECM
         public bool GetAsyncEcmParamFromSystemFolder(int idECMFolder)
         {                                 
             Environments.EnvironmentDataFacade envDataFacade = this._parentDataContext.Environments;
-            List<ElreVexnvironment> envList = envDataFacade.GetAllEnvironments();
-            ElreVexnvironment currentEnv = null;
+            List<Environment> envList = envDataFacade.GetAllEnvironments();
+            Environment currentEnv = null;
             // Only the first environment flagged as current is used.
             if (envList != null)
             {

@@ -10,15 +10,15 @@ using Prirenor.Injection.Attributes;
 namespace PrireNor.WFES.WFE
 {
     /// <summary>
-    /// Singleton instance that forwards every call unchanged to the static CTorleLinager, so
-    /// callers can depend on ITorleLinagerFacade instead of the static class.
+    /// Singleton instance that forwards every call unchanged to the static CProcessManager, so
+    /// callers can depend on IProcessManagerFacade instead of the static class.
     /// </summary>
     [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
-    public class CTorleLinagerFacade : ITorleLinagerFacade
+    public class CProcessManagerFacade : IProcessManagerFacade
     {
         public bool addProcessUsers(int idCase, int idUser)
         {
-            return CTorleLinager.addProcessUsers(idCase, idUser);
+            return CProcessManager.addProcessUsers(idCase, idUser);
         }
 
         /// <summary>
@@ -26,116 +26,116 @@ namespace PrireNor.WFES.WFE
         /// </summary>
         public IReadOnlyDictionary<int, bool> AreCasesOpen(IEnumerable<int> caseIds)
         {
-            return CTorleLinager.AreCasesOpen(caseIds);
+            return CProcessManager.AreCasesOpen(caseIds);
         }
 
         public int FindIdParentCase(int idCase)
         {
-            return CTorleLinager.FindIdParentCase(idCase);
+            return CProcessManager.FindIdParentCase(idCase);
         }
 
         public ArrayList getAllChildProcesses(CCredential credential, int iProcId)
         {
-            return CTorleLinager.getAllChildProcesses(credential, iProcId);
+            return CProcessManager.getAllChildProcesses(credential, iProcId);
         }
 
         public ArrayList getAllChildProcesses(CCredential credential, Guid guid)
         {
-            return CTorleLinager.getAllChildProcesses(credential, guid);
+            return CProcessManager.getAllChildProcesses(credential, guid);
         }
 
         public ArrayList GetAllChildProcessesByIdCase(CCredential credential, int processId)
         {
-            return CTorleLinager.GetAllChildProcessesByIdCase(credential, processId);
+            return CProcessManager.GetAllChildProcessesByIdCase(credential, processId);
         }
 
         public int getAllChildProcessesCount(CCredential credential, int iProcId)
         {
-            return CTorleLinager.getAllChildProcessesCount(credential, iProcId);
+            return CProcessManager.getAllChildProcessesCount(credential, iProcId);
         }
 
         /// <summary>
         /// throwException is forwarded as is; what happens when the case is missing depends on
-        /// CTorleLinager.
+        /// CProcessManager.
         /// </summary>
         public CProcess GetCasePlanInstance(CCredential credential, int idCase, bool throwException)
         {
-            return CTorleLinager.GetCasePlanInstance(credential, idCase, throwException);
+            return CProcessManager.GetCasePlanInstance(credential, idCase, throwException);
         }
 
         public List<CProcess> GetCases(CCredential credential, string caseNumber, DataTable cases)
         {
-            return CTorleLinager.GetCases(credential, caseNumber, cases);
+            return CProcessManager.GetCases(credential, caseNumber, cases);
         }
 
         public List<CProcess> GetCasesWithPlan(CCredential credential, string caseNumber)
         {
-            return CTorleLinager.GetCasesWithPlan(credential, caseNumber);
+            return CProcessManager.GetCasesWithPlan(credential, caseNumber);
         }
 
         public List<CProcess> GetCasesWithPlan(CCredential credential, string caseNumber, Guid idPlan)
         {
-            return CTorleLinager.GetCasesWithPlan(credential, caseNumber, idPlan);
+            return CProcessManager.GetCasesWithPlan(credential, caseNumber, idPlan);
         }
 
         public ArrayList getChildProcesses(CCredential credential, int iProcId)
         {
-            return CTorleLinager.getChildProcesses(credential, iProcId);
+            return CProcessManager.getChildProcesses(credential, iProcId);
         }
 
         public ArrayList getChildProcessesId(CCredential credential, int iProcId, string sWfClassName, int iWfClassId)
         {
-            return CTorleLinager.getChildProcessesId(credential, iProcId, sWfClassName, iWfClassId);
+            return CProcessManager.getChildProcessesId(credential, iProcId, sWfClassName, iWfClassId);
         }
 
         public int getDefaultAssignationUserToProcess(int idWfClass, int idOrganization)
         {
-            return CTorleLinager.getDefaultAssignationUserToProcess(idWfClass, idOrganization);
+            return CProcessManager.getDefaultAssignationUserToProcess(idWfClass, idOrganization);
         }
 
         public int getIdCaseByGuid(Guid guid)
         {
-            return CTorleLinager.getIdCaseByGuid(guid);
+            return CProcessManager.getIdCaseByGuid(guid);
         }
 
         public ArrayList getOpenProcessesId(string sRadNumber, int iWfClassId)
         {
-            return CTorleLinager.getOpenProcessesId(sRadNumber, iWfClassId);
+            return CProcessManager.getOpenProcessesId(sRadNumber, iWfClassId);
         }
 
         public List<CProcess> GetPlanOfCase(CCredential credential, string caseNumber, int idCase)
         {
-            return CTorleLinager.GetPlanOfCase(credential, caseNumber, idCase);
+            return CProcessManager.GetPlanOfCase(credential, caseNumber, idCase);
         }
 
         public List<int> GetProcDefIdsHavingSignalAsStartEvent(string signalName, string signalDisplayName)
         {
-            return CTorleLinager.GetProcDefIdsHavingSignalAsStartEvent(signalName, signalDisplayName);
+            return CProcessManager.GetProcDefIdsHavingSignalAsStartEvent(signalName, signalDisplayName);
         }
 
         public ArrayList getProcesses(CCredential credential, string sRadNumber)
         {
-            return CTorleLinager.getProcesses(credential, sRadNumber);
+            return CProcessManager.getProcesses(credential, sRadNumber);
         }
 
         public int getProcessId(CCredential credential, string sRadNumber)
         {
-            return CTorleLinager.getProcessId(credential, sRadNumber);
+            return CProcessManager.getProcessId(credential, sRadNumber);
         }
 
         public int getProcessIdFromGuid(CCredential credential, string sCaseGuid)
         {
-            return CTorleLinager.getProcessIdFromGuid(credential, sCaseGuid);
+            return CProcessManager.getProcessIdFromGuid(credential, sCaseGuid);
         }
 
         public List<int> GetProcessIdsHavingSignalAsAttachedIntEvent(string signalName, string signalDisplayName)
         {
-            return CTorleLinager.GetProcessIdsHavingSignalAsAttachedIntEvent(signalName, signalDisplayName);
+            return CProcessManager.GetProcessIdsHavingSignalAsAttachedIntEvent(signalName, signalDisplayName);
         }
 
         public List<int> GetProcessIdsHavingSignalAsIntEvent(string signalName, string signalDisplayName)
         {
-            return CTorleLinager.GetProcessIdsHavingSignalAsIntEvent(signalName, signalDisplayName);
+            return CProcessManager.GetProcessIdsHavingSignalAsIntEvent(signalName, signalDisplayName);
         }
 
         /// <summary>
@@ -144,47 +144,47 @@ namespace PrireNor.WFES.WFE
         /// </summary>
         public IProcess getProcessInstance(ICredential credential, int iProcId)
         {
-            return CTorleLinager.getProcessInstance(credential as CCredential, iProcId);
+            return CProcessManager.getProcessInstance(credential as CCredential, iProcId);
         }
 
         public CProcess getProcessInstance(CCredential credential, Guid guid)
         {
-            return CTorleLinager.getProcessInstance(credential, guid);
+            return CProcessManager.getProcessInstance(credential, guid);
         }
 
         public CProcess getProcessInstance(CCredential credential, Guid guid, bool bThrowException)
         {
-            return CTorleLinager.getProcessInstance(credential, guid, bThrowException);
+            return CProcessManager.getProcessInstance(credential, guid, bThrowException);
         }
 
         public CProcess getProcessInstance(CCredential credential, int iProcId, bool bThrowException)
         {
-            return CTorleLinager.getProcessInstance(credential, iProcId, bThrowException);
+            return CProcessManager.getProcessInstance(credential, iProcId, bThrowException);
         }
 
         public DataTable getProcessInstance(int iProcId)
         {
-            return CTorleLinager.getProcessInstance(iProcId);
+            return CProcessManager.getProcessInstance(iProcId);
         }
 
         public DataTable getProcessInstance(Guid guid)
         {
-            return CTorleLinager.getProcessInstance(guid);
+            return CProcessManager.getProcessInstance(guid);
         }
 
         public ArrayList getProcessInstanceList(CCredential credential, int iAppId, string sFilters)
         {
-            return CTorleLinager.getProcessInstanceList(credential, iAppId, sFilters);
+            return CProcessManager.getProcessInstanceList(credential, iAppId, sFilters);
         }
 
         public ArrayList getProcessInstanceList(CCredential credential, int iAppId, object[,] filters)
         {
-            return CTorleLinager.getProcessInstanceList(credential, iAppId, filters);
+            return CProcessManager.getProcessInstanceList(credential, iAppId, filters);
         }
 
         public ArrayList getProcessInstanceList(CCredential credential, int iAppId, Hashtable filters)
         {
-            return CTorleLinager.getProcessInstanceList(credential, iAppId, filters);
+            return CProcessManager.getProcessInstanceList(credential, iAppId, filters);
         }
 
         /// <summary>
@@ -193,37 +193,37 @@ namespace PrireNor.WFES.WFE
         /// </summary>
         public CProcess getProcessInstanceWithoutAutorization(int iProcId, bool bThrowException)
         {
-            return CTorleLinager.getProcessInstanceWithoutAutorization(iProcId, bThrowException);
+            return CProcessManager.getProcessInstanceWithoutAutorization(iProcId, bThrowException);
         }
 
         public ArrayList getSiblingProcessesId(int iProcId, int iParentProcId, int iWfClassId)
         {
-            return CTorleLinager.getSiblingProcessesId(iProcId, iParentProcId, iWfClassId);
+            return CProcessManager.getSiblingProcessesId(iProcId, iParentProcId, iWfClassId);
         }
 
         public ArrayList getSiblingProcessesId(int iProcId, int iParentProcId, int iWfClassId, bool bIncludeInactives)
         {
-            return CTorleLinager.getSiblingProcessesId(iProcId, iParentProcId, iWfClassId, bIncludeInactives);
+            return CProcessManager.getSiblingProcessesId(iProcId, iParentProcId, iWfClassId, bIncludeInactives);
         }
 
         public int GetSignalAttachedIntEventTaskIdsForTransition(int transitionId)
         {
-            return CTorleLinager.GetSignalAttachedIntEventTaskIdsForTransition(transitionId);
+            return CProcessManager.GetSignalAttachedIntEventTaskIdsForTransition(transitionId);
         }
 
         public List<int> GetSignalAttachedIntEventTransitionIdsForProcess(string signalName, string signalDisplayName, int processId)
         {
-            return CTorleLinager.GetSignalAttachedIntEventTransitionIdsForProcess(signalName, signalDisplayName, processId);
+            return CProcessManager.GetSignalAttachedIntEventTransitionIdsForProcess(signalName, signalDisplayName, processId);
         }
 
         public List<int> GetSignalIntEventTaskIdsForProcess(string signalName, string signalDisplayName, int processId)
         {
-            return CTorleLinager.GetSignalIntEventTaskIdsForProcess(signalName, signalDisplayName, processId);
+            return CProcessManager.GetSignalIntEventTaskIdsForProcess(signalName, signalDisplayName, processId);
         }
 
         public List<int> GetSignalStartEventTaskIdsForProcDef(string signalName, string signalDisplayName, int procDefId)
         {
-            return CTorleLinager.GetSignalStartEventTaskIdsForProcDef(signalName, signalDisplayName, procDefId);
+            return CProcessManager.GetSignalStartEventTaskIdsForProcDef(signalName, signalDisplayName, procDefId);
         }
 
         /// <summary>
@@ -231,17 +231,17 @@ namespace PrireNor.WFES.WFE
         /// </summary>
         public CUser GetUserInfoById(Guid? guidUser, long idUser = -1)
         {
-            return CTorleLinager.GetUserInfoById(guidUser, idUser);
+            return CProcessManager.GetUserInfoById(guidUser, idUser);
         }
 
         public bool isCaseOpen(Guid guid)
         {
-            return CTorleLinager.isCaseOpen(guid);
+            return CProcessManager.isCaseOpen(guid);
         }
 
         public void setDefaultAssignationUserToProcess(int idWfClass, int idUser, int idOrganization)
         {
-            CTorleLinager.setDefaultAssignationUserToProcess(idWfClass, idUser, idOrganization);
+            CProcessManager.setDefaultAssignationUserToProcess(idWfClass, idUser, idOrganization);
         }
     }
 }

@@ -4,7 +4,7 @@ using PrireNor.Defs.Authentication;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-namespace BPrireNor.Defs.Authentication.OAuth2.Responses
+namespace PrireNor.Defs.Authentication.OAuth2.Responses
 {
     public class InvalidAccessTokenResponse : IAuthResponse
     {

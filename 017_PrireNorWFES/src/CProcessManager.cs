@@ -36,7 +36,7 @@ namespace PrireNor.WFES
     /// <summary>
     /// Process manager
     /// </summary>
-    public class CTorleLinager
+    public class CProcessManager
     {
         private const string BAADMINISTRATORROLE = "BAAdministrator";
 
@@ -86,7 +86,7 @@ namespace PrireNor.WFES
 
             if (oProcess == null || oProcess.WorkingCredential == null)
             {
-                CTorleLinagerDA proManagerDA = new CTorleLinagerDA();
+                CProcessManagerDA proManagerDA = new CProcessManagerDA();
                 DataTable process = proManagerDA.getProcess(guid);
                 proManagerDA.Dispose();
 
@@ -164,7 +164,7 @@ namespace PrireNor.WFES
 		private static CProcess createProcessInstance(int iProcId, CCredential credential, bool bThrowException)
         {
             CProcess oProcess = null;
-            CTorleLinagerDA proManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA proManagerDA = new CProcessManagerDA();
             DataTable process = proManagerDA.getProcess(iProcId);
             proManagerDA.Dispose();
 
@@ -247,7 +247,7 @@ namespace PrireNor.WFES
         /// <returns>the idCase of the element</returns>
         public static int getIdCaseByGuid(Guid guid)
         {
-            CTorleLinagerDA procManager = new CTorleLinagerDA();
+            CProcessManagerDA procManager = new CProcessManagerDA();
             return procManager.getIdCaseByGuid(guid);
         }
 
@@ -259,7 +259,7 @@ namespace PrireNor.WFES
         /// <returns></returns>
         public static System.Collections.Generic.List<CProcess> GetCasesWithPlan(CCredential credential, string caseNumber)
         {
-            CTorleLinagerDA procManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA procManagerDA = new CProcessManagerDA();
 
             var cases = procManagerDA.GetCasesOfPlans(caseNumber);
 
@@ -275,7 +275,7 @@ namespace PrireNor.WFES
         /// <returns></returns>
         public static System.Collections.Generic.List<CProcess> GetPlanOfCase(CCredential credential, string caseNumber, int idCase)
         {
-            CTorleLinagerDA procManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA procManagerDA = new CProcessManagerDA();
 
             var cases = procManagerDA.GetCasesOfPlansBySpecificCase(caseNumber, idCase);
 
@@ -291,7 +291,7 @@ namespace PrireNor.WFES
         /// <returns></returns>
         public static System.Collections.Generic.List<CProcess> GetCasesWithPlan(CCredential credential, string caseNumber, Guid idPlan)
         {
-            CTorleLinagerDA procManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA procManagerDA = new CProcessManagerDA();
 
             var cases = procManagerDA.GetCasesOfPlan(caseNumber, idPlan);
 
@@ -351,7 +351,7 @@ namespace PrireNor.WFES
 
             if (oProcess == null || oProcess.WorkingCredential == null)
             {
-                CTorleLinagerDA proManagerDA = new CTorleLinagerDA();
+                CProcessManagerDA proManagerDA = new CProcessManagerDA();
                 DataTable process = proManagerDA.getProcess(idCase);
                 proManagerDA.Dispose();
 
@@ -406,7 +406,7 @@ namespace PrireNor.WFES
 
         public static DataTable getProcessInstance(int iProcId)
         {
-            CTorleLinagerDA proManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA proManagerDA = new CProcessManagerDA();
             DataTable oProcess = proManagerDA.getProcess(iProcId);
             proManagerDA.Dispose();
 
@@ -415,7 +415,7 @@ namespace PrireNor.WFES
 
         public static DataTable getProcessInstance(Guid guid)
         {
-            CTorleLinagerDA proManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA proManagerDA = new CProcessManagerDA();
             DataTable oProcess = proManagerDA.getProcess(guid);
             proManagerDA.Dispose();
 
@@ -433,7 +433,7 @@ namespace PrireNor.WFES
         public static List<int> GetProcessIdsHavingSignalAsIntEvent(String signalName, String signalDisplayName)
         {
             List<int> lstProcessIds = new List<int>();
-            CTorleLinagerDA procManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA procManagerDA = new CProcessManagerDA();
 
             DataTable dtProcessIds = procManagerDA.GetProcessIdsHavingSignalAsIntEvent(signalName, signalDisplayName);
 
@@ -459,7 +459,7 @@ namespace PrireNor.WFES
         public static List<int> GetSignalIntEventTaskIdsForProcess(String signalName, String signalDisplayName, int processId)
         {
             List<int> lstTaskIds = new List<int>();
-            CTorleLinagerDA procManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA procManagerDA = new CProcessManagerDA();
 
             DataTable dtTaskIds = procManagerDA.GetSignalIntEventTaskIdsForProcess(signalName, signalDisplayName, processId);
 
@@ -484,7 +484,7 @@ namespace PrireNor.WFES
         public static List<int> GetProcessIdsHavingSignalAsAttachedIntEvent(String signalName, String signalDisplayName)
         {
             List<int> lstProcessIds = new List<int>();
-            CTorleLinagerDA procManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA procManagerDA = new CProcessManagerDA();
 
             DataTable dtProcessIds = procManagerDA.GetProcessIdsHavingSignalAsAttachedIntEvent(signalName, signalDisplayName);
 
@@ -509,7 +509,7 @@ namespace PrireNor.WFES
         public static List<int> GetSignalAttachedIntEventTransitionIdsForProcess(String signalName, String signalDisplayName, int processId)
         {
             List<int> lstTransitionsIds = new List<int>();
-            CTorleLinagerDA procManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA procManagerDA = new CProcessManagerDA();
 
             DataTable dtTaskIds = procManagerDA.GetSignalAttachedIntEventTransitionIdsForProcess(signalName, signalDisplayName, processId);
 
@@ -531,7 +531,7 @@ namespace PrireNor.WFES
         public static Int32 GetSignalAttachedIntEventTaskIdsForTransition(int transitionId)
         {
             int taskId = 0;
-            CTorleLinagerDA procManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA procManagerDA = new CProcessManagerDA();
 
             DataTable dtTaskIds = procManagerDA.GetSignalAttachedIntEventTaskIdsForTransition(transitionId);
 
@@ -555,7 +555,7 @@ namespace PrireNor.WFES
         public static List<int> GetProcDefIdsHavingSignalAsStartEvent(String signalName, String signalDisplayName)
         {
             List<int> lstProcDefIds = new List<int>();
-            CTorleLinagerDA procManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA procManagerDA = new CProcessManagerDA();
 
             DataTable dtProcDefIds = procManagerDA.GetProcDefIdsHavingSignalAsStartEvent(signalName, signalDisplayName);
 
@@ -579,7 +579,7 @@ namespace PrireNor.WFES
         public static List<int> GetSignalStartEventTaskIdsForProcDef(String signalName, String signalDisplayName, int procDefId)
         {
             List<int> lstTaskIds = new List<int>();
-            CTorleLinagerDA procManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA procManagerDA = new CProcessManagerDA();
 
             DataTable dtTaskIds = procManagerDA.GetSignalStartEventTaskIdsForProcDef(signalName, signalDisplayName, procDefId);
 
@@ -602,7 +602,7 @@ namespace PrireNor.WFES
         public static ArrayList getChildProcesses(CCredential credential, int iProcId)
         {
             ArrayList lstChilds = new ArrayList();
-            CTorleLinagerDA proManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA proManagerDA = new CProcessManagerDA();
             DataTable dtChilds = proManagerDA.getChildProcesses(iProcId);
             
             //Dispose resources
@@ -664,7 +664,7 @@ namespace PrireNor.WFES
         public static ArrayList GetAllChildProcessesByIdCase(CCredential credential, int processId)
         {
             ArrayList allChildrenList = new ArrayList();
-            CTorleLinagerDA procManager = new CTorleLinagerDA();
+            CProcessManagerDA procManager = new CProcessManagerDA();
             DataTable childrenTable = null;
 
 
@@ -726,7 +726,7 @@ namespace PrireNor.WFES
         public static ArrayList getAllChildProcesses(CCredential credential, int iProcId)
         {
             ArrayList lstChilds = new ArrayList();
-            CTorleLinagerDA proManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA proManagerDA = new CProcessManagerDA();
             DataTable dtChilds = null;
             //Gets only the cases the current user is collaborating in
             if(credential != null &&  !credential.IsInRole(BAADMINISTRATORROLE))
@@ -792,7 +792,7 @@ namespace PrireNor.WFES
 		/// <returns></returns>
 		public static Int32 getAllChildProcessesCount(CCredential credential, int iProcId)
         {
-            CTorleLinagerDA proManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA proManagerDA = new CProcessManagerDA();
             Int32 numberOfChilds = 0;
             //Gets only the cases the current user is collaborating in
             if (credential != null )
@@ -809,7 +809,7 @@ namespace PrireNor.WFES
         public static ArrayList getAllChildProcesses(CCredential credential, Guid guid)
         {
             ArrayList lstChilds = new ArrayList();
-            CTorleLinagerDA proManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA proManagerDA = new CProcessManagerDA();
             DataTable dtChilds = null;
 
             if (credential != null )
@@ -875,7 +875,7 @@ namespace PrireNor.WFES
         public static ArrayList getChildProcessesId(CCredential credential, int iProcId, string sWfClassName, int iWfClassId)
         {
             ArrayList lstChilds = new ArrayList();
-            CTorleLinagerDA proManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA proManagerDA = new CProcessManagerDA();
             DataTable dtChilds = proManagerDA.getChildProcessesId(iProcId, sWfClassName, iWfClassId);
 
             //Dispose resources
@@ -918,7 +918,7 @@ namespace PrireNor.WFES
         public static ArrayList getSiblingProcessesId(int iProcId, int iParentProcId, int iWfClassId, bool bIncludeInactives)
         {
             ArrayList lstChilds = new ArrayList();
-            CTorleLinagerDA proManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA proManagerDA = new CProcessManagerDA();
 
             GetRealIdsIfPlan(ref iProcId, ref iParentProcId, proManagerDA);
 
@@ -945,8 +945,8 @@ namespace PrireNor.WFES
         /// </summary>
         /// <param name="iProcId"></param>
         /// <param name="iParentProcId"></param>
-        /// <param name="torleLinagerDA"></param>
-        private static void GetRealIdsIfPlan(ref int iProcId, ref int iParentProcId, CTorleLinagerDA torleLinagerDA)
+        /// <param name="processManagerDA"></param>
+        private static void GetRealIdsIfPlan(ref int iProcId, ref int iParentProcId, CProcessManagerDA processManagerDA)
         {
             CCacheManagerBase sessionCache = CCacheManager.OperationCache;
             CProcess process = (CProcess)sessionCache.GetData("CCS", iProcId.ToString());
@@ -954,11 +954,11 @@ namespace PrireNor.WFES
             {
                 if (!process.IdPlan.Equals(Guid.Empty))
                 {
-                    var processIdOfParentPlan = torleLinagerDA.GetIdCaseParentOfPlan(iProcId);
+                    var processIdOfParentPlan = processManagerDA.GetIdCaseParentOfPlan(iProcId);
                     if (!processIdOfParentPlan.Equals(null))
                     {
                         iProcId = int.Parse(processIdOfParentPlan.ToString());
-                        var parent = torleLinagerDA.getProcess(iProcId);
+                        var parent = processManagerDA.getProcess(iProcId);
                         if (parent.Rows.Count > 0)
                         {
                             iParentProcId = UtilCommons.NullToInt(parent.Rows[0]["idParentCase"], 0);
@@ -976,7 +976,7 @@ namespace PrireNor.WFES
         public static ArrayList getOpenProcessesId(string sRadNumber, int iWfClassId)
         {
             ArrayList lstProcesses = new ArrayList();
-            CTorleLinagerDA proManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA proManagerDA = new CProcessManagerDA();
             DataTable dtProcesses = proManagerDA.getOpenProcessesId(sRadNumber, iWfClassId);
 
             //Dispose resources
@@ -1004,7 +1004,7 @@ namespace PrireNor.WFES
         public static int getProcessId(CCredential credential, string sRadNumber)
         {
             int idCase = 0;
-            CTorleLinagerDA procManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA procManagerDA = new CProcessManagerDA();
             object oId = procManagerDA.getProcessId(sRadNumber);
             procManagerDA.Dispose();
 
@@ -1025,7 +1025,7 @@ namespace PrireNor.WFES
         /// <returns>id CParent</returns>
         public static int FindIdParentCase(int idCase)
         {
-            var procManagerDA = new CTorleLinagerDA();
+            var procManagerDA = new CProcessManagerDA();
             return procManagerDA.FindIdParentCase(idCase);
         }
 
@@ -1038,7 +1038,7 @@ namespace PrireNor.WFES
         {
 
             ArrayList idWorkflows = new ArrayList();
-            CTorleLinagerDA procManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA procManagerDA = new CProcessManagerDA();
             DataTable oId = procManagerDA.getProcesses(sRadNumber);
             procManagerDA.Dispose();
 
@@ -1067,7 +1067,7 @@ namespace PrireNor.WFES
 		public static int getProcessIdFromGuid(CCredential credential, string sCaseGuid)
         {
             int idCase = 0;
-            CTorleLinagerDA procManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA procManagerDA = new CProcessManagerDA();
             object oId = procManagerDA.getProcessIdFromGuid(sCaseGuid);
             procManagerDA.Dispose();
 
@@ -1091,7 +1091,7 @@ namespace PrireNor.WFES
         public static ArrayList getProcessInstanceList(CCredential credential, int iAppId, string sFilters)
         {
             ArrayList lstProcesses = new ArrayList();
-            CTorleLinagerDA procManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA procManagerDA = new CProcessManagerDA();
             DataTable dtProcesses = procManagerDA.getProcessInstanceList(iAppId, sFilters);
             procManagerDA.Dispose();
 
@@ -1181,7 +1181,7 @@ namespace PrireNor.WFES
 
             if (oData == null)
             {
-                CTorleLinagerDA procManagerDA = new CTorleLinagerDA();
+                CProcessManagerDA procManagerDA = new CProcessManagerDA();
                 result = procManagerDA.isCaseOpen(iProcId);
                 CCacheManager.OperationCache.Add("CSOP", iProcId.ToString(), result);
             }
@@ -1207,7 +1207,7 @@ namespace PrireNor.WFES
 
             if (oData == null)
             {
-                CTorleLinagerDA procManagerDA = new CTorleLinagerDA();
+                CProcessManagerDA procManagerDA = new CProcessManagerDA();
                 result = procManagerDA.isCaseOpen(guid);
                 CCacheManager.OperationCache.Add("CSOP", guid.ToString(), result);
             }
@@ -1221,7 +1221,7 @@ namespace PrireNor.WFES
 
         public static IReadOnlyDictionary<Int32, Boolean> AreCasesOpen(IEnumerable<Int32> caseIds)
         {
-            CTorleLinagerDA procManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA procManagerDA = new CProcessManagerDA();
             return procManagerDA.AreCasesOpen(caseIds);
         }
 
@@ -1233,7 +1233,7 @@ namespace PrireNor.WFES
         /// <returns>result</returns>
         public static bool addProcessUsers(int idCase, int idUser)
         {
-            CTorleLinagerDA procManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA procManagerDA = new CProcessManagerDA();
             bool result = procManagerDA.addProcessUser(idCase, idUser);
             procManagerDA.Dispose();
 
@@ -1248,7 +1248,7 @@ namespace PrireNor.WFES
         public static ArrayList getProcesses(CProcessFilters filters)
         {
             ArrayList lstProcesses = new ArrayList();
-            CTorleLinagerDA procManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA procManagerDA = new CProcessManagerDA();
             DataTable dtProcesses = procManagerDA.getProcesses(filters);
 
 
@@ -1293,7 +1293,7 @@ namespace PrireNor.WFES
         public static ArrayList getAdhocProcesses(CProcessFilters filters)
         {
             ArrayList lstProcesses = new ArrayList();
-            CTorleLinagerDA procManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA procManagerDA = new CProcessManagerDA();
             DataTable dtProcesses = procManagerDA.getAdhocProcesses(filters);
 
 
@@ -1343,7 +1343,7 @@ namespace PrireNor.WFES
 		/// <returns></returns>
 		public static ArrayList getSubProcessByParentWorkItem(long idParentWorkitem)
         {
-            CTorleLinagerDA procManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA procManagerDA = new CProcessManagerDA();
             DataTable dtProcesses = procManagerDA.getSubProcessByParentWorkItem(idParentWorkitem);
             ArrayList lstProcesses = new ArrayList();
             foreach (DataRow proc in dtProcesses.Rows)
@@ -1390,7 +1390,7 @@ namespace PrireNor.WFES
 		/// <returns></returns>
 		public static DataTable getDefaultAssignationUserToAllProcess()
         {
-            CTorleLinagerDA procManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA procManagerDA = new CProcessManagerDA();
             return procManagerDA.getDefaultAssignationUserToAllProcess();
         }
 
@@ -1402,7 +1402,7 @@ namespace PrireNor.WFES
 		/// <returns></returns>
 		public static int getDefaultAssignationUserToProcess(int idWfClass, int idOrganization)
         {
-            CTorleLinagerDA procManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA procManagerDA = new CProcessManagerDA();
             return procManagerDA.getDefaultAssignationUserToProcess(idWfClass, idOrganization);
         }
 
@@ -1548,7 +1548,7 @@ namespace PrireNor.WFES
                         break;
                 }
 
-				var procManagerDA = new CTorleLinagerDA();
+				var procManagerDA = new CProcessManagerDA();
                 DataTable result = null;
 
                 if (idPlan != Guid.Empty)
@@ -1779,7 +1779,7 @@ namespace PrireNor.WFES
                     break;
             }
 
-			var procManagerDA = new CTorleLinagerDA();
+			var procManagerDA = new CProcessManagerDA();
 			if (iParentProcessId > 0 && String.IsNullOrEmpty(sAncestorPath))
                 sAncestorPath = procManagerDA.GetAncestorPath(iParentProcessId);
 
@@ -1958,7 +1958,7 @@ namespace PrireNor.WFES
                     break;
             }
 
-			var procManagerDA = new CTorleLinagerDA();
+			var procManagerDA = new CProcessManagerDA();
 			if (iParentProcessId > 0 && String.IsNullOrEmpty(sAncestorPath))
                 sAncestorPath = procManagerDA.GetAncestorPath(iParentProcessId);
 
@@ -2060,7 +2060,7 @@ namespace PrireNor.WFES
         {
             using (DiagnosticEvent t = new BATime("PrirenorOperation").Define("Operation", "Close").Define("ProcessID", iProcId))
             {
-                CTorleLinagerDA proManagerDA = new CTorleLinagerDA();
+                CProcessManagerDA proManagerDA = new CProcessManagerDA();
                 proManagerDA.markProcessAsClosed(iProcDefId, iProcId, sReasonText);
                 proManagerDA.Dispose();
 
@@ -2114,13 +2114,13 @@ namespace PrireNor.WFES
         /// <param name="idOrganization">Orgaization id</param>
         public static void setDefaultAssignationUserToProcess(int idWfClass, int idUser, int idOrganization)
         {
-            CTorleLinagerDA procManagerDA = new CTorleLinagerDA();
+            CProcessManagerDA procManagerDA = new CProcessManagerDA();
             procManagerDA.setDefaultAssignationUserToProcess(idWfClass, idUser, idOrganization);
         }
 
         public static CUser GetUserInfoById(Guid? guidUser , Int64 idUser = -1)
         {
-            var procManagerDA = new CTorleLinagerDA();
+            var procManagerDA = new CProcessManagerDA();
             DataTable dtUserInfo =	procManagerDA.GetUserbyIdOrGuid(idUser, guidUser);
             return SetCUserInfo(dtUserInfo);
 

@@ -24,7 +24,7 @@ namespace PrireNor.WFES.DA
     /// <summary>
     /// Provides access to the database relative to process and workflows instances.
     /// </summary>
-    public class CTorleLinagerDA
+    public class CProcessManagerDA
     {
         #region Variables
 
@@ -38,9 +38,9 @@ namespace PrireNor.WFES.DA
         #region Constructor
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="CTorleLinagerDA"/> class.
+        /// Initializes a new instance of the <see cref="CProcessManagerDA"/> class.
         /// </summary>
-        public CTorleLinagerDA()
+        public CProcessManagerDA()
         {
             dataAccess = DataAccess.Instance();
         }
@@ -61,7 +61,7 @@ namespace PrireNor.WFES.DA
         /// <param name="severity">The severity.</param>
         /// <param name="iProcessDefinitionId">Id of the process the new instance of.</param>
         /// <param name="iCreatorUserId">Id of the user who created the process' case.</param>
-        /// <param name="iTorleLinagerId">Id of the process manager the new process will be executed in.</param>
+        /// <param name="iProcessManagerId">Id of the process manager the new process will be executed in.</param>
         /// <param name="processState">State of the process.</param>
         /// <param name="iParentProcessId">Id of the realted parent process.</param>
         /// <param name="ancestorPath">The ancestor path.</param>
@@ -86,7 +86,7 @@ namespace PrireNor.WFES.DA
             ESeverity severity,
             int iProcessDefinitionId,
             int iCreatorUserId,
-            int iTorleLinagerId,
+            int iProcessManagerId,
             EProcessState processState,
             int iParentProcessId,
             string ancestorPath,
@@ -132,7 +132,7 @@ namespace PrireNor.WFES.DA
 
 					_oDataProvider.AddParameter("@idWorkflow", EDataType.Int, 4, iProcessDefinitionId);
 					_oDataProvider.AddParameter("@idCreatorUser", EDataType.Int, 4, iCreatorUserId);
-					_oDataProvider.AddParameter("@idCaseManager", EDataType.Int, 4, iTorleLinagerId);
+					_oDataProvider.AddParameter("@idCaseManager", EDataType.Int, 4, iProcessManagerId);
 					_oDataProvider.AddParameter("@idCaseState", EDataType.Int, 4, (int)processState);
 					_oDataProvider.AddParameter("@idParentCase", EDataType.Int, 4, (iParentProcessId == 0), iParentProcessId);
 					_oDataProvider.AddParameter("@idParentTask", EDataType.Int, 4, (iParentTaskId == 0), iParentTaskId);
@@ -169,7 +169,7 @@ namespace PrireNor.WFES.DA
         /// <param name="severity">The severity.</param>
         /// <param name="iProcessDefinitionId">Id of the process the new instance of.</param>
         /// <param name="iCreatorUserId">Id of the user who created the process' case.</param>
-        /// <param name="iTorleLinagerId">Id of the process manager the new process will be executed in.</param>
+        /// <param name="iProcessManagerId">Id of the process manager the new process will be executed in.</param>
         /// <param name="processState">State of the process.</param>
         /// <param name="iParentProcessId">Id of the realted parent process.</param>
         /// <param name="iParentTaskId">Id of the related parent task .</param>
@@ -193,7 +193,7 @@ namespace PrireNor.WFES.DA
             ESeverity severity,
             int iProcessDefinitionId,
             int iCreatorUserId,
-            int iTorleLinagerId,
+            int iProcessManagerId,
             EProcessState processState,
             int iParentProcessId,
             int iParentTaskId,
@@ -237,7 +237,7 @@ namespace PrireNor.WFES.DA
 					_oDataProvider.AddParameter("@priority", EDataType.SmallInt, 1, (int)priority);
 					_oDataProvider.AddParameter("@severity", EDataType.SmallInt, 1, (int)severity);
 					_oDataProvider.AddParameter("@idCreatorUser", EDataType.Int, 4, iCreatorUserId);
-					_oDataProvider.AddParameter("@idCaseManager", EDataType.Int, 4, iTorleLinagerId);
+					_oDataProvider.AddParameter("@idCaseManager", EDataType.Int, 4, iProcessManagerId);
 					_oDataProvider.AddParameter("@idCaseState", EDataType.Int, 4, (int)processState);
 					_oDataProvider.AddParameter("@idParentCase", EDataType.Int, 4, (iParentProcessId == 0), iParentProcessId);
 					_oDataProvider.AddParameter("@idParentTask", EDataType.Int, 4, (iParentTaskId == 0), iParentTaskId);
@@ -274,7 +274,7 @@ namespace PrireNor.WFES.DA
         /// <param name="severity">The severity.</param>
         /// <param name="iProcessDefinitionId">Id of the process the new instance of.</param>
         /// <param name="iCreatorUserId">Id of the user who created the process' case.</param>
-        /// <param name="iTorleLinagerId">Id of the process manager the new process will be executed in.</param>
+        /// <param name="iProcessManagerId">Id of the process manager the new process will be executed in.</param>
         /// <param name="processState">State of the process.</param>
         /// <param name="iParentProcessId">Id of the realted parent process.</param>
         /// <param name="iParentTaskId">Id of the related parent task .</param>
@@ -298,7 +298,7 @@ namespace PrireNor.WFES.DA
             ESeverity severity,
             int iProcessDefinitionId,
             int iCreatorUserId,
-            int iTorleLinagerId,
+            int iProcessManagerId,
             EProcessState processState,
             int iParentProcessId,
             int iParentTaskId,
@@ -342,7 +342,7 @@ namespace PrireNor.WFES.DA
 					_oDataProvider.AddParameter("@priority", EDataType.SmallInt, 1, (int)priority);
 					_oDataProvider.AddParameter("@severity", EDataType.SmallInt, 1, (int)severity);
 					_oDataProvider.AddParameter("@idCreatorUser", EDataType.Int, 4, iCreatorUserId);
-					_oDataProvider.AddParameter("@idCaseManager", EDataType.Int, 4, iTorleLinagerId);
+					_oDataProvider.AddParameter("@idCaseManager", EDataType.Int, 4, iProcessManagerId);
 					_oDataProvider.AddParameter("@idCaseState", EDataType.Int, 4, (int)processState);
 					_oDataProvider.AddParameter("@idParentCase", EDataType.Int, 4, (iParentProcessId == 0), iParentProcessId);
 					_oDataProvider.AddParameter("@idParentTask", EDataType.Int, 4, (iParentTaskId == 0), iParentTaskId);

@@ -9,7 +9,7 @@ namespace PrireNor.Log
     /// <summary>
     /// Class that wraps (like a service) the usage of EventLog
     /// </summary>
-    public class CElreVexventLog
+    public class CEventLog
     {
         #region Class Methods
 

@@ -564,7 +564,7 @@ namespace PrireNor.Web.Services
 
                 if (value.Length > 0)
                 {
-                    idCase = Convert.ToInt32(new CTorleLinagerDA().getProcessId(value));
+                    idCase = Convert.ToInt32(new CProcessManagerDA().getProcessId(value));
                 }
                 if (idCase == 0)
                 {
@@ -1680,7 +1680,7 @@ namespace PrireNor.Web.Services
                         }
 
                         //Get process instance
-                        workItem = CTorleLinager.getProcessInstance(credential, idCase).getWorkItem(idTask);
+                        workItem = CProcessManager.getProcessInstance(credential, idCase).getWorkItem(idTask);
 
                         if (workItem == null)
                         {

@@ -7,7 +7,7 @@ namespace Prirenor.BusinessEntities.Environments
     /// Maps a row of BAENVIRONMENT; unlike Schedule this class is not marked Serializable.
     /// </summary>
     [Table(Name = "BAENVIRONMENT")]
-    public class ElreVexnvironment
+    public class Environment
     {
         /// <summary>
         /// Database-generated primary key; it stays 0 until LINQ to SQL inserts the row.

@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Environments
     /// Represents a PrireNor object that describes eventual environment besides the current one
     /// </summary>
     [Table("BAEnvironment", TableContentType.Metadata)]
-    public abstract class ElreVexnvironment
+    public abstract class Environment
     {
         /// <summary>
         /// Gets or sets the priamry key/identifier.
