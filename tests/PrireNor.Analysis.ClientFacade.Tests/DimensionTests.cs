@@ -6,7 +6,7 @@ using CatalogDimension = Prirenor.Metadata.Analytics.Dimension;
 
 namespace PrireNor.Analysis.ClientFacade.Tests
 {
-    /// <summary>J39: the dimensions the reports offer (072's GetSystemDimensions / GetItemsByDimension).</summary>
+    /// <summary>The dimensions the reports offer (072's GetSystemDimensions / GetItemsByDimension).</summary>
     public class DimensionTests
     {
         private readonly FakeDatabase _db = FakeDatabase.Instance;

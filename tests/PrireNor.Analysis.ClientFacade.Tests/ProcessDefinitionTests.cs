@@ -7,7 +7,7 @@ using Xunit;
 namespace PrireNor.Analysis.ClientFacade.Tests
 {
     /// <summary>
-    /// J39: the process viewer of the reports (072's GetProcessGraphicInfo, through the process
+    /// The process viewer of the reports (072's GetProcessGraphicInfo, through the process
     /// definition manager) reads the process's diagram from the workflow engine's definition tables.
     /// </summary>
     public class ProcessDefinitionTests

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace PrireNor.Analysis.ClientFacade.Tests
 {
-    /// <summary>J39: the reports REST facade (072) asks IReportsService for a report by its key.</summary>
+    /// <summary>The reports REST facade (072) asks IReportsService for a report by its key.</summary>
     public class ReportsTests
     {
         private readonly FakeDatabase _db = FakeDatabase.Instance;

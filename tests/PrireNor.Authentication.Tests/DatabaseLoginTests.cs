@@ -9,7 +9,7 @@ using Xunit;
 namespace PrireNor.Authentication.Tests
 {
     /// <summary>
-    /// J81 database (PrireNor) login: the authenticator AuthenticatorFactory gives for the active
+    /// Database (PrireNor) login: the authenticator AuthenticatorFactory gives for the active
     /// PrireNor method checks the password of the user's authentication row and applies the lock
     /// and password rules of the catalog's options.
     /// </summary>

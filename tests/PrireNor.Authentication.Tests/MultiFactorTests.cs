@@ -19,7 +19,7 @@ using Environment = Prirenor.Metadata.Configuration.Environment.Environment;
 namespace PrireNor.Authentication.Tests
 {
     /// <summary>
-    /// J82 MFA codes: after the password is accepted with MFA on, MFAService.SendVerify stores a
+    /// MFA codes: after the password is accepted with MFA on, MFAService.SendVerify stores a
     /// code and mails it (the mail service and the SMS sub-type are the test's, so nothing leaves
     /// the process), and the PrireNor authenticator signs the user in with that code.
     /// </summary>

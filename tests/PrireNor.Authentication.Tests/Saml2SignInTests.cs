@@ -29,7 +29,7 @@ using Xunit;
 namespace PrireNor.Authentication.Tests
 {
     /// <summary>
-    /// J81 federated sign-in by SAML 2.0, through the authenticator the federate factory gives for
+    /// Federated sign-in by SAML 2.0, through the authenticator the federate factory gives for
     /// the Saml2 subtype (Saml2AuthenticatorProvider over PrireNor.Saml2): the AuthnRequest it
     /// redirects to, and the IdP's SAMLResponse it accepts or refuses.
     /// </summary>

@@ -9,7 +9,7 @@ using Xunit;
 namespace PrireNor.Authentication.Tests
 {
     /// <summary>
-    /// J81 federated sign-in by WS-Federation, through the provider the federate factory gives for
+    /// Federated sign-in by WS-Federation, through the provider the federate factory gives for
     /// the WSFederation subtype (WSFederateAuthenticatorProvider over
     /// Prirenor.Authentication.WsFed.Fw461): the sign-in address and the identity provider's
     /// posted sign-in response.

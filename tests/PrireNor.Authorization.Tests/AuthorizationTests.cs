@@ -22,7 +22,7 @@ using CatalogAuthorization = Prirenor.Metadata.Authorization.Authorization;
 namespace PrireNor.Authorization.Tests
 {
     /// <summary>
-    /// J87 authorization. Pages: CPageAuthorizationManager over the classes
+    /// Authorization. Pages: CPageAuthorizationManager over the classes
     /// WebAppAuthorizationManagerModule registers (WebAppAuthorizationManager,
     /// AuthorizationManagerService, ...) on 059's injector. Faked: the catalog the authorization
     /// objects are read from (IMetadataAdapterService), the current environment, and the user.
@@ -70,7 +70,7 @@ namespace PrireNor.Authorization.Tests
             CCacheManager.GlobalCache.Remove("ACI", "ALL_AC");
         }
 
-        // Job: page access follows the page's authorization in the catalog. Allowed to the Sales
+        // Page access follows the page's authorization in the catalog. Allowed to the Sales
         // role, denied to the Temps role: deny wins over allow; with allow rules configured, a
         // user in none of them is refused; a page with no configuration is open to all.
         [Theory]
@@ -137,7 +137,7 @@ namespace PrireNor.Authorization.Tests
     }
 
     /// <summary>
-    /// J87 processes: CProcessAuthorizationManagerHelper as CProcessAuthorizationManager calls it,
+    /// Processes: CProcessAuthorizationManagerHelper as CProcessAuthorizationManager calls it,
     /// with the process list store (IProcessAuthorizationManagerService; CProcessAuthorizationManager
     /// news up ProcessAuthorizationManagerService, which reads SQL Server) and the cache faked.
     /// </summary>
@@ -167,7 +167,7 @@ namespace PrireNor.Authorization.Tests
     }
 
     /// <summary>
-    /// J87 user authorization report: UserAuthorizationManagerServices as the report page calls it,
+    /// User authorization report: UserAuthorizationManagerServices as the report page calls it,
     /// with the page tree (WebAuthorizationTreeManager) and UserAuthorizationReport from the
     /// program's registrations. Faked: the users' data (IUserAuthorizationData, the repository
     /// reads of UserAuthorizationDA), the catalog (pages through IMetadataManager, authorizations
@@ -178,7 +178,7 @@ namespace PrireNor.Authorization.Tests
     {
         private static readonly Guid Role = Guid.NewGuid(), Group = Guid.NewGuid();
 
-        // Job: the report lists, for each enabled user, the pages the user may use: every page
+        // The report lists, for each enabled user, the pages the user may use: every page
         // without configuration, and a configured page only for users its rule lets in; the
         // report is written to the audit log.
         [Fact]

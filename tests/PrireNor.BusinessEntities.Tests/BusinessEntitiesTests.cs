@@ -41,7 +41,7 @@ namespace PrireNor.BusinessEntities.Tests
             CSettingsFactory.DefaultSettingsType = EAppSettingsSource.None;
         }
 
-        // Job: the entity dictionary. Attribute maps to ATTRIB; a filter through its Entity
+        // The entity dictionary. Attribute maps to ATTRIB; a filter through its Entity
         // association becomes a join to ENTITY with typed parameters, and the query reaches the
         // provider (the Oracle stand-in, which cannot connect).
         [Fact]
@@ -65,7 +65,7 @@ namespace PrireNor.BusinessEntities.Tests
             Assert.Contains("FROM ATTRIB a", ex.Message);
         }
 
-        // Job: deleting an interface instance deletes its XSLs through their parameters
+        // Deleting an interface instance deletes its XSLs through their parameters
         // (IntegrationDataFacade.DeleteInterfaceInstance); an input parameter names its XSL in
         // idEntitySchemaXslIn, as an output parameter does in idEntitySchemaXslOut.
         [Fact]

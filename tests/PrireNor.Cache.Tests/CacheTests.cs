@@ -65,7 +65,7 @@ namespace PrireNor.Cache.Tests
             public void Dispose() { Disposed = true; }
         }
 
-        // Job J119: a server operation registers its own cache, puts and reads values and state,
+        // A server operation registers its own cache, puts and reads values and state,
         // and on unregistering the values it holds are disposed and the cache is gone.
         [Fact]
         public void OperationCache_PutGetState_UnregisterDisposesAndDrops()
@@ -194,7 +194,7 @@ namespace PrireNor.Cache.Tests
             CacheSettings.Ensure();
         }
 
-        // Job J119: the data cache puts, gets and removes through the policy of each prefix, and a
+        // The data cache puts, gets and removes through the policy of each prefix, and a
         // put with its own expiration is gone once that time has passed.
         [Fact]
         public void DataCache_PutGetRemoveAndExpire_ThroughPolicies()
@@ -243,7 +243,7 @@ namespace PrireNor.Cache.Tests
             return port;
         }
 
-        // Job J50 (client side): a farm peer's cache is cleaned through the Cache.asmx proxy; when
+        // Client side: a farm peer's cache is cleaned through the Cache.asmx proxy; when
         // the peer refuses the connection the call fails with a connection error.
         [Fact]
         public void FarmClient_CleanUpCache_RefusedPeerFails()

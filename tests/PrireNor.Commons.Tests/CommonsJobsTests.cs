@@ -20,7 +20,7 @@ namespace PrireNor.Commons.Tests
 {
     public class SendEmailTests
     {
-        /// <summary>J97: the mail client is built from the configured server and delivers a message.</summary>
+        /// <summary>The mail client is built from the configured server and delivers a message.</summary>
         [Fact]
         public void SmtpClient_FromServerSetting_DeliversMessage()
         {

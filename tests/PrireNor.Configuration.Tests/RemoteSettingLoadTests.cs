@@ -13,7 +13,7 @@ using Xunit;
 namespace PrireNor.Configuration.Tests
 {
     /// <summary>
-    /// J04: remote settings from the "run web app" endpoint and from Azure Table Storage (the real
+    /// Remote settings from the "run web app" endpoint and from Azure Table Storage (the real
     /// WindowsAzure.Storage client against a local listener that answers as the table service).
     /// </summary>
     public class RemoteSettingLoadTests : IDisposable

@@ -88,7 +88,7 @@ namespace PrireNor.ContentManager.Tests
         }
 
         [Fact]
-        public void J90_CreatesAFileInTheRepositoryAndGetsItsContentBack()
+        public void CreatesAFileInTheRepositoryAndGetsItsContentBack()
         {
             var contents = new Dictionary<string, string>();
             using (var server = new FakeCmisServer(StandardRepository(null, contents)))

@@ -29,7 +29,7 @@ namespace PrireNor.DataServices.Tests
             CSettingsFactory.DefaultSettingsType = EAppSettingsSource.None;
         }
 
-        // Job: the data services. The visible tasks of a workflow are queried on the TASK table
+        // The data services. The visible tasks of a workflow are queried on the TASK table
         // by their task type numbers, and the query reaches the provider.
         [Fact]
         public void Processes_VisibleTasksQuery_ReachesProvider()

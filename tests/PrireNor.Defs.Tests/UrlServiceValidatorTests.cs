@@ -23,7 +23,7 @@ namespace PrireNor.Defs.Tests
             return new CUrlServiceValidatior(new Settings(d));
         }
 
-        // Job: the URL validation of 070 (SOAP/WCF whitelist).
+        // The URL validation of 070 (SOAP/WCF whitelist).
         [Fact]
         public void WsSecurityServiceIsServedOnlyWhenEnabled()
         {

@@ -8,7 +8,7 @@ using Xunit;
 namespace PrireNor.DocumentTemplates.Tests
 {
     /// <summary>
-    /// J89, a document from a template bound to case data: as DocumentTemplatesManager does once the
+    /// A document from a template bound to case data: as DocumentTemplatesManager does once the
     /// case values are read (MapInfoProvider, the case database), the template of the binding's
     /// format comes from DocumentTemplateFactory, is loaded with the stored template bytes, its tags
     /// get the case values and the document is exported in the configured format.

@@ -19,7 +19,7 @@ using Xunit;
 namespace PrireNor.DocumentTemplates.Tests
 {
     /// <summary>
-    /// J89 through IDocumentTemplatesFacade as the program resolves it: DocumentTemplatesModule (013)
+    /// Document templates through IDocumentTemplatesFacade as the program resolves it: DocumentTemplatesModule (013)
     /// and MetadataBusinessLogicModule (018, the BDT export service) on 059's injector, with the
     /// catalog (IMetadataAdapterService) faked.
     /// </summary>

@@ -25,7 +25,7 @@ using Xunit;
 namespace PrireNor.EntityManager.ClassGenerator.Tests
 {
     /// <summary>
-    /// The entity class generation (J120) as the program runs it: EntityBuilder reads the data model
+    /// The entity class generation as the program runs it: EntityBuilder reads the data model
     /// (ENTITY, ATTRIB, FACT, ENTITYKEY) through EntityDA, writes one source file per entity and the
     /// factory, then compiles them with CodeDom. No database server runs here: the SQL Server
     /// provider is replaced by one that answers the model's queries from tables held in memory.
@@ -33,7 +33,7 @@ namespace PrireNor.EntityManager.ClassGenerator.Tests
     public class EntityClassGenerationTests : IDisposable
     {
         private static readonly FakeDatabase Db = FakeDatabase.Install();
-        private readonly string _dir = Path.Combine(Path.GetTempPath(), "j120-" + Guid.NewGuid().ToString("N"));
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "entity-classes-" + Guid.NewGuid().ToString("N"));
 
         public EntityClassGenerationTests()
         {

@@ -17,7 +17,7 @@ using ReplicationJob = Prirenor.Metadata.Scheduler.Replication.Job;
 namespace PrireNor.EntityManager.Tests
 {
     /// <summary>
-    /// J60 entity replication as the scheduler runs it (CEMReplication.ReplicateAll): the job comes
+    /// Entity replication as the scheduler runs it (CEMReplication.ReplicateAll): the job comes
     /// from the metadata catalog, its entity Country (id 2, replicated from the external table
     /// COUNTRIES, key attribute Code) from the repository database, and the external source is a
     /// provider and replication class of the customer's library (029's custom-source contract,

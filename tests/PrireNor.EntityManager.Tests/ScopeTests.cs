@@ -19,7 +19,7 @@ using static PrireNor.EntityManager.Tests.FakeDatabase;
 namespace PrireNor.EntityManager.Tests
 {
     /// <summary>
-    /// J21's start form keeps its values in a scope (031's LoadStartScopeProcessor creates it; the next
+    /// The start form keeps its values in a scope (031's LoadStartScopeProcessor creates it; the next
     /// request finds it by h_idstartscope), as the engine keeps a case's, a task's and an ad hoc case's.
     /// The scope manager and mapping the application registers (035's module) create scopes with keys of
     /// the key table's BASCOPE sequence, store them in BASCOPE and read them back through the deserializers

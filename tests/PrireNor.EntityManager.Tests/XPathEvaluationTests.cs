@@ -7,7 +7,7 @@ using Xunit;
 namespace PrireNor.EntityManager.Tests
 {
     /// <summary>
-    /// J101: an XPath with functions, as rules evaluate it (XPathUtil.evaluateXPath): parsed on 032's
+    /// An XPath with functions, as rules evaluate it (XPathUtil.evaluateXPath): parsed on 032's
     /// grammar and walked by the entity manager's evaluator over the case data (answered here by
     /// IXPathable objects, as the entity layer's objects answer it).
     /// </summary>

@@ -15,7 +15,7 @@ using Xunit;
 namespace PrireNor.Interop.Tests
 {
     /// <summary>
-    /// J93 interface connectors: the connector engine the program registers, handing an
+    /// Interface connectors: the connector engine the program registers, handing an
     /// authentication to its Node.js engine (NodejsEngine over Edge.js). Seams: the connectors
     /// cache (where the compiled Edge.js function is kept) and the connectors utilities.
     /// </summary>
@@ -43,7 +43,7 @@ namespace PrireNor.Interop.Tests
 
         private static IConnectorEngine Engine => ServiceLocatorInstance.Instance.GetInstance<IConnectorEngine>();
 
-        // Job: an authentication of a connector goes to Node.js. Without Node.js in the process the
+        // An authentication of a connector goes to Node.js. Without Node.js in the process the
         // engine's function cannot be compiled: the caller gets a LoadEdgejsException and nothing
         // is cached.
         [Fact]

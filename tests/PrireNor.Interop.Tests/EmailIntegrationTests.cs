@@ -25,7 +25,7 @@ using Xunit;
 namespace PrireNor.Interop.Tests
 {
     /// <summary>
-    /// J97, the email part of 039: a task notification carries reply buttons (DoNextOnWfCaseFormater
+    /// The email part of 039: a task notification carries reply buttons (DoNextOnWfCaseFormater
     /// writes each as a mailto link whose body holds the encrypted case data and the button), and
     /// the user's reply is read back by the email integration processor the program registers.
     /// Seams: the password cryptography (a reversible stand-in of the key store), the catalog
@@ -150,7 +150,7 @@ namespace PrireNor.Interop.Tests
             return sent;
         }
 
-        // Job: a task's notification is sent with reply buttons: the message template gets a body
+        // A task's notification is sent with reply buttons: the message template gets a body
         // formatter for the buttons of the task's form that move the case on ("next"), with their
         // captions, addressed to the integration account.
         [Fact]
@@ -187,7 +187,7 @@ namespace PrireNor.Interop.Tests
             return userText + "\r\n" + body;
         }
 
-        // Job: the user answers a task notification by its "Approve" button; the processor reads
+        // The user answers a task notification by its "Approve" button; the processor reads
         // the reply: the comment written above the line, the case, work item, user, culture and
         // pressed button from the encrypted block, and the message's settings.
         [Fact]
@@ -235,7 +235,7 @@ namespace PrireNor.Interop.Tests
             Assert.Null(email.CaseGuid);
         }
 
-        // J62: the mailbox browser reads the account of the protocol the setting names; POP3 is
+        // The mailbox browser reads the account of the protocol the setting names; POP3 is
         // read through its connector (the settings' host, port and user) and each mail comes back
         // as integration data.
         [Fact]

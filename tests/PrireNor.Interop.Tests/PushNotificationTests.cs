@@ -12,7 +12,7 @@ using Xunit;
 namespace PrireNor.Interop.Tests
 {
     /// <summary>
-    /// J96 push notifications: the PushNotificationFacade the program registers, its registration
+    /// Push notifications: the PushNotificationFacade the program registers, its registration
     /// manager over the notification-service client, against a local notification service given
     /// by the NotificationServicesUri setting. Seam: the push feature (enabled for client "acme").
     /// </summary>
@@ -45,7 +45,7 @@ namespace PrireNor.Interop.Tests
             return RegisterParams.CreateRegisterParams(credential, "device-token-1", provider);
         }
 
-        // Job: a phone registers for pushes: the service creates the device, which is then updated
+        // A phone registers for pushes: the service creates the device, which is then updated
         // with its platform ("fcm" in any case is FCM, anything else GCM) and tagged with the
         // client and the user, the tags the notifications are addressed to.
         [Theory]

@@ -24,7 +24,7 @@ using Xunit;
 namespace PrireNor.Interop.Tests
 {
     /// <summary>
-    /// J95 RPA: the RPA facade the program registers picks the vendor's manager by the step's
+    /// RPA: the RPA facade the program registers picks the vendor's manager by the step's
     /// provider and checks a UiPath job against a local orchestrator (sign-in, then the job's
     /// state). Seams: the catalog (process instance, process, connection), the metadata cache,
     /// the current business environment, the key store that decrypts the connection's password.
@@ -101,7 +101,7 @@ namespace PrireNor.Interop.Tests
                 ["ReleaseName"] = "Invoices", ["Type"] = "Unattended", ["Id"] = "42"
             }.ToString()));
 
-        // Job: a bot's step is checked: the UiPath manager signs in to the orchestrator with the
+        // A bot's step is checked: the UiPath manager signs in to the orchestrator with the
         // connection of the current environment (password decrypted) and reads the job; a running
         // job is pending, with the attempt number as its message (Retries 3, 2 left: attempt 2).
         [Fact]

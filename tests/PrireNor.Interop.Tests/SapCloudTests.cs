@@ -22,7 +22,7 @@ using HttpMethod = Prirenor.Metadata.Interop.SapCloud.HttpMethod;
 namespace PrireNor.Interop.Tests
 {
     /// <summary>
-    /// J93, SAP Cloud Platform actions: the SAP CP manager the program registers reads the
+    /// SAP Cloud Platform actions: the SAP CP manager the program registers reads the
     /// action's inputs through its mapping, asks the connector web app (setting
     /// UrlWebAppConnector, here a local endpoint) whether it is up, posts the action for the
     /// current environment's destination and maps the answer back into the case. Seams: the
@@ -74,7 +74,7 @@ namespace PrireNor.Interop.Tests
 
         public void Dispose() => Env.Release(_injector);
 
-        // Job: a workflow step runs a SAP CP action (a GET of business partners) in the
+        // A workflow step runs a SAP CP action (a GET of business partners) in the
         // development environment: the post names that environment's destination, the OData path
         // and the input, and the answer is mapped back into the case under the action's name.
         [Fact]

@@ -12,7 +12,7 @@ using HttpMethod = Prirenor.BusinessEntities.Systems.HttpMethod;
 namespace PrireNor.Interop.Tests
 {
     /// <summary>
-    /// J92 calls to outside services: CWebService's REST entry points and CRestService against a
+    /// Calls to outside services: CWebService's REST entry points and CRestService against a
     /// local HTTP endpoint, with the program's proxy settings (none set: no proxy). Seam:
     /// IEventLogService (errors logged).
     /// </summary>
@@ -31,7 +31,7 @@ namespace PrireNor.Interop.Tests
 
         public void Dispose() => Env.Release(_injector);
 
-        // Job: a workflow step posts JSON to a REST service and gets its answer back.
+        // A workflow step posts JSON to a REST service and gets its answer back.
         [Fact]
         public void RestPost_SendsTheContentAndReturnsTheAnswer()
         {

@@ -16,7 +16,7 @@ using Xunit;
 namespace PrireNor.Interop.Tests
 {
     /// <summary>
-    /// J92, the SOAP path: CWebService.invokeWS reads the service's WSDL, ProxyGenerator writes the
+    /// The SOAP path: CWebService.invokeWS reads the service's WSDL, ProxyGenerator writes the
     /// proxy's C# and compiles it with CodeDom, and the proxy calls the operation, all against a
     /// local endpoint that serves the WSDL and answers the SOAP call.
     /// </summary>
@@ -56,7 +56,7 @@ namespace PrireNor.Interop.Tests
 <soap:Envelope xmlns:soap=""http://schemas.xmlsoap.org/soap/envelope/""><soap:Body>
 <AddResponse xmlns=""urn:calc""><AddResult>5</AddResult></AddResponse></soap:Body></soap:Envelope>";
 
-        // Job: a workflow step calls an operation of a SOAP web service known by its address. It
+        // A workflow step calls an operation of a SOAP web service known by its address. It
         // runs in an application domain based in the test's folder, as the program runs from its
         // bin folder, where the proxy compiler finds Microsoft.Web.Services2.dll.
         [Fact]
@@ -118,7 +118,7 @@ namespace PrireNor.Interop.Tests
                 Assert.DoesNotContain("mustUnderstand", call);
             }
         }
-        // J92 through the interface engine's invokator (the WCF path): the proxy generator the
+        // The SOAP call through the interface engine's invokator (the WCF path): the proxy generator the
         // program registers reads the WSDL from the endpoint, generates the client and its
         // configuration (the endpoint at the service's address) and keeps the metadata read in the
         // context. Mono has no ConfigurationChannelFactory, so there the call ends at the client.
@@ -140,7 +140,7 @@ namespace PrireNor.Interop.Tests
                 {
                     var context = new ServiceInvokatorContext
                     {
-                        Url = server.Url + "calc.asmx", MethodName = "Add", ProjectName = "J92", TimeOut = 10,
+                        Url = server.Url + "calc.asmx", MethodName = "Add", ProjectName = "Calculator", TimeOut = 10,
                         InputParamsJSON = "{\"a\":2,\"b\":3}", MessageSecuritySettings = new List<MessageSecuritySettings>()
                     };
                     try

@@ -23,7 +23,7 @@ using Xunit;
 namespace PrireNor.LDAP.Tests
 {
     /// <summary>
-    /// J84 LDAP directory services: the merge as the scheduler starts it (ILDAPManager.Merge over
+    /// LDAP directory services: the merge as the scheduler starts it (ILDAPManager.Merge over
     /// the stored configuration of the current environment), the directory results it keys by
     /// user and domain, the licence counter that limits enabling and creating users, and the
     /// batching of the enable/disable updates. The directory and the database are faked: no
@@ -32,7 +32,7 @@ namespace PrireNor.LDAP.Tests
     [Collection("LDAP")]
     public class LdapTests
     {
-        // Job: LDAP merge. The configuration of the current environment is read through the
+        // LDAP merge. The configuration of the current environment is read through the
         // metadata cache; users are read, keyed and synchronised with the users stored, while the
         // sync-running flag is set; Defaults left null are made empty; statuses are not touched
         // unless ValidateDisabledUsersLDAP is "true".

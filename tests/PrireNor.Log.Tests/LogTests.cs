@@ -21,7 +21,7 @@ using Xunit;
 namespace PrireNor.Log.Tests
 {
     /// <summary>
-    /// J117 business logs. The table-storage loggers write to TableStorageEmulator (an in-process
+    /// Business logs. The table-storage loggers write to TableStorageEmulator (an in-process
     /// table service on localhost) and read back through their own queries. The local-SQL loggers
     /// need SQL Server or Oracle (068 offers no in-process provider), so they are not run here.
     /// </summary>
@@ -34,7 +34,7 @@ namespace PrireNor.Log.Tests
         private JobLogDA JobLogger() => new JobLogDA(store.Table("BAScheduleLog"), store.Table("BARepLog"), store.Table("BADataTriggerExecutionLog"),
             store.Table("BADataTriggerJobRunningLog"), store.Table("AlarmJobRecipientLog"), store.Table("AlarmJobsLog"));
 
-        // Job: archiving log. An archiving result is written and read back with its package,
+        // Archiving log. An archiving result is written and read back with its package,
         // case, outcome and message.
         [Fact]
         public void ArchivingLog_WritesEntryAndReadsItBack()
@@ -52,7 +52,7 @@ namespace PrireNor.Log.Tests
             Assert.Equal("disk full", entry.LogMessage);
         }
 
-        // Job: rule audit log. Two changes of one rule field come back newest first (row keys
+        // Rule audit log. Two changes of one rule field come back newest first (row keys
         // count down from long.MaxValue).
         [Fact]
         public void RuleAuditLog_ReturnsChangesOfAFieldNewestFirst()
@@ -70,7 +70,7 @@ namespace PrireNor.Log.Tests
             Assert.All(changes, c => Assert.Equal("Formula", c.FieldName));
         }
 
-        // Job: job log. Failed replication runs are logged with the exception text and read back
+        // Job log. Failed replication runs are logged with the exception text and read back
         // for that replication only.
         [Fact]
         public void JobLog_ReplicationFailuresAreReadBackPerReplication()
@@ -88,7 +88,7 @@ namespace PrireNor.Log.Tests
             Assert.Equal(replication, run.GuidReplication);
         }
 
-        // Job: assignation log as the engine writes it: CLogManager (through CLoggerDA and the
+        // Assignation log as the engine writes it: CLogManager (through CLoggerDA and the
         // service locator) logs the activator of a work item; the activator query pairs it with
         // another user's assignee entry of the same work item.
         [Fact]
@@ -123,7 +123,7 @@ namespace PrireNor.Log.Tests
             public List<ArchivingLogInfo> GetArchivingLogQueryResult() => Records;
         }
 
-        // Job: log migrator. Local records move to table storage in batches; records of one package
+        // Log migrator. Local records move to table storage in batches; records of one package
         // stamped at the same moment get one tick each, so none is lost to a key clash.
         [Fact]
         public void ArchivingLogMigrator_MovesRecordsSharingATimestamp()

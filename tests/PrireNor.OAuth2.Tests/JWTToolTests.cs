@@ -9,7 +9,7 @@ namespace PrireNor.OAuth2.Tests
 {
     public class JWTToolTests
     {
-        // J83: id tokens are HMAC-SHA256 JWTs whose claims decode back.
+        // Id tokens are HMAC-SHA256 JWTs whose claims decode back.
         [Fact]
         public void AnIdTokenIsASignedJwtWhoseClaimsDecode()
         {

@@ -50,7 +50,7 @@ namespace PrireNor.OAuth2.Tests
         private AccessTokenResponse Token(string grantType, string clientId, string secret, string refreshToken = null) =>
             _server.GetAccessToken(new AccessTokenParameters { Grant_Type = grantType, Client_Id = clientId, Client_Secret = secret, Refresh_Token = refreshToken });
 
-        // J83: the token endpoint issues a bearer token to a registered client (client credentials)
+        // The token endpoint issues a bearer token to a registered client (client credentials)
         // and records it for the client's default user.
         [Fact]
         public void ClientCredentialsIssueABearerTokenToARegisteredClient()
@@ -70,7 +70,7 @@ namespace PrireNor.OAuth2.Tests
             Assert.Null(response.RefreshToken);
         }
 
-        // J83: a wrong secret is refused with invalid_client and no token is recorded.
+        // A wrong secret is refused with invalid_client and no token is recorded.
         [Fact]
         public void AWrongSecretIsRefused()
         {

@@ -14,7 +14,7 @@ using Xunit;
 namespace PrireNor.Organization.Tests
 {
     /// <summary>
-    /// J86 calendars and working time: CalendarFacade as its callers use it, over the calendar
+    /// Calendars and working time: CalendarFacade as its callers use it, over the calendar
     /// classes the program registers by their DefaultInterfaceImplementation attributes (manager,
     /// metadata manager, cache, user/organization lookups). Only the catalog (IMetadataManager:
     /// the WorkCalendar and Holidays objects) and ICalendarDataFacade (the repository tables) are
@@ -49,7 +49,7 @@ namespace PrireNor.Organization.Tests
             _injector.Dispose();
         }
 
-        // Job: add working time over a calendar with holidays. Three hours from Friday 16:00 are
+        // Add working time over a calendar with holidays. Three hours from Friday 16:00 are
         // Friday 16-17 and Saturday 18-20; two hours from Saturday 23:00 are Saturday 23-00 and,
         // past the closed Sunday and the Monday holiday, Tuesday 09-10.
         [Fact]

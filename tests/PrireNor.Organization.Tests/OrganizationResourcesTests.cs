@@ -19,7 +19,7 @@ using Xunit;
 namespace PrireNor.Organization.Tests
 {
     /// <summary>
-    /// 101's resources as their callers read them: the SCIM v2 documents the service answers (J85)
+    /// 101's resources as their callers read them: the SCIM v2 documents the service answers
     /// and the SQL a user group's conditions become.
     /// </summary>
     public class OrganizationResourcesTests
@@ -33,7 +33,7 @@ namespace PrireNor.Organization.Tests
                 new Fake<IUserPropertyManager>().Object, new Fake<ILicensingRuntime>().Object);
         }
 
-        // J85: an identity provider reads the service provider configuration and the User resource
+        // An identity provider reads the service provider configuration and the User resource
         // type; both name this application's address and the configured filter limit.
         [Fact]
         public void ScimAnswersItsConfigurationAndTheUserResourceType()

@@ -14,7 +14,7 @@ using Xunit;
 namespace PrireNor.Organization.Tests
 {
     /// <summary>
-    /// J85 SCIM user list with a filter: SCIMv2Service.GetUsers maps the SCIM names, parses the
+    /// SCIM user list with a filter: SCIMv2Service.GetUsers maps the SCIM names, parses the
     /// filter with 054's $filter grammar, turns it into parameterised SQL (070's
     /// FilterTransformerToSQL) and hands it to the user manager, faked here in place of the store.
     /// </summary>

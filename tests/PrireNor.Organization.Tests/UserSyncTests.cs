@@ -10,7 +10,7 @@ using Xunit;
 namespace PrireNor.Organization.Tests
 {
     /// <summary>
-    /// J86 user bulk synchronisation, as the user-sync endpoint drives it (072's
+    /// User bulk synchronisation, as the user-sync endpoint drives it (072's
     /// UserHandlerFacade.UserSynchronizationAsync): the posted batch is read into
     /// UserSynchronization, each record is checked against the required definitions and gets its
     /// user-property table, and the valid records go to IUserManager.CreateOrUpdateUserSyncMassivelyAsync.
@@ -34,7 +34,7 @@ namespace PrireNor.Organization.Tests
           ""dataCount"": 3
         }";
 
-        // Job: a posted batch becomes user records; a record lacking a required attribute (absent
+        // A posted batch becomes user records; a record lacking a required attribute (absent
         // or empty) is refused and named; valid records get the property table the DA writes.
         [Fact]
         public void PostedBatch_IsValidatedAndReadIntoUserRecords()

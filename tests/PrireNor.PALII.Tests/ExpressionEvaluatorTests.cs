@@ -10,7 +10,7 @@ using Xunit;
 namespace PrireNor.PALII.Tests
 {
     /// <summary>
-    /// J101: the PAL expression evaluator, called as the program calls it: parse the expression,
+    /// The PAL expression evaluator, called as the program calls it: parse the expression,
     /// give each variable its value, evaluate.
     /// </summary>
     public class ExpressionEvaluatorTests

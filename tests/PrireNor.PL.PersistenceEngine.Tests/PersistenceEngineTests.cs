@@ -81,7 +81,7 @@ namespace PrireNor.PL.PersistenceEngine.Tests
             return types.ToArray();
         }
 
-        // Job: query of business objects. The filter is parsed against the entity's mapping, its
+        // Query of business objects. The filter is parsed against the entity's mapping, its
         // literals become typed parameters, and the SELECT reaches SQL Server, which is not there.
         [Fact]
         public void Query_BuildsParameterisedSql_AndReachesTheSqlClient()
@@ -92,7 +92,7 @@ namespace PrireNor.PL.PersistenceEngine.Tests
             Assert.Contains(typeof(System.Data.SqlClient.SqlException), Chain(ex));
         }
 
-        // Job: load and query through a data source object instead of a database. Rows become
+        // Load and query through a data source object instead of a database. Rows become
         // implementation instances with the basic columns (id, guid, name) filled.
         [Fact]
         public void DataSource_LoadAndQuery_FillTheImplementationObjects()
@@ -114,7 +114,7 @@ namespace PrireNor.PL.PersistenceEngine.Tests
             Assert.Throws<InstanceNotFoundException>(() => manager.Load<Customer>(9));
         }
 
-        // Job: data objects. Fields are filled from the row (enum from its number, blob included on
+        // Data objects. Fields are filled from the row (enum from its number, blob included on
         // the data-source path); only classes marked DataObject are accepted.
         [Fact]
         public void LoadDataObject_FillsFields_AndRejectsOtherClasses()

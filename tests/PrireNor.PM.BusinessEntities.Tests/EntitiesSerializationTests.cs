@@ -26,10 +26,10 @@ namespace PrireNor.PM.BusinessEntities.Tests
             }
         }
 
-        // J104: a model's extended attribute definitions and their values are saved to and
+        // A model's extended attribute definitions and their values are saved to and
         // loaded from XML (SerializableExtendedAttributes / DiagramAttributeValues files).
         [Fact]
-        public void J104_ExtendedAttributesAndValues_RoundTripThroughXml()
+        public void ExtendedAttributesAndValues_RoundTripThroughXml()
         {
             var attribute = new ExtendedAttribute<ElementType> { Id = Guid.NewGuid(), Name = "Owner", AttributeType = ExtendedAttributeType.Text };
             attribute.ElementTypes.GetOrCreateItem(ElementType.UserTask);
@@ -51,9 +51,9 @@ namespace PrireNor.PM.BusinessEntities.Tests
             Assert.Equal("Sales", loadedValues[elementId].Values[attribute.Id].Content);
         }
 
-        // J104: a diagram exported as a BPMN 2.0 definitions document reads back with its root elements.
+        // A diagram exported as a BPMN 2.0 definitions document reads back with its root elements.
         [Fact]
-        public void J104_Bpmn20Definitions_RoundTripKeepsRootElements()
+        public void Bpmn20Definitions_RoundTripKeepsRootElements()
         {
             var definitions = new Definitions { BpmnId = "_def1", TargetNamespace = "http://example.test/defs" };
             definitions.Elements.Add(new Signal { BpmnId = "_sig1", DisplayName = "Done" });
@@ -65,9 +65,9 @@ namespace PrireNor.PM.BusinessEntities.Tests
             Assert.Equal("_sig1", signal.BpmnId);
         }
 
-        // J105: an XPDL 2.2 package reads back with its processes.
+        // An XPDL 2.2 package reads back with its processes.
         [Fact]
-        public void J105_Xpdl22Package_RoundTripKeepsProcesses()
+        public void Xpdl22Package_RoundTripKeepsProcesses()
         {
             var package = new Xpdl22.PackageType { Id = "pkg1", Name = "Orders" };
             package.WorkflowProcesses = new Xpdl22.WorkflowProcesses
@@ -81,9 +81,9 @@ namespace PrireNor.PM.BusinessEntities.Tests
             Assert.Equal("proc1", loaded.WorkflowProcesses.WorkflowProcess.Single().Id);
         }
 
-        // J105 error path: a file whose root is not an XPDL 2.2 Package is refused.
+        // Error path: a file whose root is not an XPDL 2.2 Package is refused.
         [Fact]
-        public void J105_Xpdl22Package_RejectsOtherRoot()
+        public void Xpdl22Package_RejectsOtherRoot()
         {
             var serializer = new XmlSerializer(typeof(Xpdl22.PackageType));
             using (var reader = new StringReader("<Package xmlns=\"http://www.wfmc.org/2002/XPDL1.0\" Id=\"x\" />"))

@@ -13,7 +13,7 @@ using Xunit;
 namespace PrireNor.PM.BusinessLogic.Tests
 {
     /// <summary>
-    /// J104: editing commands run through the element manager and are undone/redone from its undo list.
+    /// Editing commands run through the element manager and are undone/redone from its undo list.
     /// </summary>
     public class CommandTests
     {

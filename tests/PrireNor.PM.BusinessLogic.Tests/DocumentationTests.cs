@@ -13,7 +13,7 @@ using Xunit;
 namespace PrireNor.PM.BusinessLogic.Tests
 {
     /// <summary>
-    /// J107: the documentation generator the factory picks, and an HTML run into a temp folder.
+    /// The documentation generator the factory picks, and an HTML run into a temp folder.
     /// </summary>
     public class DocumentationTests
     {

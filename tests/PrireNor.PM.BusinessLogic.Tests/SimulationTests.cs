@@ -10,7 +10,7 @@ using Xunit;
 namespace PrireNor.PM.BusinessLogic.Tests
 {
     /// <summary>
-    /// J108: the simulation engine up to the native LSIM bridge (absent here) and the result mapping the
+    /// The simulation engine up to the native LSIM bridge (absent here) and the result mapping the
     /// run feeds.
     /// </summary>
     public class SimulationTests

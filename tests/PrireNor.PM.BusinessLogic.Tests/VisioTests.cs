@@ -6,7 +6,7 @@ using Xunit;
 namespace PrireNor.PM.BusinessLogic.Tests
 {
     /// <summary>
-    /// J106: Visio import/export with no Visio installed stops at the right point with a VisioException.
+    /// Visio import/export with no Visio installed stops at the right point with a VisioException.
     /// </summary>
     public class VisioTests
     {

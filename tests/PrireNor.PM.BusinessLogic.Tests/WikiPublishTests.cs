@@ -19,7 +19,7 @@ using Xunit;
 namespace PrireNor.PM.BusinessLogic.Tests
 {
     /// <summary>
-    /// J107: wiki documentation published through the MediaWiki client (006 Wiki.Site/Page) to a small
+    /// Wiki documentation published through the MediaWiki client (006 Wiki.Site/Page) to a small
     /// api.php on 127.0.0.1 that answers the login, token, read, edit and upload calls.
     /// </summary>
     public class WikiPublishTests

@@ -63,7 +63,7 @@ namespace PrireNor.PM.Persistence.Tests
             return diagram.Participants.Find(p => p.IsMainParticipant);
         }
 
-        // J104: save a model and open it again with the manager the modeler uses (ModelerRuntime.CreatePersistenceManager).
+        // Save a model and open it again with the manager the modeler uses (ModelerRuntime.CreatePersistenceManager).
         [Fact]
         public void SavedModelLoadsBack()
         {
@@ -97,7 +97,7 @@ namespace PrireNor.PM.Persistence.Tests
             }
         }
 
-        // J105: export a diagram to XPDL 2.2 and import it again; the process and its activities come back.
+        // Export a diagram to XPDL 2.2 and import it again; the process and its activities come back.
         [Fact]
         public void Xpdl22ExportImportKeepsProcess()
         {

@@ -9,7 +9,7 @@ using Xunit;
 namespace PrireNor.PM.UI.Tests
 {
     /// <summary>
-    /// The diagram's context menu, Copy and Paste, and Find (issue 50), on a new model holding a start
+    /// The diagram's context menu, Copy and Paste, and Find, on a new model holding a start
     /// event and a task joined by a sequence flow, all dropped from the stencil.
     /// </summary>
     public partial class ModelerWindowTests
@@ -31,7 +31,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J104_RightClickOnTheDiagramOpensItsContextMenu()
+        public void RightClickOnTheDiagramOpensItsContextMenu()
         {
             using (FrmModeler form = Open())
             {
@@ -47,7 +47,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J104_TaskCopiedAndPastedFromTheRibbonIsAddedToTheDiagram()
+        public void TaskCopiedAndPastedFromTheRibbonIsAddedToTheDiagram()
         {
             using (FrmModeler form = Open())
             {
@@ -69,7 +69,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J104_FindFromTheRibbonSelectsTheTaskFoundByItsName()
+        public void FindFromTheRibbonSelectsTheTaskFoundByItsName()
         {
             using (FrmModeler form = Open())
             {

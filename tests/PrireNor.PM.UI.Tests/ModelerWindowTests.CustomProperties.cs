@@ -12,7 +12,7 @@ namespace PrireNor.PM.UI.Tests
     public partial class ModelerWindowTests
     {
         [Fact]
-        public void J104_CustomPropertyAddedToATaskShowsItsValueFieldAndTheValueTypedIsKeptOnTheTask()
+        public void CustomPropertyAddedToATaskShowsItsValueFieldAndTheValueTypedIsKeptOnTheTask()
         {
             using (FrmModeler form = Open())
             {

@@ -20,7 +20,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J104_DiagramBrowserAddsADiagramFromTheNewDiagramTileAndOpensADiagramFromItsTile()
+        public void DiagramBrowserAddsADiagramFromTheNewDiagramTileAndOpensADiagramFromItsTile()
         {
             using (FrmModeler form = Open())
             {

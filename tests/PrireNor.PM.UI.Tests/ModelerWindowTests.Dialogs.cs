@@ -13,7 +13,7 @@ namespace PrireNor.PM.UI.Tests
     public partial class ModelerWindowTests
     {
         [Fact]
-        public void J110_CommentWrittenInTheCommentsPanelIsAddedToTheModel()
+        public void CommentWrittenInTheCommentsPanelIsAddedToTheModel()
         {
             using (FrmModeler form = Open())
             {
@@ -41,7 +41,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J104_FontSizeChosenOnTheFormatRibbonIsAppliedToTheSelectedTasks()
+        public void FontSizeChosenOnTheFormatRibbonIsAppliedToTheSelectedTasks()
         {
             using (FrmModeler form = Open())
             {

@@ -8,11 +8,11 @@ using Xunit;
 
 namespace PrireNor.PM.UI.Tests
 {
-    /// <summary>J104: a flow dropped apart from the shapes, joined to them by dragging its ends' handles.</summary>
+    /// <summary>A flow dropped apart from the shapes, joined to them by dragging its ends' handles.</summary>
     public partial class ModelerWindowTests
     {
         [Fact]
-        public void J104_AFlowsEndsDraggedOntoShapesJoinThemWhereTheDiagramsRulesAllow()
+        public void AFlowsEndsDraggedOntoShapesJoinThemWhereTheDiagramsRulesAllow()
         {
             using (FrmModeler form = Open())
             {

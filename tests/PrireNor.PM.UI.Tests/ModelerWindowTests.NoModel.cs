@@ -8,7 +8,7 @@ namespace PrireNor.PM.UI.Tests
     public partial class ModelerWindowTests
     {
         /// <summary>
-        /// The window is never left with no model (P4): its commands all act on the open model. At the
+        /// The window is never left with no model: its commands all act on the open model. At the
         /// start the welcome screen shows; its Open a model, cancelled in the file dialog, leaves a new model.
         /// </summary>
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace PrireNor.PM.UI.Tests
 {
-    /// <summary>The notifications of a shared model (J110): what the collaboration manager tells the window of other users' diagrams.</summary>
+    /// <summary>The notifications of a shared model: what the collaboration manager tells the window of other users' diagrams.</summary>
     public partial class ModelerWindowTests
     {
         /// <summary>
@@ -14,7 +14,7 @@ namespace PrireNor.PM.UI.Tests
         /// notification of it.
         /// </summary>
         [Fact]
-        public void J110_ADiagramCreatedByAUserNotYetInTheModelIsNotified()
+        public void ADiagramCreatedByAUserNotYetInTheModelIsNotified()
         {
             using (FrmModeler form = Open())
             {

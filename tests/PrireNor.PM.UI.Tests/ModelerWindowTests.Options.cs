@@ -5,11 +5,11 @@ using Xunit;
 
 namespace PrireNor.PM.UI.Tests
 {
-    /// <summary>Tools > Options (J104): the options screen shows the user's settings and Accept keeps them.</summary>
+    /// <summary>Tools > Options: the options screen shows the user's settings and Accept keeps them.</summary>
     public partial class ModelerWindowTests
     {
         [Fact]
-        public void J104_OptionsAcceptedUnchangedShowAndKeepTheStyleModeAndLanguageSetBefore()
+        public void OptionsAcceptedUnchangedShowAndKeepTheStyleModeAndLanguageSetBefore()
         {
             string[] shown = null;
             // Options: the style, mode and language boxes read, then Accept with nothing changed.
@@ -43,7 +43,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J104_OptionsConfigureSizesShowsTheSampleElementsAndTheirSizeFields()
+        public void OptionsConfigureSizesShowsTheSampleElementsAndTheirSizeFields()
         {
             int shapes = 0;
             string[] shown = null;

@@ -9,11 +9,11 @@ using Xunit;
 
 namespace PrireNor.PM.UI.Tests
 {
-    /// <summary>Home's Participants (J104) and the Simulation tab's Run simulation (J108), from the ribbon.</summary>
+    /// <summary>Home's Participants and the Simulation tab's Run simulation, from the ribbon.</summary>
     public partial class ModelerWindowTests
     {
         [Fact]
-        public void J104_ParticipantAddedFromHomeIsKeptInTheModelAndThroughSaveAndOpen()
+        public void ParticipantAddedFromHomeIsKeptInTheModelAndThroughSaveAndOpen()
         {
             string file = Path.Combine(_home, "Clerks.bpm");
             // Participants: Add, the name typed in the participant editor and Accept; then Accept.
@@ -62,7 +62,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J108_RunSimulationOpensItsViewAndTheRunStopsAtTheMissingSimulator()
+        public void RunSimulationOpensItsViewAndTheRunStopsAtTheMissingSimulator()
         {
             var log = new StringWriter();
             var listener = new System.Diagnostics.TextWriterTraceListener(log);

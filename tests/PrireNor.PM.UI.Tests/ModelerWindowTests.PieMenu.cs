@@ -12,7 +12,7 @@ namespace PrireNor.PM.UI.Tests
 {
     /// <summary>
     /// The pie menu around the shape under the mouse: in edit mode its element icons drag a new element joined to the
-    /// selected shape (J104); in the simulation view its parameter icons open the element's parameters (J108); and a
+    /// selected shape; in the simulation view its parameter icons open the element's parameters; and a
     /// run at the diagram's level keeps the parameters that level offers.
     /// </summary>
     public partial class ModelerWindowTests
@@ -65,7 +65,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J104_TheGatewayIconOfASelectedTasksPieMenuDraggedToTheSideAddsAGatewayJoinedToTheTask()
+        public void TheGatewayIconOfASelectedTasksPieMenuDraggedToTheSideAddsAGatewayJoinedToTheTask()
         {
             using (FrmModeler form = Open())
             {
@@ -88,7 +88,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J108_ThePieMenusControlIconOfAStartEventInTheSimulationViewOpensItsParameters()
+        public void ThePieMenusControlIconOfAStartEventInTheSimulationViewOpensItsParameters()
         {
             using (FrmModeler form = Open())
             {
@@ -113,7 +113,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J108_ARunAtTheDiagramsLevelHandsTheSimulationTheStartEventsTriggerCount()
+        public void ARunAtTheDiagramsLevelHandsTheSimulationTheStartEventsTriggerCount()
         {
             string input = Path.Combine(PrireNor.PM.BusinessEntities.DiagramModel.TEMP_PATH, "BPSim", "Input.xml");
             File.Delete(input);
@@ -136,7 +136,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J104_TheEndEventAndDataObjectIconsOfASelectedTasksPieMenuDraggedAsideAddThemJoinedToTheTask()
+        public void TheEndEventAndDataObjectIconsOfASelectedTasksPieMenuDraggedAsideAddThemJoinedToTheTask()
         {
             using (FrmModeler form = Open())
             {
@@ -163,7 +163,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J108_AfterARunTheControlIconOfTheStartEventUnderTheMouseOpensItsParametersWithTheTriggerCount()
+        public void AfterARunTheControlIconOfTheStartEventUnderTheMouseOpensItsParametersWithTheTriggerCount()
         {
             using (FrmModeler form = Open())
             {

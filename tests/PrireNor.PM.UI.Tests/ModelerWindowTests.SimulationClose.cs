@@ -15,7 +15,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J108_SimulationViewClosedShowsTheElementPropertiesAndValidationsAgain()
+        public void SimulationViewClosedShowsTheElementPropertiesAndValidationsAgain()
         {
             using (FrmModeler form = Open())
             {

@@ -8,11 +8,11 @@ using Xunit;
 
 namespace PrireNor.PM.UI.Tests
 {
-    /// <summary>The Simulation tab's Run simulation (J108) leaves the model as the person drew and named it.</summary>
+    /// <summary>The Simulation tab's Run simulation leaves the model as the person drew and named it.</summary>
     public partial class ModelerWindowTests
     {
         [Fact]
-        public void J108_RunSimulationKeepsTheElementsNamesThroughSaveAndOpenAndNamesTheFirstScenario()
+        public void RunSimulationKeepsTheElementsNamesThroughSaveAndOpenAndNamesTheFirstScenario()
         {
             string file = Path.Combine(_home, "Named.bpm");
             System.Collections.Generic.Dictionary<System.Guid, string> names;

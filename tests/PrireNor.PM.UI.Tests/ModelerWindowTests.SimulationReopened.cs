@@ -12,11 +12,11 @@ using Xunit;
 
 namespace PrireNor.PM.UI.Tests
 {
-    /// <summary>The Simulation tab's Run simulation (J108) on a model saved and opened again.</summary>
+    /// <summary>The Simulation tab's Run simulation on a model saved and opened again.</summary>
     public partial class ModelerWindowTests
     {
         [Fact]
-        public void J108_RunSimulationOfASavedAndReopenedModelReachesTheSimulator()
+        public void RunSimulationOfASavedAndReopenedModelReachesTheSimulator()
         {
             string file = Path.Combine(_home, "Reopened.bpm");
             using (FrmModeler form = Open())

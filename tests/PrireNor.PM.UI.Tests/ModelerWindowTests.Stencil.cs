@@ -11,7 +11,7 @@ using Xunit;
 namespace PrireNor.PM.UI.Tests
 {
     /// <summary>
-    /// J104 with the stencil's Pool, Message flow and event-based gateways, and a gateway's default flow chosen in
+    /// Modelling with the stencil's Pool, Message flow and event-based gateways, and a gateway's default flow chosen in
     /// the flow's context menu (a dropped flow reaches from 55, 35 above left of where it is dropped to as much
     /// below right, and joins the shapes there).
     /// </summary>
@@ -31,7 +31,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J104_StencilPoolsDroppedJoinedByADroppedMessageFlowAndOpenedOnTheDiagram()
+        public void StencilPoolsDroppedJoinedByADroppedMessageFlowAndOpenedOnTheDiagram()
         {
             string file = Path.Combine(_home, "Pools.bpm");
             using (FrmModeler form = Open())
@@ -69,7 +69,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J104_StencilEventBasedGatewaysDroppedJoinedAndOpenedOnTheDiagram()
+        public void StencilEventBasedGatewaysDroppedJoinedAndOpenedOnTheDiagram()
         {
             string file = Path.Combine(_home, "EventBased.bpm");
             var kinds = new[] { ElementType.EventBasedGateway, ElementType.EventBasedGatewayExclusive, ElementType.EventBasedGatewayParallel };
@@ -109,7 +109,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J104_DefaultChosenInAGatewayFlowsContextMenuIsTheGatewaysDefaultDrawnSoWhenOpened()
+        public void DefaultChosenInAGatewayFlowsContextMenuIsTheGatewaysDefaultDrawnSoWhenOpened()
         {
             string file = Path.Combine(_home, "Default.bpm");
             string defaultFlowId;
@@ -170,7 +170,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J104_AStencilDataObjectDroppedAndPressedShowsItsNameAndItsDataObjectGroup()
+        public void AStencilDataObjectDroppedAndPressedShowsItsNameAndItsDataObjectGroup()
         {
             using (FrmModeler form = Open())
             {

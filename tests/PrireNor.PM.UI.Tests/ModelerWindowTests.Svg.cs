@@ -8,13 +8,13 @@ using Xunit;
 namespace PrireNor.PM.UI.Tests
 {
     /// <summary>
-    /// The diagram exported as an SVG image (issue 51), on a new model holding a start event and a task
+    /// The diagram exported as an SVG image, on a new model holding a start event and a task
     /// joined by a sequence flow.
     /// </summary>
     public partial class ModelerWindowTests
     {
         [Fact]
-        public void J105_DiagramWithASequenceFlowExportedAsSvgFromTheRibbon()
+        public void DiagramWithASequenceFlowExportedAsSvgFromTheRibbon()
         {
             string file = Path.Combine(_home, "Orders.svg");
             using (FrmModeler form = Open())

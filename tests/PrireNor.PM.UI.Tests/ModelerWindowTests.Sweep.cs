@@ -11,7 +11,7 @@ namespace PrireNor.PM.UI.Tests
     public partial class ModelerWindowTests
     {
         [Fact]
-        public void J104_SelectedTasksFontEnlargedFromTheFormatRibbon()
+        public void SelectedTasksFontEnlargedFromTheFormatRibbon()
         {
             using (FrmModeler form = Open())
             {
@@ -27,7 +27,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J104_SelectedTasksColouredAndTheirColourRestoredFromTheFormatRibbon()
+        public void SelectedTasksColouredAndTheirColourRestoredFromTheFormatRibbon()
         {
             using (FrmModeler form = Open())
             {
@@ -47,7 +47,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J104_PresentationFromTheViewRibbonLeftWithEscape()
+        public void PresentationFromTheViewRibbonLeftWithEscape()
         {
             using (FrmModeler form = Open())
             {
@@ -63,7 +63,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J108_SimulationResourcesEditorOpenedFromTheSimulationRibbon()
+        public void SimulationResourcesEditorOpenedFromTheSimulationRibbon()
         {
             using (FrmModeler form = Open())
             {
@@ -79,7 +79,7 @@ namespace PrireNor.PM.UI.Tests
             }
         }
         [Fact]
-        public void J104_RecentModelOpenedFromTheWelcomeScreen()
+        public void RecentModelOpenedFromTheWelcomeScreen()
         {
             string file = System.IO.Path.Combine(_home, "Orders.bpm");
             using (FrmModeler form = Open())

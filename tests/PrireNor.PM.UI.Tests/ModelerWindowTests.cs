@@ -16,7 +16,7 @@ using Xunit;
 namespace PrireNor.PM.UI.Tests
 {
     /// <summary>
-    /// The modeler window as Main builds it (P4), and its model jobs run from its ribbon commands (J104).
+    /// The modeler window as Main builds it, and its model jobs run from its ribbon commands.
     /// The user's settings folder is a temporary one (XDG_DATA_HOME).
     /// </summary>
     public partial class ModelerWindowTests : IDisposable
@@ -251,7 +251,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J104_ArtifactsDrawnOnTheDiagramGetTheirArtifactShapes()
+        public void ArtifactsDrawnOnTheDiagramGetTheirArtifactShapes()
         {
             string picture = Path.Combine(_home, "logo.png");
             using (var bitmap = new System.Drawing.Bitmap(40, 30)) bitmap.Save(picture, System.Drawing.Imaging.ImageFormat.Png);
@@ -274,7 +274,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J104_NewModelEditedUndoneRedoneSavedAndOpenedAgain()
+        public void NewModelEditedUndoneRedoneSavedAndOpenedAgain()
         {
             string file = Path.Combine(_home, "Orders.bpm");
             Guid diagramId;
@@ -336,7 +336,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J104_StencilEventAndTaskDroppedJoinedByADroppedFlowAndOpenedOnTheDiagram()
+        public void StencilEventAndTaskDroppedJoinedByADroppedFlowAndOpenedOnTheDiagram()
         {
             string file = Path.Combine(_home, "Drawn.bpm");
             using (FrmModeler form = Open())
@@ -380,7 +380,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J104_DroppedTaskNamedInItsLabelEditorAndDraggedElsewhereIsSoInTheModelAndTheFileOpened()
+        public void DroppedTaskNamedInItsLabelEditorAndDraggedElsewhereIsSoInTheModelAndTheFileOpened()
         {
             string file = Path.Combine(_home, "Moved.bpm");
             System.Drawing.PointF moved;
@@ -419,7 +419,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J104_TaskPressedOnTheDiagramShowsItsNameInThePropertiesAndIsRenamedThere()
+        public void TaskPressedOnTheDiagramShowsItsNameInThePropertiesAndIsRenamedThere()
         {
             using (FrmModeler form = Open())
             {
@@ -446,7 +446,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J104_CheckSpellingListsTheMisspeltTaskNameAndReplacesItByTheDictionarysSuggestion()
+        public void CheckSpellingListsTheMisspeltTaskNameAndReplacesItByTheDictionarysSuggestion()
         {
             using (FrmModeler form = Open())
             {
@@ -481,7 +481,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J105_ModelExportedToXpdlAndImportedIntoAnotherModelFromTheRibbon()
+        public void ModelExportedToXpdlAndImportedIntoAnotherModelFromTheRibbon()
         {
             string folder = Path.Combine(_home, "xpdl");
             Directory.CreateDirectory(folder);
@@ -515,7 +515,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J106_VisioImportAndExportFromTheRibbonSayThatVisioIsNotInstalled()
+        public void VisioImportAndExportFromTheRibbonSayThatVisioIsNotInstalled()
         {
             string drawing = Path.Combine(_home, "orders.vsd");
             File.WriteAllText(drawing, string.Empty);
@@ -547,7 +547,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J107_HtmlAndWordDocumentationFromTheRibbon()
+        public void HtmlAndWordDocumentationFromTheRibbon()
         {
             string site = Path.Combine(_home, "site");
             string word = Path.Combine(_home, "Orders.doc");
@@ -599,7 +599,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J108_WhatIfSimulationFromTheRibbonStopsAtTheMissingSimulator()
+        public void WhatIfSimulationFromTheRibbonStopsAtTheMissingSimulator()
         {
             var trace = new System.Diagnostics.EventTypeFilter(System.Diagnostics.SourceLevels.Error);
             var log = new StringWriter();
@@ -640,7 +640,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J108_ScenarioCalendarsEditedFromTheSimulationRibbon()
+        public void ScenarioCalendarsEditedFromTheSimulationRibbon()
         {
             using (FrmModeler form = Open())
             {
@@ -673,7 +673,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J109_ActivationIsRefusedAndTheRegistrationScreenOpensFromTheRibbon()
+        public void ActivationIsRefusedAndTheRegistrationScreenOpensFromTheRibbon()
         {
             using (FrmModeler form = Open())
             {
@@ -704,7 +704,7 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
-        public void J110_ModelSharedByTheWizardAndItsCommentsShownFromTheRibbon()
+        public void ModelSharedByTheWizardAndItsCommentsShownFromTheRibbon()
         {
             string shared = Path.Combine(_home, "Orders.bpmc");
             using (FrmModeler form = Open())

@@ -6,8 +6,8 @@ using Xunit;
 namespace PrireNor.Render.JQuery.Tests
 {
     /// <summary>
-    /// J21 (render and submit forms, /Handlers/Render): the controller RenderAshxHandler gets for the posted h_action;
-    /// J24 (form file upload) and J25 (letters) go through the same factory.
+    /// Rendering and submitting forms (/Handlers/Render): the controller RenderAshxHandler gets for the posted h_action;
+    /// Form file upload and letters go through the same factory.
     /// </summary>
     public class ControllerFactoryTests
     {

@@ -16,7 +16,7 @@ using Xunit;
 namespace PrireNor.Render.JQuery.Tests
 {
     /// <summary>
-    /// J21 (render and submit forms): a posted form action run through its controller as RenderAshxHandler runs it
+    /// Rendering and submitting forms: a posted form action run through its controller as RenderAshxHandler runs it
     /// (ControllerFactory.GetController, then ProcessRequest on the request's render context).
     /// </summary>
     [Collection("ServiceLocator")]

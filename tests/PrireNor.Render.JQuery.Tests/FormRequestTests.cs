@@ -12,7 +12,7 @@ using Xunit;
 namespace PrireNor.Render.JQuery.Tests
 {
     /// <summary>
-    /// J21 (render forms): what a form request carries to the form it loads, the case of its scope
+    /// Rendering forms: what a form request carries to the form it loads, the case of its scope
     /// (CaseScopeContextBuilder) and the parameters each control of a start form gets (StartFormResponseBuilder).
     /// </summary>
     public class FormRequestTests

@@ -9,7 +9,7 @@ using Xunit;
 namespace PrireNor.Render.JQuery.Tests
 {
     /// <summary>
-    /// J21 (render and submit forms): the value rules the form renderer applies to what it sends (FormatUtil.FormatToXML,
+    /// Rendering and submitting forms: the value rules the form renderer applies to what it sends (FormatUtil.FormatToXML,
     /// NumericFormatter.Format) and to what the client posts back (NumericFormatter.ValueOf).
     /// </summary>
     public class FormatTests

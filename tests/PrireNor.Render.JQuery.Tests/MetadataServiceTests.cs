@@ -30,7 +30,7 @@ using Xunit;
 namespace PrireNor.Render.JQuery.Tests
 {
     /// <summary>
-    /// J21 (render forms): MetadataService turns a stored form's JSON into the control tree the renderer fills; the
+    /// Rendering forms: MetadataService turns a stored form's JSON into the control tree the renderer fills; the
     /// control definitions come from the rendering facade of 001's module (its built-in render catalogue,
     /// MetadataRender), whose user-field widgets live in the database (none here: it answers no widget).
     /// </summary>

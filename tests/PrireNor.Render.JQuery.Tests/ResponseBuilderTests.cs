@@ -11,7 +11,7 @@ using Xunit;
 namespace PrireNor.Render.JQuery.Tests
 {
     /// <summary>
-    /// J21 (submit forms): the JSON a submit answers when the form's validations failed, as the response builder
+    /// Submitting forms: the JSON a submit answers when the form's validations failed, as the response builder
     /// the controller picks builds it and the Ajax view writes it (FormatUtil.GetJSONValue).
     /// </summary>
     public class ResponseBuilderTests

@@ -6,7 +6,7 @@ using Xunit;
 namespace PrireNor.Render.JQuery.Tests
 {
     /// <summary>
-    /// J21: a form validation's condition, parsed by the old xpath parser into the condition the browser
+    /// A form validation's condition, parsed by the old xpath parser into the condition the browser
     /// evaluates (ValidationParser over JQueryExpressionFactory); its paths join the validation's context.
     /// </summary>
     public class ValidationExpressionTests

@@ -14,7 +14,7 @@ using Xunit;
 namespace PrireNor.Render.Tests
 {
     /// <summary>
-    /// J19 (legacy forms rendering, the controls of J20-J28's forms): a form's text control drawn by CMagicForm
+    /// Legacy forms rendering: a form's text control drawn by CMagicForm
     /// into the page the site hands it (ISite.RespWrite), as far as the DB seam (no item, user or entity needed).
     /// </summary>
     [Collection("ServiceLocator")]

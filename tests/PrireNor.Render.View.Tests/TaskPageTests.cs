@@ -9,7 +9,7 @@ using static FakeDatabase;
 namespace PrireNor.Render.View.Tests
 {
     /// <summary>
-    /// J19: a task's page. The model facade reads the form of the work item's task with the case's
+    /// A task's page. The model facade reads the form of the work item's task with the case's
     /// values (122's CItem) and the XML render engine writes it.
     /// </summary>
     public class TaskPageTests

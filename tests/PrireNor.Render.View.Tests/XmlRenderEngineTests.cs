@@ -12,7 +12,7 @@ using Xunit;
 namespace PrireNor.Render.View.Tests
 {
     /// <summary>
-    /// J19: the XML render engine (RenderEngine) writing a task page to XML.
+    /// The XML render engine (RenderEngine) writing a task page to XML.
     /// </summary>
     public class XmlRenderEngineTests
     {

@@ -84,7 +84,7 @@ namespace PrireNor.Resources.Tests
         }
 
         [Fact]
-        public void J120_CompilesTheMultilanguageResourceAssembly()
+        public void CompilesTheMultilanguageResourceAssembly()
         {
             var resources = CompileResources(new[] { "en", "es" }, "en",
                 Resource("greeting", "client.workportal", "Hi", "en", "Hello", "es", "Hola \"amigo\"\\\r\nadiós"),
@@ -152,7 +152,7 @@ namespace PrireNor.Resources.Tests
         }
 
         [Fact]
-        public void J120_CompilesTheMetadataResourceAssemblies()
+        public void CompilesTheMetadataResourceAssemblies()
         {
             var generator = new CResourceGenerator();
             Directory.CreateDirectory(generator.PathResources);

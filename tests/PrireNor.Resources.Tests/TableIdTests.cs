@@ -4,7 +4,7 @@ using Xunit;
 namespace PrireNor.Resources.Tests
 {
     /// <summary>
-    /// J120 (multilanguage metadata): an entity's system table is found by its name in the part's
+    /// Multilanguage metadata: an entity's system table is found by its name in the part's
     /// PrirenorTables resource (the numbers of 002's PrireNorTableDefinition); a table the tree
     /// gives no number has none, and the multilanguage lookups skip it.
     /// </summary>

@@ -19,7 +19,7 @@ using Xunit;
 namespace PrireNor.Rules.DynamicTracer.Tests
 {
     /// <summary>
-    /// J103: the rule debugger's configuration check and the catalog browsing that runs without an
+    /// The rule debugger's configuration check and the catalog browsing that runs without an
     /// OAuth2 server (metadata comes from an in-memory catalog).
     /// </summary>
     public class RuleDebuggerTests : IDisposable

@@ -6,7 +6,7 @@ using Xunit;
 namespace PrireNor.Rules.InternalRules.Tests
 {
     /// <summary>
-    /// J100, the assignation rule: 081's CRuleManager creates it from this assembly's first type with
+    /// The assignation rule: 081's CRuleManager creates it from this assembly's first type with
     /// the system rule's guid, and the work flow runs processRule with the work item or the process.
     /// </summary>
     public class AssignationRuleTests

@@ -24,7 +24,7 @@ using Xunit;
 namespace PrireNor.Rules.InternalRules.Tests
 {
     /// <summary>
-    /// J100, the recipients of a task: the work flow runs the assignation rule with the work item
+    /// The recipients of a task: the work flow runs the assignation rule with the work item
     /// (CAPIWorkItem over the 017 work item and case). The users come from 101's user cache, the
     /// step before the database; the system rule guids come from SystemRuleManager's table, and the
     /// catalog (114's metadata manager) answers with 099's system metadata, where the same rules stand.
@@ -83,12 +83,12 @@ namespace PrireNor.Rules.InternalRules.Tests
         {
             // 081 loads PrireNor.Rules.InternalRules.dll from the application's folder (as a program's, it ends in a separator).
             var setup = new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(typeof(CAssignationRule).Assembly.Location) + Path.DirectorySeparatorChar };
-            var domain = AppDomain.CreateDomain("J100", null, setup);
+            var domain = AppDomain.CreateDomain("Recipients", null, setup);
             try
             {
                 domain.DoCallBack(RadicatorThroughTheRuleManager);
 
-                Assert.Equal("CAssignationRule AssignationRadicator: 30", domain.GetData("J100"));
+                Assert.Equal("CAssignationRule AssignationRadicator: 30", domain.GetData("Recipients"));
             }
             finally
             {
@@ -100,7 +100,7 @@ namespace PrireNor.Rules.InternalRules.Tests
         {
             IRule rule = CRuleManager.getRule(SystemRule.RADICATOR_GUID);
             var recipients = (ArrayList)rule?.processRule(new object[] { WorkItem(new ArrayList { Assignee10 }), null });
-            AppDomain.CurrentDomain.SetData("J100", rule?.GetType().Name + " " + rule?.Name + ": " + string.Join(",", recipients?.ToArray() ?? new object[0]));
+            AppDomain.CurrentDomain.SetData("Recipients", rule?.GetType().Name + " " + rule?.Name + ": " + string.Join(",", recipients?.ToArray() ?? new object[0]));
         }
 
         [Fact]

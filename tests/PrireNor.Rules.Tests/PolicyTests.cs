@@ -15,7 +15,7 @@ using EDataType = Prirenor.DA.Defs.EDataType;
 namespace PrireNor.Rules.Tests
 {
     /// <summary>
-    /// J99: business policies evaluated the way the process engine's PolicyFacade runs them: the
+    /// Business policies evaluated the way the process engine's PolicyFacade runs them: the
     /// policy of a version through WebAppPolicyManager, its used vocabulary, a CVocabulary on the
     /// case and CPolicyVersion.eval. Precondition code is the XML 018's serializer writes, read
     /// back by 081's ComplexPolicyObjectsAssembler.

@@ -15,7 +15,7 @@ using MetadataComponentLibrary = Prirenor.Metadata.ComponentLibrary.ComponentLib
 namespace PrireNor.Rules.Tests
 {
     /// <summary>
-    /// J98: the rule engine runs a rule as RulesManager calls it, on a library loader with no
+    /// The rule engine runs a rule as RulesManager calls it, on a library loader with no
     /// installed libraries. The rule context is compiled with Microsoft.JScript, which Mono does
     /// not ship, so a rule that reaches the script fails there.
     /// </summary>

@@ -12,7 +12,7 @@ using static FakeDatabase;
 namespace PrireNor.SOA.Tests
 {
     /// <summary>
-    /// J48 Entity Manager SOA: the XML requests CEntitySOAWrapper (072) hands to EntityFacade.
+    /// Entity Manager SOA: the XML requests CEntitySOAWrapper (072) hands to EntityFacade.
     /// </summary>
     public class EntitySoaTests : IDisposable
     {

@@ -13,7 +13,7 @@ using Xunit;
 namespace PrireNor.SOA.Tests
 {
     /// <summary>
-    /// J49 Query SOA: CQuerySOAWrapper (072) hands the request to CQueryXmlWrapper, which checks it
+    /// Query SOA: CQuerySOAWrapper (072) hands the request to CQueryXmlWrapper, which checks it
     /// against the QuerySOA schema (the part's Schemas resource) before it reads the user and the
     /// filters and runs the query through the query facade.
     /// </summary>

@@ -12,7 +12,7 @@ using static FakeDatabase;
 namespace PrireNor.SOA.Tests
 {
     /// <summary>
-    /// J47 Workflow Engine SOA: the XML requests CWorkflowSOAWrapper (072) hands to WorkflowFacade,
+    /// Workflow Engine SOA: the XML requests CWorkflowSOAWrapper (072) hands to WorkflowFacade,
     /// down to the SQL the case store receives. Case 12 of workflow 3 is running; every user name
     /// is known.
     /// </summary>

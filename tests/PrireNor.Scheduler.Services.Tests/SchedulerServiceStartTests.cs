@@ -12,7 +12,7 @@ using Xunit;
 
 namespace PrireNor.Scheduler.Services.Tests
 {
-    /// <summary>P2: the scheduler service v2 as it starts (Main, the application it builds, the agents it starts).</summary>
+    /// <summary>The scheduler service v2 as it starts (Main, the application it builds, the agents it starts).</summary>
     public class SchedulerServiceStartTests
     {
         private static void Main(params string[] args)

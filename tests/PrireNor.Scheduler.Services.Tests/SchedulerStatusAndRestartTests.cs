@@ -11,7 +11,7 @@ using Xunit;
 
 namespace PrireNor.Scheduler.Services.Tests
 {
-    /// <summary>J72: the agents' status and statistics, and the restart agent's maintenance-window restart.</summary>
+    /// <summary>The agents' status and statistics, and the restart agent's maintenance-window restart.</summary>
     public class SchedulerStatusAndRestartTests
     {
         private const string Flag = "FORCE_SCHEDULER_RESTART_FLAG";

@@ -7,7 +7,7 @@ using Xunit;
 namespace PrireNor.Scheduler.Tests
 {
     /// <summary>
-    /// J56 asynchronous work items, moved to scheduler 2.0: the pending asynchronous activities
+    /// Asynchronous work items, moved to scheduler 2.0: the pending asynchronous activities
     /// (repository) become Hangfire jobs of the workflow engine, which runs the service calls.
     /// </summary>
     public class AsynchWorkitemTests : IDisposable

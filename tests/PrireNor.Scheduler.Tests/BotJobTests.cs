@@ -10,7 +10,7 @@ using Xunit;
 namespace PrireNor.Scheduler.Tests
 {
     /// <summary>
-    /// J65 RPA bot jobs: an internal job named "Bot ..." starts its bot through the RPA facade (039,
+    /// RPA bot jobs: an internal job named "Bot ..." starts its bot through the RPA facade (039,
     /// which calls UiPath / Automation Anywhere / Blue Prism) and books the monitoring job.
     /// </summary>
     public class BotJobTests : IDisposable

@@ -9,7 +9,7 @@ using Xunit;
 namespace PrireNor.Scheduler.Tests
 {
     /// <summary>
-    /// J69 move closed cases: the recurring job queues one close job per closed case, and each close
+    /// Move closed cases: the recurring job queues one close job per closed case, and each close
     /// step queues the next one through Hangfire, down to the repository's DELETE/INSERT statements.
     /// </summary>
     public class CloseCasesTests : IDisposable

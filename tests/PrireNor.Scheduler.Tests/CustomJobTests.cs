@@ -11,7 +11,7 @@ namespace PrireNor.Scheduler.Tests
     using CustomJob = Prirenor.Metadata.Scheduler.Custom.Job;
 
     /// <summary>
-    /// J64 custom jobs (metadata jobs, by GUID): the background job processor the factory gives for
+    /// Custom jobs (metadata jobs, by GUID): the background job processor the factory gives for
     /// the content type runs each step's rule through the rule manager (022), then writes the job's
     /// next run to the repository (CUSTOMJOBDATA), or disables the job when a step quits with failure.
     /// </summary>

@@ -10,7 +10,7 @@ using IBackgroundTriggerExecution = Prirenor.Interfaces.Scheduler.Triggers.IBack
 namespace PrireNor.Scheduler.Tests
 {
     /// <summary>
-    /// J58 data triggers: the trigger that 035's TriggerManager hands to the background trigger
+    /// Data triggers: the trigger that 035's TriggerManager hands to the background trigger
     /// execution runs its actions (a rule through 022's rule manager) in an admin scope, and its
     /// status goes to the repository (BADATATRIGGERJOB / BADATATRIGGERJOBRUNNING).
     /// </summary>

@@ -6,7 +6,7 @@ using Xunit;
 namespace PrireNor.Scheduler.Tests
 {
     /// <summary>
-    /// J63 ECM asynchronous upload with the job queue (scheduler option 2): the upload is handed to
+    /// ECM asynchronous upload with the job queue (scheduler option 2): the upload is handed to
     /// the workflow's delayed actions, to run 035's send to the ECM once the case's changes commit.
     /// </summary>
     public class EcmUploadTests : IDisposable

@@ -10,7 +10,7 @@ using Xunit;
 namespace PrireNor.Scheduler.Tests
 {
     /// <summary>
-    /// J62 email integration: the browse job asks the integration facade (039) for new mail on the
+    /// Email integration: the browse job asks the integration facade (039) for new mail on the
     /// configured protocol, keeps the mails not stored yet (repository) and queues one processing job each.
     /// </summary>
     public class EmailIntegrationTests : IDisposable

@@ -13,7 +13,7 @@ namespace PrireNor.Scheduler.Tests
     using Job = Prirenor.Metadata.Scheduler.Job;
 
     /// <summary>
-    /// J67/J68 housekeeping system jobs: the system job definitions (the metadata catalog, through
+    /// Housekeeping system jobs: the system job definitions (the metadata catalog, through
     /// the cache) give each job its hours; inside them the job's own work runs, down to the
     /// repository's DELETE statements or the offline forms service.
     /// </summary>
@@ -30,7 +30,7 @@ namespace PrireNor.Scheduler.Tests
             } };
 
         [Theory]
-        // J68: within its hours the job deletes the resources marked deleted more than 12 hours ago.
+        // Within its hours the job deletes the resources marked deleted more than 12 hours ago.
         [InlineData(-1, 1, true)]
         // Outside its hours it does nothing.
         [InlineData(1, 2, false)]
@@ -53,7 +53,7 @@ namespace PrireNor.Scheduler.Tests
         [Fact]
         public void CleanOperationalTablesWorksInBatchesAtAnyHour()
         {
-            // J68: the one-month operational range keeps the batches going whatever the hour, until
+            // The one-month operational range keeps the batches going whatever the hour, until
             // a batch finds nothing left to mark.
             var batches = 0;
             _env.Affected = sql => sql.Contains("UPDATE TOP (100) BACACHESYNC") && ++batches < 3 ? 100 : 0;
@@ -68,7 +68,7 @@ namespace PrireNor.Scheduler.Tests
         [Fact]
         public void UploadOfflineFormsRefreshesTheFormsOncePerDay()
         {
-            // J67, with UPDATE_FORMS_OFFLINE on (Env): the job the async job factory gives for the type.
+            // With UPDATE_FORMS_OFFLINE on (Env): the job the async job factory gives for the type.
             var job = _env.Get<IAsynchExecutionJobFactory>().GetInstance(EAsynchJobType.UploadOfflineForms);
 
             job.Execute(TimeSpan.Zero, TimeSpan.FromHours(24));
@@ -80,7 +80,7 @@ namespace PrireNor.Scheduler.Tests
         [Fact]
         public void CleanCasesDataHandsItsHoursToTheCaseDataCleanUp()
         {
-            // J68, scheduler 2.0's CleanCasesData job: its definition's hours go to the WFE close
+            // Scheduler 2.0's CleanCasesData job: its definition's hours go to the WFE close
             // job (the factory's job for the type), whose clean-up steps reach the repository.
             _env.Answers["IMetadataManager.GetById"] = args => new Job { Enabled = true, Schedules = new List<JobSchedule>
                 { new JobSchedule { StartHour = TimeSpan.Zero, EndHour = new TimeSpan(23, 59, 59), Frequency = new Frequency { Type = ScheduleType.StartEnd } } } };
@@ -95,7 +95,7 @@ namespace PrireNor.Scheduler.Tests
         [Fact]
         public void TheOldSchedulerTaskListHasItsFiveQueueJobs()
         {
-            // J66: the metadata cache, remote command, slow workflow, file synchronisation and task
+            // The metadata cache, remote command, slow workflow, file synchronisation and task
             // notification queues have their jobs: the scheduler 1.0 task list is built.
             var tasks = new SchedulableTaskFactory(_env.Get<ISchedulerConfigurationService>()).GetAllTasks();
 
@@ -105,7 +105,7 @@ namespace PrireNor.Scheduler.Tests
         [Fact]
         public void SlowWorkflowQueueHandsOnToTheWorkflowEngine()
         {
-            // J66: one pass of the workflow engine over its pending asynchronous executions.
+            // One pass of the workflow engine over its pending asynchronous executions.
             _env.Get<IAsynchExecutionJobFactory>().GetInstance(EAsynchJobType.AsynchSlowWorkflow).Execute(TimeSpan.Zero, TimeSpan.FromHours(24));
 
             Assert.False((bool)_env.CallsTo("DoAsynchExecutionsJob").Single().Args[1]);

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace PrireNor.Scheduler.Tests
 {
-    /// <summary>J61 LDAP synchronisation: a daily recurring job at the sync hour that runs 016's merge (the directory lies beyond it).</summary>
+    /// <summary>LDAP synchronisation: a daily recurring job at the sync hour that runs 016's merge (the directory lies beyond it).</summary>
     public class LdapSynchTests : IDisposable
     {
         private readonly Env _env = Env.Start();

@@ -8,7 +8,7 @@ using Xunit;
 namespace PrireNor.Scheduler.Tests
 {
     /// <summary>
-    /// J71 scheduler migration v1 -> v2: the migration service as the program reaches it (its
+    /// Scheduler migration v1 -> v2: the migration service as the program reaches it (its
     /// locator) runs the factory's migrators, with the repository's answers, in one transaction.
     /// </summary>
     public class MigrationTests : IDisposable

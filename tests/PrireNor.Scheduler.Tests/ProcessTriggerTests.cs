@@ -12,7 +12,7 @@ using IBackgroundTriggerExecution = Prirenor.Interfaces.Scheduler.Triggers.IBack
 namespace PrireNor.Scheduler.Tests
 {
     /// <summary>
-    /// J59 process triggers: a change of an entity re-evaluates the conditions of the conditional
+    /// Process triggers: a change of an entity re-evaluates the conditions of the conditional
     /// tasks registered on it (rule manager, 022) and opens or holds the task through the process
     /// engine (017); the trigger's status goes to the repository.
     /// </summary>

@@ -15,7 +15,7 @@ namespace PrireNor.Scheduler.Tests
     using ReplicationJob = Prirenor.Metadata.Scheduler.Replication.Job;
 
     /// <summary>
-    /// J60 entity replication, its scheduling: a replication whose schedule starts later is booked as a
+    /// Entity replication, its scheduling: a replication whose schedule starts later is booked as a
     /// one-off job that, when due, starts the recurring job. The run itself (CEMReplication, 035)
     /// first reads the repository's replication tables and the external source: not run here.
     /// </summary>

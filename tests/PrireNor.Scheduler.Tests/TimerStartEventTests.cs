@@ -16,7 +16,7 @@ namespace PrireNor.Scheduler.Tests
 {
     using Job = Prirenor.Metadata.Scheduler.Job;
 
-    /// <summary>J57 timer start events: a start timer's schedule becomes a Hangfire recurring job.</summary>
+    /// <summary>Timer start events: a start timer's schedule becomes a Hangfire recurring job.</summary>
     public class TimerStartEventTests : IDisposable
     {
         private readonly Env _env = Env.Start();

@@ -16,7 +16,7 @@ using Xunit;
 
 namespace PrireNor.UI.AJAX.Tests
 {
-    /// <summary>J20: the legacy AJAX actions as the page runs them, AJAXActionManager.ExecuteAction(id, request values).</summary>
+    /// <summary>The legacy AJAX actions as the page runs them, AJAXActionManager.ExecuteAction(id, request values).</summary>
     public class AJAXActionTests
     {
         private static JSONObject Run(TestSite site, int action, Hashtable values) =>

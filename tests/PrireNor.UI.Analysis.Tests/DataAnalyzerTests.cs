@@ -13,7 +13,7 @@ using Xunit;
 namespace PrireNor.UI.Analysis.Tests
 {
     /// <summary>
-    /// J18 analysis pages: the data analyzer's query information, parameters and grouping over a
+    /// Analysis pages: the data analyzer's query information, parameters and grouping over a
     /// small query result, as CDataAnalyzerControl and the analysis handlers call them.
     /// </summary>
     public class DataAnalyzerTests

@@ -13,7 +13,7 @@ using Xunit;
 namespace PrireNor.UI.Analysis.Tests
 {
     /// <summary>
-    /// J18 graphic-analysis data as JSON for the analysis page: the query result of the page's
+    /// Graphic-analysis data as JSON for the analysis page: the query result of the page's
     /// cache key (region "QDS" of the global cache, where the analysis pages keep it) read
     /// through the page context.
     /// </summary>

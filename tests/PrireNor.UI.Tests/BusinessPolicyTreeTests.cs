@@ -12,7 +12,7 @@ using Xunit;
 namespace PrireNor.UI.Tests
 {
     /// <summary>
-    /// J17 (business-policy editor): the vocabulary tree of a process lists its constant definitions by
+    /// The business-policy editor: the vocabulary tree of a process lists its constant definitions by
     /// display name when the user may view the vocabulary, and only says so when the user may not.
     /// </summary>
     [Collection("ServiceLocator")]

@@ -7,7 +7,7 @@ using Xunit;
 namespace PrireNor.UI.Tests
 {
     /// <summary>
-    /// J09 (the error page): the error page still opens when the portal's start-up checks report that the
+    /// The error page still opens when the portal's start-up checks report that the
     /// database version does not match, while any other failure of those checks stops it as on other pages.
     /// </summary>
     [Collection("ServiceLocator")]

@@ -19,7 +19,7 @@ using Xunit;
 namespace PrireNor.UI.Tests
 {
     /// <summary>
-    /// J02 (the per-request pipeline of the work portal): begin, authenticate, end and error of a request
+    /// The per-request pipeline of the work portal: begin, authenticate, end and error of a request
     /// as the host raises them on the portal's Global.asax class.
     /// </summary>
     [Collection("ServiceLocator")]
@@ -62,7 +62,7 @@ namespace PrireNor.UI.Tests
             Assert.Equal(status, app.Response.StatusCode);
         }
 
-        /// <summary>J07: during a maintenance window every request but the window's own and static files gets 503.</summary>
+        /// <summary>During a maintenance window every request but the window's own and static files gets 503.</summary>
         [Theory]
         [InlineData("Default.aspx", 503)]
         [InlineData("Rest/MaintenanceWindow/CustomizeMessage", 200)]

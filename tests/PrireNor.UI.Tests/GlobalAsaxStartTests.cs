@@ -13,7 +13,7 @@ using Xunit;
 namespace PrireNor.UI.Tests
 {
     /// <summary>
-    /// J01 (the work portal's start) up to its database: it builds the container, takes the remote settings,
+    /// The work portal's start up to its database: it builds the container, takes the remote settings,
     /// checks the database build version and the pipeline, and disables the login while no package is imported.
     /// </summary>
     [Collection("ServiceLocator")]

@@ -13,7 +13,7 @@ using Xunit;
 namespace PrireNor.UI.Tests
 {
     /// <summary>
-    /// J08 (sign in): the login page's button sends the typed account to the authentication service with the
+    /// Sign in: the login page's button sends the typed account to the authentication service with the
     /// only domain, shows why a sign-in failed, and after a sign-in goes back only to a page of this site.
     /// </summary>
     [Collection("ServiceLocator")]

@@ -11,7 +11,7 @@ using Xunit;
 namespace PrireNor.UI.Tests
 {
     /// <summary>
-    /// J14 (user administration): the profiles page lists only the roles whose module visibility the
+    /// User administration: the profiles page lists only the roles whose module visibility the
     /// administrator is allowed, with their id, name, display name and type columns.
     /// </summary>
     [Collection("ServiceLocator")]

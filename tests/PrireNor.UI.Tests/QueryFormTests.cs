@@ -13,7 +13,7 @@ using Xunit;
 namespace PrireNor.UI.Tests
 {
     /// <summary>
-    /// J12 (query forms): a case query form's search as the portal's query-form service (042's UiModule
+    /// Query forms: a case query form's search as the portal's query-form service (042's UiModule
     /// registration) hands it to the query engine: the parameters the form posts become the engine's
     /// conditions, sorts and output columns, for the user's own cases of the form's entity, on the asked page.
     /// </summary>

@@ -6,7 +6,7 @@ using Xunit;
 namespace PrireNor.UI.Tests
 {
     /// <summary>
-    /// J13 (the user photo handler): the photo asked for by user id is read from the user's admin scope once
+    /// The user photo handler: the photo asked for by user id is read from the user's admin scope once
     /// and then served from the cache.
     /// </summary>
     [Collection("ServiceLocator")]

@@ -9,7 +9,7 @@ using static FakeDatabase;
 namespace PrireNor.WFES.Tests
 {
     /// <summary>
-    /// J06 health check: the asynchronous work item counts the engine's collector reports.
+    /// Health check: the asynchronous work item counts the engine's collector reports.
     /// </summary>
     [Collection("Settings")]
     public class AsynchHealthCheckTests : IDisposable

@@ -9,7 +9,7 @@ using static FakeDatabase;
 namespace PrireNor.WFES.Tests
 {
     /// <summary>
-    /// J29 case creation and work-item perform through CWorkflowManager, down to the SQL the case
+    /// Case creation and work-item perform through CWorkflowManager, down to the SQL the case
     /// store receives: workflow 7 (class 6) runs Start task 31 -> user task 32 -> user task 33; new
     /// cases get id 14, new work items 41, 42, ...
     /// </summary>

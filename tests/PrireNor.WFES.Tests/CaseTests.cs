@@ -9,7 +9,7 @@ using static FakeDatabase;
 namespace PrireNor.WFES.Tests
 {
     /// <summary>
-    /// J29 case and work-item operations through CWorkflowManager, down to the SQL the case store
+    /// Case and work-item operations through CWorkflowManager, down to the SQL the case store
     /// receives. The database is of version 2.0 build 40 (no extended solution dates), case 12 of
     /// workflow 3 is running.
     /// </summary>

@@ -8,7 +8,7 @@ using Xunit;
 namespace PrireNor.WFES.Tests
 {
     /// <summary>
-    /// J97 send email: the mail calls rules and the engine make through CMailer.sendEmail.
+    /// Send email: the mail calls rules and the engine make through CMailer.sendEmail.
     /// </summary>
     [Collection("Settings")]
     public class MailerTests : IDisposable

@@ -9,7 +9,7 @@ using Xunit;
 namespace PrireNor.WFES.Tests
 {
     /// <summary>
-    /// J97 messaging: the facade message templates ask for the case link, and a template's tokens
+    /// Messaging: the facade message templates ask for the case link, and a template's tokens
     /// handed to the external parser.
     /// </summary>
     [Collection("Settings")]

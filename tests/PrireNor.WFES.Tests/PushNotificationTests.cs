@@ -19,7 +19,7 @@ using Xunit;
 namespace PrireNor.WFES.Tests
 {
     /// <summary>
-    /// J96 sending a push: the assignation manager builds the task's message with the resource,
+    /// Sending a push: the assignation manager builds the task's message with the resource,
     /// payload and message factories the engine registers and hands it to the push facade's
     /// notification manager, which posts one notification per user to the notification service
     /// (here a local endpoint, setting NotificationServicesUri). Seams: the push feature, the

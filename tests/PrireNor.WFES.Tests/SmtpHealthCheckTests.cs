@@ -8,7 +8,7 @@ using Xunit;
 namespace PrireNor.WFES.Tests
 {
     /// <summary>
-    /// J06 health check: the SMTP module of the engine (configuration check and test mail).
+    /// Health check: the SMTP module of the engine (configuration check and test mail).
     /// </summary>
     [Collection("Settings")]
     public class SmtpHealthCheckTests : IDisposable

@@ -13,7 +13,7 @@ using static FakeDatabase;
 namespace PrireNor.WFES.Tests
 {
     /// <summary>
-    /// J97 with the engine's system messages: the texts the engine registers for its alarms and
+    /// Messaging with the engine's system messages: the texts the engine registers for its alarms and
     /// notifications (case number, process name, due date and case link filled in), mailed
     /// through CMailer to a local SMTP listener. Seam: the resource catalog (the translations).
     /// </summary>
@@ -44,7 +44,7 @@ namespace PrireNor.WFES.Tests
         private static CProcess Case14() => new CProcess(14, new DateTime(2026, 3, 1), new DateTime(2026, 3, 9, 17, 0, 0), (EPriority)2, (ESeverity)2,
             7, 5, 5, EProcessState.Running, 0, 0, 0, "R-14", ESubProcessType.None, null, DateTime.MinValue, false, 0, "2", 0m, true, 1, null, Guid.NewGuid().ToString());
 
-        // Job: a case alarm: the engine's alarm text of case R-14 of the process "Claims", due on
+        // A case alarm: the engine's alarm text of case R-14 of the process "Claims", due on
         // 9 March, with the link to the case on the portal (setting PrirenorServerUrl), is mailed.
         [Fact]
         public void TheCaseAlarmTextIsMailed()
@@ -82,7 +82,7 @@ namespace PrireNor.WFES.Tests
             Assert.StartsWith("The case R-14", body);
         }
 
-        // Job: a case alarm is registered as a scheduled job whose script mails the alarm text:
+        // A case alarm is registered as a scheduled job whose script mails the alarm text:
         // the subject (here a translation with an apostrophe) and the body (with its line
         // breaks) are each one quoted literal of the script.
         [Fact]

@@ -11,13 +11,13 @@ namespace PrireNor.Web.Modules.Tests
     public partial class WebApplicationTests
     {
         /// <summary>
-        /// J120: the application's metadata stores come from 028's store factory, which the container
+        /// The application's metadata stores come from 028's store factory, which the container
         /// makes from 001's key-type mapping; the relational store takes each kind's source from the
         /// container's map of relational sources, and the category source reads the CATEGORY table
         /// through 086 and the database of the settings (none runs here).
         /// </summary>
         [Fact]
-        public void J120_the_relational_metadata_store_reads_its_source_from_the_database()
+        public void The_relational_metadata_store_reads_its_source_from_the_database()
         {
             var store = Service<IMetadataStoreFactory>().GetInstance(MetadataStoreType.Relational);
 
@@ -27,12 +27,12 @@ namespace PrireNor.Web.Modules.Tests
         }
 
         /// <summary>
-        /// J21: the forms' control definitions come from the application's rendering facade: the
+        /// The forms' control definitions come from the application's rendering facade: the
         /// built-in render catalogue (001's internal store) and the user-field widgets, which the
         /// catalog store reads from the database of the settings (none runs here).
         /// </summary>
         [Fact]
-        public void J21_the_render_definitions_are_the_catalogue_and_the_widgets_of_the_database()
+        public void The_render_definitions_are_the_catalogue_and_the_widgets_of_the_database()
         {
             var renderings = Service<IRenderingFacade>();
 

@@ -16,7 +16,7 @@ using Xunit;
 namespace PrireNor.Web.Modules.Tests
 {
     /// <summary>
-    /// J03: the web application's module list, composed into 059's container the way
+    /// The web application's module list, composed into 059's container the way
     /// ApplicationFactory.BuildApplication does (every module configures one injector).
     /// </summary>
     [Collection("Settings")]
@@ -130,8 +130,8 @@ namespace PrireNor.Web.Modules.Tests
         }
 
         /// <summary>
-        /// J29-J53: the case, process, entity, action, multilanguage, Excel-update, report and data-mart
-        /// facades and the SOA authorization are built by the composition, their contracts of issue 39
+        /// The case, process, entity, action, multilanguage, Excel-update, report and data-mart
+        /// facades and the SOA authorization are built by the composition, their contracts
         /// (case and case-state managers, case resources, processes, entity and action managers, the
         /// workflow engine query, SOA service definitions, the query facade, the action executors and
         /// entity templates) now implemented.

@@ -21,7 +21,7 @@ using Xunit;
 namespace PrireNor.Web.Modules.Tests
 {
     /// <summary>
-    /// The work portal's application as web/Global.asax builds it at the start (J01): 059's application
+    /// The work portal's application as web/Global.asax builds it at the start: 059's application
     /// factory over 025's module list, on the database of the settings (no server runs here). The
     /// services the start and each request then ask the service locator for come from its container.
     /// </summary>
@@ -50,7 +50,7 @@ namespace PrireNor.Web.Modules.Tests
         private static T Service<T>() => (T)ServiceLocatorInstance.Instance.Injector.Resolve(typeof(T));
 
         [Fact]
-        public void J01_the_start_builds_the_application_and_its_database_check()
+        public void The_start_builds_the_application_and_its_database_check()
         {
             Assert.NotNull(_application.PolicyManager);
             Assert.NotNull(_application.AuthorizationManager);
@@ -61,7 +61,7 @@ namespace PrireNor.Web.Modules.Tests
         }
 
         [Fact]
-        public void J02_a_request_runs_on_the_services_of_the_application()
+        public void A_request_runs_on_the_services_of_the_application()
         {
             Assert.NotNull(Service<IUriService>());
             Assert.NotNull(Service<IHeaderManagerService>());
@@ -75,7 +75,7 @@ namespace PrireNor.Web.Modules.Tests
         }
 
         [Fact]
-        public void J05_the_warm_up_gets_each_of_its_loaders_from_the_application()
+        public void The_warm_up_gets_each_of_its_loaders_from_the_application()
         {
             var loaders = Service<ILoadersFactory>();
 
@@ -86,7 +86,7 @@ namespace PrireNor.Web.Modules.Tests
         }
 
         [Fact]
-        public void J07_the_maintenance_window_manager_reads_the_environment_from_the_database()
+        public void The_maintenance_window_manager_reads_the_environment_from_the_database()
         {
             var error = Assert.ThrowsAny<Exception>(() => Service<IMaintenanceWindowManager>());
 

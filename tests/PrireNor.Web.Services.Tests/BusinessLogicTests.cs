@@ -21,7 +21,7 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// 122's business-logic facades under the REST facades that call them (J29, J34, J37, J43), over
+    /// 122's business-logic facades under the REST facades that call them, over
     /// 068's SQL Server provider: the statements they run, the engine parts they hand on to, and what
     /// comes back to the facade.
     /// </summary>
@@ -37,7 +37,7 @@ namespace PrireNor.Web.Services.Tests
         }
 
         [Fact]
-        public void J37_an_alarm_is_stored_for_its_task_and_switching_alarms_on_starts_the_alarm_jobs()
+        public void An_alarm_is_stored_for_its_task_and_switching_alarms_on_starts_the_alarm_jobs()
         {
             var db = Database();
             var jobs = new Fake<IJobManagerFacade>().On("EnableJobType", a => null);
@@ -62,7 +62,7 @@ namespace PrireNor.Web.Services.Tests
         }
 
         [Fact]
-        public void J43_the_policy_tree_lists_only_the_policies_the_user_may_view()
+        public void The_policy_tree_lists_only_the_policies_the_user_may_view()
         {
             var db = Database();
             Guid shown = Guid.NewGuid(), hidden = Guid.NewGuid();
@@ -85,7 +85,7 @@ namespace PrireNor.Web.Services.Tests
         }
 
         [Fact]
-        public void J29_a_task_counts_its_own_current_assignees_and_a_case_its_open_and_closed_sub_processes()
+        public void A_task_counts_its_own_current_assignees_and_a_case_its_open_and_closed_sub_processes()
         {
             WebServices.EnsureSettings();
             FacadeSeams.Unlicensed();
@@ -110,7 +110,7 @@ namespace PrireNor.Web.Services.Tests
         [Theory]
         [InlineData(AuthorizationJsonPermissionStatus.Allow, true)]
         [InlineData(AuthorizationJsonPermissionStatus.NoDefined, false)]
-        public void J34_an_object_is_open_to_the_user_only_when_the_authorization_manager_allows_it(AuthorizationJsonPermissionStatus status, bool granted)
+        public void An_object_is_open_to_the_user_only_when_the_authorization_manager_allows_it(AuthorizationJsonPermissionStatus status, bool granted)
         {
             var db = Database();
             var asked = Guid.NewGuid();
@@ -122,7 +122,7 @@ namespace PrireNor.Web.Services.Tests
         }
 
         [Fact]
-        public void J31_the_inbox_counts_the_users_open_work_items_by_due_date()
+        public void The_inbox_counts_the_users_open_work_items_by_due_date()
         {
             var db = Database();
             var ann = new CCredential(7, Guid.NewGuid(), "ann", "Ann", 0, "", "", new ArrayList(), new ArrayList(), 0, "", 0, 0, "", true) { Domain = "corp" };
@@ -143,7 +143,7 @@ namespace PrireNor.Web.Services.Tests
         }
 
         [Fact]
-        public void J19_a_legacy_form_reads_its_renders_and_their_rules_by_the_form_id()
+        public void A_legacy_form_reads_its_renders_and_their_rules_by_the_form_id()
         {
             var db = Database();
             db.Answer = s => s.Sql.Contains("FROM FORM") ? FakeDatabase.Table("idForm idEnt frmDisplayName", new object[] { 7, 30, "Request" })
@@ -158,7 +158,7 @@ namespace PrireNor.Web.Services.Tests
         }
 
         [Fact]
-        public void J51_the_trail_of_a_case_comes_from_the_transition_log_with_the_columns_of_its_sql()
+        public void The_trail_of_a_case_comes_from_the_transition_log_with_the_columns_of_its_sql()
         {
             var db = Database();
             var log = new Fake<PrireNor.Log.Loggers.Assignation.TransitionLogService>().On("GetTrailInfo", a => new System.Collections.Generic.List<Prirenor.Interfaces.AssignationLog.TransitionTrailLogInfo>

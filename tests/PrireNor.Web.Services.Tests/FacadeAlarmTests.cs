@@ -10,7 +10,7 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J37: a task's alarms are added and edited through the alarm business layer; any failure
+    /// A task's alarms are added and edited through the alarm business layer; any failure
     /// (a missing mode or a refusing backend) is answered false.
     /// </summary>
     [Collection("ServiceLocator")]

@@ -15,7 +15,7 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J34: the checks every REST action makes from its attributes: pages (all must pass, or any
+    /// The checks every REST action makes from its attributes: pages (all must pass, or any
     /// one for the "any" check), objects (a refusal is written to the audit log), and the
     /// single-user installation that skips them all.
     /// </summary>

@@ -18,8 +18,8 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J29 (bulk abort and reassignment of cases through the workflow engine) and J45 (plan
-    /// board: a plan is shown only to users who may open its parent case).
+    /// Bulk abort and reassignment of cases through the workflow engine, and the plan
+    /// board: a plan is shown only to users who may open its parent case.
     /// </summary>
     [Collection("ServiceLocator")]
     public class FacadeCaseTests

@@ -7,7 +7,7 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J46: case files go to the external document manager only when FileUploadFactory says
+    /// Case files go to the external document manager only when FileUploadFactory says
     /// DOCUMENTDB (exactly); any other value, or none, keeps them in blob storage. The setting is
     /// read on every request.
     /// </summary>

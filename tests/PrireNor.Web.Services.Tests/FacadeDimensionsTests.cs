@@ -14,7 +14,7 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J39 (the part that runs without a workflow engine query): the analysis dimensions admin
+    /// The reports' part that runs without a workflow engine query: the analysis dimensions admin
     /// (the entity path tree starts at the process class and then walks a node's children; a
     /// refused dimension edit comes back as its error message) and the reports facade (dimension
     /// items by id or guid; a scheduled detail-list export runs as the user it names).

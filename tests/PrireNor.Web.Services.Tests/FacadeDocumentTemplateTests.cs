@@ -9,7 +9,7 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J38: document templates uploaded as a file and restored by id go to the document
+    /// Document templates uploaded as a file and restored by id go to the document
     /// templates facade; a request without a file or a refused template answers false.
     /// </summary>
     [Collection("ServiceLocator")]

@@ -20,7 +20,7 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J35: an entity's actions. The entity facade maps the instances the user came through onto the
+    /// An entity's actions. The entity facade maps the instances the user came through onto the
     /// entity an action works on; the action manager offers an entity's enabled actions by tag, to the
     /// user's stakeholders and in the case's process, and runs one by the executor of its kind.
     /// </summary>

@@ -19,7 +19,7 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J35: an entity's rows uploaded from Excel are validated and saved under one operation whose
+    /// An entity's rows uploaded from Excel are validated and saved under one operation whose
     /// status and log follow the run; a file with errors or without rows saves nothing.
     /// </summary>
     [Collection("ServiceLocator")]

@@ -7,7 +7,7 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J31: the inbox marks the user's favourite cases by asking the tags table for the listed
+    /// The inbox marks the user's favourite cases by asking the tags table for the listed
     /// cases ten at a time, each case id and the user bound as parameters.
     /// </summary>
     [Collection("ServiceLocator")]

@@ -12,7 +12,7 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J36: the translators' workbook. A language is downloaded as one protected sheet per chosen
+    /// The translators' workbook. A language is downloaded as one protected sheet per chosen
     /// category (key, current value, an empty New Value column, the hidden uri and category); the
     /// workbook sent back gives the catalog only the rows with a new value, by category.
     /// </summary>

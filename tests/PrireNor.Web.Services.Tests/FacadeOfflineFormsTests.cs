@@ -10,7 +10,7 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J44: a mobile device asks for the change set after the last one it has: an updated form
+    /// A mobile device asks for the change set after the last one it has: an updated form
     /// comes with the form text unpacked from the stored render; with nothing newer the number
     /// asked is echoed so the device stays where it is.
     /// </summary>

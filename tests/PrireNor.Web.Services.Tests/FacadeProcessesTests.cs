@@ -12,9 +12,9 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J30: starting a process from the portal: refused unless the user may create its cases; a
+    /// Starting a process from the portal: refused unless the user may create its cases; a
     /// process with a start form only tells so (the case is made when the form is sent); any
-    /// other process gets a new open case at once. J31: the assignees and events of the user's cases,
+    /// other process gets a new open case at once. The assignees and events of the user's cases,
     /// and the cases of a simple smart folder.
     /// </summary>
     [Collection("ServiceLocator")]

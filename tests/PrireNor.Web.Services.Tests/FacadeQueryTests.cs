@@ -13,7 +13,7 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J32: a search form's parameters (multiple choices, ranges) are turned into the query
+    /// A search form's parameters (multiple choices, ranges) are turned into the query
     /// forms manager's conditions, and a search exported to Excel drops the View column and
     /// heads columns with the form's display headers.
     /// </summary>

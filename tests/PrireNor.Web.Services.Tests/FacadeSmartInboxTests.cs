@@ -10,7 +10,7 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J31: a user's smart inboxes are kept as one JSON list in the data catalog. A new one is
+    /// A user's smart inboxes are kept as one JSON list in the data catalog. A new one is
     /// merged into that list unless its id is already there (false), its name is taken
     /// ("existingName") or the user has 20 ("exceededLimit"); an update must say whose inbox it is.
     /// </summary>

@@ -10,7 +10,7 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J33: the users report downloaded as a workbook: one "Users" sheet with the column titles
+    /// The users report downloaded as a workbook: one "Users" sheet with the column titles
     /// of the user's language and a row per user (domain, user name, full name, e-mail).
     /// </summary>
     [Collection("ServiceLocator")]

@@ -21,8 +21,8 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J41 (util facade: strings kept encrypted, random passwords, mail, pending access requests)
-    /// and J42 (CatalogQL over HTTP).
+    /// The util facade (strings kept encrypted, random passwords, mail, pending access requests)
+    /// and CatalogQL over HTTP.
     /// </summary>
     [Collection("ServiceLocator")]
     public class FacadeUtilTests

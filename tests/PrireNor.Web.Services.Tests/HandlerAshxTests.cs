@@ -9,13 +9,13 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// The /Handlers/* form handlers as the web app reaches them through the router (J21-J25, J27).
+    /// The /Handlers/* form handlers as the web app reaches them through the router.
     /// </summary>
     [Collection("ServiceLocator")]
     public class HandlerAshxTests : HandlerSite
     {
         [Fact]
-        public void J21_a_render_request_without_a_valid_session_gets_the_authentication_error()
+        public void A_render_request_without_a_valid_session_gets_the_authentication_error()
         {
             SessionValid = false;
 
@@ -26,7 +26,7 @@ namespace PrireNor.Web.Services.Tests
         }
 
         [Fact]
-        public void J21_a_render_request_for_a_case_the_user_cannot_see_gets_the_authorization_error()
+        public void A_render_request_for_a_case_the_user_cannot_see_gets_the_authorization_error()
         {
             object[] asked = null;
             Register<ICaseHandlerFacade>(new Fake<ICaseHandlerFacade>().On("HasAccessToCase", a => { asked = a; return false; }).Object);
@@ -39,7 +39,7 @@ namespace PrireNor.Web.Services.Tests
         }
 
         [Fact]
-        public void J21_a_render_action_is_run_by_the_controller_the_factory_gives_for_it()
+        public void A_render_action_is_run_by_the_controller_the_factory_gives_for_it()
         {
             // INVALIDATEPAGECACHE: its controller releases the previous page in the session's page-cache map.
             var response = Send("/Handlers/Render", null, "h_action=invalidatePageCache", true, out string body);
@@ -51,7 +51,7 @@ namespace PrireNor.Web.Services.Tests
         }
 
         [Fact]
-        public void J21_an_action_the_controller_factory_has_no_controller_for_is_answered_with_an_error()
+        public void An_action_the_controller_factory_has_no_controller_for_is_answered_with_an_error()
         {
             Send("/Handlers/Render", null, "h_action=getletter", true, out string body);
 
@@ -59,7 +59,7 @@ namespace PrireNor.Web.Services.Tests
         }
 
         [Fact]
-        public void J21_render_answers_only_posts()
+        public void Render_answers_only_posts()
         {
             Send("/Handlers/Render", "h_action=NEXT", null, true, out string body);
 
@@ -67,7 +67,7 @@ namespace PrireNor.Web.Services.Tests
         }
 
         [Fact]
-        public void J21_file_actions_are_refused_on_render_and_other_actions_on_upload()
+        public void File_actions_are_refused_on_render_and_other_actions_on_upload()
         {
             Send("/Handlers/Render", null, "h_action=AddFile", true, out string body);
             Assert.Contains("Action is not Supported", body);
@@ -77,7 +77,7 @@ namespace PrireNor.Web.Services.Tests
         }
 
         [Fact]
-        public void J22_a_batch_answers_a_json_array_not_to_be_cached()
+        public void A_batch_answers_a_json_array_not_to_be_cached()
         {
             Send("/Handlers/MultiAction", null, "h_action=multiaction&h_actions=[]", true, out string body);
 
@@ -87,7 +87,7 @@ namespace PrireNor.Web.Services.Tests
         }
 
         [Fact]
-        public void J22_a_batch_whose_action_fails_is_logged_and_answers_nothing()
+        public void A_batch_whose_action_fails_is_logged_and_answers_nothing()
         {
             var actions = "[{\"h_action\":\"GETLETTER\",\"h_tag\":\"t1\"}]";
 
@@ -98,7 +98,7 @@ namespace PrireNor.Web.Services.Tests
         }
 
         [Fact]
-        public void J23_a_quick_action_renders_then_runs_its_second_actions_as_a_batch()
+        public void A_quick_action_renders_then_runs_its_second_actions_as_a_batch()
         {
             // The render (here a page-cache release) answers nothing; the request's form is then rewritten
             // to the second action and its batch, which the batch handler answers.
@@ -111,7 +111,7 @@ namespace PrireNor.Web.Services.Tests
         }
 
         [Fact]
-        public void J24_a_file_is_served_only_for_a_numeric_or_guid_file_id()
+        public void A_file_is_served_only_for_a_numeric_or_guid_file_id()
         {
             Send("/Handlers/RenderFile", "p_fileid=..%2Fweb.config", null, true, out string body);
 
@@ -119,7 +119,7 @@ namespace PrireNor.Web.Services.Tests
         }
 
         [Fact]
-        public void J25_a_letter_request_without_action_is_refused()
+        public void A_letter_request_without_action_is_refused()
         {
             var error = Assert.Throws<ApplicationException>(() => Send("/Handlers/Letter", null, "h_idRender=r1", true, out _));
 
@@ -127,7 +127,7 @@ namespace PrireNor.Web.Services.Tests
         }
 
         [Fact]
-        public void J27_getECMMetadata_without_ECM_metadata_configured_answers_an_empty_list()
+        public void GetECMMetadata_without_ECM_metadata_configured_answers_an_empty_list()
         {
             Stand(typeof(MetadataHandlerFacade), typeof(IScopeManager));
             CSettingsFactory.Settings["ECMwithoutMetadata"] = "true";
@@ -144,7 +144,7 @@ namespace PrireNor.Web.Services.Tests
         }
 
         [Fact]
-        public void J27_a_metadata_request_without_its_xPath_is_answered_with_an_argument_error()
+        public void A_metadata_request_without_its_xPath_is_answered_with_an_argument_error()
         {
             Send("/Handlers/Metadata", "action=delete&idFileUpload=4", null, true, out string body);
 

@@ -12,7 +12,7 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J26 (/Handlers/Query) and J28 (user, entity and smart-folder handler pages): the action named in the
+    /// /Handlers/Query and the user, entity and smart-folder handler pages: the action named in the
     /// request picks what runs; a missing action is a 400 and an action no handler knows is a logged 500.
     /// </summary>
     [Collection("ServiceLocator")]
@@ -21,7 +21,7 @@ namespace PrireNor.Web.Services.Tests
         private static readonly Type EntityFacade = typeof(EntityHandlerController).Assembly.GetType("PrireNor.Web.Services.Rest.EntityHandler.Facade.EntityHandlerFacade", true);
 
         [Fact]
-        public void J26_a_query_without_h_action_is_a_400()
+        public void A_query_without_h_action_is_a_400()
         {
             var error = Assert.Throws<BaseHandlerException>(() => Send("/Handlers/Query", null, null, true, out _));
 
@@ -30,7 +30,7 @@ namespace PrireNor.Web.Services.Tests
         }
 
         [Fact]
-        public void J26_an_unknown_or_miscased_h_action_is_a_logged_500()
+        public void An_unknown_or_miscased_h_action_is_a_logged_500()
         {
             var error = Assert.Throws<BaseHandlerException>(() => Send("/Handlers/Query", "h_action=queryCases", null, true, out _));
 
@@ -40,7 +40,7 @@ namespace PrireNor.Web.Services.Tests
         }
 
         [Fact]
-        public void J28_the_user_handler_answers_getDomains_with_the_user_managers_domains()
+        public void The_user_handler_answers_getDomains_with_the_user_managers_domains()
         {
             var users = new Fake<IUserManager>().On("getAvailableDomains", a => new ArrayList { "DOM", "LOCAL" });
             Register<IUserManagerFactory>(new Fake<IUserManagerFactory>().On("CreateUserManager", a => users.Object).Object);
@@ -54,7 +54,7 @@ namespace PrireNor.Web.Services.Tests
         [Theory]
         [InlineData(typeof(UserHandlerController))]
         [InlineData(typeof(SmartFolderHandlerController))]
-        public void J28_a_handler_page_without_action_is_a_400(Type page)
+        public void A_handler_page_without_action_is_a_400(Type page)
         {
             var error = Assert.Throws<BaseHandlerException>(() => Serve((IHttpHandler)Activator.CreateInstance(page), "/App/Handlers/Any.ashx", ""));
 
@@ -62,7 +62,7 @@ namespace PrireNor.Web.Services.Tests
         }
 
         [Fact]
-        public void J28_the_entity_handler_without_action_answers_its_argument_error()
+        public void The_entity_handler_without_action_answers_its_argument_error()
         {
             Stand(EntityFacade);
 
@@ -76,7 +76,7 @@ namespace PrireNor.Web.Services.Tests
         [InlineData(typeof(UserHandlerController))]
         [InlineData(typeof(SmartFolderHandlerController))]
         [InlineData(typeof(EntityHandlerController))]
-        public void J28_an_action_a_handler_page_does_not_know_is_a_logged_500(Type page)
+        public void An_action_a_handler_page_does_not_know_is_a_logged_500(Type page)
         {
             Stand(EntityFacade);
             var error = Assert.Throws<BaseHandlerException>(() => Serve((IHttpHandler)Activator.CreateInstance(page), "/App/Handlers/Any.ashx", "action=dropDatabase"));

@@ -13,7 +13,7 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J06 health check of the web application: its collector registers the SOA module, which reports
+    /// Health check of the web application: its collector registers the SOA module, which reports
     /// the WS-Security and legacy-service flags and, with WS-Security on, whether its certificate
     /// settings parse and the certificate is in the store.
     /// </summary>

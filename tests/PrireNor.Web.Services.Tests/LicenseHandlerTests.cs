@@ -9,7 +9,7 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J40 licence status: the facade asks the licensing runtime of this build (123), which holds no
+    /// Licence status: the facade asks the licensing runtime of this build (123), which holds no
     /// licence and refuses everything; the facade must report that as the generic licence error and
     /// must not hand out any licence data, user count or status file.
     /// </summary>

@@ -12,7 +12,7 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J53: the HTTP module checks each legacy .asmx call (when wsLegacyEnabled is on) before it runs:
+    /// The HTTP module checks each legacy .asmx call (when wsLegacyEnabled is on) before it runs:
     /// service and action are read from the URL, the user from the SOA-Authentication header; a
     /// refused call is answered with an XML error and a status code instead of running.
     /// </summary>

@@ -7,7 +7,7 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J53: a legacy .asmx call is checked against the SOA service definitions by service and
+    /// A legacy .asmx call is checked against the SOA service definitions by service and
     /// action name; a name that is no SOA service is "not found" (the module answers 501).
     /// </summary>
     public class SoaAuthorizationTests

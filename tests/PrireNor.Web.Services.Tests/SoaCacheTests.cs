@@ -6,7 +6,7 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J50 farm cache invalidation: a peer that changed something calls CleanUpCache on this node,
+    /// Farm cache invalidation: a peer that changed something calls CleanUpCache on this node,
     /// which drops its own copy from the global cache (and tells no one else); "*" and the
     /// localisation keys also release the multi-language resources.
     /// </summary>

@@ -14,7 +14,7 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J48 Entity Manager SOA: CEntitySOAWrapper parses the request safely and hands it to the
+    /// Entity Manager SOA: CEntitySOAWrapper parses the request safely and hands it to the
     /// entity engine (034/035); a request may also come as Base64 text of a GZip file holding the
     /// XML, possibly wrapped in CDATA.
     /// </summary>

@@ -5,7 +5,7 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J49 Query SOA: CQuerySOAWrapper re-parses the request safely and hands it to the query engine
+    /// Query SOA: CQuerySOAWrapper re-parses the request safely and hands it to the query engine
     /// (034), which validates it against the QuerySOA schema first: a request the schema refuses
     /// (here an element it does not know) must come back as the engine's error XML, with no query run.
     /// </summary>

@@ -14,7 +14,7 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J53: a legacy .asmx call names a SOA service definition ("cache" is the CacheServices
+    /// A legacy .asmx call names a SOA service definition ("cache" is the CacheServices
     /// category); the call is checked only where authorisations are configured for that service, and
     /// then against the user the SOA-Authentication header ("domain/user:password") names.
     /// </summary>
@@ -79,7 +79,7 @@ namespace PrireNor.Web.Services.Tests
             Assert.Empty(_configured.Calls);
         }
 
-        // J47: a workflow engine SOA call (lower-cased .asmx name and web method from the URL) finds the
+        // A workflow engine SOA call (lower-cased .asmx name and web method from the URL) finds the
         // catalog's definition of that service's method, the catalog read once.
         [Fact]
         public void AWebMethodCallFindsItsServicesDefinitionInTheCatalog()

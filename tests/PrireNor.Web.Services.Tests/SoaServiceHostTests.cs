@@ -12,7 +12,7 @@ using Xunit;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J53: the .svc host factories expose their contract on one WSHttp endpoint that takes a
+    /// The .svc host factories expose their contract on one WSHttp endpoint that takes a
     /// UserName credential in the message (over TLS when the base address is https), with the
     /// message size limits of the application settings.
     /// </summary>

@@ -9,7 +9,7 @@ using Environment = Prirenor.Metadata.Configuration.Environment.Environment;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J52 virtual-entity provider test (web/WebServices/CWSVirtualTest.asmx): the service reads the
+    /// Virtual-entity provider test (web/WebServices/CWSVirtualTest.asmx): the service reads the
     /// provider's metadata, builds its data access class and opens its connection; a failure comes
     /// back as the service's error XML. Here the provider's source is a SQL Server on this machine
     /// that does not listen, so the call ends at that external source.

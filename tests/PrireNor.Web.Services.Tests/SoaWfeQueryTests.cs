@@ -7,7 +7,7 @@ using static FakeDatabase;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J51 WFE query SOA: CWFEQuery reads process definitions and cases from the database and
+    /// WFE query SOA: CWFEQuery reads process definitions and cases from the database and
     /// answers them as its XML result objects; a failure is reported in the result's ErrorMsg.
     /// </summary>
     public class SoaWfeQueryTests : IDisposable

@@ -11,7 +11,7 @@ using static FakeDatabase;
 namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
-    /// J47 Workflow Engine SOA: CWorkflowSOAWrapper takes the XML request as the SOAP client sends
+    /// Workflow Engine SOA: CWorkflowSOAWrapper takes the XML request as the SOAP client sends
     /// it, hands it to the engine (017 through 034) down to the case store, and answers the engine's
     /// result or an error XML, never an exception. Case 12 of workflow 3 is running.
     /// </summary>

@@ -7,7 +7,7 @@ using Xunit;
 namespace PrireNor.Web.Site.Tests
 {
     /// <summary>
-    /// J08-J19: each page family requested through ASP.NET's pipeline: the page is compiled from its markup
+    /// Each page family requested through ASP.NET's pipeline: the page is compiled from its markup
     /// under web/, runs its life cycle with the signed-in user, renders the controls its code-behind declares
     /// and sends its first statements to the database (recorded, with no rows unless a test gives them).
     /// </summary>
@@ -23,7 +23,7 @@ namespace PrireNor.Web.Site.Tests
         }
 
         [Fact]
-        public void J08_TheSignInPageShowsItsFormAndItsPostReachesTheAuthenticator()
+        public void TheSignInPageShowsItsFormAndItsPostReachesTheAuthenticator()
         {
             var page = _site.Send("GET", "App/Inicio/Login.aspx");
 
@@ -39,7 +39,7 @@ namespace PrireNor.Web.Site.Tests
         }
 
         [Fact]
-        public void J09_TheHomePageCountsTheUsersWorkTheStatusBarLooksUpTheDelegateAndTheErrorPageRenders()
+        public void TheHomePageCountsTheUsersWorkTheStatusBarLooksUpTheDelegateAndTheErrorPageRenders()
         {
             var home = _site.Send("GET", "App/Inicio/Inicio.aspx");
 
@@ -59,7 +59,7 @@ namespace PrireNor.Web.Site.Tests
         }
 
         [Fact]
-        public void J10_TheSmartFoldersTreeReadsTheUsersQueries()
+        public void TheSmartFoldersTreeReadsTheUsersQueries()
         {
             var page = _site.Send("GET", "App/WorkPortal/WPSmartFolders.aspx");
 
@@ -69,7 +69,7 @@ namespace PrireNor.Web.Site.Tests
         }
 
         [Fact]
-        public void J11_TheSearchPageListsTheApplicationsInItsCategoryControl()
+        public void TheSearchPageListsTheApplicationsInItsCategoryControl()
         {
             _site.Answer("FROM APPLICATION ORDER BY", "idApplication guidApplication appDisplayName", new object[] { 3, "0b1a5a2e-6d4c-4f55-9d57-1c1c2b3a4d5e", "Claims" });
 
@@ -80,7 +80,7 @@ namespace PrireNor.Web.Site.Tests
         }
 
         [Fact]
-        public void J12_TheQueryFormPageLoadsItsFormFromTheQueryDatabase()
+        public void TheQueryFormPageLoadsItsFormFromTheQueryDatabase()
         {
             var page = _site.Send("GET", "App/ListaDetalle/QueryForm.aspx", "idQueryForm=4");
 
@@ -91,7 +91,7 @@ namespace PrireNor.Web.Site.Tests
         }
 
         [Fact]
-        public void J13_TheAttachmentsPageRendersItsFormTheLetterPageReadsItsAttributeAndThePhotoHandlerAnswers()
+        public void TheAttachmentsPageRendersItsFormTheLetterPageReadsItsAttributeAndThePhotoHandlerAnswers()
         {
             var docs = _site.Send("GET", "App/Upload/SendAttachedDocs.aspx", "idCase=12");
 
@@ -111,7 +111,7 @@ namespace PrireNor.Web.Site.Tests
         }
 
         [Fact]
-        public void J14_TheUsersActivityPageReadsTheActivityPeriodsAndTheCasesMonitorItsCounts()
+        public void TheUsersActivityPageReadsTheActivityPeriodsAndTheCasesMonitorItsCounts()
         {
             var page = _site.Send("GET", "App/Admin/UsersActivity.aspx");
 
@@ -126,7 +126,7 @@ namespace PrireNor.Web.Site.Tests
         }
 
         [Fact]
-        public void J15_TheEventPageReadsTheTasksWorkItems()
+        public void TheEventPageReadsTheTasksWorkItems()
         {
             var page = _site.Send("GET", "App/ListaDetalle/Event.aspx", "idTask=3");
 
@@ -135,7 +135,7 @@ namespace PrireNor.Web.Site.Tests
         }
 
         [Fact]
-        public void J16_TheResourcesPageReleasesTheResourcesOnItsButton()
+        public void TheResourcesPageReleasesTheResourcesOnItsButton()
         {
             var page = _site.Send("GET", "App/Admin/AdminLocResources.aspx");
 
@@ -150,7 +150,7 @@ namespace PrireNor.Web.Site.Tests
         }
 
         [Fact]
-        public void J17_ThePoliciesSelectorAsksForTheApplications()
+        public void ThePoliciesSelectorAsksForTheApplications()
         {
             _site.Answer("FROM VWBA_APPLICATION", "idApplication guidApplication appName appDisplayName appCreationDate idOrg idAllocPrinciple",
                 new object[] { 3, "0b1a5a2e-6d4c-4f55-9d57-1c1c2b3a4d5e", "Claims", "Claims app", "2026-01-05", 1, 1 });
@@ -164,7 +164,7 @@ namespace PrireNor.Web.Site.Tests
         }
 
         [Fact]
-        public void J18_TheDimensionsPageListsTheActiveProcesses()
+        public void TheDimensionsPageListsTheActiveProcesses()
         {
             _site.ActiveProcesses(17, "Claims");
 
@@ -177,7 +177,7 @@ namespace PrireNor.Web.Site.Tests
         }
 
         [Fact]
-        public void J19_TheLegacyFormControllerLoadsTheCase()
+        public void TheLegacyFormControllerLoadsTheCase()
         {
             var page = _site.Send("GET", "App/Render/RenderController.aspx", "idCase=12&idWorkitem=3&idForm=5");
 

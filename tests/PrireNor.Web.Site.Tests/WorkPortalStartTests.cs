@@ -4,7 +4,7 @@ using Xunit;
 namespace PrireNor.Web.Site.Tests
 {
     /// <summary>
-    /// J01 (P5): the portal under xsp4 with no database server on this machine. Global.asax's
+    /// The portal under xsp4 with no database server on this machine. Global.asax's
     /// application class (CGlobalAsax with the BuildInjector override) compiles and its start runs on the
     /// first request: it builds the application and stops at the database build-version check, the
     /// first step that needs the server; the answer is the error page of that start.

@@ -19,7 +19,7 @@ using Xunit;
 namespace Prirenor.Archiving.Tests
 {
     /// <summary>
-    /// J73 (archive solved cases) and J74 (search archived cases) through 098's own services. No
+    /// Archiving solved cases and searching archived cases through 098's own services. No
     /// database runs here: the source log tables come from an in-memory source, the archive is the
     /// file persister on a temp folder, and the database paths are followed up to the provider
     /// (the Oracle stand-in, which refuses to connect).
@@ -36,7 +36,7 @@ namespace Prirenor.Archiving.Tests
         private ArchivingPersistenceFile Archive(bool compress, string folder) =>
             new ArchivingPersistenceFile(compress) { ArchivingFolderPath = folder, TextEncoding = Encoding.UTF8 };
 
-        // J73: a package is extracted to JSON, saved in the archive's date folder, then marked
+        // A package is extracted to JSON, saved in the archive's date folder, then marked
         // archived and purged from every source table inside one transaction.
         [Fact]
         public void ArchivingAPackageSavesTheCaseThenMarksAndPurgesItInOneTransaction()
@@ -82,7 +82,7 @@ namespace Prirenor.Archiving.Tests
             Assert.Empty(transaction.Calls);
         }
 
-        // J73 as the program calls it: ArchiveCase first reads the solved case from the source
+        // Archiving as the program calls it: ArchiveCase first reads the solved case from the source
         // database; that query reaches the provider (here the Oracle stand-in refuses to connect).
         [Fact]
         public void ArchiveCaseReadsTheCaseFromTheSourceDatabaseProvider()
@@ -95,7 +95,7 @@ namespace Prirenor.Archiving.Tests
             Assert.False(Directory.Exists(_folder));
         }
 
-        // J74: an archived case is found by its guid and, through the user index the file
+        // An archived case is found by its guid and, through the user index the file
         // persister writes, among the cases of the user it names (uncompressed archive here).
         [Fact]
         public void ArchivedCasesAreFoundByGuidAndByUser()
@@ -117,7 +117,7 @@ namespace Prirenor.Archiving.Tests
             Assert.False(facade.GetUserCases(archive, 99, out userCases));
         }
 
-        // J74 errors: a missing archive folder makes the guid search throw; the user search
+        // Errors: a missing archive folder makes the guid search throw; the user search
         // answers false with no list.
         [Fact]
         public void SearchingAMissingArchiveFolder()

@@ -11,7 +11,7 @@ using Assert = Xunit.Assert;
 namespace Prirenor.AutoTesting.Tests
 {
     /// <summary>
-    /// J111's callers: a scenario request is replayed by the REST and SOAP callers against a local
+    /// The scenario engine's callers: a scenario request is replayed by the REST and SOAP callers against a local
     /// server, and its workflow assert is checked on the answer (the whole run through the facade is
     /// in Prirenor.AutoTesting.UI.Tests).
     /// </summary>

@@ -14,7 +14,7 @@ namespace Prirenor.AutoTesting.UI.Tests
     {
         private static readonly MethodInfo Main = typeof(Launcher).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
 
-        /// <summary>P3: the built exe starts under Mono, parses the exit option and ends.</summary>
+        /// <summary>The built exe starts under Mono, parses the exit option and ends.</summary>
         [Fact]
         public void Exe_WithExitOption_ParsesAndExits()
         {
@@ -40,7 +40,7 @@ namespace Prirenor.AutoTesting.UI.Tests
         }
 
         /// <summary>
-        /// P3: the launcher builds the application with all its modules (metadata, persistence, engine, tool)
+        /// The launcher builds the application with all its modules (metadata, persistence, engine, tool)
         /// from a provider and connection string; the container gives the console view and the facade it runs.
         /// </summary>
         [Fact]
@@ -54,7 +54,7 @@ namespace Prirenor.AutoTesting.UI.Tests
         }
 
         /// <summary>
-        /// J111 on the launcher's application: a recording's new case and work items are built
+        /// Scenarios on the launcher's application: a recording's new case and work items are built
         /// through the catalog's data store, whose persister factory takes Prirenor.Injection's
         /// injector from the container; a collection in between must not leave it an empty one.
         /// </summary>

@@ -12,7 +12,7 @@ using Xunit;
 namespace Prirenor.AutoTesting.UI.Tests
 {
     /// <summary>
-    /// J111/J112: a scenario is built from a recorded run of a process and replayed through the
+    /// A scenario is built from a recorded run of a process and replayed through the
     /// tool's facade against a local server standing in for the portal, which answers with a new
     /// case and work item.
     /// </summary>
@@ -139,7 +139,7 @@ namespace Prirenor.AutoTesting.UI.Tests
         }
 
         /// <summary>
-        /// J111 LOAD: a form's data assert reads the value of each control of the answer where the
+        /// LOAD: a form's data assert reads the value of each control of the answer where the
         /// render catalogue's definition of its type points (001's MetadataRender through the
         /// rendering facade); another value than the asserted one fails the scenario.
         /// </summary>
@@ -164,7 +164,7 @@ namespace Prirenor.AutoTesting.UI.Tests
             }
         }
 
-        /// <summary>J112: a UI assert renders the answer in a browser through Selenium; there is none here, and the run says so.</summary>
+        /// <summary>A UI assert renders the answer in a browser through Selenium; there is none here, and the run says so.</summary>
         [Fact]
         public void UiAssertWithoutABrowserDriverFailsTheScenarioSayingSo()
         {

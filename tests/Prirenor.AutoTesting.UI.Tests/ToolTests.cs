@@ -56,7 +56,7 @@ namespace Prirenor.AutoTesting.UI.Tests
         }
 
         /// <summary>
-        /// J113 console runner, from the built exe: the scenarios of a folder run against the portal
+        /// Console runner, from the built exe: the scenarios of a folder run against the portal
         /// the command line names, the recorded case and work item are mapped to the new ones, and the
         /// run is written to the log folder its configuration names.
         /// </summary>
@@ -82,7 +82,7 @@ namespace Prirenor.AutoTesting.UI.Tests
         }
 
         /// <summary>
-        /// J113 console /all, from the built exe: the program's daily-build list (its
+        /// Console /all, from the built exe: the program's daily-build list (its
         /// Resources/RunAllScenarios.xml, pointed at the local portal) runs the scenarios of its
         /// project's folder; a failing scenario stops the daily build and says why.
         /// </summary>
@@ -119,7 +119,7 @@ namespace Prirenor.AutoTesting.UI.Tests
             }
         }
 
-        /// <summary>J113 console runner: a folder without scenarios runs through the real facade and finishes.</summary>
+        /// <summary>Console runner: a folder without scenarios runs through the real facade and finishes.</summary>
         [Fact]
         public void TestRunner_EmptyScenarioFolder_RunsThroughFacadeAndFinishes()
         {
@@ -161,7 +161,7 @@ namespace Prirenor.AutoTesting.UI.Tests
         }
 
         /// <summary>
-        /// P3: Main opens the window (under Xvfb); its Open folder button, answered with a folder of
+        /// Main opens the window (under Xvfb); its Open folder button, answered with a folder of
         /// scenarios, lists them and shows the selected one's summary.
         /// </summary>
         [Fact]
@@ -220,7 +220,7 @@ namespace Prirenor.AutoTesting.UI.Tests
         }
 
         /// <summary>
-        /// J113 recorder: its WCF host opens on this machine; recorded requests handed to the service it
+        /// Recorder: its WCF host opens on this machine; recorded requests handed to the service it
         /// hosts are built into a scenario file. (The browser posts them as one wrapped JSON body with two
         /// members, which Mono's WCF web host cannot read; so the test hands them to the hosted service.)
         /// </summary>
@@ -256,7 +256,7 @@ namespace Prirenor.AutoTesting.UI.Tests
             }
         }
 
-        /// <summary>J113 recorder: when the WCF host cannot be opened the launcher reports the error and does not throw.</summary>
+        /// <summary>Recorder: when the WCF host cannot be opened the launcher reports the error and does not throw.</summary>
         [Fact]
         public void ServiceLauncher_HostCannotOpen_ReportsTheError()
         {

@@ -13,7 +13,7 @@ using MetadataComponentLibrary = Prirenor.Metadata.ComponentLibrary.ComponentLib
 namespace Prirenor.BusinessRules.Tests
 {
     /// <summary>
-    /// J98, component libraries: the rule engine's library loader (009) asks the component manager
+    /// Component libraries: the rule engine's library loader (009) asks the component manager
     /// factory registered by BusinessRulesModule for ManagerType.COMPONENTLIB and reads the installed
     /// libraries, each with the bytes of its catalog file.
     /// </summary>

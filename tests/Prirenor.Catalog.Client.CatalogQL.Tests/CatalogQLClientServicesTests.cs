@@ -42,7 +42,7 @@ namespace Prirenor.Catalog.Client.CatalogQL.Tests
                 new ProxyFactory(proxy), settings, reader, null, new CatalogProfiler());
         }
 
-        // J80 (client side): a CatalogQL query is posted to the catalog service with the token and
+        // Client side: a CatalogQL query is posted to the catalog service with the token and
         // notification headers, and the reply is read back as catalog objects.
         [Fact]
         public void QueryIsPostedToTheCatalogServiceAndTheReplyIsReadBack()

@@ -16,7 +16,7 @@ using Xunit;
 namespace Prirenor.Catalog.Client.CatalogQL.Tests
 {
     /// <summary>
-    /// J80 change sets with a PreChangeset handler: the application's database (095's connection
+    /// Change sets with a PreChangeset handler: the application's database (095's connection
     /// provider, as the application's container gives it) tells the handler where it runs, and the
     /// change set is posted after the handler, in the same transaction.
     /// </summary>

@@ -19,7 +19,7 @@ using Xunit;
 namespace Prirenor.Catalog.Server.Tests
 {
     /// <summary>
-    /// J80: the server's CatalogQL query and change set, through CatalogQLServices, QLDataStore,
+    /// The server's CatalogQL query and change set, through CatalogQLServices, QLDataStore,
     /// CatalogQLJsonParser and JsonResponseBuilder over the schema file repository. The database
     /// store (IQLPersister) and the parsers of 095 are replaced by small in-memory ones.
     /// </summary>

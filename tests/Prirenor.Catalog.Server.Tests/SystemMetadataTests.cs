@@ -16,7 +16,7 @@ using Xunit;
 namespace Prirenor.Catalog.Server.Tests
 {
     /// <summary>
-    /// J120 (system metadata): the catalog server loads the system objects shipped in its
+    /// System metadata: the catalog server loads the system objects shipped in its
     /// resources (SystemMetadata/Resources) into the catalog of the workspace once, keeping each
     /// file's hash; the database behind ISystemMetadataPersister is kept in memory here.
     /// </summary>

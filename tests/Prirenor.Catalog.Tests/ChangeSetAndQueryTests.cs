@@ -7,7 +7,7 @@ using Xunit;
 namespace Prirenor.Catalog.Tests
 {
     /// <summary>
-    /// The change set and query documents the catalog client sends and the server executes (J80).
+    /// The change set and query documents the catalog client sends and the server executes.
     /// </summary>
     public class ChangeSetAndQueryTests
     {

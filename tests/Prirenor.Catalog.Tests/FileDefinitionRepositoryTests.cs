@@ -11,7 +11,7 @@ using Xunit;
 namespace Prirenor.Catalog.Tests
 {
     /// <summary>
-    /// The catalog's schema repository (J79/J80: tags and indexes of each object type), read from
+    /// The catalog's schema repository (tags and indexes of each object type), read from
     /// the definition file named by the "RepositoryFileName" setting.
     /// </summary>
     public class FileDefinitionRepositoryTests : IDisposable

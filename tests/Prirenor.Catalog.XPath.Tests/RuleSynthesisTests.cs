@@ -9,7 +9,7 @@ using Xunit;
 namespace Prirenor.Catalog.XPath.Tests
 {
     /// <summary>
-    /// J102 rule synthesis: a stored rule is written back with the names of the objects it refers
+    /// Rule synthesis: a stored rule is written back with the names of the objects it refers
     /// to, which the name loader the program registers reads from the catalog. Seam: the catalog
     /// loader (the catalog's table).
     /// </summary>
@@ -37,7 +37,7 @@ namespace Prirenor.Catalog.XPath.Tests
 
         private RuleAnalyzerManager Manager() => new RuleAnalyzerManager(new ReferenceSolver(), _injector.Resolve<IObjNameLoader>());
 
-        // Job: a boolean rule comes back with its xpath and the catalog name of the rule it calls.
+        // A boolean rule comes back with its xpath and the catalog name of the rule it calls.
         [Fact]
         public void ABooleanRuleGetsTheNamesOfItsReferences()
         {

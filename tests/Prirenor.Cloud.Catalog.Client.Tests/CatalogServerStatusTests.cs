@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Prirenor.Cloud.Catalog.Client.Tests
 {
-    // J77: how the client's server proxy turns HTTP answers into results and exceptions.
+    // How the client's server proxy turns HTTP answers into results and exceptions.
     public class CatalogServerStatusTests
     {
         [Theory]

@@ -11,14 +11,14 @@ using Xunit;
 namespace Prirenor.Cloud.Catalog.Client.Tests
 {
     /// <summary>
-    /// J77 local store: the SQLite file the catalog client keeps per root (its schema and queries are
+    /// Local store: the SQLite file the catalog client keeps per root (its schema and queries are
     /// the part's Resource/Resources and Resource/Queries), as the local provider drives it: the
     /// synchronised tree, its contents and tags, the trees read back, and the pending changes.
     /// </summary>
     public class LocalStoreTests : IDisposable
     {
         private const string Definitions = "[{\"id\":1,\"type\":\"Workspace\"},{\"id\":2,\"type\":\"Entity\",\"tags\":[{\"id\":\"5f1c2a54-0d4e-4bb4-9b2b-3c6c1d1e0a01\",\"name\":\"Table\"}]},{\"id\":3,\"type\":\"Attribute\"}]";
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "h37-store-" + Guid.NewGuid().ToString("N"));
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "catalog-store-" + Guid.NewGuid().ToString("N"));
         private readonly ObjectDefinitionManager _definitions = new ObjectDefinitionManager(Definitions, DateTime.Now);
         private readonly Guid _root = Guid.NewGuid();
         private readonly Guid _entity = Guid.NewGuid();

@@ -26,7 +26,7 @@ namespace Prirenor.Cloud.Catalog.Proxy.Tests
         private static string Obj(Guid id, string type, string name, Guid? parent = null) =>
             "{\"id\":\"" + id + "\",\"type\":\"" + type + "\",\"name\":\"" + name + "\"" + (parent.HasValue ? ",\"parentId\":\"" + parent + "\"" : "") + "}";
 
-        // J78: the tenant gateway carries changesets, queries, synchronisation, shardlets, deployment and content resolution to the catalog server.
+        // The tenant gateway carries changesets, queries, synchronisation, shardlets, deployment and content resolution to the catalog server.
         [Fact]
         public void ProxyCarriesEachOperationToItsServerEndpoint()
         {
@@ -67,7 +67,7 @@ namespace Prirenor.Cloud.Catalog.Proxy.Tests
             }
         }
 
-        // J78: the gateway asks the catalog server for the objects that reference the given ones,
+        // The gateway asks the catalog server for the objects that reference the given ones,
         // and for those they reference, with the id list as the body.
         [Fact]
         public void ReferencesComeFromTheServer()

@@ -29,7 +29,7 @@ namespace Prirenor.Cloud.Catalog.Server.Common.Tests
             return (SqlException)create.Invoke(null, createArgs);
         }
 
-        // J79: the SQL store runs its commands under RetryPolicy<AzureSqlErrorDetectionStrategy>;
+        // The SQL store runs its commands under RetryPolicy<AzureSqlErrorDetectionStrategy>;
         // a deadlock (1205, in the part's own list) or Azure throttling (40501, the SQL strategy's
         // list) is retried and the command then succeeds; any other SQL error is not retried.
         [Theory]

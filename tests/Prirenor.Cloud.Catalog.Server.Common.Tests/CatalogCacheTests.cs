@@ -16,7 +16,7 @@ namespace Prirenor.Cloud.Catalog.Server.Common.Tests
             public string Server => null;
         }
 
-        // J79: the server's cache as CacheFactory hands it out (local flavour, no Redis here):
+        // The server's cache as CacheFactory hands it out (local flavour, no Redis here):
         // a miss computes the value once and stores it, a hit returns it without computing again.
         [Fact]
         public void LocalCacheComputesOnMissAndServesHitsUntilDeleted()

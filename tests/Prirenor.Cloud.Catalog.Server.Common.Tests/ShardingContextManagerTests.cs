@@ -16,7 +16,7 @@ namespace Prirenor.Cloud.Catalog.Server.Common.Tests
             return result;
         }
 
-        // J79: outside an HTTP request (background work) the shardlet key comes from the thread slot.
+        // Outside an HTTP request (background work) the shardlet key comes from the thread slot.
         [Fact]
         public void BackgroundThreadReadsKeyFromThreadSlot()
         {

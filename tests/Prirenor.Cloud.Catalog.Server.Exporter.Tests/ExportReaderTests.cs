@@ -12,7 +12,7 @@ namespace Prirenor.Cloud.Catalog.Server.Exporter.Tests
     /// </summary>
     public class ExportReaderTests
     {
-        // J79 export: objects and tags come from the given change set on, index entries and
+        // Export: objects and tags come from the given change set on, index entries and
         // references by root only; each statement takes the root and the change set as parameters.
         [Fact]
         public void Export_QueriesTheRootsObjectsTagsIndexesAndReferences()

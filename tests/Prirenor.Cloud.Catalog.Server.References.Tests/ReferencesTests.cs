@@ -34,7 +34,7 @@ namespace Prirenor.Cloud.Catalog.Server.References.Tests
             return CatalogObjectBuilder.ForServer(new CatalogObjectBuilder.Options { Threshold = 1000, DefaultEncoding = ContentEncoding.UTF8 });
         }
 
-        // J79 references: ids in content become per-link pointers, the links and the expanded content are saved.
+        // References: ids in content become per-link pointers, the links and the expanded content are saved.
         [Fact]
         public void ProcessReferencesSwapsIdsForPointersAndSavesLinksAndContent()
         {
@@ -95,7 +95,7 @@ namespace Prirenor.Cloud.Catalog.Server.References.Tests
             Assert.Throws<ArgumentException>(() => ReferencesProcessor.GetContentReferences(Guid.NewGuid(), new List<CatalogObject> { obj, obj }, Configuration(DatabaseProvider.SqlServer)));
         }
 
-        // J79 content: pointers go back to target ids (hyphenated) or names (bare), system objects give missing names,
+        // Content: pointers go back to target ids (hyphenated) or names (bare), system objects give missing names,
         // objects without links drop their expanded content; everything with content is saved.
         [Fact]
         public void ResolveContentTurnsPointersBackIntoIdsAndNames()

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Prirenor.Cloud.Catalog.Server.Store.Oracle.Tests
 {
-    // J79: the Oracle catalog persister. No Oracle server runs here, so the provider stand-in refuses
+    // The Oracle catalog persister. No Oracle server runs here, so the provider stand-in refuses
     // to open; what runs before that (SQL rewriting, parameter conversion) and the mapping of rows to
     // catalog objects are tested.
     public class OracleCatalogPersisterTests

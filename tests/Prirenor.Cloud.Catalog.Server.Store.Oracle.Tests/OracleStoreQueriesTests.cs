@@ -15,7 +15,7 @@ using EnvironmentType = Prirenor.Cloud.Catalog.Common.Enum.EnvironmentType;
 namespace Prirenor.Cloud.Catalog.Server.Store.Oracle.Tests
 {
     /// <summary>
-    /// J79 up to the database: the Oracle store's queries (Resources/Queries and Queries_112) as the persister sends
+    /// The catalog store up to the database: the Oracle store's queries (Resources/Queries and Queries_112) as the persister sends
     /// them, over a recording adapter. The adapter binds by position (BindByName is not set): a SQL statement takes
     /// one parameter per placeholder in the order they appear, a PL/SQL block one per distinct name.
     /// </summary>
@@ -83,7 +83,7 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Oracle.Tests
             return table;
         }
 
-        // J79: a client's tree synchronisation: the changed objects' headers, then the tags and indexes of those objects.
+        // A client's tree synchronisation: the changed objects' headers, then the tags and indexes of those objects.
         [Fact]
         public void ObjectTreeReadsHeadersThenTheirTagsAndIndexes()
         {

@@ -58,7 +58,7 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Sql.Tests
             return table;
         }
 
-        // J79: the references query of an object, its parameters, and the rows mapped back to catalog objects with content.
+        // The references query of an object, its parameters, and the rows mapped back to catalog objects with content.
         [Fact]
         public void QueryReferencesSendsRootAndParentAsParametersAndMapsRows()
         {

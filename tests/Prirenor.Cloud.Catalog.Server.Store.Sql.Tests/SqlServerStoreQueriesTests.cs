@@ -18,7 +18,7 @@ using EnvironmentType = Prirenor.Cloud.Catalog.Common.Enum.EnvironmentType;
 namespace Prirenor.Cloud.Catalog.Server.Store.Sql.Tests
 {
     /// <summary>
-    /// J79 up to the database: the SQL Server store's queries (Resources/Queries and Queries_112) as the persister
+    /// The catalog store up to the database: the SQL Server store's queries (Resources/Queries and Queries_112) as the persister
     /// sends them, over a recording adapter that answers with in-memory rows.
     /// </summary>
     public class SqlServerStoreQueriesTests
@@ -95,7 +95,7 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Sql.Tests
 
         private static readonly string HeaderColumns = "guidObject System.Guid, guidObjectParent System.Guid, objName System.String, objType System.Int32, objTypeName System.String, rootObject System.Guid, changeSetId System.Int32, deleted System.Boolean, deployOnParent System.Boolean, isOverride System.String, IsSystem System.String, mtdState System.Int32";
 
-        // J79: a client's tree synchronisation reads the objects changed after its changeset, then their tags and indexes.
+        // A client's tree synchronisation reads the objects changed after its changeset, then their tags and indexes.
         [Fact]
         public void ObjectTreeReadsTheChangedObjectsWithTheirTagsAndIndexes()
         {

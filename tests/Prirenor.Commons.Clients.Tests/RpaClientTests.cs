@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Prirenor.Commons.Clients.Tests
 {
-    /// <summary>J95: the RPA clients (UiPath Orchestrator, Automation Anywhere) against a local server.</summary>
+    /// <summary>The RPA clients (UiPath Orchestrator, Automation Anywhere) against a local server.</summary>
     public class RpaClientTests
     {
         private const string JobJson = @"{""Key"":""job-1"",""StartTime"":null,""EndTime"":null,""State"":""Pending"",""Source"":""Manual"",""SourceType"":""Manual"",

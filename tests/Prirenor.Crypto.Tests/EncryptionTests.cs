@@ -7,7 +7,7 @@ using Xunit;
 namespace Prirenor.Crypto.Tests
 {
     /// <summary>
-    /// J88: Encryption as the settings and data access layers call it, with the key the code ships.
+    /// Encryption as the settings and data access layers call it, with the key the code ships.
     /// </summary>
     public class EncryptionTests
     {

@@ -60,7 +60,7 @@ namespace Prirenor.DA.Tests
             return (T)type.GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
         }
 
-        // Job: data access configuration. The settings name the provider and give the connection
+        // Data access configuration. The settings name the provider and give the connection
         // string with an encrypted password; the default configuration decrypts it, parses the
         // parts and derives the separate transactionless connection.
         [Fact]
@@ -91,7 +91,7 @@ namespace Prirenor.DA.Tests
                 new SqlConnectionStringBuilder(config.GetSpecialDBConfForSchedulerQueue().ConnectionString).ApplicationName);
         }
 
-        // Job: parameter building. A list of ids goes in as a table parameter: on Oracle it is bound
+        // Parameter building. A list of ids goes in as a table parameter: on Oracle it is bound
         // as the user's BALISTTABLE collection of numbers; the query then reaches the provider,
         // which here cannot connect.
         [Fact]
@@ -125,7 +125,7 @@ namespace Prirenor.DA.Tests
             Assert.Same(ids.Value, bound.Value);
         }
 
-        // Job: SQL building. A table parameter in the text becomes a select from it, in each
+        // SQL building. A table parameter in the text becomes a select from it, in each
         // provider's form, and only once.
         [Theory]
         [InlineData("MSSqlClient", "SELECT * FROM T WHERE id IN (SELECT idValue from @ids) AND x = @idsOld")]
@@ -182,7 +182,7 @@ namespace Prirenor.DA.Tests
             Assert.EndsWith(",1000) OR id IN (1001)", sql);
         }
 
-        // Job: lock manager. Each provider has one shared manager; the Oracle lock is taken on a
+        // Lock manager. Each provider has one shared manager; the Oracle lock is taken on a
         // transactionless connection, which the provider refuses here. Other providers have none.
         [Fact]
         public void AppLockManager_OracleLockGoesToTheProvider_OtherProvidersHaveNone()

@@ -32,7 +32,7 @@ namespace Prirenor.DataStore.Tests
             CSettingsFactory.DefaultSettingsType = EAppSettingsSource.None;
         }
 
-        // J70: the refresh asks ExtractManager for the facade of the target's provider; each facade
+        // The refresh asks ExtractManager for the facade of the target's provider; each facade
         // runs dates and processes before transition history and closed cases.
         [Theory]
         [InlineData(EProviderType.MSSqlClient, typeof(ExtractFacadeSqlServer), "BaDsDateSqlServer,BaDsProcessSqlServer,BaDsTransitionHistorySqlServer,BaDsClosedCasesSqlServer")]

@@ -10,7 +10,7 @@ using Xunit;
 namespace Prirenor.Diagnostics.Collector.Cloud.Tests
 {
     /// <summary>
-    /// J116, append blob: the client against a local stand-in of the blob service, reached through
+    /// Append blob: the client against a local stand-in of the blob service, reached through
     /// the BlobEndpoint of its own connection string setting.
     /// </summary>
     public class AppendBlobCollectorClientTests

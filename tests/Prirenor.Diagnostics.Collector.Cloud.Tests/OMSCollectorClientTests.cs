@@ -17,7 +17,7 @@ using Xunit;
 namespace Prirenor.Diagnostics.Collector.Cloud.Tests
 {
     /// <summary>
-    /// J116, OMS: the client builds https://{workspace}.ods.opinsights.azure.com itself, so the
+    /// OMS: the client builds https://{workspace}.ods.opinsights.azure.com itself, so the
     /// request is taken just before the wire: the shared HttpClient gets the program's retry
     /// handler over a handler that records the request instead of sending it.
     /// </summary>

@@ -12,7 +12,7 @@ using Xunit;
 namespace Prirenor.Diagnostics.Collector.Cloud.Tests
 {
     /// <summary>
-    /// J116, Redis sample client: against a local stand-in that speaks enough of the Redis
+    /// Redis sample client: against a local stand-in that speaks enough of the Redis
     /// protocol for the client's handshake, reached through RedisHost/RedisPort.
     /// </summary>
     public class RedisCollectorClientTests

@@ -12,7 +12,7 @@ using Xunit;
 namespace Prirenor.Diagnostics.Collector.Tests
 {
     /// <summary>
-    /// J114: events and errors collected, queued and written to the file-system storage; the
+    /// Events and errors collected, queued and written to the file-system storage; the
     /// error-log queue into the SQLite error log; the counters monitor; the log purge.
     /// </summary>
     public class DiagnosticEventCollectionTests

@@ -6,7 +6,7 @@ using Xunit;
 namespace Prirenor.Diagnostics.Collector.Tests
 {
     /// <summary>
-    /// J114: the event filter the collector falls back to (Properties/Resources, OnErrorDiagSettings)
+    /// The event filter the collector falls back to (Properties/Resources, OnErrorDiagSettings)
     /// when its settings file cannot be read.
     /// </summary>
     public class DiagnosticsDefaultsTests

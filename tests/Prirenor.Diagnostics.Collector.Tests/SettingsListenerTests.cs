@@ -11,7 +11,7 @@ using Xunit;
 namespace Prirenor.Diagnostics.Collector.Tests
 {
     /// <summary>
-    /// J115: the settings listener on SettingsServicePort. Each listener here finds its port taken
+    /// The settings listener on SettingsServicePort. Each listener here finds its port taken
     /// and ends by itself: a listening one ends only through Stop(), whose thread abort under Mono
     /// lands inside the trace writes and takes the process down.
     /// </summary>

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Prirenor.Excel.Connector.Tests
 {
-    /// <summary>J94: a JSON template of spreadsheet actions run against JSON inputs.</summary>
+    /// <summary>A JSON template of spreadsheet actions run against JSON inputs.</summary>
     public class ExcelConnectorManagerTests
     {
         private static string Inputs(object values)

@@ -8,7 +8,7 @@ namespace Prirenor.Expression.Tests
 {
     public class ExpressionParserTests
     {
-        // J101: parse a rule, bind its variables, evaluate it and turn it into SQL.
+        // Parse a rule, bind its variables, evaluate it and turn it into SQL.
         [Fact]
         public void ParsesEvaluatesAndBuildsSql()
         {

@@ -7,7 +7,7 @@ using Xunit;
 namespace Prirenor.Expression.Tests
 {
     /// <summary>
-    /// J101: XPathParser with its grammar table (xpath.grm), on the forms its callers evaluate: the
+    /// XPathParser with its grammar table (xpath.grm), on the forms its callers evaluate: the
     /// trees hold what 035's and 085's evaluators read (path steps, filters they recombine into text,
     /// functions with their arguments, embedded absolute paths, with-expressions).
     /// </summary>

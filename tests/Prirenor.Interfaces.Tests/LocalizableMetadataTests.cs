@@ -6,7 +6,7 @@ using Xunit;
 namespace Prirenor.Interfaces.Tests
 {
     /// <summary>
-    /// J36 multilanguage: the localization key, category and Guid that LocalizableMetadata derives
+    /// Multilanguage: the localization key, category and Guid that LocalizableMetadata derives
     /// for an object type and optional subtype.
     /// </summary>
     public class LocalizableMetadataTests

@@ -13,7 +13,7 @@ using ZXing.Common;
 
 namespace Prirenor.MD.BusinessLogic.Tests
 {
-    /// <summary>J91: barcode and page-content recognition on an uploaded document image.</summary>
+    /// <summary>Barcode and page-content recognition on an uploaded document image.</summary>
     public class DocumentRecognitionTests
     {
         private const string CaseNumber = "CASE-2026-0042";

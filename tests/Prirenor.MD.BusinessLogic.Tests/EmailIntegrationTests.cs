@@ -18,7 +18,7 @@ using Xunit;
 
 namespace Prirenor.MD.BusinessLogic.Tests
 {
-    /// <summary>J62: the POP3 connector of the email integration, as the scheduler's browser uses it.</summary>
+    /// <summary>The POP3 connector of the email integration, as the scheduler's browser uses it.</summary>
     public class EmailIntegrationTests : IDisposable
     {
         private readonly SimpleInjectorImplementation _injector = new SimpleInjectorImplementation();

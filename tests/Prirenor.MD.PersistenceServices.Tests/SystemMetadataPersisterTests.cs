@@ -10,7 +10,7 @@ using Xunit;
 namespace Prirenor.MD.PersistenceServices.Tests
 {
     /// <summary>
-    /// J120 (system metadata, database side): the persister keeps the hash of each shipped
+    /// System metadata, database side: the persister keeps the hash of each shipped
     /// system-metadata file in BACONFIGFILESCATALOG (the part's Properties/Resources SQL).
     /// </summary>
     public class SystemMetadataPersisterTests

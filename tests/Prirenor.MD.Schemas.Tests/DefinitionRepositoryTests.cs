@@ -11,7 +11,7 @@ using Xunit;
 namespace Prirenor.MD.Schemas.Tests
 {
     /// <summary>
-    /// J120 metadata bootstrap: DefinitionRepository runs every register of the initializer and
+    /// Metadata bootstrap: DefinitionRepository runs every register of the initializer and
     /// registers its schema (tags, version) for the register's object type.
     /// </summary>
     public class DefinitionRepositoryTests

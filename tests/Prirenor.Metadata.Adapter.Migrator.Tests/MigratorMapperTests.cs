@@ -13,7 +13,7 @@ namespace Prirenor.Metadata.Adapter.Migrator.Tests
 {
     public class MigratorMapperTests
     {
-        // J120: the migrator turns the stored application, category and fact rows into catalog
+        // The migrator turns the stored application, category and fact rows into catalog
         // objects that keep their ids, parents and codes.
         [Fact]
         public void Migrator_maps_application_category_and_fact_rows_to_catalog_objects()

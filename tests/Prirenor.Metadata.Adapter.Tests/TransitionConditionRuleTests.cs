@@ -11,7 +11,7 @@ using Xunit;
 namespace Prirenor.Metadata.Adapter.Tests
 {
     /// <summary>
-    /// J120, a deployed process's sequence flows become TRANSITION rows with their TRANSITIONCONDITION:
+    /// A deployed process's sequence flows become TRANSITION rows with their TRANSITIONCONDITION:
     /// a flow without a condition, or with an expression that names no rule, runs the built-in True
     /// rule (114's table, whose guid 081 answers with its own True rule); the default flow is the else
     /// branch and has none.

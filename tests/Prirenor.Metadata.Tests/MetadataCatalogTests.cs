@@ -22,7 +22,7 @@ using Xunit;
 namespace Prirenor.Metadata.Tests
 {
     /// <summary>
-    /// The metadata objects of the catalog (J01's application reads its policies, resources and
+    /// The metadata objects of the catalog (the portal's application reads its policies, resources and
     /// languages so): the manager, the adapter service and the resource facades over the catalog
     /// client, whose database server this machine lacks; the test answers the client from a list.
     /// </summary>

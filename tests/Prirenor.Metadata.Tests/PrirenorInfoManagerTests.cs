@@ -9,7 +9,7 @@ using Xunit;
 namespace Prirenor.Metadata.Tests
 {
     /// <summary>
-    /// J01: the portal's start checks the database build (CGlobalAsax -> IIntegrityServiceValidator),
+    /// The portal's start checks the database build (CGlobalAsax -> IIntegrityServiceValidator),
     /// which reads DBBuild and ServicePack through the info manager the metadata module registers.
     /// </summary>
     public class PrirenorInfoManagerTests

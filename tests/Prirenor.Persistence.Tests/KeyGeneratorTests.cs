@@ -59,7 +59,7 @@ namespace Prirenor.Persistence.Tests
             }
         }
 
-        // Job: key generation. A new sequence is seeded from the table's highest key plus the block
+        // Key generation. A new sequence is seeded from the table's highest key plus the block
         // size; ids are then handed out from the reserved block without going back to the database.
         [Fact]
         public void KeyGenerator_NewSequence_SeedsFromTableMaxAndServesTheBlock()

@@ -40,7 +40,7 @@ namespace Prirenor.Persistence.Tests
             CSettingsFactory.DefaultSettingsType = EAppSettingsSource.None;
         }
 
-        // Job: mapping. A [Table]/[Column] class gives the table, key, row guid and column lists,
+        // Mapping. A [Table]/[Column] class gives the table, key, row guid and column lists,
         // the insert parameters, and is filled back from a result row.
         [Fact]
         public void Mapping_ClassToTable_ColumnsParametersAndRowLoad()
@@ -78,7 +78,7 @@ namespace Prirenor.Persistence.Tests
             Assert.Equal(9, Mapping.GetSurrogateKey(loaded));
         }
 
-        // Job: mapping. A class without a declared key uses its "Id" property as the key, and has no
+        // Mapping. A class without a declared key uses its "Id" property as the key, and has no
         // row guid column.
         [Fact]
         public void Mapping_ClassWithoutDeclaredKey_UsesTheIdProperty()
@@ -87,7 +87,7 @@ namespace Prirenor.Persistence.Tests
             Assert.Equal(EDataType.Int, Mapping.GetKeyDataType(new Note()));
         }
 
-        // Job: query building. A filter over association paths becomes aliased columns, LEFT OUTER
+        // Query building. A filter over association paths becomes aliased columns, LEFT OUTER
         // JOINs and typed parameters named after the columns.
         [Fact]
         public void QueryBuilding_AssociationPathsBecomeJoinsAndParameters()
@@ -105,7 +105,7 @@ namespace Prirenor.Persistence.Tests
             Assert.Equal(EDataType.Decimal, ps.Single(p => p.ParameterName == "@ordAmount").DataType);
         }
 
-        // Job: load and query entities through the persistence manager. The SQL it builds reaches
+        // Load and query entities through the persistence manager. The SQL it builds reaches
         // the provider, which cannot connect here; the failure comes back as a database error.
         [Fact]
         public void PersistenceManager_QueryAndLoad_ReachTheProvider()

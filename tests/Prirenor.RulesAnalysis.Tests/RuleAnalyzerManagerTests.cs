@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Prirenor.RulesAnalysis.Tests
 {
-    // J102: boolean and scripting rule analysis and rule synthesis through RuleAnalyzerManager; J103's
+    // Boolean and scripting rule analysis and rule synthesis through RuleAnalyzerManager; the rule debugger's
     // code injection through RuleInjectionManager. Script rules are parsed with the grammar table the
     // build writes from PrirenorJavaScriptGrammar.grm.
     public class RuleAnalyzerManagerTests

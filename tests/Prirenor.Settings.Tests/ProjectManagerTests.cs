@@ -6,7 +6,7 @@ using Xunit;
 namespace Prirenor.Settings.Tests
 {
     /// <summary>
-    /// J118: the Prirenor project file read by PrirenorProjectManager.LoadFromFile.
+    /// The Prirenor project file read by PrirenorProjectManager.LoadFromFile.
     /// </summary>
     public class ProjectManagerTests : IDisposable
     {

@@ -8,7 +8,7 @@ using Xunit;
 namespace Prirenor.Settings.Tests
 {
     /// <summary>
-    /// J118: settings given to CSettingsFactory.Initialize, read back and written out by
+    /// Settings given to CSettingsFactory.Initialize, read back and written out by
     /// GenerateConfigurationFile. The factory is static, so these run in one class and restore it.
     /// </summary>
     public class SettingsFactoryTests : IDisposable

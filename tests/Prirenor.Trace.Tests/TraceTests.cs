@@ -52,7 +52,7 @@ namespace Prirenor.Trace.Tests
     }
 
     /// <summary>
-    /// J117: file-system traces through TraceManager (levels kept in Settings/TraceSettings.xml), the
+    /// File-system traces through TraceManager (levels kept in Settings/TraceSettings.xml), the
     /// cloud trace listener, and the audit log up to the database provider and Log Analytics.
     /// </summary>
     public class TraceTests : IClassFixture<TraceHome>
@@ -114,7 +114,7 @@ namespace Prirenor.Trace.Tests
 
         private string TodayLog => Path.Combine(_home.Dir, "Trace", $"BATrace_Unknown_{DateTime.Now:yyyyMMdd}.log");
 
-        // Job: on-premises trace. The level set in the trace settings file enables the tracer, and
+        // On-premises trace. The level set in the trace settings file enables the tracer, and
         // the line lands in today's trace file under the home folder with the header first.
         [Fact]
         public void GetTrace_WritesEnabledMessagesToTodaysTraceFile()
@@ -206,7 +206,7 @@ namespace Prirenor.Trace.Tests
             public void AddTraceDetail(TraceDetail detail) => Details.Add(detail);
         }
 
-        // Job: cloud trace. Lines go to the cloud log service under the lower-cased file name; the
+        // Cloud trace. Lines go to the cloud log service under the lower-cased file name; the
         // file is registered first, and long messages are cut into 10000-character pieces.
         [Fact]
         public void CloudTraceListener_SendsFileAndSplitDetailsToTheCloudLog()
@@ -237,7 +237,7 @@ namespace Prirenor.Trace.Tests
         private static List<IAuditLoggerService> ServicesOf(IAuditLogger logger) =>
             (List<IAuditLoggerService>)logger.GetType().GetField("_loggers", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(logger);
 
-        // Job: audit log. On premises (no cloud settings) the module registers a logger holding the
+        // Audit log. On premises (no cloud settings) the module registers a logger holding the
         // database service only; an enabled event goes through it to the data provider, which here
         // cannot connect. The logger itself never lets a failure reach the caller.
         [Fact]

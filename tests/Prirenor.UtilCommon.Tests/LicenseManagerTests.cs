@@ -7,7 +7,7 @@ namespace Prirenor.UtilCommon.Tests
 {
     public class LicenseManagerTests
     {
-        // Job: licensing the document components (web start-up, Excel export, e-mail integration).
+        // Licensing the document components (web start-up, Excel export, e-mail integration).
         // No licence is served here (no licence resource, Aspose stand-ins accept none), so the
         // run fails, the components stay unlicensed, and a second call does not mark them licensed.
         [Fact]

@@ -30,7 +30,7 @@ namespace Prirenor.WarmUp.Tests
         public ILoadersFactory Factory { get; }
     }
 
-    /// <summary>J05: the warm-up through 069's module and loader factory, with the services the loaders take answered by fakes
+    /// <summary>The warm-up through 069's module and loader factory, with the services the loaders take answered by fakes
     /// and the database behind the SQL Server provider answered by FakeDatabase.</summary>
     [Collection("WarmUp")]
     public class WarmUpTests : IApplicationBuilder<WarmUpHost>

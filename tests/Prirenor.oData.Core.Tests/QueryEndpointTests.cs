@@ -41,7 +41,7 @@ namespace Prirenor.oData.Core.Tests
         }
     }
 
-    /// <summary>J54: the catch-all GetData endpoint, as Web API calls it.</summary>
+    /// <summary>The catch-all GetData endpoint, as Web API calls it.</summary>
     public class QueryEndpointTests
     {
         static JObject Get(ItemsController controller, string pathAndQuery)

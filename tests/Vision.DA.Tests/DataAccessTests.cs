@@ -46,7 +46,7 @@ namespace Vision.DA.Tests
             return (T)type.GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, args);
         }
 
-        // Job: data access configuration. The settings name the provider and give the connection
+        // Data access configuration. The settings name the provider and give the connection
         // string with an encrypted password; the default configuration decrypts it and parses it.
         [Fact]
         public void DefaultConfiguration_FromSettings_DecryptsPasswordAndParsesTheConnection()
@@ -83,7 +83,7 @@ namespace Vision.DA.Tests
             Assert.Throws<ArgumentException>(() => new CConfiguration("mssqlclient", SqlDsn));
         }
 
-        // Job: parameters and SQL text. BuildInParameters registers one parameter per value and
+        // Parameters and SQL text. BuildInParameters registers one parameter per value and
         // returns their names for the IN list; the query then reaches SQL Server, which is not there.
         [Fact]
         public void SqlServer_InParametersAndQuery_ReachTheClientWhichFindsNoServer()

@@ -18,7 +18,7 @@ namespace Vision.Expression.Tests
             return parser.EvalExpression();
         }
 
-        // J101 (Vision variant): parse and evaluate through ExpressionParser.
+        // Vision variant: parse and evaluate through ExpressionParser.
         [Theory]
         [InlineData("1 + 2 * 3", 7)]
         [InlineData("(1 + 2) * 3", 9)]

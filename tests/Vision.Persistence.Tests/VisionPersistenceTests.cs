@@ -59,7 +59,7 @@ namespace Vision.Persistence.Tests
             return types.ToArray();
         }
 
-        // Job: query through an association. The path becomes a LEFT OUTER JOIN, the literals typed
+        // Query through an association. The path becomes a LEFT OUTER JOIN, the literals typed
         // parameters, and the SELECT reaches SQL Server, which is not there. Load goes the same way.
         [Fact]
         public void Query_JoinsAssociations_AndReachesTheSqlClient()
@@ -73,7 +73,7 @@ namespace Vision.Persistence.Tests
             Assert.Contains(typeof(System.Data.SqlClient.SqlException), Chain(Assert.Throws<DatabaseOperationException>(() => manager.Load<Customer>(5))));
         }
 
-        // Job: mapping of a class to its table: key, identity, row guid, blob columns, and the
+        // Mapping of a class to its table: key, identity, row guid, blob columns, and the
         // insert parameters (key skipped, empty row guid replaced, declared size, nullable flag).
         [Fact]
         public void Mapping_ReadsTheAttributes_AndBuildsInsertParameters()

@@ -6,7 +6,7 @@ using Xunit;
 namespace Vision.Settings.Tests
 {
     /// <summary>
-    /// J118 (Vision copy): the Prirenor project file read by PrirenorProjectManager.LoadFromFile.
+    /// Vision copy: the Prirenor project file read by PrirenorProjectManager.LoadFromFile.
     /// </summary>
     public class ProjectManagerTests : IDisposable
     {

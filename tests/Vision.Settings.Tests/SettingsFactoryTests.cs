@@ -8,7 +8,7 @@ using Xunit;
 namespace Vision.Settings.Tests
 {
     /// <summary>
-    /// J118 (Vision copy): settings given to CSettingsFactory.Initialize, read back and written out by
+    /// Vision copy: settings given to CSettingsFactory.Initialize, read back and written out by
     /// GenerateConfigurationFile. The factory is static, so these run in one class and restore it.
     /// </summary>
     public class SettingsFactoryTests : IDisposable

@@ -9,7 +9,7 @@ using Xunit;
 namespace Vision.Trace.Tests
 {
     /// <summary>
-    /// J117 (Vision trace): the desktop trace writes to files under the working path set in the
+    /// Vision trace: the desktop trace writes to files under the working path set in the
     /// settings. TraceManager, the path manager and the settings are static, so every test is in
     /// this one class, shares one working folder and starts from a fresh context.
     /// </summary>
