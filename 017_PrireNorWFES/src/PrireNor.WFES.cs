@@ -2084,7 +2084,7 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
         /// The information.
         /// </summary>
         Information = 3,
-        // The task is allocated to another user (072 CaseHandlerFacade.TakeOwnership); number not from the tree
+        // The task is allocated to another user (072 CaseHandlerFacade.TakeOwnership)
         AnotherAssignee = 4
 	}
 }

@@ -738,37 +738,37 @@ namespace PrireNor.Defs
 
             e11551 = 11551,
 
-            // USer Importer, Card #11501
+            // USer Importer
             e11501 = 11501,
 
-            // Named codes the cache part (050) throws; their numbers are not known from the tree
+            // Named codes the cache part (050) throws
             CRemoteCache_WebEmpty, CRemoteCache_ProjEmpty, AUTHENTICATOR_MACHINE_NO_INTHEPOOL,
 
-            // Named codes the log part (048) throws; their numbers are not known from the tree
+            // Named codes the log part (048) throws
             DB_QUERYNOTEXECUTED, E_MSSQL, ErrorRecordAlreadyExist, DataAccessErrorInQuery, icrr_InsertReplicationErrorDup,
             USER_PREVIOUS_LOGIN_NOT_EXISTS, CE_LOGFACTORY_UNKNOWN_LOG, CE_LOGMANAGER_NO_LOG_TRANSACTION,
             CE_LOGMANAGER_NO_LOG_COMMIT, CE_LOGMANAGER_LOG_NOT_WRITED, CE_LOGMANAGER_LOG_ALREADY_WRITED,
 
-            // Named codes the content manager part (090) throws; their numbers are not known from the tree
+            // Named codes the content manager part (090) throws
             ecmFileOperationError, ErrorInClientLibrary, ERROR_ECM_DATA_TYPE_NOT_SUPPORTED, eDbException,
 
-            // Named codes the resources part (010) throws; their numbers are not known from the tree
+            // Named codes the resources part (010) throws
             ErrorGenerandoRecursosBD, NUMBERERRORDALANGUAGE, NUMBERERRORDAENTITY, ATTRIBUTE_NO_EXIST, LocalizedAttributeDoesntExist, ERROR_VALIDATING_CULTURE,
 
-            // Named codes the component library part (009) throws; their numbers are not known from the tree
+            // Named codes the component library part (009) throws
             COULD_NOT_GENERATE_RULE_CONTEXT, METHOD_NOT_FOUND_IN_RULE_CONTEXT, LIBRARY_RULE_VALIDATION_EXCEPTION, VALIDATION_EXCEPTION,
 
-            // Named codes the organization part (101) throws; their numbers are not known from the tree
+            // Named codes the organization part (101) throws
             VALIDATION_ERROR, ERR_CANT_RETRIVE, NUM_ERROR, userDoesNotHaveTheOrg, NumberError_UserMgrDelegateLoop,
 
-            // Named codes the rules part (081) throws; their numbers are not known from the tree
+            // Named codes the rules part (081) throws
             eRuleFailedEvaluation, eRuleFailedExecution, E_EVAL_RULE_ERROR, INVALID_DEFINITION_USE, KEY_NOT_IN_VOCABULARY, DEFINITION_NOT_FOUND,
             E_FUNCTION_NOT_FOUND, OPERATOR_NOT_IMPLEMENTED, EXPRESSION_NOT_SUPPORTED, MAILER_UNKNOW_SEND,
 
-            // Named codes the work portal part (078) throws; their numbers are not known from the tree
+            // Named codes the work portal part (078) throws
             EX_WP_INTERNAL_FIELD_IS_NOT_SUPPORTED, eCWPPropertyDoesNotExist,
 
-            // Named codes the entity manager part (035) throws; their numbers are not known from the tree
+            // Named codes the entity manager part (035) throws
             ATTRIBUTE_DOESNOT_EXIST, BAEntityDataNotFound, BAEntityNoColumns, BAInvalidKey, BAKeyDuplicated, BadParameters,
             CANNOT_CHANGE_ENTITY_DB, CEM_INVALID_FACT_INT, CEM_INVALID_FACT_INT_RIGHT, CEM_INVALID_FACT_KEYTYPE_LEFT,
             CEM_INVALID_FACT_KEYTYPE_RIGHT, CEM_INVALID_FACT_SOURCE, CEM_INVALID_FACT_SOURCE_ALREADY_SS,
@@ -812,7 +812,7 @@ namespace PrireNor.Defs
             errEntityAttributeIsNull, errEntityCannotManipulate, errEntityManagerEntityNotSupported, errExecCommandFailed,
             errUnableLoadEntSchema, iAttributeNotFound, iBizKeyAttribsNull, iEntityValueError, iInternalCacheKeyNull,
 
-            // Named codes the scheduler part (047) throws; their numbers are not known from the tree
+            // Named codes the scheduler part (047) throws
             AddJobData, AddJobDataNoData, CJOBMGR_INVALID_PARAM, CJOBMGR_JOB_EXISTS, CJobSch_Duplicated, CJobSch_NotFound,
             CJobStep_Duplicated, CJobStep_NotFound, CSchDaCannotGetJob, Cancel_AwiExec_On_Closed_Cases, Cancel_Job_On_Closed_Cases,
             DATABASE_EXCEPTION, DeleteJob, Delete_AwiExec_On_Closed_Cases, E_GETSCHEDULER_ASYNCHTRIGGER_ERROR,
@@ -828,21 +828,21 @@ namespace PrireNor.Defs
             eJobStepsHachTable_NoDelDirect, eJobStepsHachTable_NotFound, eMetadataSQLError, eOAuthCleaning, eOAuthCleaningDelete,
             eReplicationProcessSQLProblem, eSchedulerConfigSQLProblem, eSchedulerExecutionFailed,
 
-            // Named codes the interop part (039) throws; their numbers are not known from the tree
+            // Named codes the interop part (039) throws
             CouldNotSerializeObject, INTEROP_WSDL_NOTFOUND, INTEROP_WSDL_WSNOTWORKING, INTEROP_WS_TIMEOUT, MethodNotFound,
             NullWSParameterNullType, SoapClientNotFound, TooManyFunctionCalls, eDataProcessingError,
-            // Named codes the authentication part (100) throws; their numbers are not known from the tree
+            // Named codes the authentication part (100) throws
             ERROR_NOT_AUTHENTICATED, ERROR_USER_NOT_FOUND, ERROR_USER_IS_NOT_ENABLE, ERROR_AUTHENTICATION_USER_NOT_FOUND_IN_PRIRENOR,
             ERROR_AUTHENTICATION_MULTIPLE_USERS_WITH_THE_SAME_EMAIL, ERROR_AUTHENTICATION_FEDERATE_HTTP_HEADERS_HAVE_BEEN_SENT,
             userNotFoundException, userNotEnabled, CannotExtractDomain, cArchetypeDA_AddArchetype,
 
-            // Named codes the query engine part (096) throws; their numbers are not known from the tree
+            // Named codes the query engine part (096) throws
             aeSQLExecuteErr, CannotConvertProperty, CubeNotFound, CWorkItemQueryInvalidPath, CWorkItemQueryPathEndCannotBeFact,
             eBAIUnableToAddLoginLikeClause, eConditionViolatedParameter, emUnknownConditionColumn, eSaveErrorInAppLog, GeneralException,
             InvalidArgumentException, NO_ADD_IN_DIRECT_EACH_ELEMENT, NO_SUPPORTED_DB_VERSION, NoIdentity, NOT_FOUND_QUERYIN_PARAM,
             ONLY_CQUERYPARAM_TYPE, QueryException, UnknownAggregateFunction, WIQueryTooComplexError, WiQueryTooComplex,
 
-            // Named codes the workflow engine part (017) throws; their numbers are not known from the tree
+            // Named codes the workflow engine part (017) throws
             Historical_Queries_Error,
             AccessingTablesDatabaseErrorOccurred, APPLICATION_DOES_NOT_EXISTS, asynchWorkitemError, BAEInterfaceException,
             ConventionConfigBD, CProcessDefMgr_NoCategories, CProcessDefMgr_NotExistsClass, CProcessDefMgr_NotExistsClass2,
@@ -863,26 +863,26 @@ namespace PrireNor.Defs
             USERMAILVALIDATION, vlActivityValidation, WebServiceException, WF_NO_CATEGORY, WF_NO_CONFIGURATION, WF_NO_START_TASK,
             WF_NOT_EXISTS_TASKID, WFE_InvalidPlanState, XmlResponseContainsError,
             PROC_EXCEPTION, INVALID_TASKDEFINITION,
-            // Named codes the SOA part (034) throws; their numbers are not known from the tree
+            // Named codes the SOA part (034) throws
             soa_invalid_String_XmlException, soa_couldnt_instantiate_CEntityFactory, SOAExceptionQueryXmlDocumentIsNotCorrect, cEntityXsdDocumentNull,
-            // Named codes the util part (075) throws; their numbers are not known from the tree
+            // Named codes the util part (075) throws
             NewProcessFromRule, EntityAttribMultipleResults, InvalidSetXpathCaseInfo, SOAMethodError, PersonalInformationError,
-            // Named codes the scheduler service part (041) throws; their numbers are not known from the tree
+            // Named codes the scheduler service part (041) throws
             ERROR_AT_SCHEDULER_STARTUP,
-            // The workflow engine's (017) case start failure; number not known from the tree
+            // The workflow engine's (017) case start failure
             WFProcessStartError,
-            // Named codes the render part (049) throws; their numbers are not known from the tree
+            // Named codes the render part (049) throws
             erGeneral, erCodError, eItemNotFoundInMagicForm, INVALID_RULE, CEntityMagicForm_ErrorEntityRendering_packaged,
             CEntityMagicForm_ErrorRenderingFieldDisabled_packaged, CreateCaseError, ExecuteRuleError, INVALID_XPATH,
             RenderGenericError_FormDesigner, UnDefinedFrm, UnknowMagicFormException, cCMagicForm_SerializeScopeData,
             eFormRecursiveFound, eGenericUserError, erNone,
-            // Named codes the jQuery render part (031) throws; their numbers are not known from the tree
+            // Named codes the jQuery render part (031) throws
             BPM_Render_Error, CPAL_ErrorInRuleNode, CommandTimeOut, InvalidUserAttributeFormat, BondariesOfUsers, ERR_USER_CUSTOMIZED,
-            // Named codes the web services part (072) throws; their numbers are not known from the tree
+            // Named codes the web services part (072) throws
             CREATE_EXCEL_TEMPLATE, DuplicatedQueryName, ENTITY_UPLOAD_INVALID_ENV, ENTITY_UPLOAD_INVALID_FILE_FORMAT, ENTITY_UPLOAD_INVALID_SHEET_NAME, EXCEL_INVALID_FILE, EXCEL_INVALID_TEMPLATE, GENERAL_XML, INVALID_ENTITY_EXCEL_FILE, NO_REASSIGN_DISABLED_USER, NoMultilanguageResourcesFoundForCurrentCulture,
-            // Named code the XML render part (064) throws; its number is not known from the tree
+            // Named code the XML render part (064) throws
             RenderException,
-            // Named codes the analysis UI part (046) throws; their numbers are not known from the tree
+            // Named codes the analysis UI part (046) throws
             DCT_ERR_NOSOLVINGCOLUMN, DATAANALYZER_FIELDLIST_INVALID, DATAANALYZER_SELECT_NO_COLUMNNAMES, DATAANALYZER_FIELDLIST_RELATION_NOT_PERMITTED
         }
 

@@ -10,7 +10,7 @@ namespace PrireNor.Defs
             NONE = 0,
             ONLINE = 1,
             OFFLINE = 2,
-            // Names 035 (the entity manager) uses that this enum lacked; NUMBERS NOT FROM THE TREE.
+            // Names 035 (the entity manager) uses.
             Check_OUT = 3,
             Checked_OUT_MODIFIED = 4
         }

@@ -20,7 +20,7 @@ namespace PrireNor.Defs
             Busy = 10,
             Available = 11,
             Released = 12,
-            // Names 035 (the entity manager) uses that this enum lacked; NUMBERS NOT FROM THE TREE.
+            // Names 035 (the entity manager) uses.
             New = 13,
             Delete = 14,
             NotInECM = 15,

@@ -152,7 +152,7 @@ namespace PrireNor.Defs
         public const string QueryAssociatedDataTable = "QAD";
         public const string QueryFormList = "QFL";
 
-        #region Results  #BACLD-14546
+        #region Results
         public const string QueryFormPermissions = "QFPS";
         public const string QFUSER = "QFU";
         public const string QFUSERNEW = "QFUN";
@@ -416,7 +416,7 @@ namespace PrireNor.Defs
         public const string DATA_TRIGGERS = "DATA_TRIGG";
         public const string InternalDataTrigger = "InternalDataTrigger";
 
-        //For shortcuts #BAUI-88
+        //For shortcuts
         public const string Shortcuts = "Shortcuts";
 
         // Plan
@@ -506,7 +506,7 @@ namespace PrireNor.Defs
 
         public const string NOTIFICATION_HUB = "HUB";
 
-        //(BAGRM-2863) Delegation data for authorized users
+        //Delegation data for authorized users
         public const string DELEGATION_DATA = "DELEGATIONDATA";
 
         public const string DIMENSIONS = "DIMENSIONS";

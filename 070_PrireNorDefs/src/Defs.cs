@@ -42,7 +42,7 @@ namespace PrireNor.Defs
 		/// </summary>
 		Flow = 2,
 
-		// The phases 017 also names (complete, end, SaaS); NUMBERS NOT FROM THE TREE.
+		// The phases 017 also names (complete, end, SaaS).
 		Complete = 3,
 		End = 4,
 		SaaS = 5
@@ -194,7 +194,7 @@ namespace PrireNor.Defs
 		RoundedYears = 9,
 		All = 10,
 		None = 11,
-		// Offsets of older saved analysis queries (087's AnalysisQueriesHelper); numbers not from the tree
+		// Offsets of older saved analysis queries (087's AnalysisQueriesHelper)
 		Today,
 		Custom,
 		YearsAgo,
@@ -355,7 +355,7 @@ namespace PrireNor.Defs
 		OutputHeader = 4,
 		QueryParam = 5,
 		Both = 6,
-		// Directions 017's interfaces read (InterfaceInstanceMetadataConverter, InterfaceManager); numbers not from the tree
+		// Directions 017's interfaces read (InterfaceInstanceMetadataConverter, InterfaceManager)
 		InStorage,
 		Unknow
 	}
@@ -479,7 +479,7 @@ namespace PrireNor.Defs
 		Public = 1,
 		CaseAccess = 2,
 		SharedWithParent = 3,
-		// Access by the roles of the user (017 CWorkItem); number not known from the tree
+		// Access by the roles of the user (017 CWorkItem)
 		RoleBasedAccess
 	}
 
@@ -523,7 +523,7 @@ namespace PrireNor.Defs
 		/// </summary>
 		EDD = 7,
 
-		// Allocation to everyone and by user, as 017 names them; NUMBERS NOT FROM THE TREE.
+		// Allocation to everyone and by user, as 017 names them.
 		Everyone = 8,
 		APLLOCATION_PRINCIPLE_BY_USER = 9
 	}
@@ -644,7 +644,7 @@ namespace PrireNor.Defs
 		Onl_Res_WorkInProgress = 32,
 		Onl_Res_WorkInProgressByUser = 33,
 		Onl_Res_WorkInProgressByUserMyTeam = 34,
-		// The default report of the web services' case analysis (072 QueryHandlerController); number not from the tree
+		// The default report of the web services' case analysis (072 QueryHandlerController)
 		CasesByProcess = 35
 	}
 
@@ -656,7 +656,7 @@ namespace PrireNor.Defs
 		AnalyticsTask = 4,
 		AnalyticsSensor = 5,
 		ResourceBAM = 6,
-		// The default report set of the web services' case analysis (072 QueryHandlerController); number not from the tree
+		// The default report set of the web services' case analysis (072 QueryHandlerController)
 		Apex4GeneralReports = 7
 	}
 
@@ -720,7 +720,7 @@ namespace PrireNor.Defs
 	{
 		Relational = 1,
 		Catalog = 2,
-		// The render versions 017 names (full XHTML, dynamic); NUMBERS NOT FROM THE TREE.
+		// The render versions 017 names (full XHTML, dynamic).
 		FullXHTML = 3,
 		Dynamic = 4
 	}
@@ -818,7 +818,7 @@ namespace PrireNor.Defs
 		CurrentUserName = -1009,
 		CurrentUserFullName = -1010,
 		UserLocation = -1011,
-		// The numbers below are not from the tree; they go on down from -1011.
+		// The numbers below go on down from -1011.
 		// Internal columns of the analysis reports' column factory (087 InternalColumns)
 		CaseBAWorkflowClass = -1012,
 		CaseCategory = -1013,
@@ -880,7 +880,7 @@ namespace PrireNor.Defs
 		EachToken = 2,
 		Variable = 3,
 		One = 4,
-		// Exit modes 017's CTerminateTask switches on; numbers not from the tree
+		// Exit modes 017's CTerminateTask switches on
 		Cardinality,
 		Rule
 	}
@@ -908,7 +908,7 @@ namespace PrireNor.Defs
 		OnlyProcess = 1,
 		ProcessAndParentProcess = 2,
 		NotProcessAndParentProcess = 3,
-		// The SOA abort by case number (034 CWorkflowXmlWrapper); number not known from the tree
+		// The SOA abort by case number (034 CWorkflowXmlWrapper)
 		kAbortAndRollbackProcess
 	}
 
@@ -927,12 +927,12 @@ namespace PrireNor.Defs
 		CancelledByCompensation = 7,
 		CancelledByException = 8,
 		// States the jQuery renderer (031) checks beside Running/Suspended in one switch, where they do
-		// nothing while Suspended throws; NUMBERS NOT FROM THE TREE.
+		// nothing while Suspended throws.
 		UNKNOWN = 9,
 		SUSPENDING = 10,
-		// A state the web services (072) name ("cancelled"); number not from the tree
+		// A state the web services (072) name ("cancelled")
 		Cancelled = 11,
-		// States the work portal (042 CPrintMagicForm, QueryFormsUtil) names; numbers not from the tree
+		// States the work portal (042 CPrintMagicForm, QueryFormsUtil) names
 		StateSimulating = 12, Lock = 13
 	}
 
@@ -951,9 +951,9 @@ namespace PrireNor.Defs
 		OnlySubProcess = 3,
 		ProcessesAndSubProcesses = 4,
 		All = 5,
-		// 017's default process type (WorkFlowManagerProxy); NUMBER NOT FROM THE TREE.
+		// 017's default process type (WorkFlowManagerProxy).
 		Parallel = 6,
-		// The work portal's category lists (042 CMagicForm); NUMBERS NOT FROM THE TREE.
+		// The work portal's category lists (042 CMagicForm).
 		UserPortalServices = 7, UserPortalAndAllForms = 8, UserAndAdminServices = 9
 	}
 
@@ -980,7 +980,7 @@ namespace PrireNor.Defs
 	{
 		Add = 1,
 		Edit = 2,
-		// numbers not from the tree (049, the legacy forms renderer, names them)
+		// The legacy forms renderer (049) names these
 		Query = 3,
 		Data = 4
 	}

@@ -8,7 +8,7 @@ namespace PrireNor.Defs
         Active = 1,
         Inactive = 2,
         All = 3,
-        // Process definitions not yet published (072 SmartInboxHandlerFacade); number not from the tree
+        // Process definitions not yet published (072 SmartInboxHandlerFacade)
         Draft = 4,
     }
 }

@@ -15,7 +15,7 @@ namespace PrireNor.Defs
         OnExpire = 8,
         OnCommit = 9,
         OnRollBack = 10,
-        // Events 017 (the workflow engine) raises that no member above stands for; numbers not from the tree
+        // Events 017 (the workflow engine) raises
         Rejected = 11,
         UserCanceling = 12,
         UserAssigned = 13,

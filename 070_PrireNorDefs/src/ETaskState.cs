@@ -9,14 +9,14 @@ namespace PrireNor.Defs
         ExpiresToday = 2,
         ExtendedExpired = 5,
         ExpiresInTheFuture = 7,
-        // A task already taken (017 TaskUtility.GetTaskState); number not from the tree
+        // A task already taken (017 TaskUtility.GetTaskState)
         Taken,
-        // Task states the query engine (096) filters on (CCasesQueryProcessor, TASKSTATE); numbers not from the tree
+        // Task states the query engine (096) filters on (CCasesQueryProcessor, TASKSTATE)
         tkst_Closed,
         tkst_ToBeAssigned,
         tkst_Assigned,
         tkst_Suspended,
-        // Work item states the query engine (096) keeps for the current user (CWorkItemQueryDA); numbers not from the tree
+        // Work item states the query engine (096) keeps for the current user (CWorkItemQueryDA)
         Pending,
         Scheduled,
     }

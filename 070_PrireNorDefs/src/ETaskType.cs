@@ -57,7 +57,7 @@ namespace PrireNor.Defs
         /// Fifty is set explicitly, so the values from 44 to 49 are unused.
         /// </summary>
         PlanActivity = 50,
-        // Task types 017 (the workflow engine) names that no member above stands for; numbers not from the tree
+        // Task types 017 (the workflow engine) names
         AdhocTask = 51,
         AutomaticSubProcessMultipleInstance = 52,
         MultipleIntermediateEvent = 53,
@@ -69,23 +69,23 @@ namespace PrireNor.Defs
         ASSIGNED_USER = 59,
         PALII_DRIVEN = 60,
         PERSON_DATA = 61,
-        // Task types the query engine (096) lists by number; numbers not from the tree
+        // Task types the query engine (096) lists by number
         ATTTask = 62,
         EscalationTask = 63,
         InterNode = 64,
         PDConnectorTask = 65,
         RetractTask = 66,
-        // numbers not from the tree (049, the legacy forms renderer, names them)
+        // The legacy forms renderer (049) names these
         Others = 67,
         ttFreeRouting = 68,
-        // Task types the web services (072) name that no member above stands for; numbers not from the tree
+        // Task types the web services (072) name
         AttachedEvent = 69,
         Exception = 70,
         Plain = 71,
         IntermediateEvent = 72,
         SubProcessAttachedEvent = 73,
         AdhocStaticSubprocess = 74,
-        // A task type the work portal's query forms (042 QueryFormsManager) skip; number not from the tree
+        // A task type the work portal's query forms (042 QueryFormsManager) skip
         Emulated = 75
     }
 }

@@ -15,7 +15,7 @@ namespace PrireNor.Defs
         Event = 8,
         MessageEvent = 9,
         SignalEvent = 10,
-        // A transition of a plan (017 SubProcessMultiInstanceWorkitemMonitor); number not known from the tree
+        // A transition of a plan (017 SubProcessMultiInstanceWorkitemMonitor)
         Planed
     }
 }

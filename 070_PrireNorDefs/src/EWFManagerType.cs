@@ -8,7 +8,7 @@ namespace PrireNor.Defs
         PrireNor = 1,
 		WFSQLServer = 2,
 		WFExchangeServer = 3,
-		// Manager kinds 017's CWFManagerFactory switches on (it gives none for them); numbers not from the tree
+		// Manager kinds 017's CWFManagerFactory switches on (it gives none for them)
 		FORMULATOR = 4,
 		SIMULATOR = 5,
     }

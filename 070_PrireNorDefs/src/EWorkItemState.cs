@@ -27,11 +27,11 @@ namespace PrireNor.Defs
         StandBy = 14,
 
         /// <summary>
-        /// Checked by the jQuery renderer (031) beside Aborted; NUMBER NOT FROM THE TREE.
+        /// Checked by the jQuery renderer (031) beside Aborted.
         /// </summary>
         READY = 15,
 
-        // Work item states the web services (072) test; numbers not from the tree
+        // Work item states the web services (072) test
         Skipped = 16,
         Readed = 17
     }

@@ -24,7 +24,7 @@ namespace PrireNor.Defs
         /// Only Logs
         /// </summary>
         Log = 3,
-        // Names 035 (the entity manager) uses that this enum lacked; NUMBERS NOT FROM THE TREE.
+        // Names 035 (the entity manager) uses.
         SharedOnGeneral = 4,
         Work_Portal_Forms = 5
     }

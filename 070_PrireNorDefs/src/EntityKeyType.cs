@@ -10,7 +10,7 @@ namespace PrireNor.Defs
         String = 3,
         Composite = 4,
         Integer = 5,
-        // Key kinds the entity manager (035) also names; numbers not from the tree.
+        // Key kinds the entity manager (035) also names.
         Guid = 6,
         Multiple = 7,
         SingleRecord = 8,
@@ -28,10 +28,10 @@ namespace PrireNor.Defs
         Date = 20,
         Time = 21,
         NOT_SHOWN = 22,
-        // Key kinds the query engine (096) joins on; numbers not from the tree
+        // Key kinds the query engine (096) joins on
         EntityKey = 23,
         NoEntityKey = 24,
-        // numbers not from the tree (049, the legacy forms renderer, names them)
+        // The legacy forms renderer (049) names these
         tpdSearchKeys = 25
     }
 }

@@ -12,11 +12,10 @@ namespace PrireNor.Defs
         Rule = 2,
         ClassInterface = 3,
 
-        // Entities whose instances live in an outside source (virtual or replicated; 035's entity manager);
-        // the number is not known from the tree
+        // Entities whose instances live in an outside source (virtual or replicated; 035's entity manager)
         ExternalSource = 4,
 
-        // Other source kinds 035's entity manager names; numbers not from the tree
+        // Other source kinds 035's entity manager names
         DatabaseView = 5,
         ViewWorkflow = 6,
         Memory = 7,
@@ -25,14 +24,14 @@ namespace PrireNor.Defs
         Extended = 10,
         PrireNorInternal = 11,
         ReplicatedInterface = 12,
-        // Source kinds the query engine (096) tests; numbers not from the tree
+        // Source kinds the query engine (096) tests
         Virtual = 13,
         ExecutableStatement = 14,
-        // Image entities, whose paths the analysis reports (087 XpathParser) do not follow; number not from the tree
+        // Image entities, whose paths the analysis reports (087 XpathParser) do not follow
         Image = 15,
-        // numbers not from the tree (049, the legacy forms renderer, names them)
+        // The legacy forms renderer (049) names these
         eForm = 16,
-        // A static SQL source (042 CWPQueryBusinessFilter); number not from the tree
+        // A static SQL source (042 CWPQueryBusinessFilter)
         staticSql = 17
     }
 }

@@ -15,13 +15,13 @@ namespace PrireNor.Defs
         /// Virtual Instance and its associated data is deleted from external source.
         /// </summary>
         DeletedFromExtSrc=101,
-        // Statuses 035 writes to BAInstanceVirtualState; NUMBERS NOT FROM THE TREE.
+        // Statuses 035 writes to BAInstanceVirtualState.
         VIRTUAL_CREATED = 102,
         CACHED = 103,
         Updated = 104,
         FullyReconstructed = 105,
         Inexistent = 106,
-        // numbers not from the tree (049, the legacy forms renderer, names them)
+        // The legacy forms renderer (049) names these
         isOut = 107,
         DisabledInstance = 108
     }

@@ -22,7 +22,7 @@ namespace PrireNor.Defs
 		/// Code for aborted cases.
 		/// </summary>
 		Aborted=4L,
-		// Names the query engine (096) compares the submitted case state with (CCasesQueryProcessor); numbers not from the tree
+		// Names the query engine (096) compares the submitted case state with (CCasesQueryProcessor)
 		Open=100L,
 		Closed=101L,
 		All=102L

@@ -1148,7 +1148,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                     Directory.Delete(tempFolder, true);
                 }
 
-                // Fix for issue: #3450: Diagram could not open if old validation version and save to current version
+                // Diagram could not open if old validation version and save to current version
                 Thread.Sleep(50); //to avoid IO Exception
 
                 Directory.CreateDirectory(tempFolder);

@@ -67,7 +67,7 @@ namespace PrireNor.Render.JQuery.Metadata
 
         /// <summary>
         /// The global (summary/print) form of a live process: one element per data schema property, its type the
-        /// property type in lower case (names not from the tree), bound to the property name and showing its display name.
+        /// property type in lower case, bound to the property name and showing its display name.
         /// </summary>
         public static Form GetAdhocGlobalForm(this IFormsMetadataFacade facade, List<AdhocDataSchemaProperty> properties)
         {

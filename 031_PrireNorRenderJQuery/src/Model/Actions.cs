@@ -150,10 +150,10 @@ namespace PrireNor.Render.JQuery.Model
         NEXTWITHOUTVALIDATIONS,
         TRYSAVE,
         TRYNEXT,
-        // Actions the controllers name that the list lacked (J21: partial start form, file delete); numbers not from the tree.
+        // Actions the controllers name (partial start form, file delete).
         LOADSTARTFORMPARTIAL,
         DELETEFILE,
-        // Actions 072's letter/render handlers parse from the request by name; numbers not from the tree.
+        // Actions 072's letter/render handlers parse from the request by name.
         EDITLETTER,
         GENERATELETTERSTATUS,
         ADDCASE
@@ -172,7 +172,7 @@ namespace PrireNor.Render.JQuery.Model
         METADATA,
         START,
         ENTITYTEMPLATE,
-        // Context types AbstractModel.GetModelFacade names (they share the JSON facade); numbers not from the tree.
+        // Context types AbstractModel.GetModelFacade names (they share the JSON facade).
         Json,
         Portal,
         CMCase,

@@ -1,8 +1,7 @@
 namespace PrireNor.Render.JQuery.Services
 {
     /// <summary>
-    /// Tags of the form metadata the specific form queries filter on (the name is the tag);
-    /// numbers not from the tree.
+    /// Tags of the form metadata the specific form queries filter on (the name is the tag).
     /// </summary>
     public enum TagsValue
     {

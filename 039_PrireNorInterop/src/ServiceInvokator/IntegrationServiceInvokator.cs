@@ -241,7 +241,7 @@ namespace PrireNor.Interop.ServiceInvokator
 
         /// <summary>
         /// Loads or generates the proxy assembly using metadata service.
-        /// BYARC-6361. Issue- The proxies are deleted when the server restarts  
+        /// The proxies are deleted when the server restarts  
         /// </summary>
         /// <param name="context">Service invocation context.</param>
         /// <param name="pathToGenerateFiles">Folder to load files.</param>

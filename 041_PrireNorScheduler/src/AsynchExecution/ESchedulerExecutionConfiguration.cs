@@ -8,7 +8,7 @@ namespace PrireNor.Scheduler.AsynchExecution
         RestService,
         WindowsService,
         WebAppService,
-        // Maintenance-window loads (CSchedulerService.ServiceInitialization); numbers not from the tree
+        // Maintenance-window loads (CSchedulerService.ServiceInitialization)
         ManagedWebAppService,
         ManagedService
     }

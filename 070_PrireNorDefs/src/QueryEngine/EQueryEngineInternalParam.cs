@@ -194,12 +194,12 @@ namespace PrireNor.Defs.QueryEngine {
         /// Guid of the task
         /// </summary>
         Live_Task_Guid,
-        // Parameters the query engine (096) reads (WorkitemsQueryFacade); numbers not from the tree
+        // Parameters the query engine (096) reads (WorkitemsQueryFacade)
         VERALLTASKS,
         IDUSERS,
-        // The templates entity filter of the work portal's query forms (042 QueryFormsManager); number not from the tree
+        // The templates entity filter of the work portal's query forms (042 QueryFormsManager)
         EntityId,
-        // The organization filter of the web services' case analysis (072 QueryHandlerFacade); number not from the tree
+        // The organization filter of the web services' case analysis (072 QueryHandlerFacade)
         Filtered
     }
 }

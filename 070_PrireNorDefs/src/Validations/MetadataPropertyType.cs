@@ -46,7 +46,7 @@ namespace PrireNor.Defs.Validations {
         // Rich text and state properties as 017's BaseMetaValueProcessor names them; appended (implicit numbers).
         mptRichText,
         MPTState,
-        // Property types the jQuery render (031) names; appended (implicit numbers, not from the tree).
+        // Property types the jQuery render (031) names; appended (implicit numbers).
         COMPLEX, XpathToResourceList, XpathQueryFilterTypeProperty, Validation, Valid, UserfieldRule, Time, Resource, RawResourceWithEntities, RawResource, PropertyRuleValue, PropertyRuleCondition, ProcessId, PROPERTYTYPE_BUSINESSRULE, NamespacedErrors, Menu, JsonXpathBasedProperty, Hint, Hidden, Error, Dynamic, DateTime, DateRange, ComputedProperty, Command
     }
 }

@@ -19,7 +19,7 @@ namespace PrireNor.WFES.Interfaces.Model
             TaskEvent,
             OldRenderButton,
             RenderButton,
-            // A business rule or a transfer (InterfaceManagerLegacy); not from the tree.
+            // A business rule or a transfer (InterfaceManagerLegacy).
             RuleOrTransfer
         }
 

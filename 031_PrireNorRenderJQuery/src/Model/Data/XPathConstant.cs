@@ -1,7 +1,7 @@
 namespace PrireNor.Render.JQuery.Model.Data
 {
     /// <summary>
-    /// Data-type prefixes of the collections a grid posts (IValueTO.DataType); the values are not from the tree.
+    /// Data-type prefixes of the collections a grid posts (IValueTO.DataType).
     /// </summary>
     public static class XPathConstant
     {

@@ -58,7 +58,7 @@ namespace PrireNor.Render.JQuery.View.Views
 					// Clear the output
 					Response.Clear();
 
-                    // #55061 - Você não pode chamar SetCookie ou AppendCookie depois que cabeçalhos HTTP foram enviados..
+                    // Você não pode chamar SetCookie ou AppendCookie depois que cabeçalhos HTTP foram enviados..
                     Response.ClearHeaders();
 					
 					// Se pasan los datos obtenidos respecto al archivo como respuesta en el response y

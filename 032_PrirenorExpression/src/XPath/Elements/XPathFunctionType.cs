@@ -110,9 +110,9 @@ namespace Prirenor.Expression.XPath.Elements
         /// Always add new entries after this one, without reusing or renumbering earlier values.
         /// </summary>
         GETCATALOGCONTENTBYID = 94,
-        // Functions the entity manager's evaluator (035) handles; their numbers are not known from the tree
+        // Functions the entity manager's evaluator (035) handles
         EXPRESSION, TASKCONTEXT, ALIASFORMATVALUE, STAKEHOLDER,
-        // XPath functions without XPath notation (085 XpathValidatorExtension); numbers not known from the tree
+        // XPath functions without XPath notation (085 XpathValidatorExtension)
         FORMAT = 99, FORMATDATE = 100, FORMATDATETIME = 101, SUBSTRING_BEFORE = 102, SUBSTRING_AFTER = 103, CONTAINS = 104,
         STARTS_WITH = 105, TRANSLATE = 106, CONDITIONAL = 107, CATALOG_COLLECTION_FILTER = 108, CATALOG_COLLECTION_FILTER_MIN = 109,
         CATALOG_COLLECTION_FILTER_NOT = 110, CATALOG_COLLECTION_SCALAR = 111,

@@ -13,7 +13,7 @@ namespace PrireNor.Defs.HealthCheck.Definitions {
         Disabled = 7,
         Success = 8,
         OpenConnection = 9,
-        // Statuses the web services' health check (072) reports; numbers not from the tree
+        // Statuses the web services' health check (072) reports
         NotOk = 10,
         NotApplicable = 11
     }

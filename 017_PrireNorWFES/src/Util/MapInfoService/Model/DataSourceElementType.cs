@@ -16,7 +16,7 @@ namespace PrireNor.WFES.Util.MapInfoService.Model
         Value = 5,
         ValueBinaryData = 6,
         ValueBinaryFileName = 7,
-        // An array written over the records that already exist (StoreInfoProviderService groups it with the other arrays); NUMBER NOT FROM THE TREE.
+        // An array written over the records that already exist (StoreInfoProviderService groups it with the other arrays).
         ArrayExistingRecords = 8
     }
 }

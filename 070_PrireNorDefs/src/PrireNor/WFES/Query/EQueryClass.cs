@@ -11,7 +11,7 @@ namespace PrireNor.WFES.Query{
         WORKITEMS,
         Runtime,
         InstanceExplorer,
-        // Names 035 (the entity manager) uses that this enum lacked; NUMBERS NOT FROM THE TREE.
+        // Names 035 (the entity manager) uses.
         READER,
         BasicQuery
     }

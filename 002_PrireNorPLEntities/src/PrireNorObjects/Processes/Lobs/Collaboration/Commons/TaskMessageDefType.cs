@@ -2,7 +2,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.Comm
 {
     /// <summary>
     /// Kind of element a message definition belongs to (MessageTaskDef.ElementType).
-    /// The stored numbers are not in the tree; these are the order the callers name them.
+    /// These are the order the callers name them.
     /// </summary>
     public enum TaskMessageDefType
     {

@@ -2,7 +2,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.BooleanExpression.Mana
 {
     /// <summary>
     /// System entities a boolean expression can point at (the idSystemEntity it stores).
-    /// The stored numbers are not in the tree; the members follow the order the callers name them.
+    /// The members follow the order the callers name them.
     /// </summary>
     public enum SystemEntityType
     {

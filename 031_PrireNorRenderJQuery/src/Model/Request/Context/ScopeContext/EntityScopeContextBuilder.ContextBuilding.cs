@@ -9,8 +9,6 @@ using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Model.Request.Context.ScopeContext
 {
-    // EntityScopeContext: another version of the class EntityScopeContext.cs declares (that one is used: IdScope, Entity; not a MetadataScopeContext).
-
     /// <summary>
     /// Build an Entity scope Context
     /// </summary>

@@ -219,7 +219,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             {
                 if (activity.ActivityItem is PrireNor.PM.BusinessEntities.XPDL.Implementation)
                 {
-                    //PM-834: Validar si es de tipo XPDL.Task.
+                    //Validar si es de tipo XPDL.Task.
                     PrireNor.PM.BusinessEntities.XPDL.Implementation implementation = activity.ActivityItem as PrireNor.PM.BusinessEntities.XPDL.Implementation;
                     if (implementation.Item is PrireNor.PM.BusinessEntities.XPDL22.Task)
                     {
@@ -299,7 +299,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             }
         }
 
-        //PM-552: El comportamiento del subproceso (embebido o reutilizable) no se guarda en el XPMD a partir de la versión V2.4.0.0. Para guardar compatibilidad con versiones anteriores, se añadió esta validación
+        //El comportamiento del subproceso (embebido o reutilizable) no se guarda en el XPMD a partir de la versión V2.4.0.0. Para guardar compatibilidad con versiones anteriores, se añadió esta validación
         private void relateReferenceSubProcess(PrireNor.PM.BusinessEntities.XPDL.Activity[] activities,
             System.Collections.Generic.List<PrireNor.PM.BusinessEntities.BPMN.SubProcess> subProcesses)
         {
@@ -307,7 +307,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             {
                 if (activity.ActivityItem is PrireNor.PM.BusinessEntities.XPDL.Implementation)
                 {
-                    //PM-834: Validar si es de tipo XPDL.Reference.
+                    //Validar si es de tipo XPDL.Reference.
                     PrireNor.PM.BusinessEntities.XPDL.Implementation implementation = activity.ActivityItem as PrireNor.PM.BusinessEntities.XPDL.Implementation;
                     if (implementation.Item is PrireNor.PM.BusinessEntities.XPDL.Reference)
                     {
@@ -334,7 +334,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                                     {
                                         if (referencedSubProcess.Id.ToString().Equals(subProcessRef))
                                         {
-                                            //PM-834: Validar que referencedSubProcess sea de tipo EmbeddedSubprocess o ReusableSubprocess.
+                                            //Validar que referencedSubProcess sea de tipo EmbeddedSubprocess o ReusableSubprocess.
                                             if (!(referencedSubProcess is PrireNor.PM.BusinessEntities.BPMN.EmbeddedSubProcess)
                                                 && !(referencedSubProcess is PrireNor.PM.BusinessEntities.BPMN.ReusableSubProcess))
                                             {
