@@ -1,6 +1,6 @@
 namespace PrireNor.PM.UI
 {
-    // The designer file of FrmModelerBase is not in the tree. This piece creates the controls
+    // The designer piece of FrmModelerBase. It creates the controls
     // the form's fields name, names them, hooks each command item to OnToolbarElementClick and lays
     // them out plainly: the ribbon's tabs, panels and bars, the start menu, the docked windows
     // (stencil, element properties, validations, comments, notifications) and the documents.

@@ -479,7 +479,7 @@ namespace PrireNor.Render
                 {
                     dsCase = m_oItem.GetFormInfo(idForm, null);
 
-                    //Disable check box when its form Add, finish with undesired behavior Ussae #17788150
+                    //Disable check box when its form Add, finish with undesired behavior
                     if (dsCase.Tables.Contains("PD"))
                         if (dsCase.Tables["PD"].Rows.Count == 0)
                             renderDisableFild = false;
@@ -1565,7 +1565,7 @@ namespace PrireNor.Render
 
                             try
                             {
-                                object fieldValueForRenderField;    // BCC-3921571: field value calculated here need to be sended to RenderPropertyDescEdit function
+                                object fieldValueForRenderField;    // field value calculated here need to be sended to RenderPropertyDescEdit function
                                 string sFieldXPath = PAL.Util.BAUtil.BuildXPath(this.sXpathPrefix + oAtt.Name);
                                 if (m_pInfo != null && ((CWorkflowClassVO)m_pInfo.ProcessDefinition).SupportsScopes
                                 && this.m_Scope != null)
@@ -1852,7 +1852,7 @@ namespace PrireNor.Render
                 sRA = "&idCaseNote=" + A.ReadQFInt("idCaseNote");
             }
 
-            //2009-04-01 BCC-2283: read the visibleGrids from cache and render them
+            //2009-04-01: read the visibleGrids from cache and render them
             //Get a comma separated list of visible grids
             string sVisibleGridIds = String.Empty;
             object value = PrireNor.Cache.CCacheManager.OperationCache.GetData("UEDGR", "VisibleGrids");

@@ -3,7 +3,7 @@ using PrireNor.PM.BusinessEntities.BPMN20;
 namespace PrireNor.PM.UI.Shapes20
 {
     /// <summary>
-    /// A sequence flow drawn in both directions (named by LaneShape; another version's class, written from that caller)
+    /// A sequence flow drawn in both directions (named by LaneShape; another version's class)
     /// </summary>
     internal class BidirectionalSequenceFlowConnector : SequenceFlow
     {

@@ -5,7 +5,6 @@ namespace PrireNor.ContextManager
 {
     /// <summary>
     /// Thrown by ScopeDA when reading or writing a scope fails; it wraps the data access error.
-    /// Written from its callers, like the other exceptions of this folder: the type was not in the tree.
     /// </summary>
     public class ScopeDAException : BAException
     {

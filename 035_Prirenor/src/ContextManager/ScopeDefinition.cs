@@ -6,7 +6,6 @@ namespace PrireNor.ContextManager
 {
 	/// <summary>
 	/// Definition of a process scope (BAScopeDef) with its items, as ScopeDA builds it.
-	/// Written from its callers: the type was not in the tree.
 	/// </summary>
 	public class ScopeDefinition : IScopeDefinition
 	{

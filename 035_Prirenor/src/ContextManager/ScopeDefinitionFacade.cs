@@ -6,7 +6,7 @@ namespace PrireNor.ContextManager
 {
     /// <summary>
     /// Gives the scope definitions of workflows and tasks (ScopeDA when it loads a scope; 085 for an
-    /// item's definition). Written from the callers: the class was not in the tree. The definitions are
+    /// item's definition). The definitions are
     /// those ScopeDA reads from BAScopeDef/BAScopeItemDef (with a workflow's process variables).
     /// </summary>
     public class ScopeDefinitionFacade

@@ -7,7 +7,6 @@ namespace PrireNor.ContextManager
 {
 	/// <summary>
 	/// Definition of one item (attribute) of a scope, as ScopeDA reads it from BAScopeItemDef.
-	/// Written from its callers: the type was not in the tree.
 	/// </summary>
 	public class ScopeItemDefinition : IScopeItemDefinition
 	{

@@ -3,7 +3,7 @@ namespace PrireNor.ContextManager
     /// <summary>
     /// Kinds of scope item definitions (ScopeItemDefinition.getItemType): the numbers
     /// AbstractProcessScope compares with (1 entity, 2 attribute, 3 fact), as 002's ScopeItemType
-    /// numbers ENTITY, USERVALUE and FACT. Written from its caller (ScopeDA): not in the tree.
+    /// numbers ENTITY, USERVALUE and FACT.
     /// </summary>
     internal static class ScopeItemType
     {

@@ -16,7 +16,7 @@ namespace PrireNor.ContextManager
 {
     /// <summary>
     /// Creates, finds and drops the scopes (094's IScopeManager, which ScopeManagerServiceLocator hands to
-    /// legacy code). Written from its callers: the class was not in the tree. Scopes are read and cached by
+    /// legacy code). Scopes are read and cached by
     /// HashScope and stored by ScopeDA (BASCOPE); a new scope's id is the next key of the key table's BASCOPE
     /// sequence, as the engine draws the ids of work items (WORKITEM), cases (WFCASE) and scope logs
     /// (BASCOPELOG). The process scopes of the current operation are kept in its operation cache

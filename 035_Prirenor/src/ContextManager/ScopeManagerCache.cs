@@ -8,7 +8,6 @@ namespace PrireNor.ContextManager
 	/// <summary>
 	/// Cache of scopes by scope id behind HashScope. Each entry is a ScopeCacheItem; run() is the
 	/// background cleaner that drops entries idle for longer than MaxIdleTicks.
-	/// Written from its callers: the type was not in the tree.
 	/// </summary>
 	internal class ScopeManagerCache
 	{

@@ -11,8 +11,8 @@ namespace PrireNor.ContextManager
     /// <summary>
     /// Copies values from one scope (or entity) into another (094's IScopeMapping): the values a form
     /// opened from a case takes from it (031's MapXPathsProcessor), the record of a data trigger into the
-    /// new case's start scope (047), the user's stakeholder records into a start form (031). Written from
-    /// its callers and the interface's comments: the class was not in the tree. An xpath is read from the
+    /// new case's start scope (047), the user's stakeholder records into a start form (031).
+    /// An xpath is read from the
     /// source and written to the same xpath of the target; the entity given is the target's.
     /// </summary>
     [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]

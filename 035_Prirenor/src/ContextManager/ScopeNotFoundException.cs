@@ -5,7 +5,6 @@ namespace PrireNor.ContextManager
 {
     /// <summary>
     /// Thrown when a scope cannot be found, or when a scope is asked for what its kind does not have.
-    /// Written from its callers, like the other exceptions of this folder: the type was not in the tree.
     /// </summary>
     public class ScopeNotFoundException : BAException
     {

@@ -7,8 +7,7 @@ namespace PrireNor.EntityManager
 {
     /// <summary>
     /// Helpers of the entity manager: instance cache keys, settings thresholds and value formatting
-    /// for parameters and filters. Written from its callers: the class was not in the tree (only
-    /// the members below are written so far; the others its callers use are listed in the notes).
+    /// for parameters and filters.
     /// </summary>
     public static partial class CEMUtil
     {

@@ -1798,7 +1798,6 @@ namespace PrireNor.EntityManager
             return ToXml(sSchemaName, false);
         }
 
-        // specific method to fix bug 29011
         public XmlDocument ToXml(string sSchemaName, string sXslName)
         {
             return ToXml(sSchemaName, false, sXslName, null);
@@ -1876,19 +1875,17 @@ namespace PrireNor.EntityManager
                     // Create DataSet and fill with master data
                     DataSet dsXml = new DataSet();
                     string schemaContent = preprocessXsd(xmlSchema);
-                    // Bug 45322:  UnicodeEncoding method for General only in parts that have been manually deployed into China client.
+                    // UnicodeEncoding method for General only in parts that have been manually deployed into China client.
                     schemaContent = schemaContent.Replace("utf-16","utf-8");  
 
 
-                    // Bug 49414: SOAP notification: Event with decimal property fails when received on parent.
+                    // SOAP notification: Event with decimal property fails when received on parent.
                     schemaContent = schemaContent.Replace("xs:dateTime", "xs:string");
 
-                    //Bug 44719
                     MemoryStream bawemStmSchema = new MemoryStream(Encoding.UTF8.GetBytes(schemaContent));
                     dsXml.ReadXmlSchema(bawemStmSchema);
-                    //Bug 34107 - Action: Post does not work for entity nodes
+                    //Action: Post does not work for entity nodes
                     CopyEntityToDataSet(dsXml, dsXml.Tables[0], this, null, bFilterDisabled);
-                    //Bug 44719
                     StringBuilder xmlSchemaString = new StringBuilder();
                     DataSetToXmlString(xmlSchemaString, dsXml.Tables[0], this, null, 0, new Hashtable(), bFilterDisabled);
                     xmlRetorno.LoadXml(xmlSchemaString.ToString());
@@ -1953,7 +1950,7 @@ namespace PrireNor.EntityManager
                     MemoryStream bawemStmSchema = new MemoryStream(Encoding.UTF8.GetBytes(schemaContent));
 
                     dsXml.ReadXmlSchema(bawemStmSchema);
-                    //Bug 34107 - Action: Post does not work for entity nodes
+                    //Action: Post does not work for entity nodes
                     CopyEntityToDataSet(dsXml, dsXml.Tables[0], this, null, true);
 
                     StringBuilder xmlSchemaString = new StringBuilder();
@@ -2013,8 +2010,8 @@ namespace PrireNor.EntityManager
             // Attributes
             if (this.Attributes.Count > 0)
             {
-                /*Bug # 31419 - [XML Serializer] Types not visible for serialization null
-                 * Bug # 31441 - [XML Serializer] NotSupportedException: Type 'System.DBNull' is not supported  */
+                /*[XML Serializer] Types not visible for serialization null
+                 * [XML Serializer] NotSupportedException: Type 'System.DBNull' is not supported  */
                 foreach (CAttribute oAttrib in this.Attributes.Values)
                 {
                     //In order to do not generate null nodes in XML
@@ -2165,7 +2162,7 @@ namespace PrireNor.EntityManager
             if (dtSchema.Rows.Count > 0)
             {
                 sEntSchXml = (new StreamReader(new MemoryStream((byte[])dtSchema.Rows[0]["entSchXml"]))).ReadToEnd();
-                // Bug 45322:  UnicodeEncoding method for General only in parts that have been 
+                // UnicodeEncoding method for General only in parts that have been 
                 // manually deployed into China client.
                 sEntSchXml = sEntSchXml.Replace("utf-16", "utf-8");                
                 xmlSchema = new XmlDocument();
@@ -2529,7 +2526,7 @@ namespace PrireNor.EntityManager
         public XmlDocument GetXslDocument(string sSchemaName, string sXslName)
         {
             string sEntSchXml = (new StreamReader(new MemoryStream(this.GetXsl(sSchemaName, sXslName)))).ReadToEnd();
-            //Bug 45322:  UnicodeEncoding method for General only in parts that have been manually deployed into China client.
+            //UnicodeEncoding method for General only in parts that have been manually deployed into China client.
             sEntSchXml = sEntSchXml.Replace("utf-16", "utf-8");
             XmlDocument xmlSchema = new XmlDocument();
             xmlSchema.XmlResolver = null;
@@ -2548,7 +2545,6 @@ namespace PrireNor.EntityManager
                 string dcColum = vaTaNa(dcCol.ColumnName);
                 if (currEnt.Attributes.ContainsKey(dcColum))
                 {
-                    //Bug #17949
                     object stringReplaced = currEnt.Attributes[dcColum].Value;
                     if (currEnt.Attributes[dcColum].AttributeType.IsFileUpload)
                     {
@@ -2739,7 +2735,6 @@ namespace PrireNor.EntityManager
             if (dtXml.ParentRelations.Count == 0)
                 bIsParent = true;
 
-            // Refactor added to fix bug 24367
             if (currEnt.SurrogateKeyValue == null || currEnt.SurrogateKeyValue == DBNull.Value)
             {
                 if (sAttribName == null)
@@ -2755,7 +2750,6 @@ namespace PrireNor.EntityManager
                 else
                     sXml.AppendFormat(@"<{0} entityName=""{1}"" key=""{2}"">", sAttribName, currEnt.Name, currEnt.SurrogateKeyValue);
 
-                // Refactor added to fix bug 24367 End
                 // Write attributes
                 if (dtXml.Rows.Count > 0)
                 {
@@ -2812,7 +2806,7 @@ namespace PrireNor.EntityManager
             // Write relations recursively
             foreach (DataRelation drBack in dtXml.ChildRelations)
             {
-                // Facts: multiple level facts for XSLT representation, bug 29264
+                // Facts: multiple level facts for XSLT representation
                 string entityNameInRelation = vaTaNa(drBack.ChildTable.TableName);
 
                 string dataTableName = string.Empty;
@@ -2844,7 +2838,7 @@ namespace PrireNor.EntityManager
                 }
                 else // master/subentity relation.
                 {
-                    // BUG 12134: relationship not displayed, finding right facts in multiple levels of data
+                    // relationship not displayed, finding right facts in multiple levels of data
                     foreach (CAttribute cAttr in currEnt.Attributes.Values)
                         if (cAttr.RelatedEntity != null && cAttr.Name == vaTaNa(drBack.ChildTable.TableName))
                         {
@@ -3739,7 +3733,7 @@ namespace PrireNor.EntityManager
                     this.IntegrityConstraintFormat(this.m_arrBizKeyAttribs, e);
                 }
 
-                // Fix bug ticket #2898, after an update the attrbutes must reset the updated values to false.
+                // After an update the attrbutes must reset the updated values to false.
                 ResetAttributes();
                 // The baseline disabled value is moved forward so the next Update does not see the
                 // same flip again.
@@ -3785,7 +3779,7 @@ namespace PrireNor.EntityManager
         /// <param name="bDisabledChange"></param>
         private void UpdateCatalogEntityValues(Dictionary<string, CAttribData> htUpdateCols, bool bDisabledChange)
         {
-            // Bug 55632 - These entities may not exist because they are only created during runtime.
+            // These entities may not exist because they are only created during runtime.
             EntityValue entityValue = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.GetById<EntityValue>(this.GUID, LoadType.FullLoad);
 
             if (entityValue == null)
@@ -3807,7 +3801,7 @@ namespace PrireNor.EntityManager
                     entityValue.Fields.Add(guidAttrib, null);
                 }
 
-                // Fix Saving Catalog Entity Values bug #64347
+                // Saving Catalog Entity Values
 
                 //Identify if the attribute is a RelatedEntity
                 if (attrib.IdRelatedEntity == 0)
@@ -3927,7 +3921,6 @@ namespace PrireNor.EntityManager
                 }
                 iId = AddEntity(htAddCols, m_systemAttributeValues, validateBK);
             }
-            // BUG #3507
             catch (IntegrityConstraintException e)
             {
                 this.RemoveEntityCache();
@@ -4458,7 +4451,6 @@ namespace PrireNor.EntityManager
                         (string)drEntity["entExtSrc"] : Source;
                     m_EntitySharedMD.m_bReplicated = Convert.ToBoolean(drEntity["entReplicated"]);
 
-                    // Fix ticket #121751
                     m_EntitySharedMD.guidSrcReplication = UtilCommons.NullToGuid(drEntity["guidReplication"]);
                     // The metadata is parsed a second time here, without the null guard used
                     // above, and this value replaces the earlier one.
@@ -4534,7 +4526,7 @@ namespace PrireNor.EntityManager
 
             try
             {
-                //Bug 48392 - Error in Sharepoint integration: Process entities return from sharepoint is a Metric Card.
+                //Error in Sharepoint integration: Process entities return from sharepoint is a Metric Card.
                 rows = GetEntityAttributes();
 
                 if (rows != null && rows.Count > 0)
@@ -5044,7 +5036,7 @@ namespace PrireNor.EntityManager
                 // If the value is not empty then update the attribute value
                 if (!UtilCommons.IsEmpty(oRelatedValue))
                 {
-                    // *Ticket #2932: Billionfold repeated entities.
+                    // Billionfold repeated entities.
                     // Replaces GetEntityInstance by GetEntity (new / catalog purposes)
                     try
                     {

@@ -7,7 +7,7 @@ namespace PrireNor.EntityManager
 {
     /// <summary>
     /// The XML form of the entity manager that the SOA facade (034) and the rule helpers (075) call.
-    /// Written from those callers: the entities travel as
+    /// The entities travel as
     /// &lt;PrireNorWSParam&gt;&lt;Entities&gt;&lt;ENTITYNAME key='k'&gt;&lt;ATTRIBUTE&gt;value&lt;/ATTRIBUTE&gt;...&lt;/ENTITYNAME&gt;&lt;/Entities&gt;&lt;/PrireNorWSParam&gt;;
     /// an element without key is a new instance.
     /// </summary>

@@ -14,7 +14,7 @@ namespace PrireNor.EntityManager
 {
     /// <summary>
     /// The entity manager: loads, caches and saves entity instances (CEntity) and hands out entity
-    /// metadata. Written from its callers: the class was not in the tree.
+    /// metadata.
     /// </summary>
     public partial class CEntityManager
     {

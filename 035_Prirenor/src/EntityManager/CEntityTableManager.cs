@@ -1232,7 +1232,7 @@ namespace PrireNor.EntityManager
                 DataTable dtInstancesFromDB = null;
 
                 // Create selection filter to use in the virtual module
-                //PBI-683 - Rout the filter to the right attribute
+                //Rout the filter to the right attribute
                 CAttribData dFilter = CEMUtil.getAttribData(sFilterColumn, oFilterValue, m_oEntity);
                 CAttribData dOrderBy = CEMUtil.getAttribData(sOrderColumn, DBNull.Value, m_oEntity);
 
@@ -1287,7 +1287,7 @@ namespace PrireNor.EntityManager
                         // verify if some instance from the external source has been modified
                         if (checkExternalSource)
                         {
-                            //PBI-1993 Initial Virtualization
+                            //Initial Virtualization
                             var entityClassInterface = (CEntityClassInterface)m_oEntity;
 
                             Dictionary<string, object> parameters = new Dictionary<string, object>();
@@ -1435,7 +1435,7 @@ namespace PrireNor.EntityManager
                 }    
                 else
                 {
-                    //PBI-2441 - Fire "where IS NULL " when an attribute equals null
+                    //Fire "where IS NULL " when an attribute equals null
                     filter += string.Format("{0} IS NULL ", sFilterColumn);
                 }
                     
@@ -1544,10 +1544,10 @@ namespace PrireNor.EntityManager
                 }
                 else if (oAttribute.ExcludeFromExternalSource)
                 {
-                    //RFC-13600 Avoid choke mapping exist when actual filter pieces refers to the dynamic attributes
+                    //Avoid choke mapping exist when actual filter pieces refers to the dynamic attributes
                     filterBuiler.Replace(match.Value.Trim() + " AND", string.Empty);
                     filterBuiler.Replace(match.Value.Trim() + " OR", string.Empty);
-                    // PBI-2874 Clear filter when begins with AND
+                    // Clear filter when begins with AND
                     filterBuiler.Replace("AND " + match.Value.Trim(), string.Empty);
                     filterBuiler.Replace("OR " + match.Value.Trim(), string.Empty);
                     filterBuiler.Replace(match.Value.Trim(), string.Empty);

@@ -575,7 +575,7 @@ namespace PrireNor.EntityManager {
 		/// </summary>
 		/// <returns>Child entities list</returns>
 		/// <remarks> 
-		/// Corrections to bug 39446: Se agrego parametro para indicar si se debe o no cargar todos los atributos de cada entidad.
+		/// Se agrego parametro para indicar si se debe o no cargar todos los atributos de cada entidad.
 		/// </remarks>
 		protected CEntitiesList GetChildEntitiesList(bool bLoadAllAttributes) {
 			// A fact created without a left key has no parent instance, so it has no children and

@@ -3,7 +3,6 @@ namespace PrireNor.EntityManager
     /// <summary>
     /// The business key service as handed out by IBusinessKeyServiceLocatorWrapper; callers cast
     /// it to PublicBusinessKey to reach its facades (as 096's ExternalDestinationResolver does).
-    /// Written from its callers: the type was not in the tree.
     /// </summary>
     public interface IPublicBusinessKey
     {

@@ -3,8 +3,7 @@ using System;
 namespace PrireNor.EntityManager
 {
     /// <summary>
-    /// Empty- and null-value tests the virtual entity code uses on attribute and column values. Written from
-    /// its callers: the extension was not in the tree.
+    /// Empty- and null-value tests the virtual entity code uses on attribute and column values.
     /// </summary>
     internal static class ValueExtensions
     {

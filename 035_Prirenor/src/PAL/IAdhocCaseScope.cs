@@ -6,8 +6,8 @@ namespace PrireNor.PAL
     /// <summary>
     /// The case scope of a live (ad hoc) process, as the XPath solvers, the work engine (017) and
     /// the form renderer (031) see it: the process, the types of its schema properties and file
-    /// relations (AdhocCaseScope implements it). Written from its callers: the type was not in the
-    /// tree; it lives beside its implementation, which every caller references.
+    /// relations (AdhocCaseScope implements it). It lives beside its
+    /// implementation, which every caller references.
     /// </summary>
     public interface IAdhocCaseScope : IScopeable
     {

@@ -455,7 +455,7 @@ namespace PrireNor.EntityManager.Entities
             var actions = histLog.getEntityActions(getClassName(), getId());
             histLog.applyFactChanges(this, factName);
 
-            //STAFF-1180 Solution APPLYFACTCHANGES
+            //Solution APPLYFACTCHANGES
             if (actions.Count > 0)
             {
                 if (CSettingsFactory.Settings["EnableScopeEntityCache"] != "1")
@@ -644,11 +644,11 @@ namespace PrireNor.EntityManager.Entities
             // 1 are added to the cache.
             ArrayList arrResults = (ArrayList)CCacheManager.GlobalCache.GetData("WFUSERFACTS_" + this.id.ToString(), oFact.Name);
                         
-            //Begin Bug 59236 - "Validation on shared collection to create bi-directional relations"
+            //Begin "Validation on shared collection to create bi-directional relations"
             if (arrResults == null)
             {
                 arrResults = new ArrayList();
-                //End Bug 59236 - "Validation on shared collection to create bi-directional relations"
+                //End "Validation on shared collection to create bi-directional relations"
 
                 if (entities.Count > 0)
                 {

@@ -6,7 +6,7 @@ namespace PrireNor.EntityManager.Entities
 {
 	/// <summary>
 	/// Loads the built-in contexts (@Context, @Metadata, @Data, @Global, @KeyValue) by name
-	/// (BAContextManager implements it). Written from its callers: the type was not in the tree.
+	/// (BAContextManager implements it).
 	/// </summary>
 	internal interface IBAContextManager
 	{

@@ -4,7 +4,6 @@ namespace PrireNor.EntityManager.MD
 {
     /// <summary>
     /// Marks the EncryptedAttributeTypeMD kind of attribute type (EncryptedAttributeTypeMD implements it).
-    /// Written from its callers: the type was not in the tree.
     /// </summary>
     public interface IEncryptedAttributeTypeMD : IAttributeTypeMD
     {

@@ -7,7 +7,7 @@ namespace PrireNor.EntityManager.Persistence
     /// <summary>
     /// Persistence manager of live (ad hoc) process cases: the common persistence manager plus the
     /// case-data reads AdhocCaseScope and GenericBaseEntity make (AdhocPersistenceManagerLog
-    /// implements it). Written from its callers: the type was not in the tree.
+    /// implements it).
     /// </summary>
     public interface IAdhocPersistenceManager : PersistenceManager
     {

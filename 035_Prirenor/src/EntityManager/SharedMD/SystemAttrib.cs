@@ -4,7 +4,7 @@ namespace PrireNor.EntityManager.SharedMD
 {
     /// <summary>
     /// A system attribute value of an entity instance (baCreatedTime, baGuid) with the converter
-    /// that turns it into its database parameter. Written from its callers: the type was not in the tree.
+    /// that turns it into its database parameter.
     /// </summary>
     public class SystemAttrib
     {

@@ -7,7 +7,7 @@ namespace PrireNor.EntityManager.Util
     /// Runs a function on a background thread every given number of seconds (the maintenance
     /// window poll). Start begins polling, IsAlive tells whether the thread still runs and Restart
     /// starts a new thread after the old one died. An exception of the function is traced and the
-    /// polling goes on. Written from its callers: the type was not in the tree.
+    /// polling goes on.
     /// </summary>
     public class PollFunctionInterval
     {

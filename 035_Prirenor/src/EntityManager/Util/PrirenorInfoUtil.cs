@@ -12,7 +12,6 @@ namespace PrireNor.EntityManager.Util
     /// Values of the installation kept in the PrirenorInfo table (BaInfo key, BaValue value):
     /// environment, version, database build and service pack, and the maintenance window mode and
     /// state. Values are cached in the global cache; passing true re-reads the value.
-    /// Written from its callers: the class was not in the tree.
     /// </summary>
     public static class PrirenorInfoUtil
     {

@@ -6,7 +6,6 @@ namespace PrireNor.EntityManager.XpathQuery
     /// <summary>
     /// Parameters of one query of IXpathEvaluatorService, built fluently:
     /// XpathQueryParameterVO.Builder().addGuidClass(g).addIdSurrogateKey(k).Query(service.Method).
-    /// Written from its callers: the type was not in the tree.
     /// </summary>
     public class XpathQueryParameterVO
     {

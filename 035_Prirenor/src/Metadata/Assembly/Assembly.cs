@@ -6,7 +6,7 @@ namespace Prirenor.Metadata.Assembly
 {
     /// <summary>
     /// A provider assembly kept in the catalog: its file name and binary, as CEntityAssemblyManager
-    /// writes it next to the application and loads it. Written from its callers (only 035 uses it);
+    /// writes it next to the application and loads it. Only 035 uses it;
     /// kept here and not in 114, where the namespace Prirenor.Metadata.Assembly would hide
     /// System.Reflection.Assembly from code in Prirenor.Metadata.* namespaces (074).
     /// </summary>

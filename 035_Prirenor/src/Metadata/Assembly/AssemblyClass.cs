@@ -5,8 +5,8 @@ using Prirenor.Metadata.Process.Catalog;
 namespace Prirenor.Metadata.Assembly
 {
     /// <summary>
-    /// A class of a provider assembly; its ParentId is the Assembly. Written from its callers
-    /// (only 035 uses it).
+    /// A class of a provider assembly; its ParentId is the Assembly. Only 035
+    /// uses it.
     /// </summary>
     public class AssemblyClass : MetaDataCatalogObject
     {

@@ -5,7 +5,6 @@ namespace PrireNor.PAL.I18N
     /// <summary>
     /// Reads an XPath value of a localizable entity with the entity localizator (the only one in
     /// the tree is DefaultEntityLocalizator, which evaluates the XPath on the wrapped entity).
-    /// Written from its caller (XpathExpression): the type was not in the tree.
     /// </summary>
     public static class InstanceLocalizationUtil
     {

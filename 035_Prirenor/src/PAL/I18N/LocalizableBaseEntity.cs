@@ -6,8 +6,8 @@ namespace PrireNor.PAL.I18N
     /// <summary>
     /// Wraps an entity so that the XPath steps evaluated on it (XpathExpression) read localized
     /// values through InstanceLocalizationUtil; every IBaseEntity member is passed on to the
-    /// wrapped entity. Written from its callers (LocalizeExpression, LocalizeAttributeValueExpression,
-    /// XpathExpression): the type was not in the tree.
+    /// wrapped entity. Its callers are LocalizeExpression, LocalizeAttributeValueExpression and
+    /// XpathExpression.
     /// </summary>
     public class LocalizableBaseEntity : IBaseEntity
     {

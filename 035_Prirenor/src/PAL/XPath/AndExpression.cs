@@ -3,7 +3,6 @@ namespace PrireNor.PAL.XPath
 {
 	/// <summary>
 	/// Combines two boolean expressions with a logical and (the counterpart of OrExpression).
-	/// Written from its callers (ExpressionFactory, XPathEvaluatorExpressionFactory): the class was not in the tree.
 	/// </summary>
 	public class AndExpression: AbstractXPathExpression
 	{

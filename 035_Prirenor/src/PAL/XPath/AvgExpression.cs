@@ -8,7 +8,6 @@ namespace PrireNor.PAL.XPath
 	/// <summary>
 	/// Average of the numeric values of a list, read like SumExpression reads them (invariant
 	/// culture, nulls skipped); a scalar is its own average and an empty list gives 0.
-	/// Written from its callers (ExpressionFactory, XPathEvaluatorExpressionFactory): the class was not in the tree.
 	/// </summary>
 	public class AvgExpression: AbstractXPathExpression
 	{

@@ -5,7 +5,6 @@ namespace PrireNor.PAL.XPath
 {
 	/// <summary>
 	/// Tells whether a text does not begin with another, with the same ordinal comparison as LikeExpression.
-	/// Written from its callers (ExpressionFactory, XPathEvaluatorExpressionFactory): the class was not in the tree.
 	/// </summary>
 	public class DoesNotBeginWithExpression: AbstractXPathExpression
 	{

@@ -6,7 +6,6 @@ namespace PrireNor.PAL.XPath
 	/// <summary>
 	/// Tells whether an entity instance is enabled, that is, not disabled (BaseEntity.Disabled);
 	/// anything that is not an entity instance, null included, gives false.
-	/// Written from its callers (ExpressionFactory, XPathEvaluatorExpressionFactory): the class was not in the tree.
 	/// </summary>
 	public class EntityEnabledExpression: AbstractXPathExpression
 	{

@@ -198,7 +198,6 @@ namespace PrireNor.PM.UI.Simulation.RTD.View
                     value.Value,
                     new Font("Segoe UI", 10, FontStyle.Regular));
 
-                // Fix for issue #2291919
                 var diffWidth = 0f;
                 // The check reads the container width as already updated by earlier values in this
                 // loop. A later, shorter value does not shrink it again.

@@ -10,7 +10,7 @@ namespace PrireNor.EntityManager.EntityManager.Entities
     /// Reads the JSON data of a live process instance into the Data dictionary of a
     /// GenericBaseEntity: objects carrying a BusinessKey become BaseEntityReference, other
     /// objects nested dictionaries, arrays ArrayList (as GenericBaseEntity reads them) and plain
-    /// values their CLR value. Written from its callers: the type was not in the tree.
+    /// values their CLR value.
     /// </summary>
     public class DictionaryConverter : JsonConverter
     {

@@ -7,7 +7,7 @@ namespace PrireNor.EntityManager.EntityManager.Persistence
     /// <summary>
     /// The default persistence manager: PersistenceManager plus lookups by class and id, and reads
     /// that include disabled instances (PersistenceManagerEM implements it, and the module binds it
-    /// as its one interface). Written from its callers: the type was not in the tree.
+    /// as its one interface).
     /// </summary>
     public interface IPersistenceManagerPrivateServices : PersistenceManager
     {

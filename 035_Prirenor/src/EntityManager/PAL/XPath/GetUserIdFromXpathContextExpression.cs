@@ -7,7 +7,6 @@ namespace PrireNor.EntityManager.PAL.XPath
     /// <summary>
     /// The id of the user the xpath context points at, read from the context the way
     /// UserAuthExpression reads it (context + ".id"); an empty xpath context means a new user, id 0.
-    /// Written from its caller (XPathEvaluatorExpressionFactory): the class was not in the tree.
     /// </summary>
     public class GetUserIdFromXpathContextExpression : AbstractXPathExpression
     {

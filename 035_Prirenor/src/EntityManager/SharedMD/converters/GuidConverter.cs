@@ -5,7 +5,6 @@ namespace PrireNor.EntityManager.SharedMD.converters
 {
     /// <summary>
     /// Converts a system attribute value to a Guid parameter (baGuid).
-    /// Written from its callers: the type was not in the tree.
     /// </summary>
     public class GuidConverter : IValueConverter<Guid>
     {

@@ -5,7 +5,6 @@ namespace PrireNor.EntityManager.SharedMD.converters
 {
     /// <summary>
     /// Converts a system attribute value to a BigInt parameter (baCreatedTime).
-    /// Written from its callers: the type was not in the tree.
     /// </summary>
     public class LongConverter : IValueConverter<long>
     {

@@ -4,7 +4,7 @@ using PrireNor.PM.BusinessEntities.Common;
 
 namespace PrireNor.PM.UI
 {
-    // Members of another version of FrmModelerBase that its callers name; written from the callers.
+    // Members of another version of FrmModelerBase that its callers name.
     partial class FrmModelerBase
     {
         private void dicButtonItem_Click(object sender, EventArgs e)
@@ -37,8 +37,8 @@ namespace PrireNor.PM.UI
 
         private void ShowMode(ViewMode mode, bool showPresentationActions)
         {
-            // The ribbon items this version showed per mode are not in the tree; the derived
-            // form switches the diagrams themselves.
+            // This version shows no ribbon items per mode; the derived form switches the
+            // diagrams themselves.
         }
     }
 }

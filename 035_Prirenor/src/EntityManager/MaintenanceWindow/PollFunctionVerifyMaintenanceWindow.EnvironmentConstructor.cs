@@ -7,8 +7,8 @@ using Prirenor.Settings;
 namespace PrireNor.EntityManager.MaintenanceWindow
 {
     /// <summary>
-    /// Second half of the maintenance window poll, written from its callers (075's
-    /// MaintenanceWindowManager, ReloadApplication): it was not in the tree.
+    /// Members of the maintenance window poll that 075's MaintenanceWindowManager and
+    /// ReloadApplication call.
     /// </summary>
     public partial class PollFunctionVerifyMaintenanceWindow
     {

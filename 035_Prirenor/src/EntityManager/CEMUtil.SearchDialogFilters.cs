@@ -5,8 +5,7 @@ using System.Text.RegularExpressions;
 namespace PrireNor.EntityManager
 {
     /// <summary>
-    /// Entity manager utilities (fifth part): the filter texts of the legacy forms' search dialogs and combos (049).
-    /// Written from the callers: each member says what it assumes.
+    /// Entity manager utilities: the filter texts of the legacy forms' search dialogs and combos (049).
     /// </summary>
     public static partial class CEMUtil
     {

@@ -10,8 +10,8 @@ using PrireNor.PAL.XPath;
 using PrireNor.PAL.XPath.Parser;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
-// XPath functions the two expression factories create whose classes were not in the tree.
-// Written from the factories' calls in the plainest form; what each assumes is said on it.
+// XPath functions the two expression factories create, in the plainest form; what each
+// assumes is said on it.
 namespace PrireNor.EntityManager.PAL.XPath
 {
     /// <summary>

@@ -2,7 +2,7 @@ namespace PrireNor.PAL.XPath.Parser
 {
 using Antlr.Runtime;
 
-// The constructor and prediction of decision 91, the token decision whose tables in xpathLexer.6/.7
+// The constructor and prediction of decision 91, the token decision whose tables in xpathLexer.Dfa91Tables/.Dfa91TableSetup
 // are incomplete, and the keyword decisions 40, 49, 56, 57, 59, 60 and 61, whose prediction tables are not in the tree.
 // Each keyword decision only chooses between spellings of one keyword, so the choice is made by
 // comparing the input with each spelling; the alternative numbers are the case labels the rules
@@ -137,7 +137,7 @@ public partial class xpathLexer
         }
 
         /// <summary>
-        /// The token decision. Its tables (xpathLexer.6/.7) hold only a few transitions, so each token
+        /// The token decision. Its tables (xpathLexer.Dfa91Tables/.Dfa91TableSetup) hold only a few transitions, so each token
         /// rule is tried from the current character instead: the rule that matches the longest text
         /// wins, and on a tie the rule listed first (the lower alternative) wins, so "count(" is a
         /// COUNTEXPR while "counter" is an ATTR and "Orders.count" one XPATH.

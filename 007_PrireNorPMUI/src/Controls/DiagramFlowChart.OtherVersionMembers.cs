@@ -52,7 +52,7 @@ using ConditionType = PrireNor.PM.BusinessEntities.BPMN20.ConditionType;
 using ConnectingObjectType = PrireNor.PM.BusinessEntities.BPMN20.ConnectingObjectType;
 using ExclusiveGateway = PrireNor.PM.BusinessEntities.BPMN20.ExclusiveGateway;
 using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
-    // Members of another version of DiagramFlowChart that its callers name; written from the callers.
+    // Members of another version of DiagramFlowChart that its callers name.
     public partial class DiagramFlowChart
     {
         /// <summary>

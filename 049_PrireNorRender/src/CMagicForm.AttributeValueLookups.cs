@@ -367,7 +367,7 @@ namespace PrireNor.Render
             object oValue = null;
             if (GetScopeEnabled())
             {
-                // Creating new xpath to results from query (#29436)
+                // Creating new xpath to results from query
                 // Does not fix the problem when an intersect entity is used inside a grid
                 object sourceContext = null;
 
@@ -454,7 +454,7 @@ namespace PrireNor.Render
             object oValue = null;
             if (isInScope)
             {
-                // Creating new xpath to results from query (#29436)
+                // Creating new xpath to results from query
                 // Does not fix the problem when an intersect entity is used inside a grid
                 object sourceContext = null;
 
@@ -517,7 +517,7 @@ namespace PrireNor.Render
                     sPF.iType == Convert.ToInt32(Prirenor.BusinessEntities.Forms.RenderType.DateTime)) &&
                     !sVal.ToUpper().StartsWith("<RULE:"))
                 {
-                    //problems with culture setting #26791 - BusinessRulesUtil.deserializeDateTimeValue handles different date format cultures
+                    //problems with culture setting - BusinessRulesUtil.deserializeDateTimeValue handles different date format cultures
                     var date = BusinessRulesUtil.deserializeDateTimeValue(sPF.RenderEx["DefaultValue"].ToString());
                     sVal = date.ToString();
                 }
@@ -572,8 +572,8 @@ namespace PrireNor.Render
                             size = sPF.iMaxLength;
                     }
 
-                    //Bug #19042 Hyperlink Control Render
-                    //Bug #20519 Display a hyperlink render with default value from rule
+                    //Hyperlink Control Render
+                    //Display a hyperlink render with default value from rule
                     if (sPF.iType != Convert.ToInt32(Prirenor.BusinessEntities.Forms.RenderType.Link)
                         && sPF.iType != Convert.ToInt32(Prirenor.BusinessEntities.Forms.RenderType.Link))
                     {
@@ -634,7 +634,7 @@ namespace PrireNor.Render
             sXPath += sFactName;
             sXPath = BAUtil.BuildXPath(sXPath, false);
 
-            //#25128_VSTS  | Query Filter Scope Bug
+            //Query Filter Scope Bug
             ArrayList oDataInfo = PrireNor.Util.CHelper.GetValueAsCollection(((IXPathable)m_Scope).getXPath(sXPath));
 
             if (oDataInfo != null)
@@ -656,7 +656,7 @@ namespace PrireNor.Render
                         {
                             object relId = ((BaseEntity)oValue).getId();
 
-                            //Bug #20461 Grids: Combobox columns are not showing info
+                            //Grids: Combobox columns are not showing info
                             oRow[oAtt.Name] = relId;
                         }
                         else if (oValue is ArrayList)

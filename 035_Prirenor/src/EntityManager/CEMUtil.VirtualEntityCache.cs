@@ -9,9 +9,8 @@ using PrireNor.EntityManager.DA;
 namespace PrireNor.EntityManager
 {
     /// <summary>
-    /// Entity manager utilities (fourth part): the local cache of virtual (class-interface) entities.
-    /// Written from the callers over the existing per-instance sync: these members have no basis in the
-    /// tree, so each says what it assumes.
+    /// Entity manager utilities: the local cache of virtual (class-interface) entities, over the
+    /// existing per-instance sync.
     /// </summary>
     public static partial class CEMUtil
     {

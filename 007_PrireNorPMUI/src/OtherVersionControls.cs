@@ -1,5 +1,5 @@
-// Classes of another version that the callers in this part name but the tree does not hold.
-// Written from their callers, with only the members they call; no resources are invented.
+// Classes of another version that the callers in this part name, with only the members
+// they call; no resources are added.
 using System;
 using System.Collections.Generic;
 using System.Drawing;

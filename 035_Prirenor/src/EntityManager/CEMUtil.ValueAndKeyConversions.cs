@@ -10,8 +10,8 @@ using Prirenor.DA.Defs;
 namespace PrireNor.EntityManager
 {
     /// <summary>
-    /// Entity manager utilities (second half): value and key conversions and the entity metadata
-    /// XML. Written from the callers: the class was not in the tree.
+    /// Entity manager utilities: value and key conversions and the entity metadata
+    /// XML.
     /// </summary>
     public static partial class CEMUtil
     {

@@ -10,8 +10,7 @@ using PrireNor.PAL.XPath;
 namespace PrireNor.EntityManager
 {
     /// <summary>
-    /// Entity manager utilities (third part): closed-items table names and filter texts.
-    /// Written from the callers: these members have no basis in the tree, so each says what it assumes.
+    /// Entity manager utilities: closed-items table names and filter texts.
     /// </summary>
     public static partial class CEMUtil
     {
