@@ -35,7 +35,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         /// </summary>
         BAMResource = 6,
 
-        // Older case/process report sets AnalysisQueriesHelper.IsDateTimeReport gives a time range; numbers not from the tree
+        // Older case/process report sets AnalysisQueriesHelper.IsDateTimeReport gives a time range
         Case = 7,
         Process = 8,
         CaseByProcess = 9

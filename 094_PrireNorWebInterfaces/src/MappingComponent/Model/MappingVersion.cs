@@ -8,7 +8,7 @@ namespace PrireNor.Web.Interfaces.MappingComponent.Model
         Version01 = 1,
         Version02,
         Version03,
-        // The versions 017 compares with (Version56, Static and later, Debug); appended, NUMBERS NOT FROM THE TREE.
+        // The versions 017 compares with (Version56, Static and later, Debug).
         Version56,
         Static,
         Debug

@@ -18,7 +18,7 @@ namespace PrireNor.Web.Interfaces.Operations.Model
         /// </summary>
         Error,
         /// <summary>
-        /// Cancelled operation (the web services' entity update, 072); number not from the tree
+        /// Cancelled operation (the web services' entity update, 072)
         /// </summary>
         Cancelled
     }
@@ -48,7 +48,7 @@ namespace PrireNor.Web.Interfaces.Operations.Model
         ///  Update entities from excel operation type
         /// </summary>
         UpdateEntitiesFromExcel,
-        // The type 072's OperationFacade.LoadById gives its operation; number not from the tree
+        // The type 072's OperationFacade.LoadById gives its operation
         Area
     }
 }

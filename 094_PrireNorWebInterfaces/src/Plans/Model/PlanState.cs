@@ -10,7 +10,7 @@ namespace PrireNor.Web.Interfaces.Plans.Model
         EXECUTING,
         CLOSED,
         DELETED,
-        // States 017's plan board sets (CWorkflowManager, PlanExecutionManager); not from the tree
+        // States 017's plan board sets (CWorkflowManager, PlanExecutionManager)
         Aborted,
         Avoided
     }

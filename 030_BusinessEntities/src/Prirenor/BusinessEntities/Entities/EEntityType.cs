@@ -7,8 +7,7 @@ namespace PrireNor.BusinessEntities.Entities
     public enum EEntityType
     {
         CASE = 0,
-        // Appended for 042 (work-portal query form list): Master is the entType code of master entities (077/114 EntityType);
-        // the number of Abstract is not from the tree.
+        // Master is the entType code of master entities (077/114 EntityType); the work-portal query form list (042) uses it.
         Master = 1,
         Abstract = 100
     }

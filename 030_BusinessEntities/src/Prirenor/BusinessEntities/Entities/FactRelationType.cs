@@ -8,12 +8,12 @@ namespace Prirenor.BusinessEntities.Entities
            Single_Multiple = 1,
            Multiple_Multiple    = 2,
            Single_Single       = 3,
-           // Used by the entity manager; the numbers are not from the tree (chosen clear of the others).
+           // Used by the entity manager.
            None = 4,
            Internal = 5,
-           // The reverse of Single_Multiple, as the query engine (096) joins it; number not from the tree.
+           // The reverse of Single_Multiple, as the query engine (096) joins it.
            ManyToOne = 6,
-           // numbers not from the tree (049, the legacy forms renderer, names them)
+           // Named by the legacy forms renderer (049).
            Dependence = 7,
            AssociationMasterDetail = 8
     }

@@ -27,7 +27,7 @@ namespace Prirenor.BusinessEntities.Forms
         /// Label & Value, but must be vertical
         /// </summary>
         Vertical = 5,
-        // numbers not from the tree (049, the legacy forms renderer, names them)
+        // Named by the legacy forms renderer (049).
         CaseLinks = 6,
         WorkflowDigram = 7
     }

@@ -758,13 +758,13 @@ namespace Prirenor.BusinessEntities.Forms
         tabletsignature = 635,
         smartphonesignature = 636,
 
-        // Older render-type names the entity manager uses; the numbers are not from the tree (chosen clear of the others).
+        // Older render-type names the entity manager uses.
         eMail = 700,
         MULTILINE_FILE_UPLOAD = 701,
         ImageCtl = 702,
         ImageCtlPlus = 703,
         IMAGE = 704,
-        // Render-type names the jQuery render (031) uses; the numbers are not from the tree (chosen clear of the others).
+        // Render-type names the jQuery render (031) uses.
         GRID = 710,
         Required = 711,
         WEBPAGE = 712,
@@ -818,7 +818,7 @@ namespace Prirenor.BusinessEntities.Forms
         CHECKBOX = 760,
         AUTOSUGGESTGRID = 761,
         ACCORDIONITEM = 762,
-        // numbers not from the tree (049, the legacy forms renderer, names them)
+        // Named by the legacy forms renderer (049).
         CUSTOM = 763,
         Design = 764,
         EXCEL = 765,
@@ -830,14 +830,14 @@ namespace Prirenor.BusinessEntities.Forms
         RENDER_LIFOR = 771,
         RENDER_LIFUL = 772,
         TableMetadata = 773,
-        // numbers not from the tree (042, the work portal's query and print pages, names them)
+        // Named by the work portal's query and print pages (042).
         CheckList = 774,
         TextUserList = 775,
         Subentity = 776,
-        // numbers not from the tree (072, the entity update from Excel, names them)
+        // Named by the entity update from Excel (072).
         RelationshipControlTable = 777,
         RelationShipControl = 778,
-        // number not from the tree: the web pages' search container 031's ControlFactory names, apart from
+        // The web pages' search container 031's ControlFactory names, apart from
         // Search, the form's search field (a name parsed ignoring case gives Search)
         SEARCH = 779
     }

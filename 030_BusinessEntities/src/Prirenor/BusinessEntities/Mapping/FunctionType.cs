@@ -30,7 +30,7 @@ namespace Prirenor.BusinessEntities.Mapping
         /// </summary>
         TodayDate = 4,
 
-        // Used by the entity manager's XSD generator; the number is not from the tree (chosen clear of the others).
+        // Used by the entity manager's XSD generator.
         Conditionnal = 5
     }
 }

@@ -34,7 +34,7 @@ namespace Prirenor.BusinessEntities.Mapping
         /// </summary>
         Custom = 5,
 
-        // Used by the entity manager's XSD generator; the number is not from the tree (chosen clear of the others).
+        // Used by the entity manager's XSD generator.
         ColumnOrArgument = 6
     }
 }

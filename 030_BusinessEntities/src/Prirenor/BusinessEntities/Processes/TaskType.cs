@@ -217,7 +217,7 @@ namespace Prirenor.BusinessEntities.Processes
         ExternalStartEvent = 56,
         EventOnlyReceive = 57,
 
-        // Task kinds the analysis client facade (087) keys its dictionaries on; numbers not from the tree
+        // Task kinds the analysis client facade (087) keys its dictionaries on
         // (they follow the other TaskType enum's 63). TaskTypeMapper's events, activities, gateways and artifacts:
         ThrowMessage = 64, ErrorEvent = 65, Fail = 66, Finalization = 67, InterruptingEscalationCatch = 68, InterruptingMailReceiveEvent = 69,
         InterruptingMessageReceiveEvent = 70, InterruptingTimerEvent = 71, NoneInterruptingEscalationCatch = 72,

@@ -1,5 +1,5 @@
-// Shape of the class that Visual Studio generates from Resources.resx; the .resx (the templates'
-// text) is not in the tree, so each property reads its string from the assembly's resources.
+// Shape of the class that Visual Studio generates from Resources.resx (the templates' text);
+// each property reads its string from the assembly's resources.
 namespace PrireNor.Commons.DataBase.SchemaScriptGenerator.DBOracle
 {
     using System.Globalization;

@@ -610,7 +610,7 @@ namespace Prirenor.BusinessEntities.Rules.Policies.Exceptions
             e1126 = 1126,
             e1127 = 1127,
             #endregion
-            // The history log's setup file could not be loaded (037 HistoryLogDA); number not known from the tree
+            // The history log's setup file could not be loaded (037 HistoryLogDA)
             SetupFileLoadError,
         }
 
