@@ -351,7 +351,7 @@ namespace PrireNor.WFES.Query
 				m_UserPosition,
 				m_UserLocation,
 				m_guidTask,
-				// added guid task ,  BOZ-114
+				// added guid task
 				_idWorkitem,
 				_idTask_Display,
 				_atRiskTimeMin,
@@ -1468,7 +1468,7 @@ namespace PrireNor.WFES.Query
 			bool bGetAllCases = false;
 
 
-			// BOZ-1678 Temporal Case Table is not show when an Adhoc process or a Radnumber for a closed or aborded case is present in the query parameter
+			// Temporal Case Table is not show when an Adhoc process or a Radnumber for a closed or aborded case is present in the query parameter
 			if (!m_bGetEventsAsTasks)
 			{
 				if (RadNumber.Count == 1 || ClosedCases || AbortedCases)
@@ -1530,7 +1530,7 @@ namespace PrireNor.WFES.Query
 							//  	- 1- when we want to get only the closed cases
 							//  	- 2- when we want to get only the aborted cases
 							// For the act of create a query of all process.
-							// BOZ-1678 this was changed because now when we search by radnumber or for the closed or aborted cases the search incudes the closed events too in the case of activities.
+							// this was changed because now when we search by radnumber or for the closed or aborted cases the search incudes the closed events too in the case of activities.
 							if (bGetAllCases)
 							{
 							    // When a single radnumber, closed cases or aborted cases are

@@ -5,7 +5,7 @@ namespace PrireNor.WFES.Query
 		Cases,
 		Workitems,
 		Other,
-		// Names the callers of another version use; numbers not from the tree.
+		// Names the callers of another version use.
 		CaseSearch,
 		MyTasks,
 		UserSearch

@@ -17,7 +17,7 @@ namespace PrireNor.WFES.Query
         Range = 2,
         ReportExcel = 3,
         Favorites = 4,
-        // Names the callers of another version use; numbers not from the tree.
+        // Names the callers of another version use.
         Exact,
         In,
         Input,
@@ -53,7 +53,7 @@ namespace PrireNor.WFES.Query
         Exact = 1,
         Approx = 2,
         NullOrExact = 3,
-        // Names the callers of another version use; numbers not from the tree.
+        // Names the callers of another version use.
         BeginsWith,
         Containing,
         Contains,
@@ -102,7 +102,7 @@ namespace PrireNor.WFES.Query
         Open = 1,
         Closed = 2,
         Both = 3,
-        // Names the callers of another version use; numbers not from the tree.
+        // Names the callers of another version use.
         SELECT
     }
 

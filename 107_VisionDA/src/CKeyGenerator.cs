@@ -222,7 +222,7 @@ namespace Vision.DA
         /// <returns>A key</returns>
         public static int GetKey(string generatorName)
         {
-            //Issue 1317 - Entity Rename 
+            //Entity Rename 
 			int lastPointSeparator = generatorName.LastIndexOf(".");
 			// Only the text after the last dot is used as the generator name, so "A.B.Customer"
 			// and "Customer" share one sequence.
@@ -441,7 +441,6 @@ namespace Vision.DA
             {
                 int keyValue = -1;
 
-                //Issue 1066
                 // In the first time when key is created
                 bool success = false;
                 int retryAttempts = 0;

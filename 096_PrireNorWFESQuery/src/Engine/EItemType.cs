@@ -15,7 +15,7 @@ namespace PrireNor.WFES.Query.Engine
         CreatedTime,
         ModifiedTime,
         None,
-		// Names the callers of another version use; numbers not from the tree.
+		// Names the callers of another version use.
 		Entity,
 		ManyToOneRelation,
 		OneToManyRelation

@@ -103,7 +103,7 @@ namespace PrireNor.WFES.Query.Facade
 				oWIQuery.TaskState.OutputOrder = 1;
 				oWIQuery.RadNumber.OutputOrder = 2;
 				oWIQuery.idWFClass.OutputOrder = 3;
-				//SubProcess columns configuration -- BugFix #56647
+				//SubProcess columns configuration
 				oWIQuery.GuidWFclass.OutputOrder = 0;
 				oWIQuery.idCategory.OutputOrder = 0;
 				oWIQuery.idTask.OutputOrder = 0;
@@ -314,7 +314,7 @@ namespace PrireNor.WFES.Query.Facade
 				}
 			}
 
-			// Bug 128373 - Set fake loop
+			// Set fake loop
 			int iOutputOrder = -1;
 			int iCount = 0;
 
@@ -1827,7 +1827,6 @@ namespace PrireNor.WFES.Query.Facade
 			CustomColumn customColumn = null;
 			try
 			{
-				// Bug 120311
 				customColumn = this.GetCustomColumnByParentId(guidApplicationOrSubProcess, CWorkPortal.pfxSubProcess).FirstOrDefault();
 			}
 			catch (Exception e)

@@ -749,7 +749,7 @@ namespace PrireNor.WFES.Query.Processor
                                 queryValues = temporaryCoalesceQuickFix;
                             }
 
-                            // #57776 Check if Query has param filter and must swich from closure to the fact
+                            // Check if Query has param filter and must swich from closure to the fact
                             if (!oParam.Auxiliar && paramOutputOrder > 0 && logger.FlagSOA == 1
                                 && ResetParamOutputOrderFact(oParamValueStruct, caseQuerySettings.IdRootEntity))
                             {
@@ -1251,7 +1251,7 @@ namespace PrireNor.WFES.Query.Processor
                 {
                     string attribute = entityParams[e];
 
-                    // #57776 If attribute of output is para Fact, must switch the type 2 (output order) param for the query, to type = 6 (sort 3 param type output order)
+                    // If attribute of output is para Fact, must switch the type 2 (output order) param for the query, to type = 6 (sort 3 param type output order)
                     CAttribute attrib = CEntityManager.GetAttribute(oEntity, attribute);
                     if (attrib != null && attrib.RelatedEntity != null)
                         oEntity = attrib.RelatedEntity;

@@ -1,7 +1,7 @@
 namespace Vision.DA.AppTablesSchema
 {
     /// <summary>
-    /// Catalogue ids of the log tables that the LogDb schema classes (AppTables.12.cs) pass to
+    /// Catalogue ids of the log tables that the LogDb schema classes (AppTables.LogFromRuleLog.cs) pass to
     /// their base. The ids are those CAppTables gives the same tables. The last four tables have
     /// no id anywhere in the project, so they get -1, the id of a table made on the fly.
     /// </summary>

@@ -198,7 +198,7 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Facade
 
             foreach (var filter in filters)
             {
-                ////(VIEW Layers ANOMALY:400272):In case that display attrib doesn't exist in the queried filter, change the filter
+                //In case that display attrib doesn't exist in the queried filter, change the filter
                 if (entity.Attributes.Contains(filter.Field))
                 {
                     var attrib = entity.Attributes[filter.Field];

@@ -2,8 +2,7 @@ namespace PrireNor.Web.Services.Rest.EntityHandler
 {
     /// <summary>
     /// Display kinds of a TinyInt attribute that EntityHandlerAssembler tests on an attribute's display
-    /// type (a file flag shown as one or two check boxes). Default is RenderType.None (no display type);
-    /// the other numbers are not from the tree.
+    /// type (a file flag shown as one or two check boxes). Default is RenderType.None (no display type).
     /// </summary>
     public enum AttributeDisplayType
     {

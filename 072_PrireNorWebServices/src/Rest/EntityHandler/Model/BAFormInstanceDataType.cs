@@ -1,7 +1,7 @@
 namespace PrireNor.Web.Services.Rest.EntityHandler
 {
     /// <summary>
-    /// Data display kinds EntityHandlerFacade leaves out of the keys listing; number not from the tree.
+    /// Data display kinds EntityHandlerFacade leaves out of the keys listing.
     /// </summary>
     public enum BAFormInstanceDataType
     {

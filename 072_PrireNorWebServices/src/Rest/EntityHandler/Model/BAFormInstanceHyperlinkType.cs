@@ -1,7 +1,7 @@
 namespace PrireNor.Web.Services.Rest.EntityHandler
 {
     /// <summary>
-    /// Hyperlink display kinds EntityHandlerFacade leaves out of the keys listing; number not from the tree.
+    /// Hyperlink display kinds EntityHandlerFacade leaves out of the keys listing.
     /// </summary>
     public enum BAFormInstanceHyperlinkType
     {

@@ -2,7 +2,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Facade
 {
     /// <summary>
     /// Task states; ProcessesHandlerFacade passes TS_OPEN as the default weight of a new case
-    /// (CaseHandlerFacade.AddNewCase does not read it). Number not from the tree.
+    /// (CaseHandlerFacade.AddNewCase does not read it).
     /// </summary>
     public enum TStateTasks
     {

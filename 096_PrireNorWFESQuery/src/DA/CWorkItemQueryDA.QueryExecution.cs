@@ -133,7 +133,7 @@ namespace PrireNor.WFES.Query.DA
                     apps = m_dtAppInfo.Rows.Cast<DataRow>().Select(drApp => Convert.ToInt32(drApp["idApplication"])).Select(idApp => idApp).ToList();
 
                     /*
-                     * Bugfix 15264: [PERFORMANCE] : Query too complex exception in the normal query.
+                     * Query too complex exception in the normal query.
                      * Problem: when there are more than 2 processes, and query param is set to none.
                      * Root cause: In SQL all apps union query there is a restriction of 255 tables in the query, where a process with idapp -100 has 35 tables
                      * this leads to surpass the 2 union selects limitation
@@ -350,17 +350,17 @@ namespace PrireNor.WFES.Query.DA
             }
             catch (ProviderException exc)
             {
-                //Solve Bug 22666 => [Backbone Query]View all Task Exception when press the View all tasks link
+                //View all Task Exception when press the View all tasks link
                 // the task count query was query too complex and it never trown the task to trigger
                 // the error      
-                // Solve Bug 24688 => [Backbone Query] Sort by column names Exception than say query too complex 
+                // Sort by column names Exception than say query too complex 
 
                 System.Data.OleDb.OleDbException oleException = (exc.InnerException as System.Data.OleDb.OleDbException);
                 System.Data.SqlClient.SqlException sqlException = (exc.InnerException as System.Data.SqlClient.SqlException);
                 // The error code comes from the inner OleDb or SqlClient exception, or is 0 when
                 // it is neither.
                 int errorCode = (oleException != null) ? oleException.ErrorCode : ((sqlException != null) ? sqlException.ErrorCode : 0);
-                /* FIX #45264
+                /*
                  * Comparación con el valor ORA-01366: Select statements have too many tables to access.*/
                 if (CConfiguration.DefaultConfiguration.ProviderType == EProviderType.Oracle || errorCode == -2147217871)
                 {

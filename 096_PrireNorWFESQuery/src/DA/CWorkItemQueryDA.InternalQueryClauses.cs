@@ -36,7 +36,6 @@ namespace PrireNor.WFES.Query.DA
             CQueryParam idWorkitem = null, CQueryParam idTaskDisplay = null, CQueryParam adRiskLambdaMin = null,
             CQueryParam idCategory = null, CQueryParam idWorkflow = null)
         {
-            //*CR 257
             //ATT OPEN Task
             SelectListsRedirector openRedirector =
                 new SelectListsRedirector

@@ -1,7 +1,0 @@
-using Prirenor.DA;
-using Prirenor.DataStore.WorkingTimeSchema;
-using Newtonsoft.Json;
-
-namespace Prirenor.DataStore.DataMartServices
-{
-}

@@ -1,3 +1,0 @@
-namespace Prirenor.DataStore.DataMartServices
-{
-}
