@@ -1,5 +1,5 @@
 #!/bin/sh
-# Starts the work portal (P5) under xsp4, Mono's ASP.NET server.
+# Starts the work portal under xsp4, Mono's ASP.NET server.
 #   web/start.sh                 serves on port 8080 (PORT=..., ADDRESS=127.0.0.1 to listen on this machine only)
 #   PRIRENOR_BIN=dir web/start.sh  takes the assemblies from dir instead of the build outputs
 #   PRIRENOR_ROOT=dir            the work tree whose build outputs are taken (default: the folder above web/)

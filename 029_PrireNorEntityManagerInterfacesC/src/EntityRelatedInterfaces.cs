@@ -37,7 +37,7 @@ namespace PrireNor.EntityManager.Interfaces.CustomSource
         NChar,
         NVarChar,
         NText,
-        // Types of custom sources 035 maps from EDataType; NUMBERS NOT FROM THE TREE (the same as EDataType's).
+        // Types of custom sources 035 maps from EDataType (the same numbers as EDataType's).
         DateTimeWithOutTime = 200,
         Phone = 201,
         OtherSystemColumn = 202,

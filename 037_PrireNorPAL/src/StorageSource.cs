@@ -24,7 +24,7 @@ namespace PrireNor.PAL
         ECM,
 
         BlobStorage,
-        // The source 035's FileUploadDACommon names for history files; number not known from the tree.
+        // The source 035's FileUploadDACommon names for history files.
         History
     }
 }

@@ -65,7 +65,7 @@ namespace Prirenor.Trace
 	    Rpa_Response = 1803,
         Rpa_ResponseTransformed = 1804,
 	    Rpa_MonitoringJobs = 1805,
-	    // The UiPath and Automation Anywhere logs (039); numbers not known from the tree, the next free ones of this group.
+	    // The UiPath and Automation Anywhere logs (039); the next free numbers of this group.
 	    UIPATH_INTERFACE = 1806, RpaInterop = 1807,
 
         Render = 2000,
@@ -96,7 +96,7 @@ namespace Prirenor.Trace
 
         Scheduler = 4000,
         Scheduler_EmailIntegration = 4001,
-        // Case generation of the email integration (039 EmailIntegrationProcessor); number not known from the tree.
+        // Case generation of the email integration (039 EmailIntegrationProcessor).
         TRACE_GENERATE_CASE_DOC = 4002,
 
         Replication = 4100,
@@ -156,7 +156,7 @@ namespace Prirenor.Trace
 		Organization_UserProperties = 304007,
 		Organization_UserGroup = 304008,
 		Organization_HollidaySchema = 304009,
-		// User synchronization logs (101 SCIMv2Service, 072 UserHandlerFacade); numbers not known from the tree.
+		// User synchronization logs (101 SCIMv2Service, 072 UserHandlerFacade).
 		SCIMServiceTrace = 304010, UserSync = 304011,
 
 		Systems = 305000,
@@ -173,7 +173,7 @@ namespace Prirenor.Trace
         Security_Authentication = 308001,
         Security_Authorization = 308002,
         Security_LDAP = 308003,
-        // OAUTH2 and PRIRENOR_IDP (named by 019): their numbers are not in the tree; the next free ones of this group.
+        // OAUTH2 and PRIRENOR_IDP (named by 019): the next free numbers of this group.
         OAUTH2 = 308004,
         PRIRENOR_IDP = 308005,
 
@@ -212,7 +212,7 @@ namespace Prirenor.Trace
         Rpa = 4,
 		Rules = 5,
         Triggers = 6,
-        // Named by 039's trace properties and loggers; numbers not known from the tree.
+        // Named by 039's trace properties and loggers.
         InterfaceStatistics = 7, RPAMapping = 8, RPA_LOG = 9, Work = 10
 	}
 

@@ -17,9 +17,9 @@ namespace Prirenor.Settings
         /// Unknown sits apart at 99, leaving room for new applications.
         /// </summary>
         Unknown = 99,
-        // Used by the entity manager's data provider factory; the number is not from the tree (chosen clear of the others).
+        // Used by the entity manager's data provider factory; the number is chosen clear of the others.
         Webservice = 6,
-        // Contexts in which the web app registers placeholder services (025 DummyModule); numbers not from the tree.
+        // Contexts in which the web app registers placeholder services (025 DummyModule).
         BPMONLINE = 7,
         DCMS = 8
     }

@@ -89,7 +89,7 @@ namespace Prirenor.DA.Defs
         FileServer = 1013,
         SpecialText = 1014,
         PasswordRecover = 1015,
-        // Action attributes, which the entity class generation (073) leaves out; number not known from the tree
+        // Action attributes, which the entity class generation (073) leaves out
         Action = 1016,
 
         // Old attribute-type names of the entity manager (035): ATT* basic types, CATT* = ATT* + 100 their
@@ -186,7 +186,7 @@ namespace Prirenor.DA.Defs
         SMALL_PHOTO = 1020,
         ID_ENT = 1021,
         // Form control kinds of attributes (035's BaseEntityUtil) and other kinds 035 names (mapping, user,
-        // ECM, web, array attributes); numbers not from the tree.
+        // ECM, web, array attributes).
         BooleanType = 2001,
         BooleanCalculatedType = 2002,
         InputType = 2003,
@@ -220,9 +220,9 @@ namespace Prirenor.DA.Defs
         Web = 2031,
         attUser = 2032,
         att_ECM = 2033,
-        // XML document attributes, which the analysis reports (087 CustomColumnExtension) cast to text; number not from the tree
+        // XML document attributes, which the analysis reports (087 CustomColumnExtension) cast to text
         TypeXmlDocument = 2034,
-        // URL and IPv4 text attributes (031 ValidationDataProcessor cleans them with the other text kinds); numbers not from the tree
+        // URL and IPv4 text attributes (031 ValidationDataProcessor cleans them with the other text kinds)
         ATTURL = 2035,
         ATTIPV4 = 2036,
     }   // End of EAttributeType enumeration

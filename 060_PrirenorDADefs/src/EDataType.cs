@@ -65,7 +65,7 @@ namespace Prirenor.DA.Defs
         /// an array parameter bound to a user-defined collection.
         /// </summary>
         Table = 31,
-        // Names 035 (the entity manager) uses that this enum lacked; NUMBERS NOT FROM THE TREE.
+        // Names 035 (the entity manager) uses that this enum lacked.
         // TIMESTAMP/RUL_*/DOCUMENT_IN_ECM take the numbers of the same EAttributeType members (basic types share them);
         // the custom-source types (DateTimeWithOutTime .. IFrame) the same numbers as in 029's PrirenorDataType.
         TIMESTAMP = 60,
@@ -125,7 +125,7 @@ namespace Prirenor.DA.Defs
         Timestamp = 320,
         RadioButtonIndex = 321,
         // Attribute types 017 (the workflow engine) switches on beside Money/Int64 and the plain
-        // string types, so they cannot join those; NUMBERS NOT FROM THE TREE.
+        // string types, so they cannot join those.
         Currency = 322,
         MasterKey = 323,
         PredefinedList = 324,
@@ -136,14 +136,14 @@ namespace Prirenor.DA.Defs
         MultilineMemo = 329,
         RichText = 330,
         // Data types the jQuery renderer (031) switches on beside Int/Real/Text in the same cases
-        // (other conversions), and its posted activity items; NUMBERS NOT FROM THE TREE.
+        // (other conversions), and its posted activity items.
         Int32 = 331,
         Double = 332,
         FilledText = 333,
         KeyBoolean = 334,
         BusinessKeyCollection = 335,
         ActivityItems = 336,
-        // Data types the work portal's query forms (042 QueryFormsUtil) map columns to; NUMBERS NOT FROM THE TREE.
+        // Data types the work portal's query forms (042 QueryFormsUtil) map columns to.
         PICKLISTMULTI = 337,
         COLLECTION = 338,
     }   // End of EDataType enumeration

@@ -3,8 +3,7 @@ namespace Prirenor.DA.Defs
     /// <summary>
     /// The operational data store (ODS) a query reads from; the ODS data provider factory of the
     /// query engine (096) maps each kind to its database settings.
-    /// Written from the names its callers use (the ODS data providers and DA classes of 096);
-    /// numbers not from the tree.
+    /// Written from the names its callers use (the ODS data providers and DA classes of 096).
     /// </summary>
     public enum EOdsType
     {
@@ -21,7 +20,7 @@ namespace Prirenor.DA.Defs
         Read,
         RE,
         Task,
-        // The development ODS the web services (072) and 087 name; number not from the tree
+        // The development ODS the web services (072) and 087 name
         Development
     }
 }

@@ -47,7 +47,7 @@ namespace Prirenor.DA.Defs
         /// Firebird
         /// </summary>
         Firebird    = 7,
-        // Names 035 (the entity manager) uses that this enum lacked; NUMBERS NOT FROM THE TREE.
+        // Names 035 (the entity manager) uses that this enum lacked.
         Odbc        = 8,
         VirtualFake = 9,
     }   // End of EProviderType enumeration

@@ -309,8 +309,8 @@ namespace Prirenor.Catalog
         VirtualEntity = 2008,
         VirtualFact = 2051,
         /// <summary>
-        /// Kinds named by the schema registers (011) and the descriptor validators (058, 001) whose
-        /// numbers are not in the tree: numbered here from 10000 on, clear of every number above.
+        /// Kinds named by the schema registers (011) and the descriptor validators (058, 001):
+        /// numbered here from 10000 on, clear of every number above.
         /// </summary>
         Environment = 10000,
         NetBusiness = 10001,
@@ -506,8 +506,8 @@ namespace Prirenor.Catalog
         AdvancedFilter = 10191,
         SetError = 10192,
         /// <summary>
-        /// Kinds named by the multilanguage metadata (077 LocalizableMetadata; also 074, 065, 010) whose
-        /// numbers are not in the tree: numbered on from 10193, clear of every number above.
+        /// Kinds named by the multilanguage metadata (077 LocalizableMetadata; also 074, 065, 010):
+        /// numbered on from 10193, clear of every number above.
         /// </summary>
         FunctionalArea = 10193,
         Phase = 10194,

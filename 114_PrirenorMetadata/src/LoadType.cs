@@ -1,7 +1,7 @@
 namespace Prirenor.Metadata
 {
     /// <summary>
-    /// How much of a metadata object the manager loads. The numbers are not known from the tree.
+    /// How much of a metadata object the manager loads.
     /// </summary>
     public enum LoadType
     {

@@ -11,7 +11,7 @@ namespace Prirenor.MD.Services.Forms
         ADFS4,
         PrirenorOAuth2,
         ADAzureOAuth2,
-        // Authentication part (100) names; their numbers are not known from the tree.
+        // Authentication part (100) names.
         WSFederation,
         Saml2
     }

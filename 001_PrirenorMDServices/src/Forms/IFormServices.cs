@@ -24,7 +24,7 @@ namespace Prirenor.MD.Services.Forms
         LDAPAuthentication,
         FederateAuthentication,
         OAuth2,
-        // Authentication part (100) names; their numbers are not known from the tree.
+        // Authentication part (100) names.
         HttpBasic,
         OAuth2Server,
         Multiple

@@ -90,7 +90,7 @@ namespace Prirenor.MD.Services.MetadataSecurity
                 // If an authorization is found
                 MetadataAuthorization authorization = GetById(metadataAuthorizations[0].Id);
 
-                // Takes the default modification permission BQ-24501
+                // Takes the default modification permission
                 if (authorization.Items.Count == 0)
                 {
                     // An authorization that has no items also means full access, the same as

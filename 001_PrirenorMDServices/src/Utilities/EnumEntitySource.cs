@@ -3,8 +3,8 @@ namespace Prirenor.MD.Services.Utilities
     /// <summary>
     /// Source kinds of an entity as stored in ENTITY.entSrcType (Entity.SourceType is an int).
     /// Special entities read their default resources through their external key source
-    /// (EntitiesMultilanguageFacade). The stored number of Special is not known from the tree;
-    /// it takes the value after PrireNor.Defs.EntitySourceType's last (ClassInterface = 3).
+    /// (EntitiesMultilanguageFacade). Special takes the
+    /// value after PrireNor.Defs.EntitySourceType's last (ClassInterface = 3).
     /// </summary>
     internal static class EnumEntitySource
     {

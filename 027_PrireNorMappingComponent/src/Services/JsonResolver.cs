@@ -361,7 +361,7 @@ namespace PrireNor.MappingComponent.Services
 
         /// <summary>
         /// Try to find the first element that accomplish the xpath property selector 
-        /// Reference: Task 5600: XML properties has a white space, AND that change affect json search method of worflow.
+        /// XML properties has a white space, AND that change affect json search method of worflow.
         /// When ho challenged this problem, currentXpathPosition not change on each recursivity, thats the reason to this variable pass as reference
         /// </summary>
         /// <param name="xpaths">The xpaths to search inside element</param>

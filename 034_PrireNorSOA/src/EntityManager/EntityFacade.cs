@@ -325,7 +325,6 @@ namespace PrireNor.SOA.EntityManager
 		/// </summary>
 		private void initSOALogger()
 		{
-            //MD77242
 			CCacheManager.RegisterOperationCache();
 			// The logger is fetched after the operation cache is registered, so it belongs to this
 			// operation's cache rather than an earlier one.
@@ -533,7 +532,6 @@ namespace PrireNor.SOA.EntityManager
 		/// </summary>
 		private void initSOALogger()
 		{
-			//MD77242
 			CCacheManager.RegisterOperationCache();
 			CSOALogger log = CSOALogger.getSOALogger();
 			CSOALogger Logger = log.ErrorLogger;

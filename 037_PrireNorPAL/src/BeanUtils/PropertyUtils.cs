@@ -182,7 +182,7 @@ namespace PrireNor.PAL.BeanUtils
             if (entity is IXPathable)
             {
                 getPropertyValue = entity.GetPropertyValue(name);
-                // BA3866: GetPropertyValue can still return a DBNull -- this must be converted to a null
+                // GetPropertyValue can still return a DBNull -- this must be converted to a null
                 if (getPropertyValue == DBNull.Value)
                     getPropertyValue = null;
             }
@@ -202,7 +202,7 @@ namespace PrireNor.PAL.BeanUtils
             if (entity is IXPathable)
             {
                 getPropertyValue = entity.getCollectionItemsFromFilter(name, filter);
-                // BA3866: GetPropertyValue can still return a DBNull -- this must be converted to a null
+                // GetPropertyValue can still return a DBNull -- this must be converted to a null
                 if (getPropertyValue == DBNull.Value)
                     getPropertyValue = null;
             }

@@ -21,7 +21,7 @@ namespace PrireNor.UI.WFBiz
 			
 		}
 
-		#region Patch BD2537 Prirenor Express -  Portal - Convert SAM Account to UPN value
+		#region Prirenor Express -  Portal - Convert SAM Account to UPN value
 		/// <summary>
 		/// This property return the Sam account.
 		/// </summary>
@@ -35,7 +35,7 @@ namespace PrireNor.UI.WFBiz
 				return SamAccount.ToString();
 			}
 		}
-		#endregion Patch BD2537
+		#endregion
 
 		//Only writes to response if REALLY want to.
 		public override void RespWrite(char ch)

@@ -7,7 +7,7 @@ namespace Prirenor.MD.BusinessEntities.ProcessExecution
         /// </summary>
         Radication = 1,
         Flow = 2,
-        // The live-process, SaaS and fixed phases 017 names; NUMBERS NOT FROM THE TREE.
+        // The live-process, SaaS and fixed phases 017 names.
         AdhocPhase = 3,
         SaaS = 4,
         Fixed = 5

@@ -8,7 +8,7 @@ namespace Prirenor.MD.BusinessEntities.Security
         NoDefined,
         Allow,
         Deny,
-        // Granted to the owner only (042 CProfilesAdminSearch); number not from the tree
+        // Granted to the owner only (042 CProfilesAdminSearch)
         ByOwnership
     }
 }

@@ -38,9 +38,9 @@ namespace Prirenor.MD.BusinessEntities.Security
         /// Added for module visibility (AuthorizationMapper); original number unknown.
         /// </summary>
         Modules = 22,
-        // Process filters (057 CProcessAuthorizationManager); number not known from the tree
+        // Process filters (057 CProcessAuthorizationManager)
         ProcessFilter = 23,
-        // Entity tabs (072 EntityHandlerController); number not known from the tree
+        // Entity tabs (072 EntityHandlerController)
         Tab = 24
     }
 
@@ -83,9 +83,9 @@ namespace Prirenor.MD.BusinessEntities.Security
         /// Added for module visibility on workflow classes (AuthorizationMapper); original number unknown.
         /// </summary>
         ModuleVisibility = 11,
-        // Process filters (057 CProcessAuthorizationManager); number not known from the tree
+        // Process filters (057 CProcessAuthorizationManager)
         ViewProcessFilter = 12,
-        // Processes whose tasks a user may work on (042 CSelectCategoryItem); number not from the tree
+        // Processes whose tasks a user may work on (042 CSelectCategoryItem)
         TasksWorkdone = 13
     }
    

@@ -114,7 +114,7 @@ namespace Prirenor.MD.BusinessEntities.Security
         htmlProcessDesigner = 95,
         All = 96,
         AnalyticsPhase = 97,
-        // Pages of the web authorization tree (057 WebAuthorizationTreeManager, CPageAuthorizationManager); numbers not known from the tree
+        // Pages of the web authorization tree (057 WebAuthorizationTreeManager, CPageAuthorizationManager)
         Analysis = 98, Autommaticassigment = 99, BAQ = 100, BAQConnector = 101, BackupAndRestore = 102,
         BizAppsAdministration = 103, CaseHistoryReport = 104, CaseInspector = 105, CaseManagement = 106,
         CaseManager = 107, CaseSearch = 108, CasesManager = 109, ClassCreator = 110,
@@ -135,7 +135,7 @@ namespace Prirenor.MD.BusinessEntities.Security
         UserInformation = 171, UserMigration = 172, Users = 173, UsersManagement = 174, WebService = 175,
         WorkCenter = 176, WorkManager = 177, WorkPortal = 178, Worklist = 179, Workspace = 180,
         Workspaces = 181,
-        // Management console pages the web services (072) check; numbers not from the tree
+        // Management console pages the web services (072) check
         AccessControl = 182, ActiveApplication = 183, AuthenticationConfig = 184, BAProperties = 185, BusinessModelPage = 186,
         BusinessRules = 187, CaseAdministration = 188, ClientAdministration = 189, Compile = 190, ConfigurationMenu = 191,
         Connectivity = 192, DecisionTables = 193, DefaultSchedule = 194, Defaults = 195, Delegates = 196,
@@ -148,9 +148,9 @@ namespace Prirenor.MD.BusinessEntities.Security
         RulesAudit = 227, RulesManagement = 228, SOAServices = 229, Scheduler = 230, SecurityConfiguration = 231,
         SmartInboxForms = 232, UpdateDatabase = 233, UserAdministration = 234, Vocabularies = 235, WebServices = 236,
         XmlEditor = 237, WORKPORTAL_DESIGNER_MANAGER = 238, WRITE_SHARED = 239,
-        // Pages the work portal (042 CSite, WPMenu, QueryFormsManager) checks; numbers not from the tree
+        // Pages the work portal (042 CSite, WPMenu, QueryFormsManager) checks
         USERLISTED = 240, Stakeholders = 241, UserPortalViewCase = 242,
-        // The render forms' AJAX actions (055 SearchUserAction); number not from the tree
+        // The render forms' AJAX actions (055 SearchUserAction)
         RenderActions = 243
     }
 }

@@ -50,7 +50,7 @@ namespace Prirenor.Metadata.Adapter.Process
         ConditionalIntEvent,
         ConditionalTask,
 
-        // Kinds the event and gateway mappers write whose stored numbers are not in the tree;
+        // Kinds the event and gateway mappers write;
         // they take the next numbers after ConditionalTask.
         EndNone,
         IntermediateTimer,

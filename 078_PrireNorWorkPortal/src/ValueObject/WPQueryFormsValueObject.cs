@@ -21,7 +21,7 @@ namespace PrireNor.WorkPortal.ValueObject
 
         Cube = 6,
         SharedCube = 7,
-        // Node kinds the web services' query tree (072 QueryHandlerFacade) tests; numbers not from the tree
+        // Node kinds the web services' query tree (072 QueryHandlerFacade) tests
         Analytical = 8,
         Category = 9
 

@@ -39,11 +39,11 @@ namespace Prirenor.Metadata.Configuration
         DataBaseVersion,
         /// <summary>Id of the server provider; the LDAP synchronisation (047) reads it.</summary>
         ServerProviderId,
-        // Keys 035 (the entity manager) reads; not known from the tree.
+        // Keys 035 (the entity manager) reads.
         EnvironmentName,
         Environmentvalue,
         RuleExecutionLocation,
-        // Keys 017 (the workflow engine) reads; not known from the tree.
+        // Keys 017 (the workflow engine) reads.
         BackgroundJobExecutionType,
         MultitenancyScope,
         SchedulerNodesEnabled,

@@ -5,7 +5,7 @@ namespace Prirenor.Metadata.MaintenanceWindow
     /// </summary>
     public class AlertMessageMaintenanceWindow
     {
-        // 075's MaintenanceWindowManager shows the alert only while it is active; the flag's name is not from the tree.
+        // 075's MaintenanceWindowManager shows the alert only while it is active.
         public bool Enabled { get; set; }
 
         public bool IsActive()

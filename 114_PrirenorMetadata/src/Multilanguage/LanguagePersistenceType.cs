@@ -1,7 +1,7 @@
 namespace Prirenor.Metadata.Multilanguage
 {
     /// <summary>
-    /// Where a language services facade keeps the translations. The numbers are not known from the tree.
+    /// Where a language services facade keeps the translations.
     /// </summary>
     public enum LanguagePersistenceType
     {

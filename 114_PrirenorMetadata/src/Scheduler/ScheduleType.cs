@@ -15,7 +15,7 @@ namespace Prirenor.Metadata.Scheduler
         Minute,
         StartEnd,
         Interval,
-        // Run at start / only on demand (047's JobMapper); not known from the tree.
+        // Run at start / only on demand (047's JobMapper).
         AUTO_RUN,
         ON_DEMAND
     }

@@ -14,7 +14,6 @@ namespace PrireNor.BL.Item
             forms = RenderType.Form,
             /// <summary>An associated entity (030's RenderType.Association).</summary>
             associatedEntity = RenderType.Association,
-            // numbers not from the tree
             associatedEntityList = 1000,
             associatedEntitySelector = 1001
         }

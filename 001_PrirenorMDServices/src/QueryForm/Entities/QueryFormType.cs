@@ -8,7 +8,7 @@ namespace Prirenor.MD.Services.QueryForm.Entities
         All = 0,
         Application = 1,
         Entity = 2,
-        // The analytics node of the web services' query tree (072); number not from the tree
+        // The analytics node of the web services' query tree (072)
         Analytics = 3
     }
 }

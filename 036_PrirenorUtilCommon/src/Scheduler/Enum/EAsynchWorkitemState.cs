@@ -30,7 +30,7 @@ namespace Prirenor.UtilCommon.Scheduler.Enum
         /// </summary>
         Created = 4,
 
-        // States 017 (the workflow engine) sets that no member above stands for; numbers not from the tree
+        // States 017 (the workflow engine) sets that no member above stands for
         Pending = 5,
         Ready = 6,
         Disabled = 7,

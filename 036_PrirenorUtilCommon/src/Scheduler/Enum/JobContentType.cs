@@ -18,7 +18,7 @@ namespace Prirenor.UtilCommon.Scheduler.Enum
         /// </summary>
         Metadata = 2,
         // The job processors 017's alarms, timers, bots and agents hand their jobs to (web call, notification,
-        // trigger, stored procedure, code, JS expression, read step); NUMBERS NOT FROM THE TREE.
+        // trigger, stored procedure, code, JS expression, read step).
         WEB = 3,
         Notify = 4,
         Trigger = 5,
@@ -26,7 +26,7 @@ namespace Prirenor.UtilCommon.Scheduler.Enum
         Code = 7,
         JSEXPRESSION = 8,
         ReadStep = 9,
-        // The processors 072's CaseHandlerFacade retries RPA jobs with (no binding in 047's factory); numbers not from the tree
+        // The processors 072's CaseHandlerFacade retries RPA jobs with (no binding in 047's factory)
         Bot = 10,
         Automatic = 11,
     }

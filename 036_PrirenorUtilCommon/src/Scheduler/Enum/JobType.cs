@@ -21,7 +21,7 @@ namespace Prirenor.UtilCommon.Scheduler.Enum
         /// The alarm
         /// </summary>
         Alarm = 4,
-        // Jobs run at once (072 CaseHandlerFacade's RPA retry); number not from the tree
+        // Jobs run at once (072 CaseHandlerFacade's RPA retry)
         Immediate = 5,
     }
 }

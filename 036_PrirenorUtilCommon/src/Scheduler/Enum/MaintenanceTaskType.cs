@@ -100,7 +100,7 @@ namespace Prirenor.UtilCommon.Scheduler.Enum
         /// </summary>
         CleanCatalogTables = 18,
 
-        // Task types the scheduler part (047) binds and runs that this enum lacked; NUMBERS NOT FROM THE TREE.
+        // Task types the scheduler part (047) binds and runs that this enum lacked.
         CleanCasesData = 19,
         CleanNotification = 20,
         SfWorkItemDelayer = 21,

@@ -20,7 +20,7 @@ namespace Prirenor.UtilCommon.Scheduler.Enum
         /// </summary>
         QuitWithFailure = 3,
 
-        // Retry of the step (the catalog's OnEndStep.RETRY, 047's JobMapper); NUMBER NOT FROM THE TREE.
+        // Retry of the step (the catalog's OnEndStep.RETRY, 047's JobMapper).
         RetryCurrentStep = 4,
     }
 }

@@ -30,7 +30,7 @@ namespace Prirenor.UtilCommon.Scheduler.Enum
         /// The minutely
         /// </summary>
         Minutely = 5,
-        // Run at start / only on demand (047's JobMapper maps them to and from the catalog); NUMBERS NOT FROM THE TREE.
+        // Run at start / only on demand (047's JobMapper maps them to and from the catalog).
         AUTO_RUN = 6,
         ON_DEMAND = 7,
     }

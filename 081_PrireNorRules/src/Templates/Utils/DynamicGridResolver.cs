@@ -180,7 +180,7 @@ namespace PrireNor.Rules.Templates.Utils
             resultValueString = resultValueString.Replace("\n", "\\par ");
             resultValueString = resultValueString.Replace("\\\\'", "\\'");
 
-            // Issue 56780: Error in email when we tried to get the value of the box and this one has the symbols {} for example MyLink1
+            // Error in email when we tried to get the value of the box and this one has the symbols {} for example MyLink1
             if (resultValueString.Contains("{") || resultValueString.Contains("}"))
             {
                 // Braces are swapped for "**[" and "**]" so that later template processing does

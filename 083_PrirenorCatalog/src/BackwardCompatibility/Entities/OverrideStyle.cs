@@ -9,7 +9,7 @@ namespace Prirenor.Catalog.BackwardCompatibility.Entities
         Simple = 0,
         Merge = 1,
         /// <summary>
-        /// Kinds named by the metadata business entities (065) whose numbers are not in the tree:
+        /// Kinds named by the metadata business entities (065):
         /// numbered on from 2. NotSupported is the default of objects that take no override.
         /// </summary>
         NotSupported = 2,

@@ -2,7 +2,7 @@ namespace Prirenor.Metadata.Authorization.SOAServices
 {
     /// <summary>
     /// The action (web method) of a SOA service, parsed by name (any letter case) from the request:
-    /// the web methods of the .asmx services 072 serves, by their names (numbers not from the tree).
+    /// the web methods of the .asmx services 072 serves, by their names.
     /// </summary>
     public enum SoaServiceType
     {

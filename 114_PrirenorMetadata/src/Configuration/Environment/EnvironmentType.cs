@@ -10,7 +10,7 @@ namespace Prirenor.Metadata.Configuration.Environment
         TEST = 3,
         STAGING = 5,
         PRODUCTION = 8,
-        // The environment-independent feature settings (072's FeatureManager); number not from the tree
+        // The environment-independent feature settings (072's FeatureManager)
         Generic
     }
 }

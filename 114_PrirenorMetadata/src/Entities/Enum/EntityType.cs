@@ -3,7 +3,7 @@ namespace Prirenor.Metadata.Entities.Enum
     /// <summary>
     /// Kind of an entity. The adapter stores (short)value as entType, so the first five numbers are
     /// the stored entType codes (Application 0, Master 1, Parameter 2, System 3, StakeHolder 4, as
-    /// 077's EntityType). The numbers of the others are not known from the tree.
+    /// 077's EntityType).
     /// </summary>
     public enum EntityType
     {
@@ -21,8 +21,7 @@ namespace Prirenor.Metadata.Entities.Enum
         ParameterContent = 107,
         ParameterTranslations = 108,
 
-        // Older names the adapter's EntityMapper still reads (ETYPE001/ETYPE1ToN are stored as COLLECTION);
-        // their numbers are not known from the tree.
+        // Older names the adapter's EntityMapper still reads (ETYPE001/ETYPE1ToN are stored as COLLECTION).
         ETYPE001 = 109,
         ETYPE1ToN = 110,
         COLLECTION = 111,

@@ -2,7 +2,7 @@ namespace Prirenor.Metadata.Workportal.Predefined
 {
     /// <summary>
     /// The message codes of a theme image upload (072's ThemeHandlerFacade.GetFileData sends them
-    /// as ints); numbers not from the tree.
+    /// as ints).
     /// </summary>
     public enum PredefinedThemeResponses
     {

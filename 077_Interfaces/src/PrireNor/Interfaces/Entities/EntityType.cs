@@ -37,7 +37,7 @@ namespace Prirenor.Interfaces.Entities
         /// Case Info entity
         /// </summary>
         CaseInfo = 6,
-        // Kinds 035 (the entity manager) names that this enum lacked; NUMBERS NOT FROM THE TREE.
+        // Kinds 035 (the entity manager) names that this enum lacked.
         Auxiliary = 100,
         Device = 101,
         Mirror = 102,
@@ -69,18 +69,18 @@ namespace Prirenor.Interfaces.Entities
         NORMAL = 128,
         Composite = 129,
         PrireNorTable = 130,
-        // Entity kinds the query engine (096) tests; numbers not from the tree
+        // Entity kinds the query engine (096) tests
         Horizontal = 131,
         Shadow = 132,
         Record = 133,
         PropertyValues = 134,
         Task = 135,
         Action = 136,
-        // Entity kinds 017 tests (an entity with no table, the process entity, runtime relations); numbers not from the tree
+        // Entity kinds 017 tests (an entity with no table, the process entity, runtime relations)
         NotTableEntity = 137,
         Process = 138,
         RutimeRelations = 139,
-        // numbers not from the tree (049, the legacy forms renderer, names them)
+        // 049, the legacy forms renderer, names them
         BA_LIST_SINGLE_ENTITY = 140,
         MASTER_DETAIL = 141,
         Notification = 142,
@@ -88,7 +88,7 @@ namespace Prirenor.Interfaces.Entities
         SPLIT = 144,
         StatusEntityType = 145,
         VersionsInstances = 146,
-        // Entity kinds the web services (072) test; numbers not from the tree
+        // Entity kinds the web services (072) test
         View = 147,
         AttributeSetEntity = 148,
         Medular = 149

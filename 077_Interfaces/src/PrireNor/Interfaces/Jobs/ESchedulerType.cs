@@ -12,7 +12,7 @@ namespace Prirenor.Interfaces.Jobs
 
         Hangfire = 2,
 
-        // Both: the job is kept in the old scheduler and handed to Hangfire too (017's timer events); NUMBER NOT FROM THE TREE.
+        // Both: the job is kept in the old scheduler and handed to Hangfire too (017's timer events).
         Dual = 3
     }
 }

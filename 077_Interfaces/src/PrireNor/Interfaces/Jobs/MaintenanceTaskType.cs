@@ -79,7 +79,7 @@ namespace Prirenor.Interfaces.Jobs
         /// Clean operational tables (jobs, background tasks)
         /// </summary>
         CleanOperationalTables,
-        // The clean-cases task the scheduler part's (047) migrator factory binds; NUMBER NOT FROM THE TREE (as 036's copy).
+        // The clean-cases task the scheduler part's (047) migrator factory binds (the same number as 036's copy).
         CleanCasesData = 19
     }
 }

@@ -22,7 +22,7 @@ namespace Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType
         /// </summary>
         AdministratorChange = 14,
         AdministratorChangeError = 15,
-        // Changes made by the system, not by a user (031 PrepareUserDataToCleanProcessor); number not from the tree
+        // Changes made by the system, not by a user (031 PrepareUserDataToCleanProcessor)
         Automatic = 16
     }
 }

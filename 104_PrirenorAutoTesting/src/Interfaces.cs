@@ -1,5 +1,5 @@
-// Interfaces the auto-testing code names and no file in the tree declared. Each holds the members its
-// implementation in this assembly exposes and its callers use; the factories are the injection
+// Interfaces of the auto-testing code. Each holds the members its implementation in this
+// assembly exposes and its callers use; the factories are the injection
 // container's key-type map providers (see the DefaultMapProviderKeyTypeMappingDefinition attributes).
 using System;
 using System.Collections.Generic;

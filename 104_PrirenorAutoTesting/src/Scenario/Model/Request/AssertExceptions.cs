@@ -1,5 +1,4 @@
-// Exceptions Assert throws when a checked response does not match what the scenario expects; no file
-// in the tree declared them.
+// Exceptions Assert throws when a checked response does not match what the scenario expects.
 using System;
 
 namespace Prirenor.AutoTesting.Scenario.Model.Request

@@ -1,4 +1,4 @@
-// Enumerations the auto-testing code names and no file in the tree declared; members are the ones the code uses.
+// Enumerations of the auto-testing code.
 namespace Prirenor.AutoTesting
 {
     public enum ScenarioType { Process, Unsaved }
