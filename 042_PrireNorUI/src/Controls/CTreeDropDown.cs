@@ -5,10 +5,10 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using Ms.Web.UI.WebControls;
-using TreeNode = Ms.Web.UI.WebControls.TreeNode;
-using TreeView = Ms.Web.UI.WebControls.TreeView;
-using TreeNodeCollection = Ms.Web.UI.WebControls.TreeNodeCollection;
+using Microsoft.Web.UI.WebControls;
+using TreeNode = Microsoft.Web.UI.WebControls.TreeNode;
+using TreeView = Microsoft.Web.UI.WebControls.TreeView;
+using TreeNodeCollection = Microsoft.Web.UI.WebControls.TreeNodeCollection;
 
 namespace PrireNor.UI.Controls
 {
@@ -279,7 +279,7 @@ namespace PrireNor.UI.Controls
 
 			// Suscribir los manejadores
 			this.ibtnShowDropDown.Click += new ImageClickEventHandler(this.ibtnShowDropDown_Click);
-			this.tvTreeView.SelectedIndexChange +=new Ms.Web.UI.WebControls.SelectEventHandler(this.tvTreeView_SelectedIndexChanged);
+			this.tvTreeView.SelectedIndexChange +=new Microsoft.Web.UI.WebControls.SelectEventHandler(this.tvTreeView_SelectedIndexChanged);
 		}
 
 		public override void DataBind()
@@ -357,7 +357,7 @@ namespace PrireNor.UI.Controls
 			}
 		}
 
-		private void tvTreeView_SelectedIndexChanged(object sender, Ms.Web.UI.WebControls.TreeViewSelectEventArgs e)
+		private void tvTreeView_SelectedIndexChanged(object sender, Microsoft.Web.UI.WebControls.TreeViewSelectEventArgs e)
 		{
 			if(this.m_bAutoPostBack)
 			{

@@ -1,4 +1,4 @@
-// Stand-in for the Internet Explorer WebControls tree view (assembly Ms.Web.UI.WebControls, not served by any
+// Stand-in for the Internet Explorer WebControls tree view (assembly Microsoft.Web.UI.WebControls, not served by any
 // registry). Only what the portal's CTreeDropDown (042) calls: a tree of nodes with an id and a text, kept in view
 // state, rendered as nested lists whose links post the node's index back (whatever AutoPostBack says; the original
 // could also keep a selection on the client until the next post); a new selection raises SelectedIndexChange.
@@ -9,7 +9,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
-namespace Ms.Web.UI.WebControls
+namespace Microsoft.Web.UI.WebControls
 {
     public delegate void SelectEventHandler(object sender, TreeViewSelectEventArgs e);
 
