@@ -262,8 +262,7 @@ namespace Prirenor.Cloud.Catalog.Common.SystemMetadata
             // and content removal.
             if (select.Filter.Root != null)
             {
-                var results = new List<CatalogObject>(_objectsById.Values);
-                return results;
+                return new List<CatalogObject>(_objectsById.Values);
             }
 
             var intersection = new IntersectionResolver();

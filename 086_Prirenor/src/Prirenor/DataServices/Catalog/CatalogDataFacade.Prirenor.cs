@@ -207,8 +207,7 @@ namespace Prirenor.DataServices.Catalog
                     dataProvider.RunQueryScalar(sqlText);
                     // The returned reference is read back from the database after the insert, not
                     // the object passed in. It is null if the read finds no row for the pair.
-                    CatalogReference result = GetReference(newReference.RefererObjectGuid, newReference.ReferencedObjectGuid);
-                    return result;
+                    return GetReference(newReference.RefererObjectGuid, newReference.ReferencedObjectGuid);
                 }
                 catch (Exception ex)
                 {
