@@ -533,7 +533,7 @@ namespace PrireNor.WFES
                             subProcessTransactionalTask.Id = iId;
                             subProcessTransactionalTask.Name = sName;
 
-                            // The display name in discover should be the name of the element and not the name of the process (Bug 52114)
+                            // The display name in discover should be the name of the element and not the name of the process
                             subProcessTransactionalTask.DisplayName = sDisplayName;
                             subProcessTransactionalTask.Description = sDescription;
                             subProcessTransactionalTask.HelpText = sHelpText;
@@ -564,7 +564,7 @@ namespace PrireNor.WFES
                             subProcessTransactionalTask.Id = iId;
                             subProcessTransactionalTask.Name = sName;
 
-                            // The display name in discover should be the name of the element and not the name of the process (Bug 52114)
+                            // The display name in discover should be the name of the element and not the name of the process
                             subProcessTransactionalTask.DisplayName = sDisplayName;
                             subProcessTransactionalTask.Description = sDescription;
                             subProcessTransactionalTask.HelpText = sHelpText;

@@ -1468,7 +1468,7 @@ namespace PrireNor.WFES
                 //because if this workitem was the one preasigned from a group by rule, its assignees
                 //are kept in the cache and the next workitem will be asigned to the users that were
                 //in the cache for the last workitem
-                LocallyClearCurrentAssignees();//bug 67437
+                LocallyClearCurrentAssignees();
                 CWorkItemManager.deleteWorkItem(iId, Task.TaskType, scopeWasPersisted);
             }
         }
@@ -2061,7 +2061,7 @@ namespace PrireNor.WFES
                     }
                 }
 
-                //Bug 35594 - Check if process is actually a workflow, because email notifications should be
+                //Check if process is actually a workflow, because email notifications should be
                 //applied to forms and activities
                 if (!Process.ProcessDefinition.Deleted && Process.ProcessDefinition.Active)
                 {
@@ -2587,7 +2587,7 @@ namespace PrireNor.WFES
         {
             WorkItemState = EWorkItemState.AbortedByCompensation;
 
-            // Bug 63222: It's needed to clean the assignees when the Errors or Exceptions are raised, because
+            // It's needed to clean the assignees when the Errors or Exceptions are raised, because
             // pending work items assignees remains saved as assignees in the database.
             // For example, when there's a user task that was assigned and raise an error, the work item is aborted
             // but the assignees remains as current assignees, later when the user re-opens the case the opened

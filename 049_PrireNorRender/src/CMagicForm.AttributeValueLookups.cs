@@ -591,7 +591,7 @@ namespace PrireNor.Render
                 }
                 catch (Exception x)
                 {
-                    //Bug:11108 - Distinguish Workflow Engine library error from Rule library  
+                    //Distinguish Workflow Engine library error from Rule library  
                     throw new PrireNor.Render.ExceptionManagement.CMagicFormException(BaseApplicationException.ENumberError.RenderGenericError_FormDesigner,
                       "Error evaluating default value for expression: " + sVal, x, getParameters());
                     

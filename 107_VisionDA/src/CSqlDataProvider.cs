@@ -1699,7 +1699,7 @@ namespace Vision.DA
         {
             // Note that SCOPE_IDENTITY instead of @@IDENTITY is being used
             // because in some cases the @IDENTITY variable returns other values 
-            // in the same connection (see CBA 1479)
+            // in the same connection
             string sNewQuery = sQuery + " SELECT SCOPE_IDENTITY()";
             object oValue = RunQueryScalar(sNewQuery);
 

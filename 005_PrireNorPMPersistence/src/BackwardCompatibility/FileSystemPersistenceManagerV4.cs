@@ -1123,7 +1123,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
             try
             {
-                // Fix bug BZ 1746. Following code section was moved below because 
+                // Following code section was moved below because 
                 // it causes infinite loop during mapping from old version to new version.
 
                 // Update path in presentation actions files

@@ -501,7 +501,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             // exists even when the source is missing.
             if (!Directory.Exists(destFolder))
                 Directory.CreateDirectory(destFolder);
-            //Return if the source folder doesn't exist. TFS 2714,2722,2721.
+            //Return if the source folder doesn't exist.
             if (!Directory.Exists(sourceFolder))
                 return;
 

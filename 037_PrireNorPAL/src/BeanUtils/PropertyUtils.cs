@@ -109,7 +109,6 @@ namespace PrireNor.PAL.BeanUtils
              * heredados de las super clases 
              */
 
-            // BA 3866:
             // If this is a generated entity, just use SetPropertyValue
              if ((bean is IBaseEntity)
                  && !CSettingsFactory.GetBoolean("Feature.DisableNonGeneratedEntities", false)

@@ -194,7 +194,6 @@ namespace PrireNor.Interop.ServiceInvokator
 
                 bool proxyGenerated = false;
 
-                // Java Bug 87512
                 try
                 {
                     // A base64 proxy shipped with the metadata takes precedence. Anonymous
