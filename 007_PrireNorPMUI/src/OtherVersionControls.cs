@@ -221,7 +221,7 @@ namespace PrireNor.PM.UI
     /// </summary>
     internal static class ApplicationSettings
     {
-        // The release version is not kept anywhere in the tree; the product version of the running application is used.
+        // The release version is the product version of the running application.
         public static string ReleaseVersion { get { return Application.ProductVersion; } }
     }
 

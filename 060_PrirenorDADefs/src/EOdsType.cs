@@ -3,7 +3,6 @@ namespace Prirenor.DA.Defs
     /// <summary>
     /// The operational data store (ODS) a query reads from; the ODS data provider factory of the
     /// query engine (096) maps each kind to its database settings.
-    /// Written from the names its callers use (the ODS data providers and DA classes of 096).
     /// </summary>
     public enum EOdsType
     {

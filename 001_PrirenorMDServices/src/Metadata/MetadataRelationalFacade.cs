@@ -79,7 +79,7 @@ namespace Prirenor.MD.Services.Metadata
         }
 
         /// <summary>
-        /// Resolved on use: no implementation of IAuthenticationServices is in the tree yet.
+        /// Resolved on use: no class implements IAuthenticationServices.
         /// </summary>
         public Authentication.IAuthenticationServices AuthenticationServices
         {

@@ -1,6 +1,4 @@
-// The part's strongly-typed resource class (Properties/Resources.resx), whose designer file is not
-// in the tree. It holds only the entry the code reads (BuildDate); the .resx itself is not in the
-// tree either, so the value comes from whatever resources are embedded at build time.
+// The part's strongly-typed resource class (Properties/Resources.resx), holding its one entry (BuildDate).
 namespace Prirenor.Cloud.Catalog.RepositoryDefinition.Properties {
     
     

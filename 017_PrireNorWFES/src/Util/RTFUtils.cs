@@ -8,9 +8,9 @@ namespace Vision.RTF
 {
     /// <summary>
     /// The RTF template a message is rendered into, as far as ExpressionTagHandler uses it: the
-    /// colour and font tables that the RTF tables it writes refer to by index. (The Vision.RTF
-    /// library is not in the tree; written from the callers, CRTFTableHelper's AddColorToTable/
-    /// AddFontToTable handlers.) A colour or font already in the table keeps its index; colour
+    /// colour and font tables that the RTF tables it writes refer to by index. (Stands in for the
+    /// class of the Vision.RTF library, which is not in the tree; CRTFTableHelper's AddColorToTable/
+    /// AddFontToTable handlers call it.) A colour or font already in the table keeps its index; colour
     /// indexes start at 1 (\colortbl entry 0 is the automatic colour), font indexes at 0.
     /// </summary>
     public class RTFUtils

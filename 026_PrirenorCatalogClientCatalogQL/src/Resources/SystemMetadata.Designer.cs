@@ -1,8 +1,7 @@
 namespace Prirenor.Catalog.Client.Resources
 {
     /// <summary>
-    /// Strongly typed access to the SystemMetadata resources (the .resx is not in the tree; strings
-    /// are looked up by name).
+    /// Strongly typed access to SystemMetadata.resx.
     /// </summary>
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

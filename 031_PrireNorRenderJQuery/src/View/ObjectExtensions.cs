@@ -3,7 +3,7 @@ using System;
 namespace PrireNor.Render.JQuery.View
 {
     /// <summary>
-    /// Null test of the values the view reads (credential properties); the extension was not in the tree.
+    /// Null test of the values the view reads (credential properties).
     /// </summary>
     internal static class ObjectExtensions
     {

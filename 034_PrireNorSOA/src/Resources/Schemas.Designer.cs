@@ -1,7 +1,6 @@
 namespace PrireNor.SOA.Resources {
     /// <summary>
-    ///   A strongly-typed resource class for the SOA schemas (the .resx is not in the tree; the
-    ///   value is looked up by name at run time).
+    ///   A strongly-typed resource class for the SOA schemas (Schemas.resx).
     /// </summary>
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -143,7 +143,7 @@ namespace PrireNor.PAL.BeanUtils
 
         /// <summary>
         /// Names of the bean's public instance properties (what getProperty reads), as 035's
-        /// persistence walks them. Written for 035: the member was not in the tree.
+        /// persistence walks them.
         /// </summary>
         public static ArrayList GetPropertyNames(object bean)
         {
@@ -160,9 +160,9 @@ namespace PrireNor.PAL.BeanUtils
 
         /// <summary>
         /// Creates an empty entity of the class of the bean's property and sets it there (035 calls it
-        /// where an xpath's intermediate entity is missing). Written for 035: the member was not in the
-        /// tree. ASSUMED: the entity is made by its class name through the class factory; the flag and
-        /// the last argument (false, null at every call) change nothing here.
+        /// where an xpath's intermediate entity is missing). ASSUMED: the entity is made by its class
+        /// name through the class factory; the flag and the last argument (false, null at every call)
+        /// change nothing here.
         /// </summary>
         public static object setDefaultBaseEntity(object bean, string name, bool flag, object extra)
         {

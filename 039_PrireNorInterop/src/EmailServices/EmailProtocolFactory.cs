@@ -9,7 +9,7 @@ namespace PrireNor.Interop.EmailServices
 {
     /// <summary>
     /// The mailbox connector of each e-mail protocol (the setting EmailIntegrationConnectionType
-    /// names it). Only POP3 has a connector in the tree; another protocol is not found.
+    /// names it). Only POP3 has a connector; another protocol is not found.
     /// </summary>
     [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     internal class EmailProtocolFactory : FactoryBase<EmailProtocol, IEmailProtocolConnector>, IEmailProtocolFactory

@@ -4,9 +4,8 @@ namespace PrireNor.UI.WFBiz
 {
 	/// <summary>
 	/// Field types of the event forms' required checks (CEventMagicForm.RequiredJS switches on
-	/// SPropertyForm.iType, a render type). Declared nowhere in the tree: the names that match a
-	/// RenderType take its number; LONG, FLOAT, GRID and MASK have none, and their numbers (not
-	/// from the tree) match no render type.
+	/// SPropertyForm.iType, a render type). The names that match a RenderType take its number;
+	/// LONG, FLOAT, GRID and MASK have none, and their numbers match no render type.
 	/// </summary>
 	internal static class eMAttributeType
 	{

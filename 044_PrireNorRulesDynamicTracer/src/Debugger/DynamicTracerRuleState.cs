@@ -1,7 +1,7 @@
 namespace Prirenor.Debugger
 {
     /// <summary>
-    /// The debugger state of a rule. Nothing in the tree names a member, so none is declared.
+    /// The debugger state of a rule. No code names a member, so none is declared.
     /// </summary>
     public enum DynamicTracerRuleState
     {

@@ -1,7 +1,7 @@
 namespace PrireNor.Rules.DynamicTracer.Facade;
 
 /// <summary>
-/// The handler of the debugger's interaction server. Nothing in the tree calls a member of it.
+/// The handler of the debugger's interaction server. Nothing calls a member of it.
 /// </summary>
 public interface IInteractionServerHandler
 {

@@ -8,7 +8,7 @@ namespace Prirenor.MD.CatalogServices.Dependencies
 {
     /// <summary>
     /// The dependency services of a deployment (080's DeploymentServices): the catalog's are
-    /// DependenciesCatalogManager; the relational dependency services have no class in the tree, so
+    /// DependenciesCatalogManager; the relational dependency services have no class, so
     /// asking for them fails with the missing key.
     /// </summary>
     [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]

@@ -8,7 +8,7 @@ namespace Prirenor.Metadata.Analytics
     /// <summary>
     /// An analysis dimension of the catalog. A fixed (business) dimension belongs to a process (its
     /// parent is the workflow class) and reads an xpath of the process's entity; a system dimension
-    /// (IsSystem) reads a path of the system's own data. Written from the analysis reports' callers (087).
+    /// (IsSystem) reads a path of the system's own data.
     /// </summary>
     public class Dimension : MetaDataCatalogObject
     {

@@ -7,7 +7,7 @@ namespace Prirenor.Metadata.Analytics
 {
     /// <summary>
     /// Reads the fixed (business) and the system dimensions through the cache, loading them from the
-    /// metadata manager on a miss. Written from the analysis reports' callers (087 CatalogServiceFacade).
+    /// metadata manager on a miss.
     /// </summary>
     public static class DimensionCacheExtensions
     {

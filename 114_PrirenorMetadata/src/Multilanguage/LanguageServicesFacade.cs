@@ -85,7 +85,7 @@ namespace Prirenor.Metadata.Multilanguage
     }
 
     /// <summary>
-    /// Every persistence type is served by the catalog's languages: the tree holds no other store of
+    /// Every persistence type is served by the catalog's languages: there is no other store of
     /// the language list with its cultures.
     /// </summary>
     [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]

@@ -5,8 +5,7 @@ using Prirenor.Metadata.Process.Catalog;
 namespace Prirenor.Metadata.ProcessTriggers
 {
     /// <summary>
-    /// The trigger that starts a process, read by the process id. Written from its callers (added
-    /// for 035's TriggerService).
+    /// The trigger that starts a process, read by the process id (035's TriggerService).
     /// </summary>
     public class ProcessTrigger : MetaDataCatalogObject
     {

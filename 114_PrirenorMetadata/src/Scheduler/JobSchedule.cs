@@ -6,8 +6,8 @@ namespace Prirenor.Metadata.Scheduler
     /// <summary>
     /// One schedule of a scheduler job: the frequency (daily, weekly on DaysOfWeek, monthly on
     /// DayOfMonth, every Recurrence units), the start hour and, for a recurring schedule, the
-    /// repetition within the day up to the end hour. Written from its callers (added for 035's
-    /// CReplicationAdapterDA, which maps it to the older execution format).
+    /// repetition within the day up to the end hour. 035's CReplicationAdapterDA maps it to the
+    /// older execution format.
     /// </summary>
     public class JobSchedule
     {

@@ -1,9 +1,8 @@
 namespace Prirenor.Metadata.Scheduler
 {
     /// <summary>
-    /// How often a job schedule repeats. Written from its callers (added for 035's
-    /// CReplicationAdapterDA; None, Hour, Minute, StartEnd and Interval for 047's CronExpressionBuilder,
-    /// system jobs and the immediate processing queue).
+    /// How often a job schedule repeats (035's CReplicationAdapterDA; None, Hour, Minute, StartEnd
+    /// and Interval for 047's CronExpressionBuilder, system jobs and the immediate processing queue).
     /// </summary>
     public enum ScheduleType
     {

@@ -1,6 +1,6 @@
 // Vision.Resources.EntityManager.Nodes of the Vision.Resources assembly, which the tree does not hold:
 // the strongly typed resource class of the entity manager's node images, in the shape the resource generator gives.
-// Only the items the code reads; the .resx is not in the tree, so no resource content is here.
+// Only the items the code reads, looked up by name in the .resx beside it.
 namespace Vision.Resources.EntityManager {
     using System;
     

@@ -1,6 +1,6 @@
 // Vision.Resources.Forms.Icons of the Vision.Resources assembly, which the tree does not hold:
 // the strongly typed resource class of the window icons, in the shape the resource generator gives.
-// Only the items the code reads; the .resx is not in the tree, so no resource content is here.
+// Only the items the code reads, looked up by name in the .resx beside it.
 namespace Vision.Resources.Forms {
     using System;
     

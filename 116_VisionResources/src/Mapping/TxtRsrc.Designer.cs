@@ -1,6 +1,6 @@
 // Vision.Resources.Mapping.TxtRsrc of the Vision.Resources assembly:
 // the strongly typed resource class of the mapping component's messages, in the shape the resource generator gives.
-// Only the items the code reads (027 MappingController); the .resx is not in the tree, so no resource content is here.
+// Only the items the code reads (027 MappingController), looked up by name in the .resx beside it.
 namespace Vision.Resources.Mapping {
     using System;
     

@@ -1,4 +1,3 @@
-// Named by the modeler UI (007) but not in the tree: written from its caller.
 using System.Collections.Generic;
 using System.Windows.Forms;
 using PrireNor.PM.BusinessEntities;

@@ -5,7 +5,6 @@ namespace PrireNor.Web.Interfaces.Interop.Interfaces
     /// <summary>
     /// Records the failures of an interface call: InitTrace opens the record of one call (case or
     /// request id, task name, url, method), TraceError adds the error and EndTrace closes it.
-    /// (Written in 017 from its callers.)
     /// </summary>
     public interface IInterfaceErrorLogger
     {

@@ -5,8 +5,8 @@ using PrireNor.Interop.PushNotifications.Contracts;
 namespace PrireNor.Web.Interfaces.Interop.PushNotifications
 {
     // The injectable forms of 039's static MessageFactory/PayloadFactory/ResourceFactory
-    // (PrireNor.Interop.PushNotifications.Models), as AssignationManager takes them. Written in 017
-    // from its callers: 094, whose namespace this is, cannot name 039's contracts (039 references 094).
+    // (PrireNor.Interop.PushNotifications.Models), as AssignationManager takes them. Declared in 017
+    // because 094, whose namespace this is, cannot name 039's contracts (039 references 094).
 
     /// <summary>Builds the task name resource of a push message.</summary>
     public interface IResourceFactory

@@ -4,7 +4,7 @@ namespace Prirenor.Catalog.XPath.Parsing.XPath
 
     /// <summary>
     /// The three LL(*) decisions of PrirenorXPathEvalParser. The generated DFA tables of
-    /// PrirenorXPathEvalParser.NoSharedInputs.cs are truncated in the tree (their min/max/accept
+    /// PrirenorXPathEvalParser.NoSharedInputs.cs are truncated (their min/max/accept
     /// strings are empty), so each decision is predicted here from the grammar rules it chooses
     /// between (see the rule comments of the generated parser).
     /// </summary>

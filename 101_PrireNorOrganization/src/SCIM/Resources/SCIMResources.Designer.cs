@@ -1,7 +1,7 @@
 namespace PrireNor.Organization.SCIM.Resources {
     /// <summary>
     ///   The SCIM discovery documents (resource schemas, service provider configuration, resource
-    ///   types), looked up by name in the SCIMResources resources (the .resx is not in the tree).
+    ///   types), looked up by name in SCIMResources.resx.
     /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

@@ -7,8 +7,7 @@ namespace Prirenor.Metadata.Scheduler.DataTrigger
 {
     /// <summary>
     /// A data trigger of an entity (its ParentId): when it is enabled, on which event it fires and
-    /// the rule that must hold for it to fire. Written from its callers (added for 035's
-    /// TriggerService and TriggerManager).
+    /// the rule that must hold for it to fire (035's TriggerService and TriggerManager).
     /// </summary>
     public class DataTrigger : MetaDataCatalogObject
     {

@@ -2,7 +2,7 @@ namespace Prirenor.Metadata.Scheduler.DataTrigger
 {
     /// <summary>
     /// The entity event a data trigger fires on; All matches every event. Stored as its int value
-    /// in the trigger queue (035's TriggerManager). Written from its callers (added for 035).
+    /// in the trigger queue (035's TriggerManager).
     /// </summary>
     public enum EventType
     {

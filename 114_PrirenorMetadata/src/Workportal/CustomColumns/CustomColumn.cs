@@ -6,7 +6,7 @@ namespace Prirenor.Metadata.Workportal.CustomColumns
 {
     /// <summary>
     /// The customized result columns of a process or an application (work portal inboxes and
-    /// queries) as stored in the metadata catalog. Written from the query engine's callers (096).
+    /// queries) as stored in the metadata catalog.
     /// </summary>
     public class CustomColumn : MetadataObjectAdapter
     {

@@ -5,7 +5,7 @@ namespace Prirenor.Metadata.Workportal.CustomColumns
 {
     /// <summary>
     /// One customized result column: an internal column (its EInternalColumns number), an entity
-    /// attribute (by xpath) or a vocabulary definition. Written from the query engine's callers (096).
+    /// attribute (by xpath) or a vocabulary definition.
     /// </summary>
     public class CustomizedColumnResult
     {

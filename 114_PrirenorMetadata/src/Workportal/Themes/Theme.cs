@@ -7,7 +7,7 @@ namespace Prirenor.Metadata.Workportal.Themes
     /// A work portal theme as a metadata object (072's ThemeHandlerFacade). The published and
     /// predefined flags are what 001's ThemeServices reads from the "published" and "type"
     /// (= "predefined") keys of a catalog theme's json; "published" is also the tag the published
-    /// theme is looked up by. Written from the callers: only the members they use.
+    /// theme is looked up by.
     /// </summary>
     public class Theme : MetadataObjectAdapter
     {

@@ -5,8 +5,7 @@ using Prirenor.Metadata.Process.AdHoc;
 namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.CaseReport
 {
     /// <summary>
-    /// The part of the solver that AppendProcessData calls for catalog-list and domain properties
-    /// (the other part of the partial class does not say how; written from its fields and callers).
+    /// The part of the solver that AppendProcessData calls for catalog-list and domain properties.
     /// </summary>
     internal partial class ProcessDataSolver
     {

@@ -12,7 +12,7 @@ namespace PrireNor.PAL.XPath.Parser
 {
     /// <summary>
     /// The old ANTLR xpath parser that XPathParserUtil builds over xpathLexer's tokens. Its grammar
-    /// (xpath.g) is not in the tree; the rules below are written from the lexer's tokens, the
+    /// (xpath.g) is not in the tree; the rules below follow the lexer's tokens, the
     /// parameters each IExpressionFactory reads and the new parser's grammar (032's xpath.grm):
     /// <code>
     /// eval       : expression EOF

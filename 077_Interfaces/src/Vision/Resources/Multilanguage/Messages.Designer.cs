@@ -6,9 +6,8 @@ namespace Vision.Resources.Multilanguage {
     // class via a tool like ResGen or Visual Studio.
     // To add or remove a member, edit your .ResX file then rerun ResGen
     // with the /str option, or rebuild your VS project.
-    // The Vision.Resources assembly and its .resx are not in the tree: this class stands here, in the
-    // lowest part that reads it (LocalizableMetadata here, RelationalFacade in 001), and lists only the
-    // members the code reads, with no text.
+    // The Vision.Resources assembly is not in the tree: this class stands here, in the lowest part
+    // that reads it (LocalizableMetadata here, RelationalFacade in 001), with the Messages.resx beside it.
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

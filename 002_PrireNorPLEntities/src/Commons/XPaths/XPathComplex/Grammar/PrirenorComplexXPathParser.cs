@@ -1,7 +1,7 @@
 // Lexer and parser of the complex xpath grammar, written by hand in place of the classes ANTLR
 // generated from PrirenorComplexXPath.g (neither the grammar nor the generated code is in the
-// tree). The grammar below is read from the callers: XPathComplexHelper walks the tree these
-// classes build, and its ToString writes an xpath back in the same form.
+// tree). XPathComplexHelper walks the tree these classes build, and its ToString writes an xpath
+// back in the same form.
 //
 //   main      : expr EOF                        -> ^(<root> expr)
 //   expr      : andExpr (('or' | '|' | '||') andExpr)*          -> ^(OrToken l r)
