@@ -204,7 +204,21 @@ namespace PrireNor.UI
         }
 		public void Redirect(string url, bool endResponse)
 		{
-			this.m_Response.Redirect(url, endResponse);
+            var request = HttpContext.Current.Request;
+
+			if (UrlUtil.IsValidUrl(request.Url.Host, request.Url.Port, url))
+			{
+				this.m_Response.Redirect(url, endResponse);
+			}
+			else
+			{
+                var ErrorMessage = "URL Redirection to Untrusted Site " + url;
+
+                IEventLogService EventLog = ServiceLocator.GlobalLazyComponentForLegacyCode<IEventLogService>.Service;
+                EventLog.WriteErrorInEventLog(ErrorMessage);
+
+                throw new Exception(ErrorMessage);
+            }
 		}
 
 		public void BinaryWrite(byte[] buffer)

@@ -1093,14 +1093,14 @@ namespace PrireNor.Render
                         {
                             case RenderType.Combo:
                                 {
-                                    sbJSOriginalValuesToCache.AppendFormat("\tif(!cache.ContainsKey('{0}')) {{ cache.Add('{0}', '{1}'); }}\r", sName, sValue);
+                                    sbJSOriginalValuesToCache.AppendFormat("\tif(!cache.ContainsKey('{0}')) {{ cache.Add('{0}', '{1}'); }}\r", sName, System.Web.HttpUtility.JavaScriptStringEncode(sValue));
                                     sbJSOriginalValuesFromCache.AppendFormat("\tForceSetValue(\"{0}\", cache.GetData('{0}'));\r", sName);
                                 }
                                 break;
 
                             case RenderType.Radio:
                                 {
-                                    sbJSOriginalValuesToCache.AppendFormat("\tif(!(cache.ContainsKey('{0}'))) {{ cache.Add('{0}', '{1}'); }}\r", sName, sValue);
+                                    sbJSOriginalValuesToCache.AppendFormat("\tif(!(cache.ContainsKey('{0}'))) {{ cache.Add('{0}', '{1}'); }}\r", sName, System.Web.HttpUtility.JavaScriptStringEncode(sValue));
                                     sbJSOriginalValuesFromCache.AppendFormat("\tvar sFieldName = '{0}_' + cache.GetData('{0}'); GetObject(sFieldName).checked = true;\r", sName);
                                 }
                                 break;
@@ -2013,7 +2013,7 @@ namespace PrireNor.Render
 
             if (!m_bInsertRowOnRender && oEntity.BizKeyAttributes != null && oEntity.BizKeyAttributes.Length > 0)
             {
-                H.W("\tbOnSubmit = true;BARemoveLocationFromMain(\"" + m_sCaption + "\");");
+                H.W("\tbOnSubmit = true;BARemoveLocationFromMain(\"" + System.Web.HttpUtility.JavaScriptStringEncode(m_sCaption) + "\");");
                 // Global Forms
                 H.W("\tVerifyBusinessKeys(false);\r");
             }

@@ -62,10 +62,10 @@ namespace PrireNor.Render
                         strContent.Append(sPF.sNamePrefix);
                         strContent.Append(sPF.sName);
                         strContent.Append("_");
-                        strContent.Append(dr[0]);
-                        strContent.Append("\" Value=");
-                        strContent.Append(dr[0]);
-                        strContent.Append(" ");
+                        strContent.Append(System.Web.HttpUtility.HtmlAttributeEncode(System.Convert.ToString(dr[0])));
+                        strContent.Append("\" Value=\"");
+                        strContent.Append(System.Web.HttpUtility.HtmlAttributeEncode(System.Convert.ToString(dr[0])));
+                        strContent.Append("\" ");
                         strContent.Append(!IsNull(oAttId) && dr[0].ToString() == oAttId.ToString() ? " CHECKED " : "");
                         strContent.Append(GetJSHelpCtrl(sPF));
                         if (sPF.iSubmitOnChange == 1)

@@ -63,7 +63,7 @@ namespace PrireNor.Render.Tests
 
             public void RespWrite(string s) { Page.Append(s); }
             public IHttpRequest Request { get { return null; } }
-            public IHttpResponse Response { get { return null; } }
+            public IHttpResponse Response { get { return new Fake<IHttpResponse>().On("Write", a => { Page.Append(a[0]); return null; }).Object; } }
             public IHttpServerUtility Server { get { return null; } }
             public CultureInfo CurrentUICulture { get { return CultureInfo.InvariantCulture; } }
             public CultureInfo CurrencyCulture { get { return CultureInfo.InvariantCulture; } }

@@ -60,6 +60,7 @@ namespace PrireNor.UI.Tests
             app.BeginRequest();
 
             Assert.Equal(status, app.Response.StatusCode);
+            Assert.Equal(status == 401, app.Ended);
         }
 
         /// <summary>During a maintenance window every request but the window's own and static files gets 503.</summary>

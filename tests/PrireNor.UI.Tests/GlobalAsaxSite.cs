@@ -118,6 +118,9 @@ namespace PrireNor.UI.Tests
             public void OnAuthenticate(System.Web.Security.FormsAuthenticationEventArgs args) => FormsAuthentication_OnAuthenticate(this, args);
             public void EndRequest() => Application_EndRequest(this, EventArgs.Empty);
             public void Error() => Application_Error(this, EventArgs.Empty);
+
+            /// <summary>Whether the request was ended (Mono's HttpResponse.End completes it when it does not abort the thread).</summary>
+            public bool Ended => (bool)typeof(HttpApplication).GetField("stop_processing", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this);
         }
     }
 }

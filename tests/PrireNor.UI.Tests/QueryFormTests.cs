@@ -8,6 +8,8 @@ using PrireNor.Web.Interfaces.Forms.Model;
 using PrireNor.Web.Interfaces.Forms.QueryForms;
 using PrireNor.WFES.Query;
 using PrireNor.WFES.Query.Facade;
+using PrireNor.UI.WFBiz;
+using Prirenor.Settings;
 using Xunit;
 
 namespace PrireNor.UI.Tests
@@ -15,7 +17,8 @@ namespace PrireNor.UI.Tests
     /// <summary>
     /// Query forms: a case query form's search as the portal's query-form service (042's UiModule
     /// registration) hands it to the query engine: the parameters the form posts become the engine's
-    /// conditions, sorts and output columns, for the user's own cases of the form's entity, on the asked page.
+    /// conditions, sorts and output columns, for the user's own cases of the form's entity, on the asked page;
+    /// and the query page's deletion of a stored query.
     /// </summary>
     [Collection("ServiceLocator")]
     public class QueryFormTests : Portal
@@ -68,6 +71,54 @@ namespace PrireNor.UI.Tests
             Assert.Equal(25, sent.Configuration.PageSize);
             Assert.Equal(2, sent.Configuration.Page);
             Assert.True(sent.Configuration.IsQueryForm);
+        }
+
+        /// <summary>
+        /// Deleting a stored query by the id of another user's (user 8's) deletes none of its cubes; the user's
+        /// own (user 7's) goes with its cubes.
+        /// </summary>
+        [Theory]
+        [InlineData(8, false)]
+        [InlineData(7, true)]
+        public void AStoredQueryIsDeletedWithItsCubesOnlyByItsOwner(int idOwner, bool deleted)
+        {
+            Request("App/Query/QueryForm.aspx");
+            var db = FakeDatabase.Instance;
+            db.Reset();
+            db.Locate();
+            db.Answer = s => s.Sql.Contains(" FROM STOREDQUERY ")
+                ? FakeDatabase.Table("idStoredQuery sqName sqDescription idUser idQueryForm sqSearchAllUsers sqProcessState", new object[] { 9, "Open claims", "", idOwner, 3, false, 1 })
+                : s.Sql.StartsWith("SELECT idCube FROM BAGACube") ? FakeDatabase.Table("idCube", new object[] { 4 }) : null;
+
+            Record.Exception(() => new QueryPage(3, 9).DeleteStoredQuery());
+
+            Assert.Equal(deleted, db.Statements.Any(s => s.Sql.StartsWith("DELETE BAGACUBE")));
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            CSettingsFactory.DefaultSettingsType = EAppSettingsSource.None;
+        }
+
+        /// <summary>The query page of user 7 asked to delete a stored query of a query form.</summary>
+        private sealed class QueryPage : CQuery
+        {
+            public QueryPage(int idQueryForm, int idStoredQueryDel)
+            {
+                m_idQueryForm = idQueryForm;
+                m_idStoredQueryDel = idStoredQueryDel;
+            }
+
+            public override PrireNor.BL.User.CUser oUser { get; } = new User();
+        }
+
+        private sealed class User : PrireNor.BL.User.CUser
+        {
+            public User()
+            {
+                Credential = new PrireNor.Authentication.CCredential { iUserId = 7 };
+            }
         }
     }
 }

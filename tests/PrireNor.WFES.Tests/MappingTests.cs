@@ -1,11 +1,14 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json.Linq;
 using PrireNor.PAL;
+using PrireNor.PAL.XPath;
 using PrireNor.WFES.Util;
+using PrireNor.WFES.Util.MapInfoService;
 using PrireNor.WFES.Util.MapInfoService.Model;
 using Prirenor.DependencyInjector;
 using Xunit;
@@ -82,6 +85,35 @@ namespace PrireNor.WFES.Tests
             var records = Call("IMappingFieldResolverService", "GetArrayValues", reply, whole);
             Assert.Equal(1, ((IDataSourceArrayValue)records).Count);
             Assert.Equal("A7", Call("IMappingFieldResolverService", "ResolveArrayValue", reply, records, 0, new DataSourceElementFieldLiteralXpath { Value = "code" }));
+        }
+
+        // Reply values with a double quote or a backslash reach the case as they are, a plain
+        // value and a list item alike: each went into constant("...") unescaped, so the
+        // expression ended at the quote.
+        [Fact]
+        public void ReplyValuesWithQuotesReachTheCaseAsTheyAre()
+        {
+            var read = new List<object>();
+            var scope = new Fake<IScopeable>();
+            scope.On("getXPath", a => ((string)a[0]).StartsWith("constant(") ? Add(read, XPathUtil.evaluateXPath(scope.Object, (string)a[0])) : null);
+            var entities = new Fake<IEntityManagerFacade>().On("IsDirectAttribute", a => true);
+            var reply = JObject.Parse(@"{ name: 'Say ""hi"" to C:\\temp', contacts: [ { name: 'O""Neil \\ Co' } ] }");
+            var mapping = JObject.Parse("{ mapping: { datasources: [ { name: 'rest', title: 'Reply', type: 'ExternSystem', sections: [] }, { name: 'model', title: 'Case', type: 'PrirenorModel', sections: [] } ], links: [" +
+                string.Join(",", new[] { "name Name Value Value", "contacts Contacts Array ArrayAppend", "contacts.name Contacts.Name Value Value" }.Select(l => l.Split(' ')).Select(l =>
+                    "{ fromdatasource: 'rest', fromfield: { literalxpath: { value: '" + l[0] + "' }, fieldtype: '" + l[2] + "' }, todatasource: 'model', tofield: { modelxpath: { xpath: { baxpath: { xpath: '" + l[1] + "', contextentity: '" + Guid.Empty + "' } } }, fieldtype: '" + l[3] + "' } }")) + "] } }");
+            var type = typeof(CWorkItem).Assembly.GetType("PrireNor.WFES.Util.MapInfoService.StoreInfoProviderService");
+            var service = (IStoreInfoProviderService)Activator.CreateInstance(type, _injector.Resolve<IFromJsonToMappingService>(), _injector.Resolve<IMappingFieldResolverService>(),
+                _injector.Resolve<IDataSourceProcessorFactory>(), _injector.Resolve<IDataSourceFieldFactory>(), entities.Object);
+
+            service.SetBusinessDataFromMapInfo(scope.Object, string.Empty, reply, mapping);
+
+            Assert.Equal(new object[] { "O\"Neil \\ Co", "Say \"hi\" to C:\\temp" }, read);
+        }
+
+        private static object Add(List<object> list, object value)
+        {
+            list.Add(value);
+            return value;
         }
 
         // A grid in a document: each row's paragraph reset used to come after the alignment and

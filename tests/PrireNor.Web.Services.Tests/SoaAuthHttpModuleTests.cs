@@ -37,7 +37,7 @@ namespace PrireNor.Web.Services.Tests
             SoaSettings.ForTheCache();
         }
 
-        private HttpContext Request(string url, string header = null, string contentType = null)
+        private HttpContext Request(string url, string header = null, string contentType = null, string soapAction = null)
         {
             var uri = new Uri(url);
             var context = new HttpContext(new HttpRequest("", uri.GetLeftPart(UriPartial.Path), uri.Query.TrimStart('?')), new HttpResponse(_body));
@@ -47,6 +47,12 @@ namespace PrireNor.Web.Services.Tests
                 headers["SOA-Authentication"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(header));
             if (contentType != null)
                 headers["Content-Type"] = contentType;
+            if (soapAction != null)
+            {
+                // A SOAP 1.1 call: a POST naming its method in the SOAPAction header.
+                headers["SOAPAction"] = soapAction;
+                typeof(HttpRequest).GetField("http_method", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(context.Request, "POST");
+            }
             // Mono's request outside a server knows no executing file and the application no context.
             typeof(HttpRequest).GetMethod("SetCurrentExePath", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(context.Request, new object[] { uri.AbsolutePath });
             var application = new HttpApplication();
@@ -82,6 +88,19 @@ namespace PrireNor.Web.Services.Tests
             _authorization.On("ConfigurationExists", a => { configured = a; return false; });
 
             Request("http://host/app/WebServices/Cache.asmx", contentType: "application/soap+xml; action=\"http://tempuri.org/CleanUpCache\"");
+
+            Assert.Equal(new object[] { "cache", "CleanUpCache" }, configured);
+        }
+
+        // A SOAP POST runs the method its SOAPAction names, whatever op the URL carries (op picks only
+        // the documentation page of a GET), so that method is the one checked.
+        [Fact]
+        public void ASoapPostIsCheckedForTheMethodItsSoapActionNames()
+        {
+            object[] configured = null;
+            _authorization.On("ConfigurationExists", a => { configured = a; return false; });
+
+            Request("http://host/app/WebServices/Cache.asmx?op=GetVersion", soapAction: "\"http://tempuri.org/CleanUpCache\"");
 
             Assert.Equal(new object[] { "cache", "CleanUpCache" }, configured);
         }

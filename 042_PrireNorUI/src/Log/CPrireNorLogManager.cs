@@ -208,7 +208,7 @@ namespace PrireNor.UI.Log
                             "", oEntity.SurrogateKey + "=" + lValueId.ToString());
                         if (oData.Rows.Count == 1)
                         {
-                            H.W(oData.Rows[0][oEntity.DisplayAttrib]);
+                            H.WEnc(oData.Rows[0][oEntity.DisplayAttrib].ToString());
                             e.bFieldRendered = true;
                         }
                     }
@@ -225,7 +225,7 @@ namespace PrireNor.UI.Log
                                 "", oEntity.SurrogateKey + "=" + lValueId.ToString());
                             if (oData.Rows.Count == 1)
                             {
-                                H.W(oData.Rows[0][oEntity.DisplayAttrib]);
+                                H.WEnc(oData.Rows[0][oEntity.DisplayAttrib].ToString());
                                 e.bFieldRendered = true;
                             }
                         }

@@ -184,7 +184,24 @@ namespace PrireNor.UI.WFBase
 		/// <param name="sValue">The URL path</param>
         public void dLink(object sDisplay, object sName, object sValue)
 		{
-			m_PageContext.RespWrite("<tr><td width=\"40%\"><b>"+HtmlText(sDisplay)+":</b></td><td width=\"60%\"><a href=\""+HtmlAttr(sValue)+"\" target=\"_blank\">Ver documento</a></td></tr>");
+			m_PageContext.RespWrite("<tr><td width=\"40%\"><b>"+HtmlText(sDisplay)+":</b></td><td width=\"60%\"><a href=\""+HtmlAttr(LinkTarget(sValue))+"\" target=\"_blank\">Ver documento</a></td></tr>");
+		}
+
+		/// <summary>
+		/// The link target of a stored path: a path that names a scheme is linked only for a web or file
+		/// address, as a script one would run when clicked.
+		/// </summary>
+		protected static string LinkTarget(object sValue)
+		{
+			string sHref = Convert.ToString(sValue).Trim();
+			int iPath = sHref.IndexOfAny(new char[] { '/', '?', '#' });
+			Uri oUri;
+			if (sHref.IndexOf(':') >= 0 && (iPath < 0 || sHref.IndexOf(':') < iPath)
+				&& !(Uri.TryCreate(sHref, UriKind.Absolute, out oUri) && (oUri.Scheme == Uri.UriSchemeHttp || oUri.Scheme == Uri.UriSchemeHttps || oUri.Scheme == Uri.UriSchemeFile)))
+			{
+				sHref = "javascript:void(0)";
+			}
+			return sHref;
 		}
 
 		protected static string HtmlText(object value)

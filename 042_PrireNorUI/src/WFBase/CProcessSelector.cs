@@ -188,7 +188,7 @@ namespace PrireNor.UI.WFBase
 		/// <param name="sValue"></param>
 		public void dLink(object sDisplay, object sName, object sValue)
 		{
-			m_PageContext.RespWrite("<tr><td width=\"40%\"><b>" + sDisplay + ":</b></td><td width=\"60%\"><a href=\"" + HttpUtility.HtmlAttributeEncode(Convert.ToString(sValue)) + "\" target=\"_blank\">Ver documento</a></td></tr>");
+			m_PageContext.RespWrite("<tr><td width=\"40%\"><b>" + sDisplay + ":</b></td><td width=\"60%\"><a href=\"" + HttpUtility.HtmlAttributeEncode(LinkTarget(sValue)) + "\" target=\"_blank\">Ver documento</a></td></tr>");
 		}
 
 		/// <summary>

@@ -536,6 +536,7 @@ namespace PrireNor.UI.WFBiz
             if (!ServiceLocator.GlobalLazyComponentForLegacyCode<IUrlServiceValidatior>.Service.IsAllowedLegacyService(Request.RawUrl))
             {
                 Response.StatusCode = 401;
+                Response.End();
             }
         }
 

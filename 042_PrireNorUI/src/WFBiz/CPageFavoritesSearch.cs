@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Web;
 using PrireNor.UI.WFBase;
 using PrireNor.EntityManager;
 using PrireNor.Defs;
@@ -87,6 +88,11 @@ namespace PrireNor.UI.WFBiz
                 String sDisabledColumnName = string.Empty;
 
                 CEntity entity = CEntityManager.GetEntity(m_idEntity);
+                // The table, key and columns come with the request and go into the query as names: only the entity's own are taken.
+                if (!String.Equals(m_sTable, entity.Source, StringComparison.OrdinalIgnoreCase) || !String.Equals(m_sValueField, entity.SurrogateKey, StringComparison.OrdinalIgnoreCase)
+                    || (!entity.Attributes.Contains(m_sField) && entity.GetAttributeFromSource(m_sField) == null)
+                    || (m_sOrderBy.Length > 0 && !entity.Attributes.Contains(m_sOrderBy) && entity.GetAttributeFromSource(m_sOrderBy) == null))
+                    throw new ArgumentException("Invalid table or column name.");
                 if (entity.Type == Prirenor.Interfaces.Entities.EntityType.MASTER_DETAIL)
                 {
                     sDisabledColumnName = entity.DisabledColumnName;
@@ -115,7 +121,7 @@ namespace PrireNor.UI.WFBiz
 
                     foreach (DataRow dr in dt.Rows)
                     {
-                        this.RespWrite("<option " + sSelected + " value=\"" + dr[m_sValueField] + "\">" + dr[m_sField] + "</option>\r\n");
+                        this.RespWrite("<option " + sSelected + " value=\"" + HttpUtility.HtmlAttributeEncode(dr[m_sValueField].ToString()) + "\">" + HttpUtility.HtmlEncode(dr[m_sField].ToString()) + "</option>\r\n");
                         sSelected = "";
                     }
                     dt = null;
@@ -167,11 +173,11 @@ namespace PrireNor.UI.WFBiz
         {
             RespWrite("<input type=hidden name=idEntity value=" + m_idEntity + "> " +
                 "<input type=hidden name=idRender value=" + m_idRender + "> " +
-                "<input type=hidden name=sField value=" + m_sField + "> " +
-                "<input type=hidden name=sValueField value=" + m_sValueField + "> " +
+                "<input type=hidden name=sField value=\"" + HttpUtility.HtmlAttributeEncode(m_sField) + "\"> " +
+                "<input type=hidden name=sValueField value=\"" + HttpUtility.HtmlAttributeEncode(m_sValueField) + "\"> " +
                 "<input type=hidden name=sFilter > " +
-                "<input type=hidden name=sOrderBy value=" + m_sOrderBy + "> " +
-                "<input type=hidden name=sTable value=" + m_sTable + "> <input type=hidden name=idScope value=" + m_idScope + "> ");
+                "<input type=hidden name=sOrderBy value=\"" + HttpUtility.HtmlAttributeEncode(m_sOrderBy) + "\"> " +
+                "<input type=hidden name=sTable value=\"" + HttpUtility.HtmlAttributeEncode(m_sTable) + "\"> <input type=hidden name=idScope value=" + m_idScope + "> ");
             RespWrite("<SCRIPT>\r");
             RespWrite("document.frm.sFilter.value = parent.parent.BAWindowParam[1];\r");
             RespWrite("</SCRIPT>\r");

@@ -115,7 +115,7 @@ public class CProcessUserPendingRequest : CSite
         if (this.txtPassword.Text.Length > 0)
         {
             authenticationInfo.Password = this.txtPassword.Text;
-            this.sDecryptedPassword = _encryptionService.EncryptData(this.txtPassword.Text, ECryptType.CRYPT_1_PRIRENOR);
+            this.sDecryptedPassword = _encryptionService.EncryptData(this.txtPassword.Text, ECryptType.CRYPT_4_PRIRENOR);
         }
 
         authenticationInfo.Expired = this.chkExpired.Checked;

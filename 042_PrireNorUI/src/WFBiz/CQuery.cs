@@ -2029,7 +2029,8 @@ namespace PrireNor.UI.WFBiz
             this.CleanGlobalQueryCache(oUser.idUser);
 
             PrireNor.WFES.Query.GraphicAnalysis.CGraphicAnalysisManager cbManager = new PrireNor.WFES.Query.GraphicAnalysis.CGraphicAnalysisManager();
-            cbManager.DeleteCubes(m_idStoredQueryDel, true);
+            if (new PrireNor.WFES.Query.CStoredQuery(m_idStoredQueryDel).idUser == oUser.idUser)
+                cbManager.DeleteCubes(m_idStoredQueryDel, true);
 
             PrireNor.WFES.Query.CQueryForm oQF = new PrireNor.WFES.Query.CQueryForm(m_idQueryForm, oUser.idUser);
             oQF.DeleteStoredQuery(m_idStoredQueryDel);

@@ -192,7 +192,7 @@ namespace PrireNor.Render.Util
                 {
                     COrganizationVO organizationVO = (COrganizationVO)m_credential.Organizations[i];
 
-                    H.W(String.Format("\t\t\t\t\t<option value={0}>{1}</option>\n", organizationVO.Id, organizationVO.Name));
+                    H.W(String.Format("\t\t\t\t\t<option value={0}>{1}</option>\n", organizationVO.Id, HttpUtility.HtmlEncode(organizationVO.Name)));
 
                 }
                 H.W("				  </select></td>\n");

@@ -9,6 +9,7 @@ using Prirenor.Injection.Factories;
 using Prirenor.Interfaces.Entities;
 using Prirenor.DA.Defs;
 using PrireNor.PAL;
+using PrireNor.PAL.XPath;
 using PrireNor.WFES.Util.MapInfoService.Model;
 using Newtonsoft.Json.Linq;
 using PrireNor.EntityManager.Entities;
@@ -296,7 +297,7 @@ namespace PrireNor.WFES.Util.MapInfoService
                 string mapingExprssion = processor.Process(portElement, string.Empty);
 
                 var rgx = new Regex(REGEX_LITERAL_PATTER);
-                value = rgx.Replace(mapingExprssion, txt => string.Format("constant(\"{0}\")", RemoveInvalidChars(_fieldResolverService.ResolveValue(jsonData, CreateVirutalField(RemoveInvalidChars(txt.Value))))));
+                value = rgx.Replace(mapingExprssion, txt => string.Format("constant({0})", XPathUtil.QuoteString(RemoveInvalidChars(_fieldResolverService.ResolveValue(jsonData, CreateVirutalField(RemoveInvalidChars(txt.Value)))) ?? string.Empty, '"', '\\')));
             }
 
             return value;
@@ -339,7 +340,7 @@ namespace PrireNor.WFES.Util.MapInfoService
                 string mapingExprssion = processor.Process(portElement, string.Empty);
 
                 var rgx = new Regex(REGEX_LITERAL_PATTER);
-                value = rgx.Replace(mapingExprssion, txt => string.Format("constant(\"{0}\")", _fieldResolverService.ResolveArrayValue(jsonData, arrayValue, arrayObjectPosition, CreateVirutalField(txt.Value.Replace("'", string.Empty)))));
+                value = rgx.Replace(mapingExprssion, txt => string.Format("constant({0})", XPathUtil.QuoteString(_fieldResolverService.ResolveArrayValue(jsonData, arrayValue, arrayObjectPosition, CreateVirutalField(txt.Value.Replace("'", string.Empty))) ?? string.Empty, '"', '\\')));
             }
 
             return value;

@@ -219,9 +219,10 @@ namespace PrireNor.Web.Services.Util.SOAAuthorization
             string rawUrl = context.Request.RawUrl.ToLower();
 
             string action;
-            // The action comes from the ?op= query value first, then from the path after "asmx/"
+            // The action comes from the ?op= query value first (not on a POST, which runs the method
+            // its path or SOAP headers name, whatever op says), then from the path after "asmx/"
             // on POST requests, and finally from the SOAP headers.
-            if (rawUrl.Contains("?op="))
+            if (rawUrl.Contains("?op=") && context.Request.HttpMethod != "POST")
             {
                 action = rawUrl.Substring(rawUrl.LastIndexOf("?op=") + 4);
             }

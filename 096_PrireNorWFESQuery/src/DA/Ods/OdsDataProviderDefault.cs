@@ -5,7 +5,7 @@ namespace PrireNor.WFES.Query.DA.Ods
 {
     /// <summary>
     /// Data source of the kinds that have no database settings of their own (the default, development,
-    /// system, data and process-analytics stores that 072's WorkflowUtil, 087's reports and 096's DA classes
+    /// system, data, base and process-analytics stores that 072's WorkflowUtil, 087's reports and 096's DA classes
     /// name): they read the configuration the caller gives, the portal's own database.
     /// </summary>
     internal sealed class OdsDataProviderDefault : OdsDataProviderBase

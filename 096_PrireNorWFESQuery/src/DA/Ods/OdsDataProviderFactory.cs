@@ -33,6 +33,7 @@ namespace PrireNor.WFES.Query.DA.Ods
                 {EOdsType.Development, configuration => new OdsDataProviderDefault(configuration)},
                 {EOdsType.System, configuration => new OdsDataProviderDefault(configuration)},
                 {EOdsType.Data, configuration => new OdsDataProviderDefault(configuration)},
+                {EOdsType.BASE, configuration => new OdsDataProviderDefault(configuration)},
                 {EOdsType.ProcessAnalytics, configuration => new OdsDataProviderDefault(configuration)}
             };
     }
