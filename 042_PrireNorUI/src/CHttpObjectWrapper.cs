@@ -186,21 +186,7 @@ namespace PrireNor.UI
 		}
 		public void Redirect(string url)
 		{
-            var request = HttpContext.Current.Request;
-
-			if (UrlUtil.IsValidUrl(request.Url.Host, request.Url.Port, url))
-			{
-				this.m_Response.Redirect(url);
-			}
-			else
-			{
-                var ErrorMessage = "URL Redirection to Untrusted Site " + url;
-
-                IEventLogService EventLog = ServiceLocator.GlobalLazyComponentForLegacyCode<IEventLogService>.Service;
-                EventLog.WriteErrorInEventLog(ErrorMessage);
-
-                throw new Exception(ErrorMessage);
-            }
+			this.Redirect(url, true);
         }
 		public void Redirect(string url, bool endResponse)
 		{

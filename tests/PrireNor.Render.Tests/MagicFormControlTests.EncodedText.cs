@@ -99,29 +99,6 @@ namespace PrireNor.Render.Tests
             Assert.Contains("<option value=2>R&amp;D</option>", page);
         }
 
-        private static System.Collections.Generic.Dictionary<string, object> Row(params object[] pairs)
-        {
-            var row = new System.Collections.Generic.Dictionary<string, object>();
-            for (int i = 0; i < pairs.Length; i += 2)
-                row[(string)pairs[i]] = pairs[i + 1];
-            return row;
-        }
-
-        /// <summary>A table with the columns the statement's SELECT list names (as the engine reads them) and those the rows give.</summary>
-        private static DataTable Rows(string sql, params System.Collections.Generic.Dictionary<string, object>[] rows)
-        {
-            var table = new DataTable("T");
-            var inner = sql.IndexOf("SELECT * FROM (", StringComparison.OrdinalIgnoreCase);
-            sql = inner < 0 ? sql : sql.Substring(inner + "SELECT * FROM (".Length);
-            var list = System.Text.RegularExpressions.Regex.Match(sql, @"SELECT\s+(DISTINCT\s+)?(?<list>.*?)\s+FROM\s", System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline).Groups["list"].Value;
-            var names = list.Split(',').Select(item => System.Text.RegularExpressions.Regex.Match(item.Trim(), @"([A-Za-z_][A-Za-z0-9_]*)\W*$").Groups[1].Value);
-            foreach (var name in names.Concat(rows.SelectMany(r => r.Keys)).Where(n => n.Length > 0).Distinct())
-                table.Columns.Add(name, typeof(object));
-            foreach (var row in rows)
-                table.Rows.Add(table.Columns.Cast<DataColumn>().Select(c => row.TryGetValue(c.ColumnName, out var v) ? v ?? DBNull.Value : DBNull.Value).ToArray());
-            return table;
-        }
-
         private sealed class EntityForm : CEntityMagicForm
         {
             public EntityForm(ISite site) : base(site) { }

@@ -77,28 +77,5 @@ namespace PrireNor.Render.View.Tests
             Assert.Equal("3", (string)decision.Attribute("IdGroup"));
             Assert.Equal("Approved", (string)decision.Element("Check").Attribute("DisplayName"));
         }
-
-        private static System.Collections.Generic.Dictionary<string, object> Row(params object[] pairs)
-        {
-            var row = new System.Collections.Generic.Dictionary<string, object>();
-            for (int i = 0; i < pairs.Length; i += 2)
-                row[(string)pairs[i]] = pairs[i + 1];
-            return row;
-        }
-
-        /// <summary>A table with the columns the statement's SELECT list names (as the engine reads them) and those the rows give.</summary>
-        private static System.Data.DataTable Rows(string sql, params System.Collections.Generic.Dictionary<string, object>[] rows)
-        {
-            var table = new System.Data.DataTable("T");
-            var inner = sql.IndexOf("SELECT * FROM (", StringComparison.OrdinalIgnoreCase);
-            sql = inner < 0 ? sql : sql.Substring(inner + "SELECT * FROM (".Length);
-            var list = System.Text.RegularExpressions.Regex.Match(sql, @"SELECT\s+(DISTINCT\s+)?(?<list>.*?)\s+FROM\s", System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline).Groups["list"].Value;
-            var names = list.Split(',').Select(item => System.Text.RegularExpressions.Regex.Match(item.Trim(), @"([A-Za-z_][A-Za-z0-9_]*)\W*$").Groups[1].Value);
-            foreach (var name in names.Concat(rows.SelectMany(r => r.Keys)).Where(n => n.Length > 0).Distinct())
-                table.Columns.Add(name, typeof(object));
-            foreach (var row in rows)
-                table.Rows.Add(table.Columns.Cast<System.Data.DataColumn>().Select(c => row.TryGetValue(c.ColumnName, out var v) ? v ?? DBNull.Value : DBNull.Value).ToArray());
-            return table;
-        }
     }
 }

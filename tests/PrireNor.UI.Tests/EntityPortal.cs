@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using System.Text.RegularExpressions;
 using PrireNor.Defs.BAEnvironment;
 using PrireNor.EntityManager;
 using Prirenor.DA.Defs;
@@ -51,26 +50,11 @@ namespace PrireNor.UI.Tests
         }
 
         /// <summary>
-        /// The columns the query selects (the alias or last name of each item) with a row for each list of column
-        /// and value pairs; a column no pair names is null.
+        /// The columns the query selects and those the pairs give, with a row for each list of column and value
+        /// pairs; a column no pair names is null.
         /// </summary>
-        private protected static DataTable Selected(FakeDatabase.Statement statement, params object[][] rows)
-        {
-            var table = new DataTable("T");
-            string list = Regex.Match(statement.Sql.Replace("SELECT * FROM (", string.Empty), @"SELECT\s+(DISTINCT\s+)?(?<list>.*?)\s+FROM\s", RegexOptions.IgnoreCase | RegexOptions.Singleline).Groups["list"].Value;
-            foreach (Match item in Regex.Matches(Regex.Replace(list, @"\([^()]*\)", string.Empty), @"(\w+)\W*(?:,|$)"))
-                if (!table.Columns.Contains(item.Groups[1].Value))
-                    table.Columns.Add(item.Groups[1].Value, typeof(object));
-            foreach (var pairs in rows)
-            {
-                var row = table.NewRow();
-                for (int i = 0; i < pairs.Length; i += 2)
-                    if (table.Columns.Contains((string)pairs[i]))
-                        row[(string)pairs[i]] = pairs[i + 1];
-                table.Rows.Add(row);
-            }
-            return table;
-        }
+        private protected static DataTable Selected(FakeDatabase.Statement statement, params object[][] rows) =>
+            FakeDatabase.Rows(statement.Sql, rows.Select(FakeDatabase.Row).ToArray());
 
         /// <summary>An attribute's metadata row, as the entity manager reads it (its name is its column).</summary>
         private static object[] Attribute(int id, int idEnt, string name, EAttributeType type, int length, int idEntRelated = 0) => new object[]
