@@ -1746,7 +1746,7 @@ namespace PrireNor.Render
                     break;
             }
 
-            if ((Convert.ToInt32(sPF.iEditable) == 0) || (!bEditable))
+            if ((!sPF.isEditable) || (!bEditable))
             {
                 bool bCommaInValue = false;
                 string sText = "";
@@ -1761,13 +1761,13 @@ namespace PrireNor.Render
                         case RenderType.Text:
                         case RenderType.TextEx:
                         case RenderType.Numeric:
-                        case RenderType.Search: sText = oItemValue.ToString(); break;
+                        case RenderType.Search: sText = System.Web.HttpUtility.HtmlEncode(oItemValue.ToString()); break;
                         case RenderType.Date: sText = oItemValue.ToString(); break;
                         case RenderType.DateTime: sText = oItemValue.ToString(); break;
                         case RenderType.Money: sText = oItemValue.ToString(); bCommaInValue = true; break;
                         case RenderType.Check: sText = (Convert.ToInt32(oItemValue) == 1) ? CResourceManager.RM.GetString("YesOption") : CResourceManager.RM.GetString("NoOption"); break;
                         case RenderType.YesNo: sText = (Convert.ToInt32(oItemValue) == 1) ? CResourceManager.RM.GetString("YesOption") : CResourceManager.RM.GetString("NoOption"); bCommaInValue = true; break;
-                        case RenderType.Link: sText = "<a href=" + oItemValue + " target=\"_blank\">" + CResourceManager.RM.GetString("WatchDocument") + "</a>"; break;
+                        case RenderType.Link: sText = "<a href=\"" + System.Web.HttpUtility.HtmlAttributeEncode(oItemValue.ToString()) + "\" target=\"_blank\">" + CResourceManager.RM.GetString("WatchDocument") + "</a>"; break;
                         case RenderType.Upload:
                             //Contemplate entity fields with null values                            
                             dUpload(sPF);
@@ -1816,7 +1816,7 @@ namespace PrireNor.Render
                     case RenderType.Letter: throw new ApplicationException(CResources.GetResourceString("CEntityMagicForm_Letters", "CEntityMagicForm - Letters in entity forms not implemented yet."));
                     case RenderType.ComboFavorites: dComboFavorites(drPD["idRender"], sPF, sFilterAttrib); break;
                     case RenderType.ComboDynamic: dComboDynamic(sPF, sFilterAttrib); break;
-                    case RenderType.Form: RenderPropertyDesc(dsCase.Tables["PF" + drPD["idDisplayForm"].ToString()], Convert.ToBoolean(sPF.iEditable), sEntityContext); break;
+                    case RenderType.Form: RenderPropertyDesc(dsCase.Tables["PF" + drPD["idDisplayForm"].ToString()], sPF.isEditable, sEntityContext); break;
                     case RenderType.Search: dJoinSearchText(sPF); break;
                     case RenderType.Label: throw new ApplicationException(CResources.GetResourceString("CEntityMagicForm_Labels", "CEntityMagicForm - Labels in entity forms not implemented yet."));
                     case RenderType.Button: throw new ApplicationException(CResources.GetResourceString("CEntityMagicForm_Buttons", "CEntityMagicForm - Butons in entity forms not implemented yet."));

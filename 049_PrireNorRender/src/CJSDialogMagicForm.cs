@@ -598,7 +598,7 @@ namespace PrireNor.Render
             }
 
             this.H.W("function CreateNew(){\r");
-            this.H.W("\tDisplayNewEntityWindow('../Admin/Entity.aspx?idEntity=" + this.m_idEnt + "&idSurrogateKey=-1&Action=New&referer=joinsearch&sSearchAttrib=" + this.sSearchAttrib + "&idForm=" + this.m_IdAddForm + "&Caption=" + this.m_sNewFormCaption + "');\r");
+            this.H.W("\tDisplayNewEntityWindow('../Admin/Entity.aspx?idEntity=" + this.m_idEnt + "&idSurrogateKey=-1&Action=New&referer=joinsearch&sSearchAttrib=" + HttpUtility.UrlEncode(this.sSearchAttrib) + "&idForm=" + this.m_IdAddForm + "&Caption=" + this.m_sNewFormCaption + "');\r");
             this.H.W("\tToggleMainWindow();\r");
             this.H.W("}\r");
             this.H.W("</script>\r");
@@ -773,14 +773,14 @@ namespace PrireNor.Render
 				
 				String sCaption = CEntityManager.GetEntity(this.m_idEnt, oSelectedInstanceKey).Attributes[this.sSearchAttrib].Value.ToString();
 				sCaption = sCaption.Replace("\r", " ").Replace("\n", " ").Replace("\"", "");
-				this.H.W(string.Format("parent.parent.BAWindowParam[0].text  = \"{0}\";", sCaption));
+				this.H.W(string.Format("parent.parent.BAWindowParam[0].text  = \"{0}\";", HttpUtility.JavaScriptStringEncode(sCaption)));
 			}
 			catch ( Exception )
 			{
 				this.H.W(string.Format("parent.parent.BAWindowParam[0].text  = \"{0}\";", ""));
 			}
 			
-            this.H.W(string.Format("parent.parent.BAWindowParam[0].value = \"{0}\";", oSelectedInstanceKey));
+            this.H.W(string.Format("parent.parent.BAWindowParam[0].value = \"{0}\";", HttpUtility.JavaScriptStringEncode(Convert.ToString(oSelectedInstanceKey))));
 			this.H.W ( "parent.parent.CloseCurrentWindow(parent.parent.BAWindowParam);" );
             this.H.W ( "</SCRIPT>" );
 

@@ -417,7 +417,7 @@ namespace Prirenor.Settings
 
             // Add the FileSystemAccessRule to the security settings. 
             DirectorySecurity security = directoryInfo.GetAccessControl();
-            security.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, InheritanceFlags.ObjectInherit | InheritanceFlags.ContainerInherit, PropagationFlags.NoPropagateInherit, AccessControlType.Allow));
+            security.AddAccessRule(new FileSystemAccessRule(WindowsIdentity.GetCurrent().User, FileSystemRights.FullControl, InheritanceFlags.ObjectInherit | InheritanceFlags.ContainerInherit, PropagationFlags.NoPropagateInherit, AccessControlType.Allow));
 
             // Set the new access settings.
             directoryInfo.SetAccessControl(security);

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Mail;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
@@ -72,6 +73,22 @@ namespace PrireNor.Commons.Tests
             Assert.NotEqual("s3cret value", encrypted);
             Assert.Equal(ECryptType.CRYPT_4_PRIRENOR, util.GetEncryptionPrefix(encrypted));
             Assert.Equal("s3cret value", aes.DecryptData(encrypted));
+        }
+
+        /// <summary>Bytes encrypted with a crypt type are known by their prefix and decrypt back.</summary>
+        [Fact]
+        public void SymmetricalAesAndDes_BytesRoundTripWithPrefix()
+        {
+            var util = new EncryptUtil();
+            var data = Encoding.UTF8.GetBytes("s3cret value");
+
+            foreach (EncryptBase cipher in new EncryptBase[] { new SymmetricalAES(util), new SymmetricalDES(util) })
+            {
+                byte[] encrypted = cipher.EncryptData(data);
+
+                Assert.True(util.IsEncrypted(encrypted));
+                Assert.Equal(data, cipher.DecryptData(encrypted));
+            }
         }
 
         [Fact]

@@ -104,6 +104,28 @@ namespace PrireNor.EntityManager.Tests
             Assert.Equal(5L, update.Parameters["@KeyColumn"]);
         }
 
+        // Adding or removing a role through the user-role fact drops the cached role list, so
+        // the next read has the role or no longer has it.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ChangingAUserRoleDropsTheCachedRoleList(bool add)
+        {
+            var fact = new CFact(new CFactSharedMD { m_sFactName = "Roles", m_sFactSrc = "USERROLE", m_eRelationType = Prirenor.BusinessEntities.Entities.FactRelationType.Multiple_Multiple });
+            fact.InternalLeftEntity = CEntityManager.GetEntity("Customer");
+            fact.InternalRightEntity = CEntityManager.GetEntity("Customer");
+            fact.IdUser = 5;
+            PrireNor.Cache.CCacheManager.GlobalCache.Add("WFUSERFACTS_5", "Roles", new System.Collections.ArrayList { "Auditor" });
+
+            if (add)
+                fact.AddEntityToTable(3, -1);
+            else
+                fact.DeleteEntityFromTable(3, -1);
+
+            Assert.Single(_db.Statements, s => s.Sql.StartsWith(add ? "INSERT INTO USERROLE" : "DELETE FROM USERROLE"));
+            Assert.Null(PrireNor.Cache.CCacheManager.GlobalCache.GetData("WFUSERFACTS_5", "Roles"));
+        }
+
         /// <summary>
         /// The attribute types CAttribute asks the manager for: the stored data type numbers of
         /// 060's EAttributeType (and +100 for an encrypted attribute).

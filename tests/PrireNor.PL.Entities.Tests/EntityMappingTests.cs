@@ -6,6 +6,7 @@ using Antlr.Runtime;
 using PrireNor.PL.Entities.Commons.XPaths.XPathComplex.Grammar;
 using PrireNor.PL.Entities.Commons.XPaths.XPathComplex.Grammar.Nodes;
 using PrireNor.PL.Entities.Commons.XPaths.XPathComplex.ManagerVOs;
+using PrireNor.PL.Entities.Commons.XPaths.XPathComplex.VOs;
 using PrireNor.PL.Entities.Implementations;
 using PrireNor.PL.Entities.PrireNorObjects.Entities;
 using PrireNor.PL.Entities.Validations.Advise;
@@ -127,6 +128,20 @@ namespace PrireNor.PL.Entities.Tests
             Assert.False(XPathComplexHelper.TryParsing("id in (1, 2", null, null, null, null, null, errors, null, out root));
 
             Assert.Equal("There was an error while parsing the xpath complex xml: id in (1, 2", errors.Values.Single().Name);
+        }
+
+        // Saving a value object that kept the raw text after a failed parse (complex xpath) or a
+        // missing context entity (filter) writes that text back instead of an empty one.
+        [Fact]
+        public void XPathValueObjects_KeptRawText_IsWrittenBack()
+        {
+            var complex = new XPathComplexWrapper("id in (1, 2", null, null, null, (Entity)null);
+            Assert.True(complex.ValueObject.IsParsedWithErrors);
+            Assert.Equal("id in (1, 2", new XPathComplexManagerVO().Serialize(complex.ValueObject));
+
+            var filter = new XPathFilterWrapper("id = 5", null, null, null, (Entity)null);
+            Assert.True(filter.ValueObject.IsParsedWithErrors);
+            Assert.Equal("id = 5", new XPathFilterManagerVO().Serialize(filter.ValueObject));
         }
 
         private static object Parse(string xpath)

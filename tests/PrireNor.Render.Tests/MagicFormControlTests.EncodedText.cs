@@ -9,6 +9,8 @@ using PrireNor.Organization;
 using PrireNor.Render.Util;
 using Prirenor.DA.Defs;
 using Prirenor.UtilCommon.Scheduler.VOs;
+using Prirenor.BusinessEntities.Forms;
+using Prirenor.Metadata.BusinessRules.Rules;
 using Xunit;
 using static FakeDatabase;
 
@@ -99,6 +101,58 @@ namespace PrireNor.Render.Tests
             Assert.Contains("<option value=2>R&amp;D</option>", page);
         }
 
+        // A stored value shown read only on an entity form (an instance being edited) stays text, a link one address.
+        [Theory]
+        [InlineData(RenderType.Text, "O'Brien <b>", "valign=\"bottom\">O&#39;Brien &lt;b&gt;")]
+        [InlineData(RenderType.Link, "http://host/My Docs/R&D.pdf", "<a href=\"http://host/My Docs/R&amp;D.pdf\" target=\"_blank\">WatchDocument</a>")]
+        public void AReadOnlyValueOfAnEntityFormIsWrittenAsText(RenderType type, string value, string shown)
+        {
+            var site = new PageSite();
+
+            new EntityForm(site).ReadOnly(type, value);
+
+            Assert.Contains(shown, site.Page.ToString());
+        }
+
+        // The join search dialog hands the picked key and its name back, and puts the searched attribute in the new
+        // entity's address, as script text.
+        [Fact]
+        public void TheJoinSearchDialogWritesThePickAndTheSearchedAttributeAsScriptText()
+        {
+            var site = new PageSite();
+            Country();
+            var answer = FakeDatabase.Instance.Answer;
+            FakeDatabase.Instance.Answer = s => s.Sql.Contains("FROM Country") ? Rows(s.Sql, Row("idCountry", 7, "ctyName", "C:\\Docs\\")) : answer(s);
+            var dialog = new JoinSearchDialog(site);
+
+            dialog.Select("Name", "7");
+            dialog.Select("Name", "Say \"hi\"");
+            dialog.Verify("O'Brien");
+
+            string page = site.Page.ToString();
+            Assert.Contains("BAWindowParam[0].text  = \"C:\\\\Docs\\\\\";", page);
+            Assert.Contains("BAWindowParam[0].value = \"Say \\\"hi\\\"\";", page);
+            Assert.Contains("&sSearchAttrib=O%27Brien&idForm=1&", page);
+        }
+
+        private sealed class JoinSearchDialog : CJSDialogMagicForm
+        {
+            public JoinSearchDialog(ISite site) : base(site) { m_idEnt = 1; }
+
+            public void Select(string searchAttrib, string key)
+            {
+                sSearchAttrib = searchAttrib;
+                ProcessSelectedInstance(key);
+            }
+
+            public void Verify(string searchAttrib)
+            {
+                sSearchAttrib = searchAttrib;
+                m_IdAddForm = 1;
+                VerifyForm();
+            }
+        }
+
         private sealed class EntityForm : CEntityMagicForm
         {
             public EntityForm(ISite site) : base(site) { }
@@ -108,6 +162,13 @@ namespace PrireNor.Render.Tests
             public void Verify() => VerifyForm();
 
             public string OriginalValues => sbJSOriginalValuesToCache.ToString();
+
+            /// <summary>A field of a stored instance drawn read only with the value given.</summary>
+            public void ReadOnly(RenderType type, string value)
+            {
+                m_idSurrogateKey = 1;
+                RenderField(new SPropertyForm { sName = "sName", sDisplayName = "Name", iType = (int)type, iEditable = SystemRule.FALSE_GUID }, (int)type, value, null, null, null, false, "");
+            }
 
             /// <summary>A radio list of a related entity (Country's id) on a stored instance, its rows the keys given,
             /// each its own display text, the first one chosen.</summary>

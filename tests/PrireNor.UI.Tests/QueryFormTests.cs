@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text;
 using Prirenor.MD.Services.Entities;
 using PrireNor.Defs;
 using PrireNor.Defs.AppDomains.Interfaces;
@@ -18,7 +20,7 @@ namespace PrireNor.UI.Tests
     /// Query forms: a case query form's search as the portal's query-form service (042's UiModule
     /// registration) hands it to the query engine: the parameters the form posts become the engine's
     /// conditions, sorts and output columns, for the user's own cases of the form's entity, on the asked page;
-    /// and the query page's deletion of a stored query.
+    /// and the query page's stored queries: their deletion, their list and their save form.
     /// </summary>
     [Collection("ServiceLocator")]
     public class QueryFormTests : Portal
@@ -95,20 +97,54 @@ namespace PrireNor.UI.Tests
             Assert.Equal(deleted, db.Statements.Any(s => s.Sql.StartsWith("DELETE BAGACUBE")));
         }
 
+        /// <summary>
+        /// The stored queries of a query form are listed with their name and description as written, the name
+        /// also in the confirmation of their deletion; the owner's save form holds them as written.
+        /// </summary>
+        [Fact]
+        public void AStoredQuerysNameAndDescriptionAreShownAsWritten()
+        {
+            var body = new MemoryStream();
+            var context = Request("App/Query/QueryForm.aspx", "idQueryForm=3&idStoredQuery=9", body);
+            var db = FakeDatabase.Instance;
+            db.Reset();
+            db.Locate();
+            db.Services[typeof(IResourceCatalog)] = new Fake<IResourceCatalog>().On("GetResource", a => a[0] + " {0}?").On("GetStringMetadata", a => a[a.Length - 1]).Object;
+            db.Answer = s => s.Sql.Contains(" FROM STOREDQUERY ")
+                ? FakeDatabase.Table("idStoredQuery sqName sqDescription idUser idQueryForm sqSearchAllUsers sqProcessState", new object[] { 9, "Bob's <b>open</b> claims", "Claims over 5 \"k\" & more", 7, 3, false, 1 })
+                : null;
+            var form = new CQueryForm(FakeDatabase.Table("idQueryForm guidQueryForm qfName qfDisplayName qfDescription qfHelpText idForm idEnt qfAllAppsSearch qfSearchAllUsers entType",
+                new object[] { 3, Guid.NewGuid().ToString(), "Claims", "Claims", "", "", 1, 2, false, false, 1 }).Rows[0], 7);
+
+            new QueryPage(3, 0).StoredQueries(form);
+            Record.Exception(() => new QueryPage(3, 0, 9).RenderSaveQuery());
+            context.Response.Flush();
+
+            string html = Encoding.UTF8.GetString(body.ToArray());
+            Assert.Contains("&idStoredQuery=9\">Bob&#39;s &lt;b&gt;open&lt;/b&gt; claims", html);
+            Assert.Contains("<td width=\"65%\">Claims over 5 &quot;k&quot; &amp; more</td>", html);
+            Assert.Contains("onclick=\"return confirm('SaveQuery_ConfirmDelete Bob\\u0027s \\u003cb\\u003eopen\\u003c/b\\u003e claims?');\"", html);
+            Assert.Contains("name=\"sv_Name\" CLASS=\"mask\" preset=\"texto\" maxlength=\"26\" Size=\"30\" value=\"Bob&#39;s &lt;b&gt;open&lt;/b&gt; claims\">", html);
+            Assert.Contains("Size=\"250\">Claims over 5 &quot;k&quot; &amp; more</textarea>", html);
+        }
+
         public override void Dispose()
         {
             base.Dispose();
             CSettingsFactory.DefaultSettingsType = EAppSettingsSource.None;
         }
 
-        /// <summary>The query page of user 7 asked to delete a stored query of a query form.</summary>
+        /// <summary>The query page of user 7 on a query form, asked to delete or edit a stored query.</summary>
         private sealed class QueryPage : CQuery
         {
-            public QueryPage(int idQueryForm, int idStoredQueryDel)
+            public QueryPage(int idQueryForm, int idStoredQueryDel, int idStoredQuery = 0)
             {
                 m_idQueryForm = idQueryForm;
                 m_idStoredQueryDel = idStoredQueryDel;
+                m_idStoredQuery = idStoredQuery;
             }
+
+            public void StoredQueries(CQueryForm form) => RenderStoredQueries(form);
 
             public override PrireNor.BL.User.CUser oUser { get; } = new User();
         }

@@ -92,15 +92,17 @@ namespace PrireNor.Web.Services.Tests
             Assert.Equal(new object[] { "cache", "CleanUpCache" }, configured);
         }
 
-        // A SOAP POST runs the method its SOAPAction names, whatever op the URL carries (op picks only
-        // the documentation page of a GET), so that method is the one checked.
-        [Fact]
-        public void ASoapPostIsCheckedForTheMethodItsSoapActionNames()
+        // A SOAP POST runs the method its SOAPAction names, whatever op or wsdl the URL carries (they pick
+        // only the documentation page or the WSDL of a GET), so that method is the one checked.
+        [Theory]
+        [InlineData("?op=GetVersion")]
+        [InlineData("?wsdl")]
+        public void ASoapPostIsCheckedForTheMethodItsSoapActionNames(string query)
         {
             object[] configured = null;
             _authorization.On("ConfigurationExists", a => { configured = a; return false; });
 
-            Request("http://host/app/WebServices/Cache.asmx?op=GetVersion", soapAction: "\"http://tempuri.org/CleanUpCache\"");
+            Request("http://host/app/WebServices/Cache.asmx" + query, soapAction: "\"http://tempuri.org/CleanUpCache\"");
 
             Assert.Equal(new object[] { "cache", "CleanUpCache" }, configured);
         }

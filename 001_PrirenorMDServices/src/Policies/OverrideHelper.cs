@@ -33,8 +33,8 @@ namespace Prirenor.MD.Services.Policies
         }
 
         /// <summary>
-        /// Stops after the first overridden child, so at most one child is reset per call. Returns
-        /// false for no children or none overridden.
+        /// Resets every overridden child of the parent. Returns false for no children or none
+        /// overridden.
         /// </summary>
         public bool ResetOverrideChildrenByParentId(MDServices manager, Guid idParentObject)
         {
@@ -46,7 +46,6 @@ namespace Prirenor.MD.Services.Policies
                 {
                     manager.ResetOverride(mdObject.Id);
                     result = true;
-                    break;
                 }
             }
             return result;

@@ -68,7 +68,7 @@ namespace Prirenor.MD.Services.Policies
 
         /// <summary>
         /// Result starts true and is combined with OR, so this always returns true. Each helper
-        /// resets at most one overridden child per kind per call.
+        /// resets every overridden child of its kind.
         /// </summary>
         public bool ResetOverride(Guid idPolicyVersion)
         {

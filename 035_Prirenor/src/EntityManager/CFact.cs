@@ -522,7 +522,7 @@ namespace PrireNor.EntityManager {
 		/// <param name="oKeyValue">Entity key</param>
 		/// <param name="idUser">User to add</param>
 		internal bool DeleteEntityFromTable(object oKeyValue, int idUser) {
-			// Mirrors AddEntityToTable for removal but does not clear the user-role cache.
+			// Mirrors AddEntityToTable for removal, including clearing the user-role cache.
 			CFactDA daFact = null;
 			bool bResult = false;
 
@@ -543,6 +543,10 @@ namespace PrireNor.EntityManager {
 			    sLeftEntity = "id" + this.LeftEntity.Name.Substring(0, this.LeftEntity.Name.Length > 22 ? 22 : this.LeftEntity.Name.Length);
 			    sRightEntity = "id" + this.RightEntity.Name.Substring(0, this.RightEntity.Name.Length > 22 ? 22 : this.RightEntity.Name.Length);
 			    bResult = daFact.DeleteEntityKeyFromFactTable(this.Source, sLeftEntity, m_oLeftEntitySurrogateKey, sRightEntity, oKeyValue);
+			}
+			if (Source.Equals(_sourceUserRole, StringComparison.OrdinalIgnoreCase))
+			{
+				CCacheManager.GlobalCache.Remove($"{"WFUSERFACTS"}_{IdUser}", _facRoles);
 			}
 
             if(LogMMEnabled)

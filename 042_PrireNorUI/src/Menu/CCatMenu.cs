@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Resources;
+using System.Web;
 using PrireNor.Defs;
 using PrireNor.Render.Util;
 using PrireNor.Defs.AppDomains.Interfaces;
@@ -112,7 +113,7 @@ namespace PrireNor.UI.Menu
 				if (Convert.ToInt32(dr["iswfClass"]) == 1)
 				{
 					string sDesc = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.CATEGORY, "catDescription", Convert.ToInt32(dr["idCategory"]), dr["catDescription"].ToString());
-					string sDescEncoded = m_pContext.Server.HtmlEncode(sDesc);
+					string sDescEncoded = HttpUtility.JavaScriptStringEncode(m_pContext.Server.HtmlEncode(sDesc));
 					string s = " bm_Desc[" + dr["idCategory"].ToString() + "] "+
 							" = \"" + sDescEncoded + "\";";
 					strFunc += s;
@@ -133,7 +134,7 @@ namespace PrireNor.UI.Menu
 				if (Convert.ToInt32(dr["iswfClass"]) == 1)
 				{
                     string sHelp = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.CATEGORY, "catHelpText", Convert.ToInt32(dr["idCategory"]), dr["catHelpText"].ToString());
-					string sHelpEncoded = m_pContext.Server.HtmlEncode(sHelp);
+					string sHelpEncoded = HttpUtility.JavaScriptStringEncode(m_pContext.Server.HtmlEncode(sHelp));
 					string s = " bm_Help[" + dr["idCategory"].ToString() + "] "+
 						" = \"" + sHelpEncoded + "\";";
 					strFunc += s;
@@ -151,7 +152,7 @@ namespace PrireNor.UI.Menu
 		private string DispCatTree (DataRowView drvCat)
 		{ 
 			// String root is a module, create a node for it
-			string strFunc = "AddFolder(\"" + drvCat["catName"].ToString() + "\"); ";
+			string strFunc = "AddFolder(\"" + HttpUtility.JavaScriptStringEncode(m_pContext.Server.HtmlEncode(drvCat["catName"].ToString())) + "\"); ";
 
 			// Get the sub - categories with the corresponding filter
 			string filter = m_dvCategory.RowFilter;
@@ -165,7 +166,7 @@ namespace PrireNor.UI.Menu
 					strFunc += DispCatTree(dr);
 				else
 				{
-					strFunc = strFunc + "AddLeaf(\"" + dr["catName"].ToString() + "\", " + dr["idCategory"].ToString() 
+					strFunc = strFunc + "AddLeaf(\"" + HttpUtility.JavaScriptStringEncode(m_pContext.Server.HtmlEncode(dr["catName"].ToString())) + "\", " + dr["idCategory"].ToString() 
 						+ " ); ";
 				}
 			}

@@ -214,7 +214,7 @@ namespace PrireNor.UI.WFBiz
                 H.W(Convert.ToDateTime(m_pInfo.SolutionDate).ToString(PrireNor.Render.Util.CResourceManager.RM.GetString("ShortDateFormat"), this.m_PageContext.CurrentUICulture));
                 H.W("</td></tr>");
                 H.W("<tr><td>" + CResourceManager.RM.GetString("RadicatedBy") + ":</td>");
-                H.W("<td>" + m_pInfo.Creator.FullName + "</td></tr>");
+                H.W("<td>" + HttpUtility.HtmlEncode(m_pInfo.Creator.FullName) + "</td></tr>");
 
                 if (m_pInfo.ProcessState == EProcessState.Completed)
                 {
@@ -223,7 +223,7 @@ namespace PrireNor.UI.WFBiz
                 else if (m_pInfo.ProcessState == EProcessState.Aborted)
                 {
                     H.W("<tr><td>" + CResourceManager.RM.GetString("AbortedCase") + ", " + CResourceManager.RM.GetString("AbortCasesReason") + ":</td>");
-                    H.W("<td>" + m_pInfo.AbortReason + "</td></tr>");
+                    H.W("<td>" + HttpUtility.HtmlEncode(m_pInfo.AbortReason) + "</td></tr>");
                 }
                 else
                 {
@@ -237,7 +237,7 @@ namespace PrireNor.UI.WFBiz
                             string userName = ((PrireNor.Organization.CUser)wi.Assignees[0]).UserName;
                             if (!users.Contains(userName))
                             {
-                                H.W(((PrireNor.Organization.CUser)wi.Assignees[0]).FullName);
+                                H.W(HttpUtility.HtmlEncode(((PrireNor.Organization.CUser)wi.Assignees[0]).FullName));
                                 H.W("<br>");
                                 users.Add(userName, null);
                             }

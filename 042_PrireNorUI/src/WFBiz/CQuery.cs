@@ -386,7 +386,7 @@ namespace PrireNor.UI.WFBiz
                 H.W("</b>");
                 H.W("</td>");
                 H.W("<td>");
-                H.W(@"<input type=""text"" name=""sv_Name"" CLASS=""mask"" preset=""texto"" maxlength=""26"" Size=""30"" value=""" + sv_Name + @""">");
+                H.W(@"<input type=""text"" name=""sv_Name"" CLASS=""mask"" preset=""texto"" maxlength=""26"" Size=""30"" value=""" + HttpUtility.HtmlEncode(sv_Name) + @""">");
                 H.W("</td>");
                 H.W("</tr>");
                 H.W("<tr>");
@@ -396,7 +396,7 @@ namespace PrireNor.UI.WFBiz
                 H.W("</b>");
                 H.W("</td>");
                 H.W("<td>");
-                H.W(@"<textarea name=""sv_Desc"" rows=""5"" cols=""30"" CLASS=""mask"" preset=""atexto"" maxlength=""250"" Size=""250"">" + sv_Desc + @"</textarea>");
+                H.W(@"<textarea name=""sv_Desc"" rows=""5"" cols=""30"" CLASS=""mask"" preset=""atexto"" maxlength=""250"" Size=""250"">" + HttpUtility.HtmlEncode(sv_Desc) + @"</textarea>");
                 H.W("</td>");
                 H.W("</tr>");
                 H.W("");
@@ -509,7 +509,7 @@ namespace PrireNor.UI.WFBiz
                 H.W("");
                 H.W("</table>");
                 H.W(@"<input Type=Hidden name=""h_idQueryForm"" Value=""" + m_idQueryForm + @""">");
-                H.W(@"<input Type=Hidden name=""h_sv_PreviousName"" Value=""" + sv_Name + @""">");
+                H.W(@"<input Type=Hidden name=""h_sv_PreviousName"" Value=""" + HttpUtility.HtmlEncode(sv_Name) + @""">");
                 H.W(@"<input Type=Hidden name=""h_idStoredQuery"" Value=""" + m_idStoredQuery + @""">");
 
                 if (m_IsGraphicAnalysis)
@@ -608,7 +608,7 @@ namespace PrireNor.UI.WFBiz
                 H.W("</b>");
                 H.W("</td>");
                 H.W("<td>");
-                H.W(@"<input type=""text"" name=""sv_Name"" CLASS=""mask"" preset=""texto"" maxlength=""26"" Size=""30"" value=""" + sv_Name + @""">");
+                H.W(@"<input type=""text"" name=""sv_Name"" CLASS=""mask"" preset=""texto"" maxlength=""26"" Size=""30"" value=""" + HttpUtility.HtmlEncode(sv_Name) + @""">");
                 H.W("</td>");
                 H.W("</tr>");
                 H.W("<tr>");
@@ -618,7 +618,7 @@ namespace PrireNor.UI.WFBiz
                 H.W("</b>");
                 H.W("</td>");
                 H.W("<td>");
-                H.W(@"<textarea name=""sv_Desc"" rows=""5"" cols=""30"" CLASS=""mask"" preset=""atexto"" maxlength=""250"" Size=""250"">" + sv_Desc + @"</textarea>");
+                H.W(@"<textarea name=""sv_Desc"" rows=""5"" cols=""30"" CLASS=""mask"" preset=""atexto"" maxlength=""250"" Size=""250"">" + HttpUtility.HtmlEncode(sv_Desc) + @"</textarea>");
                 H.W("</td>");
                 H.W("</tr>");
                 H.W("");
@@ -741,12 +741,12 @@ namespace PrireNor.UI.WFBiz
                 H.W("");
                 H.W("</table>");
                 H.W(@"<input Type=Hidden name=""h_idQueryForm"" Value=""" + m_idQueryForm + @""">");
-                H.W(@"<input Type=Hidden name=""h_sv_PreviousName"" Value=""" + sv_Name + @""">");
+                H.W(@"<input Type=Hidden name=""h_sv_PreviousName"" Value=""" + HttpUtility.HtmlEncode(sv_Name) + @""">");
                 H.W(@"<input Type=Hidden name=""h_idStoredQuery"" Value=""" + m_idStoredQuery + @""">");
 
                 if (m_IsGraphicAnalysis)
                 {
-                    H.W(@"<input type=""hidden"" id=""h_sv_PreviousName"" name=""h_sv_PreviousName"" value=""" + sv_Name + @""">");
+                    H.W(@"<input type=""hidden"" id=""h_sv_PreviousName"" name=""h_sv_PreviousName"" value=""" + HttpUtility.HtmlEncode(sv_Name) + @""">");
                     H.W(@"<input type=""hidden"" id=""h_CacheKey"" name=""h_CacheKey"" value=""" + HttpUtility.HtmlEncode(Request.Form["h_CacheKey"]) + @""">");
                     H.W(@"<input type=""hidden"" id=""h_Dimensions"" name=""h_Dimensions"" value=""" + HttpUtility.HtmlEncode(Request.Form["h_Dimensions"]) + @""">");
                     H.W(@"<input type=""hidden"" id=""h_Measures"" name=""h_Measures"" value=""" + HttpUtility.HtmlEncode(Request.Form["h_Measures"]) + @""">");
@@ -863,7 +863,7 @@ namespace PrireNor.UI.WFBiz
                 H.W("</b>");
                 H.W("</td>");
                 H.W("<td>");
-                H.W(@"<input type=""text"" name=""sv_Name"" CLASS=""mask"" preset=""texto"" maxlength=""26"" Size=""30"" value=""" + sv_Name + @""">");
+                H.W(@"<input type=""text"" name=""sv_Name"" CLASS=""mask"" preset=""texto"" maxlength=""26"" Size=""30"" value=""" + HttpUtility.HtmlEncode(sv_Name) + @""">");
                 H.W("</td>");
                 H.W("</tr>");
                 H.W("");
@@ -874,7 +874,7 @@ namespace PrireNor.UI.WFBiz
                 H.W("</b>");
                 H.W("</td>");
                 H.W("<td>");
-                H.W(@"<textarea name=""sv_Desc"" rows=""5"" cols=""30"" CLASS=""mask"" preset=""atexto"" maxlength=""250"" Size=""250"">" + sv_Desc + @"</textarea>");
+                H.W(@"<textarea name=""sv_Desc"" rows=""5"" cols=""30"" CLASS=""mask"" preset=""atexto"" maxlength=""250"" Size=""250"">" + HttpUtility.HtmlEncode(sv_Desc) + @"</textarea>");
                 H.W("</td>");
                 H.W("</tr>");
                 H.W("");
@@ -982,7 +982,7 @@ namespace PrireNor.UI.WFBiz
                 H.W("</table>");
                 H.W("");
                 H.W("</table>");
-                H.W(@"<input Type=Hidden name=""h_sv_PreviousName"" Value=""" + sv_Name + @""">");
+                H.W(@"<input Type=Hidden name=""h_sv_PreviousName"" Value=""" + HttpUtility.HtmlEncode(sv_Name) + @""">");
                 H.W(@"<input Type=Hidden name=""h_idStoredQuery"" Value=""" + m_idStoredQuery + @""">");
                 H.W(@"<input Type=Hidden name=""h_guidQueryForm"" Value=""" + m_guidQueryForm + @""">");
                 H.W(@"<input Type=Hidden name=""h_queryDefinition"" Value='" + HttpUtility.HtmlEncode(m_queryDefinition) + @"'>");
@@ -1092,7 +1092,7 @@ namespace PrireNor.UI.WFBiz
                 H.W("</b>");
                 H.W("</td>");
                 H.W("<td>");
-                H.W(@"<input type=""text"" name=""sv_Name"" CLASS=""mask"" preset=""texto"" maxlength=""26"" Size=""30"" value=""" + sv_Name + @""">");
+                H.W(@"<input type=""text"" name=""sv_Name"" CLASS=""mask"" preset=""texto"" maxlength=""26"" Size=""30"" value=""" + HttpUtility.HtmlEncode(sv_Name) + @""">");
                 H.W("</td>");
                 H.W("</tr>");
                 H.W("");
@@ -1103,7 +1103,7 @@ namespace PrireNor.UI.WFBiz
                 H.W("</b>");
                 H.W("</td>");
                 H.W("<td>");
-                H.W(@"<textarea name=""sv_Desc"" rows=""5"" cols=""30"" CLASS=""mask"" preset=""atexto"" maxlength=""250"" Size=""250"">" + sv_Desc + @"</textarea>");
+                H.W(@"<textarea name=""sv_Desc"" rows=""5"" cols=""30"" CLASS=""mask"" preset=""atexto"" maxlength=""250"" Size=""250"">" + HttpUtility.HtmlEncode(sv_Desc) + @"</textarea>");
                 H.W("</td>");
                 H.W("</tr>");
                 H.W("");
@@ -1211,14 +1211,14 @@ namespace PrireNor.UI.WFBiz
                 H.W("</table>");
                 H.W("");
                 H.W("</table>");
-                H.W(@"<input Type=Hidden name=""h_sv_PreviousName"" Value=""" + sv_Name + @""">");
+                H.W(@"<input Type=Hidden name=""h_sv_PreviousName"" Value=""" + HttpUtility.HtmlEncode(sv_Name) + @""">");
                 H.W(@"<input Type=Hidden name=""h_idStoredQuery"" Value=""" + m_idStoredQuery + @""">");
                 H.W(@"<input Type=Hidden name=""h_guidQueryForm"" Value=""" + m_guidQueryForm + @""">");
                 H.W(@"<input Type=Hidden name=""h_queryDefinition"" Value='" + HttpUtility.HtmlEncode(m_queryDefinition) + @"'>");
 
                 if (m_IsGraphicAnalysis)
                 {
-                    H.W(@"<input type=""hidden"" id=""h_sv_PreviousName"" name=""h_sv_PreviousName"" value=""" + sv_Name + @""">");
+                    H.W(@"<input type=""hidden"" id=""h_sv_PreviousName"" name=""h_sv_PreviousName"" value=""" + HttpUtility.HtmlEncode(sv_Name) + @""">");
                     H.W(@"<input type=""hidden"" id=""h_CacheKey"" name=""h_CacheKey"" value=""" + HttpUtility.HtmlEncode(Request.Form["h_CacheKey"]) + @""">");
                     H.W(@"<input type=""hidden"" id=""h_Dimensions"" name=""h_Dimensions"" value=""" + HttpUtility.HtmlEncode(Request.Form["h_Dimensions"]) + @""">");
                     H.W(@"<input type=""hidden"" id=""h_Measures"" name=""h_Measures"" value=""" + HttpUtility.HtmlEncode(Request.Form["h_Measures"]) + @""">");
@@ -2085,17 +2085,17 @@ namespace PrireNor.UI.WFBiz
                     H.W(@"&idStoredQuery=");
                     H.W(oSQ.Id);
                     H.W(@""">");
-                    H.W(oSQ.Name);
+                    H.W(HttpUtility.HtmlEncode(oSQ.Name));
                     H.W(@"");
 
                     H.W(@"<td width=""65%"">");
-                    H.W(oSQ.Description);
+                    H.W(HttpUtility.HtmlEncode(oSQ.Description));
                     H.W(@"</td><td width=""10%"" align=""right""><a href=""?idQueryForm=");
                     H.W(oQF.Id);
                     H.W(@"&idStoredQueryDel=");
                     H.W(oSQ.Id);
                     H.W(@""" onclick=""return confirm('");
-                    H.W(string.Format(CResourceManager.RM.GetString("SaveQuery_ConfirmDelete"), oSQ.Name));
+                    H.W(HttpUtility.HtmlEncode(HttpUtility.JavaScriptStringEncode(string.Format(CResourceManager.RM.GetString("SaveQuery_ConfirmDelete"), oSQ.Name))));
                     H.W(@"');"">");
                     H.W(CResourceManager.RM.GetString("Delete"));
                     H.W(@"</a>");

@@ -6,6 +6,7 @@ using PrireNor.Cache;
 using PrireNor.Render.Old.Metadata;
 using PrireNor.WFES;
 using PrireNor.Authentication;
+using PrireNor.Authentication.Service;
 
 namespace PrireNor.Render.Old
 {
@@ -32,8 +33,14 @@ namespace PrireNor.Render.Old
                 long idWorkitem = System.Convert.ToInt64(request["idWorkitem"]);
                 int idForm = System.Convert.ToInt32(request["idForm"]);
 
-                //Find Workitem
-                CWorkItem workitem = CWorkflowManager.WfManager.getProcessInstance((CCredential)null, idCase).getWorkItemById(idWorkitem);
+                //Find Workitem, of a case the signed-in user has access to
+                CCredential credential = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.GetCurrentCredential(this.Context) as CCredential;
+                CProcess process = CWorkflowManager.WfManager.getProcessInstance(credential, idCase);
+                if (credential == null || !Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<ICaseAccessServices>.Service.IsAccessGranted(idCase, credential))
+                {
+                    throw new System.UnauthorizedAccessException(PrireNor.Render.Util.CResourceManager.RM.GetString("CaseSecurity_YouDontHaveAccessToViewThisCase"));
+                }
+                CWorkItem workitem = process.getWorkItemById(idWorkitem);
 
                 //See if exist a cache for this workitem and case
                 PageCache cache = (PageCache)this.Session["pageCache"];
@@ -81,7 +88,8 @@ namespace PrireNor.Render.Old
                 int idRender = System.Convert.ToInt32(request["idRender"]);
                 string propertyName = request["propertyName"];
 
-                CWorkItem workitem = CWorkflowManager.WfManager.getProcessInstance((CCredential)null, idCase).getWorkItemById(idWorkitem);
+                CCredential credential = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.GetCurrentCredential(this.Context) as CCredential;
+                CWorkItem workitem = CWorkflowManager.WfManager.getProcessInstance(credential, idCase).getWorkItemById(idWorkitem);
                 
                 //Proccess message                                
                 RenderManager manager = new RenderManager();

@@ -1,3 +1,4 @@
+using PrireNor.Commons.CryptographyServices;
 using Prirenor.Injection.Attributes;
 using System;
 using System.Security.Cryptography;
@@ -69,7 +70,7 @@ namespace PrireNor.Commons.Encrypt
         public ECryptType GetEncryptionPrefix(byte[] data)
         {
             var encoding = GetEncoding();
-            var sData = encoding.GetString(data, 0, Math.Min(data.Length, 16));
+            var sData = encoding.GetString(data, 0, Math.Min(data.Length, ECryptType.CRYPT_1_PRIRENOR.GetDescription().Length));
             return GetEncryptionPrefix(sData);
         }
 

@@ -1194,8 +1194,9 @@ namespace PrireNor.Organization.DA
 
                 sbQuery = new StringBuilder(" INSERT INTO ORGPOSITION ");
                 sbQuery.Append(" (posName, idParentPosition, guidPosition) ");
-                sbQuery.AppendFormat(" VALUES (@posName, {0}, {1})", iParentPositionId == 0 ? "null" : "'" + iParentPositionId.ToString() + "'", sGuidPosition);
+                sbQuery.AppendFormat(" VALUES (@posName, {0}, @guidPosition)", iParentPositionId == 0 ? "null" : "'" + iParentPositionId.ToString() + "'");
                 dataProvider.AddParameter("@posName", EDataType.VarChar, 400, sPositionName ?? string.Empty);
+                dataProvider.AddParameter("@guidPosition", EDataType.VarChar, 400, sGuidPosition ?? string.Empty);
 
                 return dataProvider.RunInsertIdentity(sbQuery.ToString(), new AppTableIdentity("OrgPosition", "idPosition"));
             }
@@ -1331,8 +1332,9 @@ namespace PrireNor.Organization.DA
 
                 sbQuery = new StringBuilder(" INSERT INTO LOCATION ");
                 sbQuery.Append(" (locName, idParentLocation, guidLocation) ");
-                sbQuery.AppendFormat(" VALUES (@locName, {0}, {1})", iParentLocationId == 0 ? "null" : "'" + iParentLocationId.ToString() + "'", sGuidLocation);
+                sbQuery.AppendFormat(" VALUES (@locName, {0}, @guidLocation)", iParentLocationId == 0 ? "null" : "'" + iParentLocationId.ToString() + "'");
                 dataProvider.AddParameter("@locName", EDataType.VarChar, 400, sLocationName ?? string.Empty);
+                dataProvider.AddParameter("@guidLocation", EDataType.VarChar, 400, sGuidLocation ?? string.Empty);
 
                 return dataProvider.RunInsertIdentity(sbQuery.ToString(), new AppTableIdentity("Location", "idLocation"));
             }

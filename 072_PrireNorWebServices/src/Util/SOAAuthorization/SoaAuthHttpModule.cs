@@ -48,7 +48,8 @@ namespace PrireNor.Web.Services.Util.SOAAuthorization
         {
             HttpContext context = ((HttpApplication)source).Context;
             // Only .asmx calls are checked, and only when legacy services are enabled and the
-            // request is neither a WSDL request nor a bare documentation page.
+            // request is neither a WSDL request (a POST runs its method whatever ?wsdl says, so it is
+            // checked) nor a bare documentation page.
             if (context.Request.CurrentExecutionFilePathExtension.Contains(".asmx") && IsLegacyServiceEnabled() && IsValidateUrl(context))
             {
                 VerifyIfUserIsAuthorized(context);
@@ -290,7 +291,7 @@ namespace PrireNor.Web.Services.Util.SOAAuthorization
         /// <returns></returns>
         private bool IsValidateUrl(HttpContext context)
         {            
-            return !context.Request.RawUrl.ToLower().Contains("?wsdl") && !IsNotFoundAction(context);
+            return !(context.Request.RawUrl.ToLower().Contains("?wsdl") && context.Request.HttpMethod != "POST") && !IsNotFoundAction(context);
         }
 
         /// <summary>

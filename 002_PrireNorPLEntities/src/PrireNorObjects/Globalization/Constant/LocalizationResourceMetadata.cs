@@ -16,6 +16,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Globalization.Constant
         /// catalogue entry keyed by Id.
         /// </summary>
         static CDictionary<int, LocalizationResourceMetadata> _constants;
+        static readonly object _constantsSyncRoot = new object();
 
         int _id;
 
@@ -51,12 +52,12 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Globalization.Constant
         {
             get
             {
-                // Lazy intialización
+                // Lazy intialización, under a lock, so a second thread waits for the filled
+                // dictionary.
+                lock (_constantsSyncRoot)
+                {
                 if (_constants == null)
                 {
-                    // The lazy check is not locked, so two threads reading for the first time may
-                    // each build their own dictionary; the entries they add are the same shared
-                    // instances.
                     _constants = new CDictionary<int, LocalizationResourceMetadata>();
                     // These Add calls read the static readonly fields, which are already set by
                     // the time a caller reaches this property. Ids must be unique across the list,
@@ -116,6 +117,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Globalization.Constant
                     _constants.Add(TrDisplayName.Id, TrDisplayName);
                     _constants.Add(LeftLabel.Id, LeftLabel);
                     _constants.Add(RightLabel.Id, RightLabel);
+                }
                 }
                 return _constants;
             }

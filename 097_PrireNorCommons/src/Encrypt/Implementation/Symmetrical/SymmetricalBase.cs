@@ -101,8 +101,7 @@ namespace PrireNor.Commons.Encrypt.Implementation.Symmetrical
             var bpResult = InternalEncryptData(inData, m_Key, m_IV);
 
             var segment = bpResult.Array.SubArray(0, bpResult.Count);
-            var result = Prefix + encoding.GetString(segment);
-            return encoding.GetBytes(result);
+            return encoding.GetBytes(Prefix).Append(segment);
         }
 
         protected string DecryptDataSymmetric(string data)

@@ -109,9 +109,15 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathComplex.ManagerVOs
                 return null;
             }
 
+            // A value object that was built from unparsed text has a null root; its kept text is
+            // written back as it was.
+            if (valueObject.IsParsedWithErrors)
+            {
+                return valueObject.UnparsedXpathText;
+            }
+
             // The whole root is written, not just the first XPath node, so any wrapping nodes
-            // survive a round trip. A value object that was built from unparsed text has a null
-            // root.
+            // survive a round trip.
             return XPathComplexHelper.ToString(valueObject.RootNode);
         }
 

@@ -126,6 +126,13 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathComplex.ManagerVOs
                 return null;
             }
 
+            // A value object built from raw text has no filter node; its kept text is written back
+            // as it was.
+            if (valueObject.IsParsedWithErrors)
+            {
+                return valueObject.UnparsedXpathText;
+            }
+
             // Only the first child of the filter node is written, not the filter node itself. This
             // assumes that child exists; an empty child list would throw
             // ArgumentOutOfRangeException.
