@@ -104,8 +104,9 @@ namespace PrireNor.EntityManager.Tests
             Assert.Equal(5L, update.Parameters["@KeyColumn"]);
         }
 
-        // Adding or removing a role through the user-role fact drops the cached role list, so
-        // the next read has the role or no longer has it.
+        // Adding or removing a role through the user-role fact drops the cached role list of the
+        // user whose roles change (not the acting user's), so the next read has the role or no
+        // longer has it.
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
@@ -115,7 +116,8 @@ namespace PrireNor.EntityManager.Tests
             fact.InternalLeftEntity = CEntityManager.GetEntity("Customer");
             fact.InternalRightEntity = CEntityManager.GetEntity("Customer");
             fact.IdUser = 5;
-            PrireNor.Cache.CCacheManager.GlobalCache.Add("WFUSERFACTS_5", "Roles", new System.Collections.ArrayList { "Auditor" });
+            fact.InternalLeftEntitySurrogateKey = 8;
+            PrireNor.Cache.CCacheManager.GlobalCache.Add("WFUSERFACTS_8", "Roles", new System.Collections.ArrayList { "Auditor" });
 
             if (add)
                 fact.AddEntityToTable(3, -1);
@@ -123,7 +125,7 @@ namespace PrireNor.EntityManager.Tests
                 fact.DeleteEntityFromTable(3, -1);
 
             Assert.Single(_db.Statements, s => s.Sql.StartsWith(add ? "INSERT INTO USERROLE" : "DELETE FROM USERROLE"));
-            Assert.Null(PrireNor.Cache.CCacheManager.GlobalCache.GetData("WFUSERFACTS_5", "Roles"));
+            Assert.Null(PrireNor.Cache.CCacheManager.GlobalCache.GetData("WFUSERFACTS_8", "Roles"));
         }
 
         /// <summary>

@@ -487,11 +487,11 @@ namespace PrireNor.EntityManager {
 					rightKey += "_2";
 				}
 				bResult = daFact.AddEntityKeyToFactTable(this.Source, leftKey, this.m_oLeftEntitySurrogateKey, rightKey, oKeyValue);
-				// A change to the user-role mapping removes the cached role list for the current
-				// user.
+				// A change to the user-role mapping removes the cached role list of the user on the
+				// left of the fact.
 				if (Source.Equals(_sourceUserRole, StringComparison.OrdinalIgnoreCase))
 				{
-					CCacheManager.GlobalCache.Remove($"{"WFUSERFACTS"}_{IdUser}", _facRoles);
+					CCacheManager.GlobalCache.Remove($"{"WFUSERFACTS"}_{m_oLeftEntitySurrogateKey}", _facRoles);
 				}
 			}
 			catch (Exception)
@@ -546,7 +546,7 @@ namespace PrireNor.EntityManager {
 			}
 			if (Source.Equals(_sourceUserRole, StringComparison.OrdinalIgnoreCase))
 			{
-				CCacheManager.GlobalCache.Remove($"{"WFUSERFACTS"}_{IdUser}", _facRoles);
+				CCacheManager.GlobalCache.Remove($"{"WFUSERFACTS"}_{m_oLeftEntitySurrogateKey}", _facRoles);
 			}
 
             if(LogMMEnabled)
