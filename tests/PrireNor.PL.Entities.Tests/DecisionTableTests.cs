@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Xml;
 using PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.CDesicionTableDep.DecisionTableItem;
+using PrireNor.PL.Entities.Validations.Advise;
 using Vision.Defs;
 using Xunit;
 
@@ -25,6 +27,21 @@ namespace PrireNor.PL.Entities.Tests
 
             Assert.Equal("Price & tax", doc.DocumentElement.Attributes["displayName"].Value);
             Assert.Equal("10", doc.DocumentElement.FirstChild.Attributes["value"].Value);
+        }
+
+        // A cell whose child is a literal element keeps the element's value, not its data type
+        // code.
+        [Fact]
+        public void DecisionTableCell_LiteralElement_KeepsItsValue()
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml("<cell><element value=\"42\" dataType=\"2\" visibleValue=\"forty-two\" /><nextCells /></cell>");
+
+            CellItem cell = new Model(null, new AdviseDictionary()).LoadCell(doc.DocumentElement, new List<ColumnItem>(), 0);
+
+            Assert.Equal(EDataType.Int, cell.Argument.DataType);
+            Assert.Equal("42", cell.Argument.Value.Value);
+            Assert.Equal("forty-two", cell.Argument.VisibleValue);
         }
     }
 }

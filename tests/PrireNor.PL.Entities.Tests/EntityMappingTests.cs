@@ -9,6 +9,7 @@ using PrireNor.PL.Entities.Commons.XPaths.XPathComplex.ManagerVOs;
 using PrireNor.PL.Entities.Commons.XPaths.XPathComplex.VOs;
 using PrireNor.PL.Entities.Implementations;
 using PrireNor.PL.Entities.PrireNorObjects.Entities;
+using PrireNor.PL.Entities.Util.Mapping;
 using PrireNor.PL.Entities.Validations.Advise;
 using PrireNor.PL.PersistenceEngine;
 using PrireNor.PL.PersistenceEngine.Exceptions;
@@ -142,6 +143,15 @@ namespace PrireNor.PL.Entities.Tests
             var filter = new XPathFilterWrapper("id = 5", null, null, null, (Entity)null);
             Assert.True(filter.ValueObject.IsParsedWithErrors);
             Assert.Equal("id = 5", new XPathFilterManagerVO().Serialize(filter.ValueObject));
+        }
+
+        // Mapping job: a Float value is typed xsd decimal, like the other fractional types, so a
+        // value such as 1.5 is not typed as an integer.
+        [Fact]
+        public void MappingXsdType_Float_IsDecimal()
+        {
+            Assert.Equal("decimal", MappingUtil.GetXsdType(EDataType.Float));
+            Assert.Equal("xs:integer", MappingUtil.GetXsdType(EDataType.Int, "xs:"));
         }
 
         private static object Parse(string xpath)

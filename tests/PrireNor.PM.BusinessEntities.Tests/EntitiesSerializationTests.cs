@@ -2,7 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml;
+using System.Xml.Schema;
 using System.Xml.Serialization;
+using PrireNor.PM.BusinessEntities.BackwardCompatibility.CustomProperties;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Documentation;
 using Xunit;
@@ -106,6 +108,37 @@ namespace PrireNor.PM.BusinessEntities.Tests
             Assert.Equal(ElementType.CustomArtifact, custom.ElementType);
             Assert.Null(items[Guid.NewGuid()]);
             Assert.Null(new DiagramAttributeValues()[Guid.NewGuid()]);
+        }
+
+        // A Table custom property of an older file: its columns are found by their own ids.
+        [Fact]
+        public void CustomPropertyCollection_FindsTableColumnsById()
+        {
+            var column = new CustomProperty { Id = Guid.NewGuid(), Name = "Amount", CustomPropertyType = CustomPropertyType.Text };
+            var table = new CustomProperty { Id = Guid.NewGuid(), Name = "Lines", CustomPropertyType = CustomPropertyType.Table };
+            table.TableColumns.Add(new CustomProperty { Id = Guid.NewGuid(), Name = "Item", CustomPropertyType = CustomPropertyType.Text });
+            table.TableColumns.Add(column);
+            var properties = new CustomPropertyCollection { table };
+
+            Assert.Same(table, properties[table.Id]);
+            Assert.Same(column, properties[column.Id]);
+            Assert.True(properties.Contains(column.Id));
+            Assert.Null(properties[Guid.NewGuid()]);
+        }
+
+        // An XPDL 2.2 data input or output names its formal parameter by Id alone, as the schema's
+        // FormalParameterRef element does.
+        [Fact]
+        public void Xpdl22DataInputOutput_FormalParameterRefHoldsOnlyAnId()
+        {
+            var schemas = new XmlSchemas();
+            new XmlSchemaExporter(schemas).ExportTypeMapping(new XmlReflectionImporter().ImportTypeMapping(typeof(Xpdl22.DataInputOutput)));
+            var dataInputOutput = schemas.SelectMany(schema => schema.Items.OfType<XmlSchemaComplexType>()).Single(type => type.Name == "DataInputOutput");
+            var reference = ((XmlSchemaSequence)dataInputOutput.Particle).Items.OfType<XmlSchemaElement>().Single(element => element.Name == "FormalParameterRef");
+
+            var referenceType = Assert.IsType<XmlSchemaComplexType>(reference.SchemaType);
+            Assert.Null(referenceType.Particle);
+            Assert.Equal("Id", Assert.IsType<XmlSchemaAttribute>(Assert.Single(referenceType.Attributes.Cast<XmlSchemaObject>())).Name);
         }
     }
 }

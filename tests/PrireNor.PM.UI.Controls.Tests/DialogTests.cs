@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
@@ -9,13 +11,19 @@ using Infragistics.Win.UltraWinListView;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Documentation;
+using PrireNor.PM.BusinessEntities.EventArgs;
+using PrireNor.PM.BusinessEntities.Interfaces;
+using PrireNor.PM.BusinessEntities.Spelling;
 using PrireNor.PM.BusinessEntities.User;
 using PrireNor.PM.BusinessLogic.Licensing;
+using PrireNor.PM.BusinessLogic.Spelling;
 using PrireNor.PM.Resources.UI.Controls;
+using PrireNor.PM.UI.Controls.Collaboration.Comments;
 using PrireNor.PM.UI.Controls.Collaboration.Notifications;
 using PrireNor.PM.UI.Controls.CustomProperties;
 using PrireNor.PM.UI.Controls.Editing;
 using PrireNor.PM.UI.Controls.ModelerActivation;
+using PrireNor.PM.UI.Controls.Printing;
 using PrireNor.PM.UI.Controls.Property.Controls;
 using Xunit;
 
@@ -151,6 +159,91 @@ namespace PrireNor.PM.UI.Controls.Tests
 
                 Assert.Equal("Total", amount.Name);
                 Assert.Equal("Due", due.Name);
+            }
+        }
+
+        [Fact]
+        public void ElementCommentsWithoutASelectedDiagramShowTheModelsCommentsOnTheElement()
+        {
+            var model = new DiagramModel();
+            var task = new Task { DisplayName = "Check order" };
+            model.Users.Add(new UserInfo { Name = "ann" });
+            model.UserComments.Add("ann", new CommentCollection
+            {
+                // A comment on the task that is tied to no diagram.
+                new Comment { Id = Guid.NewGuid(), Text = "Who checks?", RelatedElementId = task.Id, Time = DateTime.Now },
+            });
+            var persistence = new Fake<IPersistenceManager<DiagramModel, ElementType>>().On("LoadComments", args => null);
+
+            using (var control = new CommentsControl())
+            using (var controller = new CommentController { PersistenceManager = persistence.Object, CommentsControl = control, DiagramModel = model })
+            {
+                // The comments panel asked for the task's comments while no diagram is selected.
+                controller.ShowElementComments(null, task);
+
+                Comment shown = Assert.Single(control.Comments);
+                Assert.Equal("Who checks?", shown.Text);
+            }
+        }
+
+        [Fact]
+        public void PrintPreviewOfADiagramImageOpensWithoutAModel()
+        {
+            using (var image = new Bitmap(40, 30))
+            using (var preview = new PrintingForm(image, "Orders", null))
+            {
+                Assert.NotNull(preview.Printing);
+            }
+        }
+
+        [Fact]
+        public void ReplaceAllReplacesOnlyTheEntriesOfTheSelectedWord()
+        {
+            // The dictionary suggests "the" for any word.
+            ISpeller speller = Fake<ISpeller>.Create((method, args) => method == "Suggest" ? new List<string> { "the" } : null, out _);
+            var first = new Task { DisplayName = "teh order" };
+            var second = new Task { DisplayName = "teh invoice" };
+            var other = new Task { DisplayName = "tehre" };
+            using (var manager = new SpellingManager(speller))
+            using (var form = new CheckSpellForm())
+            {
+                manager.SpellingElements.Add(new SpellElement { Element = first, SourceText = "teh" });
+                manager.SpellingElements.Add(new SpellElement { Element = other, SourceText = "tehre" });
+                manager.SpellingElements.Add(new SpellElement { Element = second, SourceText = "teh" });
+                form.Speller = manager;
+                CollectionCommandEventArgs replaced = null;
+                form.ReplaceAll += (s, e) => replaced = e;
+                form.Show();
+
+                // The user picks "teh", its suggestion "the", and Replace all.
+                var words = PropertyTests.Find<ListBox>(form, "lstMispelledWords");
+                words.SelectedIndex = 0;
+                PropertyTests.Find<ListBox>(form, "lstSuggestions").SelectedIndex = 0;
+                PropertyTests.Find<Button>(form, "btnReplaceAll").PerformClick();
+
+                Assert.Equal(new[] { first, second }, replaced.SubCommandEventArgs.Cast<GraphicalElementEventArgs>().Select(e => e.ElementsToReplace.Single()));
+                Assert.All(replaced.SubCommandEventArgs.Cast<GraphicalElementEventArgs>(), e => Assert.Equal("teh", e.OldText));
+                SpellElement left = Assert.Single(manager.SpellingElements);
+                Assert.Equal("tehre", left.SourceText);
+            }
+        }
+
+        [Fact]
+        public void IgnoreDropsOnlyTheEntriesOfTheSelectedWord()
+        {
+            ISpeller speller = Fake<ISpeller>.Create((method, args) => method == "AddWord" ? (object)true : null, out _);
+            using (var manager = new SpellingManager(speller))
+            using (var form = new CheckSpellForm())
+            {
+                manager.SpellingElements.Add(new SpellElement { Element = new Task { DisplayName = "teh order" }, SourceText = "teh" });
+                manager.SpellingElements.Add(new SpellElement { Element = new Task { DisplayName = "tehre" }, SourceText = "tehre" });
+                form.Speller = manager;
+                form.Show();
+
+                PropertyTests.Find<ListBox>(form, "lstMispelledWords").SelectedIndex = 0;
+                PropertyTests.Find<Button>(form, "btnIgnore").PerformClick();
+
+                Assert.Equal("tehre", Assert.Single(manager.SpellingElements).SourceText);
             }
         }
     }

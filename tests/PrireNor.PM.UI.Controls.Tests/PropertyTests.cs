@@ -1,12 +1,17 @@
 using System;
 using System.ComponentModel;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinListView;
+using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.BPMN20;
+using PrireNor.PM.BusinessEntities.Interfaces;
 using PrireNor.PM.BusinessEntities.Util;
 using PrireNor.PM.BusinessEntities.Documentation;
+using PrireNor.PM.UI.Controls.CustomProperties;
 using PrireNor.PM.UI.Controls.Property.BPMNProperties;
 using PrireNor.PM.UI.Controls.Property.Controls;
 using PrireNor.PM.UI.Controls.Property.Wizards.Html.Steps;
@@ -166,6 +171,79 @@ namespace PrireNor.PM.UI.Controls.Tests
 
                 Assert.False(finish.Cancel);
                 Assert.False(File.Exists(name));
+            }
+        }
+
+        /// <summary>
+        /// Ctrl+V in a text box, as its KeyDown handler takes it, with the text on the clipboard.
+        /// </summary>
+        private static void Paste(Control owner, RichTextBox box, string handler, string clipboard)
+        {
+            Clipboard.SetText(clipboard);
+            owner.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(owner, new object[] { box, new KeyEventArgs(Keys.Control | Keys.V) });
+        }
+
+        [Fact]
+        public void PasteReplacesTheSelectedTextOfALongTextProperty()
+        {
+            using (var form = new Form())
+            {
+                var editor = new LongTextEditor();
+                form.Controls.Add(editor);
+                form.Show();
+                var box = Find<RichTextBox>(editor, "rtbEditor");
+                box.Text = "Ship the old order";
+                box.Select(9, 3);
+
+                Paste(editor, box, "rtbEditor_KeyDown", "new");
+
+                Assert.Equal("Ship the new order", box.Text);
+                Assert.Equal(12, box.SelectionStart);
+            }
+        }
+
+        [Fact]
+        public void PasteInADescriptionKeepsItsFormattingAndReplacesTheSelectedText()
+        {
+            using (var form = new Form())
+            {
+                var properties = new BasicProperties();
+                form.Controls.Add(properties);
+                form.Show();
+                var box = Find<RichTextBox>(properties, "uteDescription");
+                box.Text = "Ship the old order";
+                box.Select(0, 4);
+                box.SelectionFont = new Font(box.Font, FontStyle.Bold);
+                box.Select(9, 3);
+
+                Paste(properties, box, "uteDescription_KeyDown", "new");
+
+                Assert.Equal("Ship the new order", box.Text);
+                box.Select(0, 4);
+                Assert.True(box.SelectionFont.Bold);
+            }
+        }
+
+        [Fact]
+        public void DeletingACustomPropertyNoLongerLinkedToTheElementsTypePersistsNothing()
+        {
+            // "Due" is linked to pools only, while the panel shows a task.
+            var due = new ExtendedAttribute<ElementType> { Id = Guid.NewGuid(), Name = "Due" };
+            due.ElementTypes.Add(new AttributeElementTypeItem<ElementType>(ElementType.Participant));
+            var model = new DiagramModel();
+            model.ExtendedAttributes.Definitions.Add(due);
+            var persistence = new Fake<IPersistenceManager<DiagramModel, ElementType>>();
+
+            using (var panel = new GenerateCustomProperties { Model = model, Element = new Task { DisplayName = "Check order" }, PersistenceManager = persistence.Object })
+            {
+                // The delete button's handler, once the user answered Yes.
+                typeof(GenerateCustomProperties).GetMethod("DeleteExtendedAttribute", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(panel, new object[] { due });
+
+                Assert.Empty(persistence.Calls);
+                Assert.Same(due, model.ExtendedAttributes.Definitions[due.Id]);
+                Assert.Single(due.ElementTypes);
             }
         }
     }

@@ -47,6 +47,37 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
+        public void RightClickOnATransactionOffersToAttachACancelEventAndOnATaskNot()
+        {
+            using (FrmModeler form = Open())
+            {
+                var chart = NewModelWithEventAndTask(form);
+                Drop(chart, ElementType.SubProcess, 450, 170, ElementTypeOptions.TransactionSubProcess);
+                Send(chart, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 50, 400, 0));
+                Send(chart, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 50, 400, 0));
+                Assert.IsType<Transaction>(BPMN20ModelUtil.GetElements(form.DiagramModel.Diagrams[0]).OfType<SubProcess>().Single());
+
+                // The shape right-clicked; the entries of its menu's Attach event submenu.
+                Func<PrireNor.PM.UI.Shapes20.BaseShape, string[]> attachable = shape =>
+                {
+                    System.Drawing.Point at = chart.DiagramToPoint(shape.Center);
+                    Send(chart, "OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, at.X, at.Y, 0));
+                    Send(chart, "OnMouseUp", new MouseEventArgs(MouseButtons.Right, 1, at.X, at.Y, 0));
+                    ContextMenuStrip menu = Assert.Single(OpenMenus());
+                    Assert.Contains(menu.Items.Cast<ToolStripItem>(), i => i.Text == PrireNor.PM.Resources.UI.MenuStrings.AttachEvent);
+                    menu.Close();
+                    object menus = Field<object>(chart, "_menuManager");
+                    var submenu = Field<Infragistics.Win.UltraWinToolbars.PopupMenuTool>(menus, "_attachEventMenu");
+                    return submenu.Tools.Cast<Infragistics.Win.UltraWinToolbars.ToolBase>().Select(t => t.Key).ToArray();
+                };
+                string[] onTask = attachable(chart.Shapes.Values.OfType<PrireNor.PM.UI.Shapes20.TaskShape>().Single());
+                Assert.Contains("AttachTimerEvent", onTask);
+                Assert.DoesNotContain("AttachCancelEvent", onTask);
+                Assert.Contains("AttachCancelEvent", attachable(chart.Shapes.Values.OfType<PrireNor.PM.UI.Shapes20.SubProcessShape>().Single()));
+            }
+        }
+
+        [Fact]
         public void TaskCopiedAndPastedFromTheRibbonIsAddedToTheDiagram()
         {
             using (FrmModeler form = Open())

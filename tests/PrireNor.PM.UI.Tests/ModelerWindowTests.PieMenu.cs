@@ -88,6 +88,51 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
+        public void ThePieMenuOfAShapeIsDrawnOverTheShapesIcons()
+        {
+            using (FrmModeler form = Open())
+            using (var picture = new Bitmap(24, 24))
+            {
+                Click(form, "btnNew");
+                var chart = ActiveChart(form);
+                Drop(chart, ElementType.NoneStart, 200, 200);
+                Send(chart, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 500, 400, 0));
+                Send(chart, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 500, 400, 0));
+                EventShape start = chart.Shapes.Values.OfType<EventShape>().Single();
+                // A mark on the event's top edge, as the spelling check puts there: its 24-pixel picture (the program's
+                // pictures are blank placeholders here) an opaque red square.
+                using (Graphics g = Graphics.FromImage(picture)) g.Clear(Color.Red);
+                var mark = new ShapeIcon(start, ShapeIconOrientation.Top, picture, "SpellChecker");
+                var area = new RectangleF(start.X + start.Width / 2 - 12, start.Y - 12, 24, 24);
+
+                // The pie menu's icon that meets the mark, under the mouse (lit up).
+                PieMenuIcon(chart, start, 0);
+                System.Func<Pie.PieMenuIcon, RectangleF> bounds = i => new RectangleF(chart.PieMenu.X + i.X, chart.PieMenu.Y + i.Y, i.Width, i.Height);
+                Pie.PieMenuIcon item = Assert.Single(chart.PieMenu.Icons, i => i.Visible && area.IntersectsWith(bounds(i)));
+                RectangleF both = RectangleF.Intersect(area, bounds(item));
+                Point shared = chart.DiagramToPoint(new PointF(both.X + both.Width / 2, both.Y + both.Height / 2));
+                System.Func<Color> drawn = () =>
+                {
+                    Point at = PieMenuIcon(chart, start, chart.PieMenu.Icons.IndexOf(item), select: false);
+                    Send(chart, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, at.X, at.Y, 0));
+                    Assert.Equal(Pie.PieMenuIconState.Over, item.State);
+                    using (var diagram = new Bitmap(chart.ClientSize.Width, chart.ClientSize.Height))
+                    {
+                        using (Graphics g = Graphics.FromImage(diagram)) Send(chart, "OnPaint", new PaintEventArgs(g, chart.ClientRectangle));
+                        return diagram.GetPixel(shared.X, shared.Y);
+                    }
+                };
+
+                // Where they meet, the lit icon shows as it does without the mark: the menu is drawn over it.
+                Color plain = drawn();
+                start.Icons.Add(mark);
+                Assert.Equal(plain, drawn());
+                Assert.NotEqual(Color.Red.ToArgb(), plain.ToArgb());
+                start.Icons.Remove(ShapeIconOrientation.Top);
+            }
+        }
+
+        [Fact]
         public void ThePieMenusControlIconOfAStartEventInTheSimulationViewOpensItsParameters()
         {
             using (FrmModeler form = Open())

@@ -166,6 +166,30 @@ namespace PrireNor.PM.UI.Tests
                 Assert.Equal(other.BpmnConnectingObject.Id, gateway.DefaultSequenceFlow.Id);
                 Assert.True(other.IsDefault);
                 Assert.False(marked.IsDefault);
+
+                // Default chosen again on that flow takes it back: the flow is conditional and the gateway has no default.
+                StencilPress(chart, MouseButtons.Right, onLine, onLine);
+                Assert.Single(OpenMenus()).Items.Cast<ToolStripItem>().Single(i => i.Text == PrireNor.PM.Resources.UI.MenuStrings.IsDefaultKey).PerformClick();
+                Application.DoEvents();
+                Assert.Equal(ConditionType.Expression, ((SequenceFlow)other.BpmnConnectingObject).ConditionType);
+                Assert.Null(gateway.DefaultSequenceFlow);
+                Assert.False(other.IsDefault);
+
+                // The first flow made the default again, then given a condition in its menu's Set condition (the
+                // expression editor closed with OK): it is conditional and the gateway has no default.
+                points = marked.PathPoints;
+                onLine = chart.DiagramToPoint(new PointF((points[points.Length - 2].X + points[points.Length - 1].X) / 2, (points[points.Length - 2].Y + points[points.Length - 1].Y) / 2));
+                StencilPress(chart, MouseButtons.Right, onLine, onLine);
+                Assert.Single(OpenMenus()).Items.Cast<ToolStripItem>().Single(i => i.Text == PrireNor.PM.Resources.UI.MenuStrings.IsDefaultKey).PerformClick();
+                Application.DoEvents();
+                Assert.Equal(marked.BpmnConnectingObject.Id, gateway.DefaultSequenceFlow.Id);
+                _answers["ControlDialog"] = dialog => dialog.DialogResult = DialogResult.OK;
+                StencilPress(chart, MouseButtons.Right, onLine, onLine);
+                Assert.Single(OpenMenus()).Items.Cast<ToolStripItem>().Single(i => i.Text == PrireNor.PM.Resources.UI.MenuStrings.SetCondition).PerformClick();
+                Application.DoEvents();
+                Assert.Equal(ConditionType.Expression, ((SequenceFlow)marked.BpmnConnectingObject).ConditionType);
+                Assert.Null(gateway.DefaultSequenceFlow);
+                Assert.False(marked.IsDefault);
             }
         }
 

@@ -314,9 +314,9 @@ namespace PrireNor.PM.UI.Tests
         /// What a person's drag from the stencil does on the diagram: the element the stencil drags (the shape
         /// factory's, for the item pressed) enters the diagram, is moved over it and dropped at a point.
         /// </summary>
-        private static void Drop(PrireNor.PM.UI.Controls.DiagramFlowChart chart, ElementType type, int x, int y)
+        private static void Drop(PrireNor.PM.UI.Controls.DiagramFlowChart chart, ElementType type, int x, int y, ElementTypeOptions options = ElementTypeOptions.None)
         {
-            var data = new System.Windows.Forms.DataObject(chart.ModelerRuntime.CreateShapeFactory().Create(new ElementDescriptor { Type = type }));
+            var data = new System.Windows.Forms.DataObject(chart.ModelerRuntime.CreateShapeFactory().Create(new ElementDescriptor { Type = type, Options = options }));
             System.Drawing.Point screen = chart.PointToScreen(new System.Drawing.Point(x, y));
             foreach (string step in new[] { "OnDragEnter", "OnDragOver", "OnDragDrop" })
                 typeof(Control).GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic)

@@ -15,7 +15,7 @@ namespace PrireNor.PM.BusinessEntities.XPDL22 {
     [System.Xml.Serialization.XmlRootAttribute("DataInput", Namespace="http://www.wfmc.org/2009/XPDL2.2", IsNullable=false)]
     public partial class DataInputOutput {
         
-        private System.Collections.Generic.List<FormalParameter> _formalParameter;
+        private System.Collections.Generic.List<DataInputOutputFormalParameterRef> _formalParameter;
         
         /// <remarks/>
         public Object Object;
@@ -52,10 +52,10 @@ namespace PrireNor.PM.BusinessEntities.XPDL22 {
         
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute("FormalParameterRef")]
-        public System.Collections.Generic.List<FormalParameter> FormalParameterRef {
+        public System.Collections.Generic.List<DataInputOutputFormalParameterRef> FormalParameterRef {
             get {
                 if ((this._formalParameter == null)) {
-                    this._formalParameter = new System.Collections.Generic.List<FormalParameter>();
+                    this._formalParameter = new System.Collections.Generic.List<DataInputOutputFormalParameterRef>();
                 }
                 return this._formalParameter;
             }

@@ -108,10 +108,10 @@ namespace PrireNor.PM.BusinessLogic.Spelling
 
         public void IgnoreWord(string word)
         {
-            // Entries are removed only when the speller accepts the word. The match is a substring
-            // test on the source text, so every entry whose text contains the word is dropped.
+            // Entries are removed only when the speller accepts the word, and only the entries of
+            // that word; an entry "tehx" stays when "teh" is ignored.
             if (_speller.AddWord(word))
-                SpellingElements.RemoveAll((SpellElement spellElement) => spellElement.SourceText.Contains(word));
+                SpellingElements.RemoveAll((SpellElement spellElement) => spellElement.SourceText == word);
         }
 
         public void InitializeDictionaries()

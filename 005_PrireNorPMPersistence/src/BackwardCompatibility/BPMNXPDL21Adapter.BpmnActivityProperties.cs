@@ -513,13 +513,14 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 									{
 										var version = new BAVersion();
 										var strs = extendedAttribute.Value.Split('|');
-										if (strs != null && strs.Length > 0)
+										if (strs != null && strs.Length > 4)
 										{
 											// The value is pipe-separated as estimated duration,
 											// lower limit, upper limit, active flag and version
 											// number; for example "30|10|60|True|2" gives duration
 											// 30, limits 10 to 60, active, version "2". Empty
-											// numeric fields become 0.
+											// numeric fields become 0; a value with fewer
+											// than five fields is skipped.
 											version.BAEstimatedDuration = !string.IsNullOrEmpty(strs[0]) ? Convert.ToInt32(strs[0]) : 0;
 											version.BALowerLimit = !string.IsNullOrEmpty(strs[1]) ? Convert.ToInt32(strs[1]) : 0;
 											version.BAUpperLimit = !string.IsNullOrEmpty(strs[2]) ? Convert.ToInt32(strs[2]) : 0;

@@ -260,11 +260,11 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                                 intermediateEventXpdl.Item = this.getTrigger(ieBpmn.Trigger[0]);
                                 break;
                             case BusinessEntities.BPMN.EventDetailType.Conditional:
-                                intermediateEventXpdl.Trigger = IntermediateEventTrigger.Rule;
+                                intermediateEventXpdl.Trigger = IntermediateEventTrigger.Conditional;
                                 intermediateEventXpdl.Item = this.getTrigger(ieBpmn.Trigger[0]);
                                 break;
                             case BusinessEntities.BPMN.EventDetailType.Rule:
-                                intermediateEventXpdl.Trigger = IntermediateEventTrigger.Conditional;
+                                intermediateEventXpdl.Trigger = IntermediateEventTrigger.Rule;
                                 intermediateEventXpdl.Item = this.getTrigger(ieBpmn.Trigger[0]);
                                 break;
                             case BusinessEntities.BPMN.EventDetailType.Signal:

@@ -504,9 +504,10 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                                         // The value is pipe-separated in the form
                                         // estimated|lower|upper|active|version. For example
                                         // "30|10|60|True|1.0" gives 30, 10, 60, true and "1.0".
-                                        // Empty numeric fields become 0.
+                                        // Empty numeric fields become 0; a value with
+                                        // fewer than five fields is skipped.
                                         string[] v = extendedAttribute.Value.Split(new char[] { '|' });
-                                        if (v != null && v.Length > 0)
+                                        if (v != null && v.Length > 4)
                                         {
                                             value.BAEstimatedDuration = (string.IsNullOrEmpty(v[0]) ? 0 : Convert.ToInt32(v[0]));
                                             value.BALowerLimit = (string.IsNullOrEmpty(v[1]) ? 0 : Convert.ToInt32(v[1]));

@@ -214,6 +214,7 @@ namespace PrireNor.PM.UI.Controls
                     {
                         sequenceFlow.ConditionType = ConditionType.Expression;
                         sequenceFlow.ConditionExpression = new Expression();
+                        gateway.DefaultSequenceFlow = null;
                     }
                     else
                     {
@@ -271,9 +272,11 @@ namespace PrireNor.PM.UI.Controls
 
                 // A flow without a condition, or a default one, becomes Conditional with an empty
                 // expression before editing, so choosing a condition also removes the default
-                // marking.
+                // marking, from the flow and from its gateway.
                 if (sequenceFlow.ConditionType == ConditionType.None || sequenceFlow.ConditionType == ConditionType.Default)
                 {
+                    if (sequenceFlow.ConditionType == ConditionType.Default && flowNodeEdit is IGatewayWithDefaultSequenceFlow)
+                        ((IGatewayWithDefaultSequenceFlow)flowNodeEdit).DefaultSequenceFlow = null;
                     sequenceFlow.ConditionType = ConditionType.Expression;
                     sequenceFlow.ConditionExpression = new Expression();
                 }

@@ -152,8 +152,8 @@ namespace PrireNor.PM.UI.Logic
 					_attachEventMenu.Tools.AddTool(AttachMessageEventKey);
 					_attachEventMenu.Tools.AddTool(AttachTimerEventKey);
 					_attachEventMenu.Tools.AddTool(AttachErrorEventKey);
-					// The cancel entry is offered only when the element type options equal Task.
-					if (activityShape.BpmnElementType.Options == ElementTypeOptions.None)
+					// The cancel entry is offered only on a transaction subprocess.
+					if (activityShape.BpmnElementType.Options == ElementTypeOptions.TransactionSubProcess)
 					{
 						_attachEventMenu.Tools.AddTool(AttachCancelEventKey);
 					}

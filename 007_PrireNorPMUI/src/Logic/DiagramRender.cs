@@ -7,8 +7,8 @@ using System.Diagnostics.Contracts;
 namespace PrireNor.PM.UI.Logic
 {
     /// <summary>
-    /// Draws the chart's overlays after the base render: the shortcut menu, the selected lane or
-    /// milestone highlight, then each shape's icons. The chart is fixed at construction and read on
+    /// Draws the chart's overlays after the base render: the selected lane or milestone highlight,
+    /// each shape's icons, then the shortcut menu. The chart is fixed at construction and read on
     /// every pass.
     /// </summary>
     public class DiagramRender<T>
@@ -36,14 +36,12 @@ namespace PrireNor.PM.UI.Logic
         }
 
         /// <summary>
-        /// The order sets the stacking. The shortcut menu and highlight are drawn first, so icons
-        /// drawn later can paint over them.
+        /// The order sets the stacking. The highlight is drawn first and the shortcut menu last, so
+        /// the shape icons never paint over the menu.
         /// </summary>
         protected override void OnPostRender(Graphics graphics)
         {
             base.OnPostRender(graphics);
-
-            this.RenderPieMenu(graphics);
 
             this.HighlightActiveElement(graphics);
 
@@ -70,6 +68,8 @@ namespace PrireNor.PM.UI.Logic
                 // next.
                 graphics.Transform = transform;
             }
+
+            this.RenderPieMenu(graphics);
         }
 
         /// <summary>

@@ -847,9 +847,9 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
                         {
                             _persistenceManager.PersistExtendedAttribute(_model, attribute);
                         }
-                    }
 
-                    _persistenceManager.PersistExtendedAttributeOrder(_model, item.AttributesOrder);
+                        _persistenceManager.PersistExtendedAttributeOrder(_model, item.AttributesOrder);
+                    }
 
                     // Refreshes window
                     this.RemoveControl(attribute.Id);

@@ -101,25 +101,12 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
             // Check ctrl + v
             if (e.Control && (e.KeyCode == Keys.V))
             {
-                // Ctrl+V is handled here to insert the clipboard as plain text at the caret.
-                // Assigning Text rebuilds the box as plain text, so the pasted text keeps no
-                // formatting.
+                // Ctrl+V is handled here to paste the clipboard's text as plain text in place of
+                // the selection, with the caret after it; the rest of the text keeps its
+                // formatting. If the clipboard holds no text, nothing changes.
                 rtbEditor.SuspendLayout();
 
-                // get current pos
-                int currentPos = this.rtbEditor.SelectionStart;
-
-                // clip content
-                string content = this.rtbEditor.Text.Substring(currentPos);
-                this.rtbEditor.Text = this.rtbEditor.Text.Substring(0, currentPos);
-
-                // If the clipboard holds no text, GetData gives null, and the concatenation just
-                // restores the clipped tail.
-                this.rtbEditor.Text += (string)Clipboard.GetData("Text") +  content;
-
-                // Restore pos
-                this.rtbEditor.SelectionStart =
-                    this.rtbEditor.TextLength - content.Length;
+                this.rtbEditor.Paste(DataFormats.GetFormat(DataFormats.Text));
 
                 rtbEditor.ResumeLayout();
 

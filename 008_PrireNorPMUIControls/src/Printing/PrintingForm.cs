@@ -179,7 +179,7 @@ namespace PrireNor.PM.UI.Controls.Printing
                 link1.CreateDocument(printingSystem);
                 link1.SkipArea = BrickModifier.None;
 
-                string customPath = PersistenceUtil.GetFolderPath(model, Persistence.Providers.ModelerSpecialFolder.HeaderFooterImages);
+                string customPath = model != null ? PersistenceUtil.GetFolderPath(model, Persistence.Providers.ModelerSpecialFolder.HeaderFooterImages) : null;
                 if (Directory.Exists(customPath)) 
                 {
                     foreach (string file in Directory.GetFiles(customPath))
@@ -320,11 +320,14 @@ namespace PrireNor.PM.UI.Controls.Printing
                 this.PrintingSystem.AfterMarginsChange += new DevExpress.XtraPrinting.MarginsChangeEventHandler(this.PrintingSystem_AfterMarginsChange);
                 this.PrintingSystem.PageSettingsChanged += new System.EventHandler(this.PrintingSystem_PageSettingsChanged);
 
-                this.PrintingSystem.Document.AutoFitToPagesWidth = model.PrintPreferences.AutoFitToPagesWidth;
-                this.PrintingSystem.Document.ScaleFactor = model.PrintPreferences.ScaleFactor;
+                if (model != null)
+                {
+                    this.PrintingSystem.Document.AutoFitToPagesWidth = model.PrintPreferences.AutoFitToPagesWidth;
+                    this.PrintingSystem.Document.ScaleFactor = model.PrintPreferences.ScaleFactor;
+                }
 
                 // Watermark
-                if (model.PrintPreferences.Watermark != null)
+                if (model != null && model.PrintPreferences.Watermark != null)
                 {
                     PrireNor.PM.BusinessEntities.User.PrintWatermark watermarkPrint = model.PrintPreferences.Watermark;
 

@@ -449,12 +449,10 @@ namespace PrireNor.PL.Entities.Util.Mapping
 				case EDataType.Boolean:
 					return preffix + "boolean";
 				case EDataType.Int:
-				// Float is mapped to integer here, while GetEntityAttribDataType maps Float to
-				// FloatAttribute.
-				case EDataType.Float:
 				case EDataType.BigInt:
 				case EDataType.SmallInt:
 					return preffix + "integer";
+				case EDataType.Float:
 				case EDataType.Decimal:
 				case EDataType.Numeric:
 				case EDataType.Money:

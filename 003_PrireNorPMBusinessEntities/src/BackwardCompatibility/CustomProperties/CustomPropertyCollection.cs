@@ -137,11 +137,9 @@ namespace PrireNor.PM.BusinessEntities.BackwardCompatibility.CustomProperties
                 {
                     foreach (var columnValue in cprop.TableColumns)
                     {
-                        // Each TableColumns entry is searched with its own Guid indexer, which
-                        // returns null when the id is not a column there.
-                        var columnval = columnValue.TableColumns[customPropertyId];
-                        if (columnval != null)
-                            return columnval;
+                        // Each column of the table is matched on its own id.
+                        if (columnValue.Id.CompareTo(customPropertyId) == 0)
+                            return columnValue;
                     }
                 }
 			}

@@ -275,9 +275,8 @@ namespace PrireNor.PM.UI.Controls.Collaboration.Comments
 
 			this.LoadAllComments();
 
-			// The selected id is used as given, so a null or empty id finds nothing instead of
-			// falling back to the model key.
-			CommentCollection comments = this.FindComments(selectedDiagramId, element.Id);
+			// A null or empty selected id falls back to the model key, as set above.
+			CommentCollection comments = this.FindComments(_currentDiagramId, element.Id);
 
 			if (element != null && comments != null)
 			{

@@ -271,22 +271,17 @@ namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
         }
 
         /// <summary>
-        /// Ctrl+V inserts the clipboard text at the caret as plain text, and a selection is not
-        /// replaced. For example, with "abcdef" and the caret at 2, pasting "XY" gives "abXYcdef"
-        /// with the caret at 8 - 4 = 4, just after "XY".
+        /// Ctrl+V pastes the clipboard text as plain text in place of the selection, and the rest
+        /// of the description keeps its formatting. For example, with "abcdef" and "cd" selected,
+        /// pasting "XY" gives "abXYef" with the caret at 4, just after "XY".
         /// </summary>
         private void uteDescription_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Control && e.KeyCode == Keys.V)
             {
                 this.uteDescription.SuspendLayout();
-                int selectionStart = this.uteDescription.SelectionStart;
-                string text = this.uteDescription.Text.Substring(selectionStart);
-                this.uteDescription.Text = this.uteDescription.Text.Substring(0, selectionStart);
-                // With no text on the clipboard the cast yields null, which concatenates as empty,
-                // so the content is rebuilt unchanged.
-                this.uteDescription.Text += (string)Clipboard.GetData("Text") + text;
-                this.uteDescription.SelectionStart = this.uteDescription.TextLength - text.Length;
+                // With no text on the clipboard the content is left unchanged.
+                this.uteDescription.Paste(DataFormats.GetFormat(DataFormats.Text));
                 this.uteDescription.ResumeLayout();
                 // Marking the key handled stops the RichTextBox's own paste from inserting a
                 // second copy.

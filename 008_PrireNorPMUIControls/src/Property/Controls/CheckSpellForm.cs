@@ -540,9 +540,8 @@ namespace PrireNor.PM.UI.Controls.Property.Controls {
             CollectionCommandEventArgs e1 = new CollectionCommandEventArgs(CommandType.CollectionCommand.ToString());
 
             foreach (SpellElement spellElement in Speller.SpellingElements) {
-                // Contains matches substrings. With "teh" selected, an entry "tehx" also matches
-                // and is replaced with the whole suggestion.
-                if (spellElement.SourceText.Contains(selectedCheckSpellElement.SourceText) && spellElement.Element != null) {
+                // Only entries of the same word match; an entry "tehx" is left when "teh" is selected.
+                if (spellElement.SourceText == selectedCheckSpellElement.SourceText && spellElement.Element != null) {
                     GraphicalElementEventArgs e2 = new GraphicalElementEventArgs(CommandType.ReplaceElementTextSpell.ToString());
                     e2.OldText = spellElement.SourceText;
                     e2.NewText = lstSuggestions.SelectedItem.ToString();
@@ -565,9 +564,9 @@ namespace PrireNor.PM.UI.Controls.Property.Controls {
             }
             
             OnReplaceAll(this, e1);
-            // Entries are removed with the same substring test but without the null-element check,
+            // Entries are removed with the same word test but without the null-element check,
             // so matching entries that have no element are dropped without any replacement.
-            Speller.SpellingElements.RemoveAll(spellElement => spellElement.SourceText.Contains(selectedCheckSpellElement.SourceText));
+            Speller.SpellingElements.RemoveAll(spellElement => spellElement.SourceText == selectedCheckSpellElement.SourceText);
             UpdateMispelledWordList();
         }
 

@@ -90,10 +90,10 @@ namespace PrireNor.PM.UI.Simulation.RTD.Presenter
 
                     if (resultValues.Values.ContainsKey(AverageTimeKey))
                     {
-                        // All time statistics, including averages, are measured against the
-                        // process TotalTime. For example, an AverageTime of 50 with a TotalTime of
-                        // 200 gives 25.
-                        this.UpdatePercentageValue(Convert.ToDouble(processStatistics.TotalTime), AverageTimeKey, resultValues);
+                        // The average time is measured against the process AverageTime, the other
+                        // time statistics against the process TotalTime. For example, an
+                        // AverageTime of 50 with a process AverageTime of 200 gives 25.
+                        this.UpdatePercentageValue(Convert.ToDouble(processStatistics.AverageTime), AverageTimeKey, resultValues);
                     }
 
                     if (resultValues.Values.ContainsKey(AverageTimeWaitingForResourceKey))

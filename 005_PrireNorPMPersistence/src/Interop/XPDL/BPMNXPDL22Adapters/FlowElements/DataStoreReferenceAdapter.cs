@@ -48,22 +48,22 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements
         {
             var dataStoreReference = UtilCommon.CastTo<BPMN20.DataStoreReference>(bpmnFlowElement);
             var xpdlDataStoreReference = new DataStoreReference();
-            // Without a data store, an empty XPDL reference with no id is still recorded.
+            xpdlDataStoreReference.Id = dataStoreReference.Id.ToString();
+            // Without a data store, the reference is recorded with no data store ref and no state.
             if (dataStoreReference.DataStore != null)
             {
                 xpdlDataStoreReference.DataStoreRef = dataStoreReference.DataStore.Id.ToString();
-                xpdlDataStoreReference.Id = dataStoreReference.Id.ToString();
                 // A state is written only when the data store has one.
                 if (dataStoreReference.DataStore.DataState != null)
                 {
                     xpdlDataStoreReference.State = dataStoreReference.DataStore.DataState.DisplayName;
                 }
-
-                xpdlDataStoreReference.NodeGraphicsInfos = new NodeGraphicsInfos();
-                xpdlDataStoreReference.NodeGraphicsInfos.NodeGraphicsInfo.Add(this._elementGraphicsInfoAdapter.Persist(dataStoreReference));
-
-                xpdlDataStoreReference.ExtendedAttributes = this._extendedAttributesAdapter.Persist(dataStoreReference);
             }
+
+            xpdlDataStoreReference.NodeGraphicsInfos = new NodeGraphicsInfos();
+            xpdlDataStoreReference.NodeGraphicsInfos.NodeGraphicsInfo.Add(this._elementGraphicsInfoAdapter.Persist(dataStoreReference));
+
+            xpdlDataStoreReference.ExtendedAttributes = this._extendedAttributesAdapter.Persist(dataStoreReference);
 
             persistedFlowElement.DataStoreReference = xpdlDataStoreReference;
         }
@@ -149,7 +149,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements
             // graphical elements.
             var dataStoreReferences = graphicalElements.FindAll(delegate(GraphicalElementBase element)
             {
-                return element.ElementType == ElementType.DataStorereference;
+                return element.ElementType == ElementType.DataStoreReference;
             });
 
             GraphicalElementBase dataStoreReferenceFound;

@@ -104,12 +104,12 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.CDesicionTableDep.Deci
                 string nodeValue = elementNode.Attributes["value"].Value;
                 string nodeVisibleValue = (elementNode.Attributes["visibleValue"] != null) ? elementNode.Attributes["visibleValue"].Value : nodeValue;
                 ArgumentItem nodeLiteral = new ArgumentItem();
-                // dataType must be numeric; its number is stored both as the literal's type and,
-                // as a small int, as its value.
+                // dataType must be numeric; it is the literal's type, and the value attribute is
+                // its value.
                 nodeLiteral.DataType = (EDataType)Convert.ToInt32(elementNode.Attributes["dataType"].Value);
                 SimpleTypeValue tempValue = new SimpleTypeValue();
-                tempValue.DataType = EDataType.SmallInt;
-                tempValue.Value = Convert.ToInt32(elementNode.Attributes["dataType"].Value);
+                tempValue.DataType = nodeLiteral.DataType;
+                tempValue.Value = nodeValue;
                 nodeLiteral.Value = tempValue;                
                 nodeLiteral.VisibleValue = nodeVisibleValue;
                 // order is the column index for this depth; children are read against the next

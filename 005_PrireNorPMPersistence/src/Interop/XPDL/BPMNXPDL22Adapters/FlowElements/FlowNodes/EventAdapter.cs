@@ -146,6 +146,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
                     case IntermediateEventTrigger.Error:
                     case IntermediateEventTrigger.Conditional:
                     case IntermediateEventTrigger.Escalation:
+                    case IntermediateEventTrigger.Parallel:
                         return typeof(CatchEvent);
                     case IntermediateEventTrigger.Message:
                         {
@@ -241,6 +242,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
                     case IntermediateEventTrigger.Error:
                     case IntermediateEventTrigger.Conditional:
                     case IntermediateEventTrigger.Escalation:
+                    case IntermediateEventTrigger.Parallel:
                         return EventType.IntermediateCatch;
                     case IntermediateEventTrigger.Message:
                         {
@@ -254,11 +256,9 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
                             }
                             break;
                         }
-                    // Unlike GetBpmnTypeFromXpdl, rule and timer triggers map to BoundaryEvent
-                    // here even when the event is not attached.
                     case IntermediateEventTrigger.Rule:
                     case IntermediateEventTrigger.Timer:
-                        return EventType.Boundary;
+                        return EventType.IntermediateCatch;
                     case IntermediateEventTrigger.Link:
                         {
                             var trigger = intermediateEvent.Item as TriggerResultLink;

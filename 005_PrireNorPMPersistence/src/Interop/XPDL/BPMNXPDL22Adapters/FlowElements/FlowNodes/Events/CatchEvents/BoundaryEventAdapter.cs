@@ -40,7 +40,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
             if (bpmnBoundaryEvent.IsParallelMultiple)
             {
                 // Parallel multiple overrides whatever trigger the shared adapter chose.
-                xpdlEventType.Trigger = PrireNor.PM.BusinessEntities.XPDL.IntermediateEventTrigger.PARALLELMULTIPLE;
+                xpdlEventType.Trigger = PrireNor.PM.BusinessEntities.XPDL.IntermediateEventTrigger.Parallel;
             }
 
             if (bpmnBoundaryEvent.AttachedToRefActivity != null)
@@ -73,7 +73,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
             _intermediateEventAdapter.LoadIntermediateEventProperties(bpmnEvent, xpdlEventType);
 
             // Applied after the shared load so that the parallel multiple flag is not lost.
-            if (xpdlEventType.Trigger == PrireNor.PM.BusinessEntities.XPDL.IntermediateEventTrigger.PARALLELMULTIPLE)
+            if (xpdlEventType.Trigger == PrireNor.PM.BusinessEntities.XPDL.IntermediateEventTrigger.Parallel)
             {
                 bpmnEvent.IsParallelMultiple = true;
             }

@@ -29,14 +29,14 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
             IntermediateCatchEvent intermediateCatchEvent = bpmnEvent.CastTo<IntermediateCatchEvent>();
             IntermediateEvent intermediateEvent = this._intermediateEventAdapter.PersistIntermediateEventProperties(intermediateCatchEvent);
 
-            // The shared properties are persisted first. The Multiple trigger is then set on the
-            // same object, so it overrides whatever trigger the util chose.
+            // The shared properties are persisted first. The parallel multiple trigger is then set
+            // on the same object, so it overrides whatever trigger the util chose.
             xpdlEvent.Type = intermediateEvent;
 
-            // A catch event that is parallel multiple is saved with the Multiple trigger.
+            // A catch event that is parallel multiple is saved with the Parallel trigger.
             if (intermediateCatchEvent.IsParallelMultiple)
             {
-                intermediateEvent.Trigger = IntermediateEventTrigger.Multiple;
+                intermediateEvent.Trigger = IntermediateEventTrigger.Parallel;
             }
         }
 
@@ -54,7 +54,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
 
             // IsParallelMultiple is only ever set to true here, never to false. It is set after
             // the util has run, so the util cannot overwrite it.
-            if (intermediateEvent.Trigger == IntermediateEventTrigger.Multiple)
+            if (intermediateEvent.Trigger == IntermediateEventTrigger.Parallel)
             {
                 intermediateCatchEvent.IsParallelMultiple = true;
             }

@@ -65,12 +65,11 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
                         if (bpmnTimerEventDefinition.TimerDefinitionType == TimerDefinitionType.timeCycle)
                         {
                             // A cycle starting with "R" is taken as an ISO 8601 repeating interval
-                            // and copied unchanged; any other cycle is expected as "count period"
-                            // separated by a space and converted to an ISO 8601 duration.
-                            if (!bpmnTimerEventDefinition.TimerDefinition.Text[0].StartsWith("R"))
+                            // and copied unchanged, as is a cycle without a space; any other cycle
+                            // is expected as "count period" separated by a space and converted to
+                            // an ISO 8601 duration.
+                            if (!bpmnTimerEventDefinition.TimerDefinition.Text[0].StartsWith("R") && bpmnTimerEventDefinition.TimerDefinition.Text[0].Contains(" "))
                             {
-                                // Text without a space has no second part, and reading value[1]
-                                // then throws.
                                 string[] value = bpmnTimerEventDefinition.TimerDefinition.Text[0].Split(' ');
                                 string count = value[0];
                                 string period = value[1];
@@ -205,9 +204,9 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
                 if (!string.IsNullOrEmpty(xpdlEventDefanitionTimer.TimeCycle))
                 {
                     // Converts the cycle in place on the XPDL object, so the source model is
-                    // changed by loading. As on persist, a cycle that does not start with "R" must
-                    // contain a space or time[1] throws.
-                    if (!xpdlEventDefanitionTimer.TimeCycle.StartsWith("R"))
+                    // changed by loading. As on persist, only a cycle that does not start with "R"
+                    // and contains a space is converted.
+                    if (!xpdlEventDefanitionTimer.TimeCycle.StartsWith("R") && xpdlEventDefanitionTimer.TimeCycle.Contains(" "))
                     {
                         time = xpdlEventDefanitionTimer.TimeCycle.Split(' ');
                         timeCount = time[0];
@@ -215,7 +214,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
                         xpdlEventDefanitionTimer.TimeCycle = BPMN20ModelUtil.GetISO8601TimeSpan(timeCount, timeCountPeriod);
                     } // support for iso repeatable date
                     
-                        // Runs for both repeating and converted cycles; only the non-"R" form
+                        // Runs for both copied and converted cycles; only the "count period" form
                         // passes through the conversion first.
                         bpmnEventDefanitionTimer.TimerDefinition.Text = new string[] { xpdlEventDefanitionTimer.TimeCycle };
                         bpmnEventDefanitionTimer.TimerDefinitionType = TimerDefinitionType.timeCycle;

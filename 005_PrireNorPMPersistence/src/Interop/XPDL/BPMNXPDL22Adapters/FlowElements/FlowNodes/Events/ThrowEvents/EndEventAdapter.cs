@@ -157,7 +157,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
                 triggerMultiple.ResultError = eventItem as ResultError;
                 return;
             }
-            if (bpmnEventDefinition.EventDefinitionType == EventDefinitionType.Compensate)
+            if (bpmnEventDefinition.EventDefinitionType == EventDefinitionType.Compensation)
             {
                 triggerMultiple.TriggerResultCompensation = eventItem as TriggerResultCompensation;
                 return;
@@ -256,7 +256,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
                                             },
                                         new
                                             {
-                                                BpmnType = EventDefinitionType.Compensate,
+                                                BpmnType = EventDefinitionType.Compensation,
                                                 XpdlType = EndEventResult.Compensation
                                             },
                                         new {BpmnType = EventDefinitionType.Error, XpdlType = EndEventResult.Error},

@@ -118,35 +118,35 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
             // Each type has one slot, so a second definition of the same type overwrites the
             // first; types with no slot, such as cancel, are dropped. The as casts leave a slot
             // null when the adapter returns another type.
-            if (bpmnEventDefinition.EventDefinitionType == EventDefinitionType.MessageEventDefinition)
+            if (bpmnEventDefinition.EventDefinitionType == EventDefinitionType.Message)
             {
                 triggerMultiple.TriggerResultMessage = eventItem as TriggerResultMessage;
             }
-            else if (bpmnEventDefinition.EventDefinitionType == EventDefinitionType.TimerEventDefinition)
+            else if (bpmnEventDefinition.EventDefinitionType == EventDefinitionType.Timer)
             {
                 triggerMultiple.TriggerTimer = eventItem as TriggerTimer;
             }
-            else if (bpmnEventDefinition.EventDefinitionType == EventDefinitionType.ErrorEventDefinition)
+            else if (bpmnEventDefinition.EventDefinitionType == EventDefinitionType.Error)
             {
                 triggerMultiple.ResultError = eventItem as PrireNor.PM.BusinessEntities.XPDL22.ResultError;
             }
-            else if (bpmnEventDefinition.EventDefinitionType == EventDefinitionType.CompensateEventDefinition)
+            else if (bpmnEventDefinition.EventDefinitionType == EventDefinitionType.Compensation)
             {
                 triggerMultiple.TriggerResultCompensation = eventItem as TriggerResultCompensation;
             }
-            else if (bpmnEventDefinition.EventDefinitionType == EventDefinitionType.ConditionalEventDefinition)
+            else if (bpmnEventDefinition.EventDefinitionType == EventDefinitionType.Conditional)
             {
                 triggerMultiple.TriggerConditional = eventItem as TriggerConditional;
             }
-            else if (bpmnEventDefinition.EventDefinitionType == EventDefinitionType.SignalEventDefinition)
+            else if (bpmnEventDefinition.EventDefinitionType == EventDefinitionType.Signal)
             {
                 triggerMultiple.TriggerResultSignal = eventItem as TriggerResultSignal;
             }
-            else if (bpmnEventDefinition.EventDefinitionType == EventDefinitionType.EscalationEventDefinition)
+            else if (bpmnEventDefinition.EventDefinitionType == EventDefinitionType.Escalation)
             {
                 triggerMultiple.TriggerEscalation = eventItem as TriggerEscalation;
             }
-            else if (bpmnEventDefinition.EventDefinitionType == EventDefinitionType.LinkEventDefinition)
+            else if (bpmnEventDefinition.EventDefinitionType == EventDefinitionType.Link)
             {
                 triggerMultiple.TriggerResultLink = eventItem as TriggerResultLink;
             }
@@ -159,8 +159,8 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
         /// <param name="xpdlIntermediateEvent">The XPDL intermediate event.</param>
         public void LoadIntermediateEventProperties(Event bpmnIntermediateEvent, IntermediateEvent xpdlIntermediateEvent)
         {
-            // Parallel is read like Multiple, from a TriggerIntermediateMultiple item, although
-            // the persist table has no entry that writes Parallel.
+            // Parallel is read like Multiple, from a TriggerIntermediateMultiple item; the persist
+            // table has no entry that writes Parallel, the catch and boundary adapters set it.
             if (xpdlIntermediateEvent.Trigger != IntermediateEventTrigger.Multiple
                 && xpdlIntermediateEvent.Trigger != IntermediateEventTrigger.Parallel)
             {
@@ -233,17 +233,17 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
             // appear only once; a duplicate would break the reverse dictionary.
             var intermediateEventTypes = new[]
                                              {
-                                                 new { BpmnType = EventDefinitionType.Blank, XpdlType = IntermediateEventTrigger.None },
-                                                 new { BpmnType = EventDefinitionType.MessageEventDefinition, XpdlType = IntermediateEventTrigger.Message },
-                                                 new { BpmnType = EventDefinitionType.TimerEventDefinition, XpdlType = IntermediateEventTrigger.Timer },
-                                                 new { BpmnType = EventDefinitionType.EscalationEventDefinition, XpdlType = IntermediateEventTrigger.Escalation },
-                                                 new { BpmnType = EventDefinitionType.ErrorEventDefinition, XpdlType = IntermediateEventTrigger.Error },
-                                                 new { BpmnType = EventDefinitionType.CompensateEventDefinition, XpdlType = IntermediateEventTrigger.Compensation },
-                                                 new { BpmnType = EventDefinitionType.ConditionalEventDefinition, XpdlType = IntermediateEventTrigger.Conditional },
-                                                 new { BpmnType = EventDefinitionType.LinkEventDefinition, XpdlType = IntermediateEventTrigger.Link },
-                                                 new { BpmnType = EventDefinitionType.CancelEventDefinition, XpdlType = IntermediateEventTrigger.Cancel },
-                                                 new { BpmnType = EventDefinitionType.SignalEventDefinition, XpdlType = IntermediateEventTrigger.Signal },
-                                                 new { BpmnType = EventDefinitionType.MultipleEventDefinition, XpdlType = IntermediateEventTrigger.Multiple }
+                                                 new { BpmnType = EventDefinitionType.None, XpdlType = IntermediateEventTrigger.None },
+                                                 new { BpmnType = EventDefinitionType.Message, XpdlType = IntermediateEventTrigger.Message },
+                                                 new { BpmnType = EventDefinitionType.Timer, XpdlType = IntermediateEventTrigger.Timer },
+                                                 new { BpmnType = EventDefinitionType.Escalation, XpdlType = IntermediateEventTrigger.Escalation },
+                                                 new { BpmnType = EventDefinitionType.Error, XpdlType = IntermediateEventTrigger.Error },
+                                                 new { BpmnType = EventDefinitionType.Compensation, XpdlType = IntermediateEventTrigger.Compensation },
+                                                 new { BpmnType = EventDefinitionType.Conditional, XpdlType = IntermediateEventTrigger.Conditional },
+                                                 new { BpmnType = EventDefinitionType.Link, XpdlType = IntermediateEventTrigger.Link },
+                                                 new { BpmnType = EventDefinitionType.Cancel, XpdlType = IntermediateEventTrigger.Cancel },
+                                                 new { BpmnType = EventDefinitionType.Signal, XpdlType = IntermediateEventTrigger.Signal },
+                                                 new { BpmnType = EventDefinitionType.Multiple, XpdlType = IntermediateEventTrigger.Multiple }
                                              };
 
             // Both dictionaries are filled in one call, so the first access to either property
