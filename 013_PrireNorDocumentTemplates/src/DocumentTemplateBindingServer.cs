@@ -65,5 +65,13 @@ namespace PrireNor.DocumentTemplates
         /// when exists on entity context.
         /// </summary>
         public Entity DocumentContextEntity { get; set; }
+
+        /// <summary>
+        /// Gets a copy of this binding that shares its configurations and entities.
+        /// </summary>
+        internal DocumentTemplateBindingServer Clone()
+        {
+            return (DocumentTemplateBindingServer)MemberwiseClone();
+        }
     }
 }

@@ -414,8 +414,8 @@ namespace PrireNor.DocumentTemplates
             // is always overwritten, even with an empty value.
             if (isContextedScope || !string.IsNullOrEmpty(xpathAttribute))
             {
-                    // The binding comes from the global cache, so this assignment changes the
-                    // shared cached instance seen by later calls.
+                    // The binding is this call's copy of the cached one, so this assignment is not
+                    // seen by later calls.
                     documentBinding.Xpath = xpathAttribute;
             }
 
@@ -484,8 +484,8 @@ namespace PrireNor.DocumentTemplates
                 documentBinding.UsedEntityContext = false;
             }
 
-            // A null append keeps the binding's configured AppendDocuments value. This also writes
-            // to the cached binding.
+            // A null append keeps the binding's configured AppendDocuments value. This writes only
+            // to this call's copy of the binding.
             if (append != null)
             {
                 documentBinding.AppendDocuments = (bool)append;
@@ -943,7 +943,8 @@ namespace PrireNor.DocumentTemplates
                 result = cacheItem.Value as DocumentTemplateBindingServer;
             }
 
-            return result;
+            // Each call gets its own copy, as the caller sets its store xpath and options on it.
+            return result.Clone();
         }
 
         /// <summary>

@@ -246,7 +246,7 @@ namespace PrireNor.WFES
 				var refScope = workItem.Scope;
 
 				// While the sub-case starts, the parent work item and its cached copy point at the
-				// sub-case scope; the parent scope is restored after the commit.
+				// sub-case scope; the parent scope is restored once the sub-case has started.
 				workItem.Scope = subProcess.caseScope;
 
 				//update task_iwi for the mapped view
@@ -274,11 +274,10 @@ namespace PrireNor.WFES
 				{
 					subProcess.caseScope.Persist();
 					subProcess.caseScope.commit();
-
-					// The parent scope is restored only for scope-based sub-cases; otherwise the
-					// work item keeps the sub-case scope.
-					workItem.Scope = refScope;
 				}
+
+				// The parent scope is restored for every sub-case, with or without scopes.
+				workItem.Scope = refScope;
 
 				//restore original task_iwi
                 _workItemCache.UpdateWorkItem(workItem);

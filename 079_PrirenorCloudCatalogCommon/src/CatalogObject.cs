@@ -294,6 +294,14 @@ namespace Prirenor.Cloud.Catalog.Common
             return output;
 	    }
 
+        /// <summary>
+        /// Copies every field, so switching the copy's content leaves this object as it is.
+        /// </summary>
+        internal CatalogObject ShallowCopy()
+        {
+            return (CatalogObject)MemberwiseClone();
+        }
+
         [DataContract]
         public class Tag
         {

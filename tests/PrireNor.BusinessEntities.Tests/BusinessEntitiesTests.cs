@@ -65,6 +65,45 @@ namespace PrireNor.BusinessEntities.Tests
             Assert.Contains("FROM ATTRIB a", ex.Message);
         }
 
+        // An attribute's rules (EntitiesDataFacade.GetAttributesByCalculationRule and
+        // ...ByConstraintRule): its rule ids are columns, and a rule association joins BIZRULE
+        // on idRule.
+        [Fact]
+        public void Attribute_RuleAssociationsJoinOnTheRuleIds()
+        {
+            List<VisionParameter> ps = null;
+            Mapping.ParseWhereFilter(typeof(Attribute), "CalculationRule.Name = 'Total' AND IdConstraintRule = 3", CultureInfo.InvariantCulture,
+                out string where, out List<VisionJoinInfo> from, ref ps);
+            Assert.Equal("ATTRIB a LEFT OUTER JOIN BIZRULE b ON b.idRule = a.idCalcRule ", FormatUtil.GetFromClause(from));
+            Assert.Contains("a.idConstraintRule", where);
+
+            ps = null;
+            Mapping.ParseWhereFilter(typeof(global::PrireNor.BusinessEntities.Entities.Attribute), "ConstraintRule.Name = 'Total'", CultureInfo.InvariantCulture,
+                out where, out from, ref ps);
+            Assert.Equal("ATTRIB a LEFT OUTER JOIN BIZRULE b ON b.idRule = a.idConstraintRule ", FormatUtil.GetFromClause(from));
+        }
+
+        // A document-management repository's parameter values are the rows that name it.
+        [Fact]
+        public void ECMRepository_ParameterValuesJoinOnTheirRepository()
+        {
+            List<VisionParameter> ps = null;
+            Mapping.ParseWhereFilter(typeof(global::PrireNor.BusinessEntities.ECM.ECMRepository), "ParameterValues.ParameterValue = 'x'", CultureInfo.InvariantCulture,
+                out string where, out List<VisionJoinInfo> from, ref ps);
+            Assert.Equal("BAECMREPOSITORY a LEFT OUTER JOIN BAECMREPPARAMETERVALUE b ON b.idBAECMRepository = a.idBAECMRepository ", FormatUtil.GetFromClause(from));
+        }
+
+        // A form control's render kind keeps its own name: the query cascading combo and the user
+        // text control (031's XML view names a control's node after it).
+        [Fact]
+        public void RenderType_CascadingComboAndUserTextKeepTheirNames()
+        {
+            Assert.Equal("QueryCascadingCombo", Prirenor.BusinessEntities.Forms.RenderType.QueryCascadingCombo.ToString());
+            Assert.Equal("Usertext", Prirenor.BusinessEntities.Forms.RenderType.Usertext.ToString());
+            Assert.Equal("QueryCascadingCombo", global::PrireNor.BusinessEntities.Forms.RenderType.QueryCascadingCombo.ToString());
+            Assert.Equal("Usertext", global::PrireNor.BusinessEntities.Forms.RenderType.Usertext.ToString());
+        }
+
         // Deleting an interface instance deletes its XSLs through their parameters
         // (IntegrationDataFacade.DeleteInterfaceInstance); an input parameter names its XSL in
         // idEntitySchemaXslIn, as an output parameter does in idEntitySchemaXslOut.

@@ -69,6 +69,18 @@ namespace PrireNor.DocumentTemplates.Tests
             Assert.Equal("Price: $0.99", Encoding.UTF8.GetString(document.Export(DocumentTemplatesExportFormats.NATIVE)));
         }
 
+        // A tag given no value leaves the rest of the text as it is.
+        [Fact]
+        public void TextTemplateKeepsItsTextWhenATagHasNoValue()
+        {
+            IDocumentTemplateServer server = DocumentTemplateFactory.Instance.CreateDocumentTemplate("TXT");
+            server.Load(Encoding.UTF8.GetBytes("Dear [Name], order [Order] ships."));
+
+            IDocument document = server.ReplaceTags(new Dictionary<ITag, IValue> { { new LiteralTag("Name"), null }, { new LiteralTag("Order"), new StringValue("R-17") } });
+
+            Assert.Equal("Dear [Name], order R-17 ships.", Encoding.UTF8.GetString(document.Export(DocumentTemplatesExportFormats.NATIVE)));
+        }
+
         [Theory]
         [InlineData("DOCX")]
         [InlineData("XLSX")]

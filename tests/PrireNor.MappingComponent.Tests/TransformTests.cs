@@ -217,6 +217,30 @@ namespace PrireNor.MappingComponent.Tests
             Assert.True(JToken.DeepEquals(JObject.Parse("{\"Billing\":{}}"), JObject.Parse(output)), output);
         }
 
+        // A process model value drawn to an array of the other system is loaded as an array copy
+        // of that model field.
+        [Fact]
+        public void AModelValueLinkedToAnArrayLoadsAsAnArrayOfTheModelField()
+        {
+            var injector = new SimpleInjectorImplementation();
+            new MappingControllerModule().Configure(injector);
+            JObject mapping = JObject.Parse(VisualMapping());
+            mapping["mapping"]["datasources"][0]["type"] = "PrirenorModel";
+            ((JArray)mapping["mapping"]["links"]).Add(new JObject
+            {
+                ["fromdatasource"] = "shop",
+                ["fromfield"] = new JObject { ["fieldtype"] = "Value", ["modelxpath"] = new JObject { ["xpath"] = new JObject { ["baxpath"] = new JObject { ["xpath"] = "Order.Id", ["contextentity"] = Guid.NewGuid() } } } },
+                ["todatasource"] = "billing",
+                ["tofield"] = new JObject { ["fieldtype"] = "Array", ["literalxpath"] = new JObject { ["value"] = "invoice.numbers" } },
+            });
+
+            var loaded = injector.Resolve<Services.IFromJsonToMappingService>().Load(mapping, false);
+
+            var field = Assert.IsType<Model.DataSourceElementFieldModelXpath>(Assert.Single(loaded.LastSource.Elements).PortFromElement.Field);
+            Assert.Equal("Order.Id", field.PrirenorXpath.Xpath);
+            Assert.Equal(Model.DataSourceElementType.Array, field.FieldType);
+        }
+
         [Theory]
         [InlineData(null, MappingVersion.Version01)]
         [InlineData("2", MappingVersion.Version02)]

@@ -25,6 +25,8 @@ using PrireNor.PM.UI.Controls.Editing;
 using PrireNor.PM.UI.Controls.ModelerActivation;
 using PrireNor.PM.UI.Controls.Printing;
 using PrireNor.PM.UI.Controls.Property.Controls;
+using PrireNor.PM.UI.Controls.VisioStenciManager;
+using PrireNor.PM.BusinessEntities.Visio;
 using Xunit;
 
 // The dialogs' test classes draw through Mono's libgdiplus, which does not bear two classes drawing at once.
@@ -60,6 +62,35 @@ namespace PrireNor.PM.UI.Controls.Tests
             Assert.Equal(sales.Id, form.SelectedElement.Id);
             Assert.Equal("Sales Department", form.SelectedElement.DisplayName);
             Assert.True(shown);
+        }
+
+        [Fact]
+        public void CancellingTheStencilBrowseKeepsTheStoredPathShown()
+        {
+            var orders = new StencilTemplate { Name = "Orders", StencilPath = "/stencils/orders.vss", TemplatePath = "/stencils/orders.vst" };
+            var mapping = new MappingTemplate();
+            mapping.Stencils.Add(orders);
+            using (var form = new Form())
+            using (var chooser = new ChooseStencil { DefaultStencil = orders, AllStencils = mapping })
+            using (var canceller = new System.Windows.Forms.Timer { Interval = 200 })
+            {
+                form.Controls.Add(chooser);
+                form.Show();
+                // The user opens the stencil's browse dialog and cancels it.
+                canceller.Tick += (s, e) =>
+                {
+                    foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToArray())
+                    {
+                        open.DialogResult = DialogResult.Cancel;
+                    }
+                };
+                canceller.Start();
+                chooser.btnOpenStencil.PerformClick();
+                canceller.Stop();
+
+                Assert.Equal("/stencils/orders.vss", PropertyTests.Find<Control>(chooser, "txtStencilPath").Text);
+                Assert.Equal("/stencils/orders.vss", orders.StencilPath);
+            }
         }
 
         [Fact]

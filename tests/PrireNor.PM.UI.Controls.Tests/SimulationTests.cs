@@ -1,14 +1,49 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using Newtonsoft.Json;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+using PrireNor.Commons.DependencyInjection.Applications;
+using PrireNor.Commons.DependencyInjection.DependencyInjector;
+using PrireNor.Commons.DependencyInjection.Modules;
+using PrireNor.PM.BusinessLogic.Util.BPSim;
 using PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.Presenter.Mappers;
+using PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.Presenter.WebBrowserEventHandling;
+using PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.View;
+using Prirenor.Injection.ServiceLocator;
 using Xunit;
 
 namespace PrireNor.PM.UI.Controls.Tests
 {
+    /// <summary>
+    /// The simulation editors as the modeler's injector builds them (007's BPSimUIControlsModule
+    /// registers 008's simulation namespace), with the business logic's simulation facade faked.
+    /// </summary>
+    public class SimulationEditors : Prirenor.Injection.Registration.IApplication
+    {
+        public SimulationEditors(ICalendarsEditorViewFactory calendarsEditors)
+        {
+            CalendarsEditors = calendarsEditors;
+        }
+
+        public ICalendarsEditorViewFactory CalendarsEditors { get; private set; }
+
+        public class Builder : IApplicationBuilder<SimulationEditors>, IModule
+        {
+            public List<IModule> GetApplicationModules() { return new List<IModule> { this }; }
+
+            public void Configure(IBinder binder)
+            {
+                binder.RegisterDefaultInterfaceImplementations(typeof(DurationMapper).Assembly, "PrireNor.PM.UI.Controls.Simulation")
+                      .RegisterInstance(typeof(ISimulationUtilFacade), Fake<ISimulationUtilFacade>.Create((method, args) => Guid.NewGuid().ToString(), out _))
+                      .RegisterType(typeof(SimulationEditors));
+            }
+        }
+    }
+
     /// <summary>
     /// The simulation editors' mappers (internal to 008, so reached by reflection): what the resources
     /// and calendars editors hand back is written into the scenario as the editors' Ok does.
@@ -69,6 +104,40 @@ namespace PrireNor.PM.UI.Controls.Tests
             quantity = (NumericParameter)Assert.Single(night.ResourceParameters.Quantity.Items);
             Assert.Equal("cal2", quantity.ValidFor);
             Assert.Equal(5, quantity.Value);
+        }
+
+        [Fact]
+        public void ACalendarRequestedInOneOpenEditorIsAddedOnlyThere()
+        {
+            var locator = ServiceLocatorInstance.Instance.Injector;
+            SimulationEditors editors = ApplicationFactory.Instance.BuildApplication(new SimulationEditors.Builder());
+            ServiceLocatorInstance.Instance.Injector = locator;
+            var first = editors.CalendarsEditors.Create();
+            var second = editors.CalendarsEditors.Create();
+            try
+            {
+                // Two calendars editors are open on scenarios without calendars.
+                foreach (var editor in new[] { first, second })
+                {
+                    editor.Presenter.Initialize();
+                    editor.Presenter.PresentationModel.Calendars = new List<Prirenor.PM.BusinessEntities.Simulation.BPSim.Calendar>();
+                    editor.Presenter.Refresh();
+                }
+
+                // The first editor's page asks for a new calendar (window.external.AddNewCalendar()).
+                var page = (WebBrowser)((Control)first).Controls[0];
+                ((CalendarsEvents)page.ObjectForScripting).AddNewCalendar();
+                first.Presenter.UpdateModel();
+                second.Presenter.UpdateModel();
+
+                Assert.Single(first.Presenter.PresentationModel.Calendars);
+                Assert.Empty(second.Presenter.PresentationModel.Calendars);
+            }
+            finally
+            {
+                first.Dispose();
+                second.Dispose();
+            }
         }
 
         [Theory]

@@ -1,7 +1,10 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using PrireNor.WFES.Messaging;
+using Prirenor.Metadata.Interfaces;
+using Prirenor.Metadata.MessageTemplate;
 using Prirenor.Settings;
 using Xunit;
 
@@ -77,6 +80,27 @@ namespace PrireNor.WFES.Tests
 
                 Assert.Empty(server.Messages);
             }
+        }
+
+        // A template given by its number, without a work item (here with no key of a root entity
+        // to fill it from), is filled in from the template's subject and body, as the parse callback
+        // sees; it used to be a blank template. This older sender reaches port 25 only, where no
+        // server listens here, so the send itself fails.
+        [Fact]
+        public void SendEmailByTemplateNumberUsesTheTemplatesText()
+        {
+            var template = new MessageTemplate { Id = Guid.NewGuid(), LegacyId = "12", Mails = { new MailMessageTemplate { Subject = "Case <RadNumber> ready", Body = "Your case is ready." } } };
+            var db = FakeDatabase.Instance;
+            db.Reset();
+            db.Locate();
+            db.Services[typeof(IMetadataManager)] = new Fake<IMetadataManager>().On("GetAll", a => new List<MessageTemplate> { template }).On("GetById", a => template).Object;
+            Configure(new Hashtable { { "EnableEmail", "true" } });
+            var subjects = new List<string>();
+            parseTemplate parse = (sender, e) => subjects.Add(((CMessageTemplate)sender).ResultantSubject);
+
+            Record.Exception(() => CMailer.sendEmail("ana@mail.example", 12, "Claim", DBNull.Value, parse));
+
+            Assert.Equal(new[] { "Case <RadNumber> ready" }, subjects);
         }
 
         [Fact]

@@ -142,5 +142,19 @@ namespace Prirenor.Catalog.Client.CatalogQL.Tests
                 Assert.Equal("Language", Assert.Single(languages).Name);
             }
         }
+
+        // The container builds a new catalog cache for each client it makes; a client's cached
+        // objects stay when another one is built.
+        [Fact]
+        public void BuildingAnotherCacheKeepsTheObjectsOfTheFirst()
+        {
+            var cache = new CatalogClientCache();
+            var invoice = new CatalogObject(Guid.NewGuid(), "Invoice", Objects.Entity) { Content = "{}" };
+            cache.Add(invoice);
+
+            new CatalogClientCache();
+
+            Assert.Equal("Invoice", cache.Get(invoice.Id)?.Name);
+        }
     }
 }

@@ -248,6 +248,23 @@ namespace Prirenor.Cloud.Catalog.Proxy.Tests
             }
         }
 
+        // A JSON query with content switches the system objects' text on copies: a later string query still gets the text.
+        [Fact]
+        public void SystemMetadataKeepsItsContentTextAfterAJsonQuery()
+        {
+            using (var server = new FakeCatalogServer(r => Ok("{\"objects\":[]}")))
+            {
+                var config = Config(server);
+                config.SystemMetadata = "{\"changeSet\":[" + Obj(Guid.NewGuid(), "Form", "SystemForm").TrimEnd('}') + ",\"contentAsString\":\"{\\\"a\\\":1}\"}]}";
+                var proxy = new CatalogProxy(config);
+                var cql = "{\"select\":[{\"type\":\"Form\",\"data\":\"*\"}]}";
+
+                proxy.QueryAsJson(Guid.NewGuid(), cql);
+
+                Assert.Contains("contentAsString", proxy.QueryAsString(Guid.NewGuid(), cql));
+            }
+        }
+
         // The first request for a root validates its workspace: one never stamped gets the current
         // definition's hash, the definition is stored under it, then the request itself goes out.
         [Fact]

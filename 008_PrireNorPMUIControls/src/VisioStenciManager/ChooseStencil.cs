@@ -293,9 +293,8 @@ namespace PrireNor.PM.UI.Controls.VisioStenciManager
             }
             else
             {
-                // Cancelling clears only the displayed path. The stencil keeps its stored path,
-                // but ValidateValue will then reject the empty box.
-                txtStencilPath.Text = string.Empty;
+                // Cancelling keeps the stencil's stored path, and the box shows it again.
+                txtStencilPath.Text = DefaultStencil != null ? DefaultStencil.StencilPath : string.Empty;
             }
         }
 
@@ -315,7 +314,7 @@ namespace PrireNor.PM.UI.Controls.VisioStenciManager
             }
             else
             {
-                txtStencilTemplatePath.Text = string.Empty;
+                txtStencilTemplatePath.Text = DefaultStencil != null ? DefaultStencil.TemplatePath : string.Empty;
             }
         }
 

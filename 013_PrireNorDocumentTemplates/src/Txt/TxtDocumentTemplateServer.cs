@@ -157,12 +157,12 @@ namespace PrireNor.DocumentTemplates.Txt
 
         /// <summary>
         /// Whitespace is allowed between the tag name and the open or close marks. The name goes
-        /// into the pattern unescaped, so it is read as a regex. The result is an empty string, not
-        /// the input, when the value is neither a StringValue nor a ByteValue.
+        /// into the pattern unescaped, so it is read as a regex. The text is returned unchanged when
+        /// the value is neither a StringValue nor a ByteValue.
         /// </summary>
         private string ReplaceTag(string text, NamedTag tag, IValue value)
         {
-            var result = string.Empty;
+            var result = text;
             var regex = new Regex(string.Format("{0}(\\s)*{1}(\\s)*{2}", ConvertToRegexString(_tagType.OpenTag), tag.TagName, ConvertToRegexString(_tagType.CloseTag)));
             var stringValue = value as StringValue;
             var imageValue = value as ByteValue;

@@ -1719,8 +1719,9 @@ namespace PrireNor.WFES.DA
         {
             DataTable dataTable = RunCustomQuery(_oDataProvider =>
             {
-                StringBuilder sbSQL = new StringBuilder(" SELECT BAUSERDEFAULTWFCLASS.idUser ,idWfClass from BAUSERDEFAULTWFCLASS where idWfClass= @idWfClass");
+                StringBuilder sbSQL = new StringBuilder(" SELECT BAUSERDEFAULTWFCLASS.idUser ,idWfClass from BAUSERDEFAULTWFCLASS where idWfClass= @idWfClass and idOrganization= @idOrganization");
                 _oDataProvider.AddParameter("@idWfClass", EDataType.Int, 4, idWfClass);
+                _oDataProvider.AddParameter("@idOrganization", EDataType.Int, 4, idOrganization);
                 return _oDataProvider.RunQuery(sbSQL.ToString(), "TABLE").Tables["TABLE"];
             });
 

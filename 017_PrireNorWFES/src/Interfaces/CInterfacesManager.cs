@@ -387,7 +387,10 @@ namespace PrireNor.WFES.Interfaces
         #region Execute Interfaces
         public string executeInterface(string workItemId, bool supportScopes, IScopeable scope, CEntity applicationEntity, CInterfaceInstance interfaceInstance)
         {
-            return this.executeInterface(workItemId, supportScopes, scope, applicationEntity, interfaceInstance);
+            // An instance without parameters makes the same service call, with no task name,
+            // radication number or context path.
+            this.executeInterface2(workItemId, null, null, interfaceInstance, scope, applicationEntity, string.Empty);
+            return string.Empty;
         }
 
         public void executeInterface2(

@@ -334,7 +334,7 @@ namespace PrireNor.WFES.Messaging
             var iTemplateId = (int)parameter6;
             var sEntityContext = (string)parameter7;
             var legacyMessageTemplate = LoadLegacyMessageTemplate(iTemplateId);
-            SendEmailByGuidAndEntityContext(workItem, sCC, sBCC, sRecipients, from, legacyMessageTemplate.Id.Value, sEntityContext);
+            SendEmailByGuidAndEntityContext(workItem, sCC, sBCC, from, sRecipients, legacyMessageTemplate.Id.Value, sEntityContext);
         }
 
         private static void SendEmailMultipleRecipientsByIdTemplateAndRootEntity(object parameter1, object parameter2, object parameter3, object parameter4, object parameter5, object parameter6, object parameter7)
@@ -527,7 +527,8 @@ namespace PrireNor.WFES.Messaging
             if (CSettingsFactory.GetBoolean("EnableEmail", true))
             {
                 //Creates the new email sending object
-                var template = new CMessageTemplate(0, EMessageTemplateType.Default, "", "");
+                var legacyMessageTemplate = LoadLegacyMessageTemplate(iTemplateId);
+                var template = new CMessageTemplate(0, EMessageTemplateType.Default, legacyMessageTemplate.Mails[0].Subject ?? "", legacyMessageTemplate.Mails[0].Body ?? "");
                 var message = new CMessageDeprecated(template, sRecipients, sRootEntityName, oSurrogateKey, resolveMethod);
                 message.SMTPServer = sSMTPServer;
                 message.From = sFrom;

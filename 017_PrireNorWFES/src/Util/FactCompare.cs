@@ -31,8 +31,8 @@ namespace PrireNor.WFES.Util
             Object val2 = entY.getXPath(attribute);
 
             // Both values must implement IComparable and share a comparable type, or the cast or
-            // CompareTo throws; a null val1 throws.
-            int result = ((IComparable)val1).CompareTo(val2);
+            // CompareTo throws; a null value sorts before any other value.
+            int result = val1 == null ? (val2 == null ? 0 : -1) : ((IComparable)val1).CompareTo(val2);
 
             if (sortType.Equals("Ascending"))
             {

@@ -62,8 +62,9 @@ namespace Prirenor.Cloud.Catalog.Proxy.SystemMetadata
         public List<CatalogObject> QueryAsJson(string cql)
         {
             // ProcessCql always returns a list, because UnionResolver.Resolve never returns null,
-            // so the ForEach call is safe even with no matches.
-            var result = ProcessCql(cql);
+            // so the ForEach call is safe even with no matches. The content is switched on copies,
+            // so the indexed objects keep their text.
+            var result = ProcessCql(cql).Select(o => o.ShallowCopy()).ToList();
             result.ForEach(o => o.SwitchContentTextForJson());
             return result;
         }

@@ -126,14 +126,25 @@ namespace PrireNor.MappingComponent.Services
         }
 
         /// <summary>
-        /// Clones only literal fields. A model field gives null from the cast, so reading it
-        /// throws. Parent and element type are copied; the PortToElements and PortFromElement links
-        /// are not.
+        /// Clones literal and model fields into a field of their own. Parent and element type are
+        /// copied; the PortToElements and PortFromElement links are not.
         /// </summary>
         private DataSourceElement CloneDataSourceElement(DataSourceElement originalElement)
         {
             DataSourceElementFieldLiteralXpath originalField = originalElement.Field as DataSourceElementFieldLiteralXpath;
-            DataSourceElementFieldLiteralXpath field = new DataSourceElementFieldLiteralXpath
+            DataSourceElementFieldModelXpath originalModelField = originalElement.Field as DataSourceElementFieldModelXpath;
+            IDataSourceElementField field = originalModelField != null
+                                                ? (IDataSourceElementField)new DataSourceElementFieldModelXpath
+                                                      {
+                                                          FieldType = originalModelField.FieldType,
+                                                          PrirenorXpath =
+                                                          {
+                                                              Xpath = originalModelField.PrirenorXpath.Xpath,
+                                                              ContextEntity = originalModelField.PrirenorXpath.ContextEntity,
+                                                              RelatedEntity = originalModelField.PrirenorXpath.RelatedEntity
+                                                          }
+                                                      }
+                                                : new DataSourceElementFieldLiteralXpath
                                                        {
                                                            FieldType = originalField.FieldType,
                                                            Value = originalField.Value,

@@ -229,7 +229,10 @@ namespace PrireNor.WFES.Alerts.Util
                         sbWhere.Remove(sbWhere.Length - 1, 1);
                     }
 
-                    objArreglo[iCounter][6] = sbWhere.ToString();
+                    // A rule that returns no users gives the id 0, which no user has, so an
+                    // include set matches nobody and an exclude set leaves out nobody; "" would
+                    // mean no rule.
+                    objArreglo[iCounter][6] = sbWhere.Length > 0 ? sbWhere.ToString() : "0";
                 }
 				
 				iCounter++;

@@ -102,8 +102,8 @@ namespace PrireNor.WFES.Interfaces.DataServices
             string guidInterfaceInstance = parsedGuid.ToString();
 
             // The loaded instance is kept in the global cache under "ITI". Any change made to it
-            // later in a call, as in fixQueryParams, is seen by every later invocation that reads
-            // the same entry.
+            // later in a call is seen by every later invocation that reads the same entry, so
+            // fixQueryParams works on a copy.
             InterfaceInstance interfaceInstance = (InterfaceInstance)CCacheManager.GlobalCache.GetData("ITI", guidInterfaceInstance);
             if (interfaceInstance == null)
             {
@@ -279,9 +279,9 @@ namespace PrireNor.WFES.Interfaces.DataServices
             {
                 inputParamsJSON = ExtractData(dataModel, interfaceInstance);
             }
-            // This must run before GetDataContext and the invocation, because it rewrites
-            // ConstantValue on the parameters the invokers read.
-            fixQueryParams(dataModel, interfaceInstance);
+            // This must run before GetDataContext and the invocation, because it gives the
+            // invokers this call's copy of the instance with the rewritten parameters.
+            fixQueryParams(dataModel, ref interfaceInstance);
             ServiceInvokatorContext context = GetDataContext(interfaceInstance, currentEnvInterfaceData, inputParamsJSON, dataModel.GuidInterfaceInstance);
 
             // The instance-level port name is a fallback, used only when the environment gives
@@ -312,7 +312,7 @@ namespace PrireNor.WFES.Interfaces.DataServices
         /// </summary>
         /// <param name="dataModel"></param>
         /// <param name="interfaceInstance"></param>
-        private void fixQueryParams(InterfaceManagerDataModel dataModel, InterfaceInstance interfaceInstance)
+        private void fixQueryParams(InterfaceManagerDataModel dataModel, ref InterfaceInstance interfaceInstance)
         {
             // Acts only when some parameter has direction Unknow and a query-params mapping yields
             // a non-empty result. The result must be a JSON object with a "QueryParams" property.
@@ -328,21 +328,24 @@ namespace PrireNor.WFES.Interfaces.DataServices
 
                     foreach (PrireNor.WFES.Interfaces.Model.InterfaceParam p in interfaceInstance.Serviceparams)
                     {
-                        // Only parameters whose ConstantValue is exactly "Out" are rewritten. For
-                        // example, with QueryParams {"id":"42"} and parameter "id", the value
-                        // becomes "Out:____42". Because the instance is cached, later calls no
-                        // longer see "Out" for that parameter.
+                        var param = p;
+                        // Only parameters whose ConstantValue is exactly "Out" are rewritten, on a
+                        // copy. For example, with QueryParams {"id":"42"} and parameter "id", the
+                        // copy's value is "Out:____42" and the cached parameter keeps "Out".
                         if (p.Direction == EInterfaceParamDirection.Unknow && p.ConstantValue == "Out")
                         {
                             // If the mapping result has no "QueryParams" property, or no property
                             // with the parameter's name, SelectToken returns null and the chained
                             // call throws.
-                            p.ConstantValue = string.Format("Out:____{0}", objectQueryParams.SelectToken("QueryParams").SelectToken(p.Name).ToString());
+                            param = p.Clone();
+                            param.ConstantValue = string.Format("Out:____{0}", objectQueryParams.SelectToken("QueryParams").SelectToken(p.Name).ToString());
                         }
-                        // Every parameter is copied, so the list keeps the same members and order.
-                        // Only the list object is replaced.
-                        filteredServiceParams.Add(p);
+                        // Every parameter is kept, so the list keeps the same names and order.
+                        filteredServiceParams.Add(param);
                     }
+                    // The cached instance serves every call, so this call goes on with a copy
+                    // that holds the new list.
+                    interfaceInstance = interfaceInstance.Clone();
                     interfaceInstance.Serviceparams = filteredServiceParams;
                 }
             }

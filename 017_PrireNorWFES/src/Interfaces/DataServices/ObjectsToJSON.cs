@@ -110,14 +110,14 @@ namespace PrireNor.WFES.Interfaces.DataServices
                     config.Converters.Add(new StringEnumConverter());
                     
                     var json = GetJsonFromObject(@object, config, mappingVersion);
-                    // Computed here because an empty array still gets both the Version56 early
-                    // return and the "[]" fallback below.
+                    // Computed here because an empty array gets both the Version56 skip and the
+                    // "[]" fallback below.
                     bool emptyArray = @object.GetType().IsArray && @object is Array && (@object as Array).Length == 0;
                     if (@object.GetType().IsArray && mappingVersion == MappingVersion.Version56)
                     {
-                        // An empty array under Version56 ends the whole method with "{}", and any
-                        // values added before it are discarded.
-                        if (emptyArray) return "{}";
+                        // An empty array under Version56 adds nothing; the values before and after
+                        // it are kept.
+                        if (emptyArray) continue;
 
                         JSONArray jsonArray = new JSONArray(json);
                         // First tries to find output names anywhere inside the serialized object;

@@ -145,5 +145,14 @@ namespace PrireNor.WFES.Interfaces.Model
         }
 
         #endregion
+
+        /// <summary>
+        /// This is a shallow copy: the members that are objects, such as Serviceparams and
+        /// Interface, are shared with this instance.
+        /// </summary>
+        public InterfaceInstance Clone()
+        {
+            return (InterfaceInstance)this.MemberwiseClone();
+        }
     }
 }

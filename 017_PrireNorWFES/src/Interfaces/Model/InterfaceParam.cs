@@ -72,6 +72,14 @@ namespace PrireNor.WFES.Interfaces.Model
 
         [JsonProperty("error")]
         public List<InterfaceParamError> Error { get; set; }
+
+        /// <summary>
+        /// This is a shallow copy: the members that are objects are shared with this instance.
+        /// </summary>
+        public InterfaceParam Clone()
+        {
+            return (InterfaceParam)this.MemberwiseClone();
+        }
     }
 
     /// <summary>

@@ -45,8 +45,8 @@ namespace PrireNor.WFES.Interfaces.ServiceCommands
             _xmlErrorChecker.Execute();
             _xmlTransformer.Execute();
             
-            // ActualXml now holds the transformer's output, which is null when no input XSL is
-            // configured, so this trace is then skipped.
+            // ActualXml now holds the transformer's output, the reply itself when no input XSL is
+            // configured.
             TraceResponseTransformed();
 
             _xmlPersistCommand.Execute();

@@ -19,8 +19,7 @@ namespace PrireNor.WFES.Interfaces.ServiceCommands
 
 		/// <summary>
 		/// Replaces ActualXml with the result of the configured input XSL. With no XSL configured,
-		/// ActualXml becomes null rather than keeping the untransformed reply, and later steps must
-		/// handle that.
+		/// ActualXml keeps the untransformed reply.
 		/// </summary>
 		public void Execute()
 		{
@@ -34,10 +33,6 @@ namespace PrireNor.WFES.Interfaces.ServiceCommands
                 xmlInputXSL.LoadXml(param.InputXSL);
                 xmlResponse = UtilCommons.TransformXml(xmlResponse, xmlInputXSL);
             }
-            else
-			{
-				xmlResponse = null;
-			}
 			_model.ActualXml = xmlResponse;
 		}
 	}

@@ -616,10 +616,8 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
                     }
                     else if (guidParent == guidWorkflow)
                     {
-                        // For a process parent, the class id is cleared, so the class vocabularies
-                        // are skipped. Only process, application and global vocabularies are
-                        // collected.
-                        guidWfClass = Guid.Empty;
+                        // A process parent keeps its class and application, so the process, class,
+                        // application and global vocabularies are collected.
                     }
                 }
             }

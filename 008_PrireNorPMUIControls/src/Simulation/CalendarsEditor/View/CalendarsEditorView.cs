@@ -54,8 +54,8 @@ namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.View
             // refresh the view at once.
             _presenter = presenterFactory.Create(this);
             _webBrowserEventHandler = simulationEventHandlers.GetInstance();
-            // The handler is a singleton shared across views, so the subscription is removed in
-            // DisposeView to avoid keeping this view alive.
+            // Each view gets its own handler, so a calendar requested in one editor is added
+            // only there; the subscription is removed in DisposeView.
             _webBrowserEventHandler.AddNewCalendarEvent += AddNewCalendarEventHandler;
         }
 
@@ -173,7 +173,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.View
                     }
                 }
 
-                // Gives page script access to the shared events object through window.external.
+                // Gives page script access to this view's events object through window.external.
                 webBrowser.ObjectForScripting = _webBrowserEventHandler;  
             }
         }

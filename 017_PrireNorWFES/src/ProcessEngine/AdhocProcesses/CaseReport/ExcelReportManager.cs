@@ -26,7 +26,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.CaseReport
             { EDataType.VarChar, 0 },
             { EDataType.Boolean, 0 },
             { EDataType.DateTime, 22 },
-            { EDataType.Int, 6 },
+            { EDataType.Int, 1 },
             { EDataType.Float, 2 }
         };
 

@@ -215,7 +215,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
             }
             // Reported as AddedUser only when the new list is longer or there was no old list.
             // Swapping users at the same count is logged as RemovedUser.
-            EventSubType.PermissionChanges eventSubType = newCollaboration.Collaborators == null || (newCollaboration.Collaborators.Count < rawCollab.Collaborators.Count) ? EventSubType.PermissionChanges.LPAddCollaborator : EventSubType.PermissionChanges.LPRemoveCollaborator;
+            EventSubType.PermissionChanges eventSubType = newCollaboration.Collaborators == null || (newCollaboration.Collaborators.Count < (rawCollab.Collaborators?.Count ?? 0)) ? EventSubType.PermissionChanges.LPAddCollaborator : EventSubType.PermissionChanges.LPRemoveCollaborator;
             // The audit entry gets the old list before it is replaced on the next line.
             this.AddToAuditLog(credential, eventSubType, process.Id, newCollaboration.Collaborators, rawCollab.Collaborators);
             newCollaboration.Collaborators = rawCollab.Collaborators;

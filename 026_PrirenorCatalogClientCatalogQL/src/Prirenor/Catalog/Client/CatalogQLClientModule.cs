@@ -305,13 +305,10 @@ namespace Prirenor.Catalog.Client.CatalogQL
         /// </summary>
         public CatalogClientCache()
         {
-            // MemoryCache.Default is one cache for the whole process, so every instance of this
-            // transient class shares the same entries. The name index below belongs to each
-            // instance.
-            _cache = System.Runtime.Caching.MemoryCache.Default;
+            // Each instance has its own memory cache, like the name index below, so clearing it
+            // leaves other instances' entries and the process-wide default cache alone.
+            _cache = new System.Runtime.Caching.MemoryCache("CatalogClientCache");
             _metadataObjectNames = new ConcurrentDictionary<string, Dictionary<Guid, Guid>>();
-            // Clearing here empties the shared default cache whenever a new instance is built,
-            // including entries added by earlier instances.
             Clear();
         }
 

@@ -90,12 +90,9 @@ namespace PrireNor.BusinessEntities.ECM
         /// <summary>
         /// Parameter values collection
         /// </summary>
-        [Association(OtherKey = "idBARepParameter")]
+        [Association(OtherKey = "IdBAECMRepository")]
         public List<ECMRepositoryParameterValue> ParameterValues
         {
-            // The association names only OtherKey "idBARepParameter", a column of
-            // ECMRepositoryParameterValue that holds a parameter id, not a repository id. Check
-            // which rows load here before relying on this list.
             get { return _parametervalues; }
             set { _parametervalues = value; }
         }

@@ -228,14 +228,14 @@ namespace PrireNor.BusinessEntities.Entities
         /// <summary>
         /// Both rule associations target Rules.Rule; they differ only in the foreign key they use.
         /// </summary>
-        [Association(ThisKey = "IdCalculationRule", OtherKey = "Id")]
+        [Association(ThisKey = "IdCalculationRule", OtherKey = "IdRule")]
         public Rules.Rule CalculationRule
         {
             get { return _calculationRule; }
             set { _calculationRule = value; }
         }
 
-        [Association(ThisKey = "IdConstraintRule", OtherKey = "Id")]
+        [Association(ThisKey = "IdConstraintRule", OtherKey = "IdRule")]
         public Rules.Rule ConstraintRule
         {
             get { return _constraintRule; }

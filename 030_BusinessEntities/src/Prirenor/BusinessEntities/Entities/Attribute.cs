@@ -100,11 +100,23 @@ namespace Prirenor.BusinessEntities.Entities
             set { _idRelatedEntity = value; }
         }        
         /// <summary>
-        /// These two rule ids have no public properties. The associations below name
-        /// IdCalculationRule and IdConstraintRule as keys.
+        /// Calculation and constraint rules are optional; null means no rule is attached. The
+        /// associations below join through these ids.
         /// </summary>
         private int? _idCalculationRule;
         private int? _idConstraintRule;
+        [Column(Name = "idCalcRule")]
+        public int? IdCalculationRule
+        {
+            get { return _idCalculationRule; }
+            set { _idCalculationRule = value; }
+        }
+        [Column(Name = "idConstraintRule")]
+        public int? IdConstraintRule
+        {
+            get { return _idConstraintRule; }
+            set { _idConstraintRule = value; }
+        }
         private Guid _guid;
         [Column(Name = "guidAttrib")]
         public Guid Guid
@@ -198,7 +210,7 @@ namespace Prirenor.BusinessEntities.Entities
         /// CalculationRule related to the attribute. Could be null
         /// </summary>
         private Rule _calculationRule;
-        [Association(ThisKey = "IdCalculationRule", OtherKey = "Id")]
+        [Association(ThisKey = "IdCalculationRule", OtherKey = "IdRule")]
         public Rule CalculationRule
         {
             get { return _calculationRule; }
@@ -208,7 +220,7 @@ namespace Prirenor.BusinessEntities.Entities
         /// ConstraintRule related to the attribute. Could be null
         /// </summary>
         private Rule _constraintRule;
-        [Association(ThisKey = "IdConstraintRule", OtherKey = "Id")]
+        [Association(ThisKey = "IdConstraintRule", OtherKey = "IdRule")]
         public Rule ConstraintRule
         {
             get { return _constraintRule; }

@@ -7,7 +7,7 @@ namespace PrireNor.BusinessEntities.Forms
 	{
 		/// <summary>
 		/// None is 0 and is the default of an unset field. Values are not contiguous: 56 is skipped
-		/// and the offline, query and user groups start at 300, 400 and 437.
+		/// and the offline, query and user groups start at 300, 400 and 438 (Usertext is 780).
 		/// </summary>
 		None = 0,
 		Text = 1,
@@ -174,17 +174,13 @@ namespace PrireNor.BusinessEntities.Forms
 		QueryUserPosition = 434,
 		QueryUserPreviousUser = 435,
 		QueryUserUserName = 436,
-		/// <summary>
-		/// QueryCascadingCombo and Usertext both equal 437, so the two cannot be told apart by
-		/// value, and Enum.ToString may return either name.
-		/// </summary>
 		QueryCascadingCombo = 437,
 		/// <summary>
 		/// booleandisabled is 351, which sits inside the offline range, not next to the other
 		/// boolean members.
 		/// </summary>
 		booleandisabled = 351,
-		Usertext = 437,
+		Usertext = 780,
 		Userboolean = 438,
 		Usercombo = 439,
 		Userpassword = 440,

@@ -496,7 +496,8 @@ namespace Prirenor.BusinessEntities.Forms
 
         booleandisabled = 351,
 
-        Usertext = 437,
+        // 437 is QueryCascadingCombo's, a combo to 031's RenderProcessor.
+        Usertext = 780,
         Userboolean = 438,
         Usercombo = 439,
         Userpassword = 440,

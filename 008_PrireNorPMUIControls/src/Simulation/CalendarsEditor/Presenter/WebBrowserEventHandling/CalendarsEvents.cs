@@ -8,7 +8,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.Presenter.WebBrowse
     /// <summary>
     /// Calendars events handler.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     [ComVisible(true)]
     public class CalendarsEvents : ICalendarsEvents
     {
