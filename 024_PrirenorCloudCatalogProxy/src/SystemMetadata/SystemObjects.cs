@@ -62,9 +62,10 @@ namespace Prirenor.Cloud.Catalog.Proxy.SystemMetadata
         public List<CatalogObject> QueryAsJson(string cql)
         {
             // ProcessCql always returns a list, because UnionResolver.Resolve never returns null,
-            // so the ForEach call is safe even with no matches. The content is switched on copies,
-            // so the indexed objects keep their text.
-            var result = ProcessCql(cql).Select(o => o.ShallowCopy()).ToList();
+            // so the ForEach call is safe even with no matches. Objects with text content are
+            // switched on copies, so the indexed objects keep their text; the others (among them
+            // the copies made without content) are left as they are.
+            var result = ProcessCql(cql).Select(o => o.Content != null ? o.ShallowCopy() : o).ToList();
             result.ForEach(o => o.SwitchContentTextForJson());
             return result;
         }
